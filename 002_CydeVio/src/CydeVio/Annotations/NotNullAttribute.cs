@@ -1,0 +1,17 @@
+using System;
+
+namespace CydeVio.Annotations
+{
+    /// <summary>
+    /// Indicates that the value of the marked element could never be <c>null</c>.
+    /// </summary>
+    /// <example><code>
+    /// [NotNull] public object Foo() {
+    ///   return null; // Warning: Possible 'null' assignment
+    /// }
+    /// </code></example>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field 
+        | AttributeTargets.Event | AttributeTargets.Parameter | AttributeTargets.Delegate)]
+    [System.Diagnostics.Conditional("JETBRAINS_ANNOTATIONS")]
+    public sealed class NotNullAttribute : Attribute { }
+}
