@@ -480,8 +480,8 @@ namespace ACPOintTools
                     // Ask the user to input a point
                     PromptPointOptions promptPointOptions = new PromptPointOptions("\nSelect centerpoint of new block: ");
                     promptPointResult = ed.GetPoint(promptPointOptions);
-                    // When the pick is cancelled, Value is still read and the elevation and
-                    // description prompts still run. The loop only ends after that pass finishes.
+                    // A cancelled or empty pick ends the loop before anything is placed.
+                    if (promptPointResult.Status != PromptStatus.OK) break;
                     Point3d ucs = promptPointResult.Value;
                     PromptStringOptions getElev = new PromptStringOptions("\nELEV<" + elev + ">: ");
                     PromptResult resultElev = ed.GetString(getElev);

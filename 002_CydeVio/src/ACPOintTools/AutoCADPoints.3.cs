@@ -68,6 +68,8 @@ namespace ACPOintTools
 							string HeW = "PTNUM,X,Y,ELEV,DESC";
 							string path = saveFileDialog1.FileName;
 							//CSV: PTNUM, X, Y, ELEV, DESC
+							// The save dialog has confirmed replacing the file; addRecord appends.
+							System.IO.File.Delete(path);
 							addRecord(HeW, path);
 							// Step through the objects
 							foreach (ObjectId oId in sset.GetObjectIds())

@@ -1,0 +1,137 @@
+// The stand-in host's answers to modal Windows Forms dialogs: a timer on the UI thread finds the
+// topmost open dialog and plays the next script line on it. Message boxes print their caption and
+// text; file dialogs take a path; a project form takes "Name=value" and "click Name" lines.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace StandIn
+{
+    internal static class Dialogs
+    {
+        [ThreadStatic] private static Timer timer;
+        [ThreadStatic] private static HashSet<Form> busy;
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        internal static void Install()
+        {
+            if (timer != null) return;
+            try
+            {
+                busy = new HashSet<Form>();
+                timer = new Timer { Interval = 5 };
+                timer.Tick += (s, e) => Tick();
+                timer.Start();
+            }
+            catch (System.Exception e)
+            {
+                Host.Print("; no display for dialogs: " + e.Message + "\n");
+            }
+        }
+
+        private static void Later(Form form, Action action)
+        {
+            busy.Add(form);
+            form.BeginInvoke((Action)(() => { try { action(); } finally { busy.Remove(form); } }));
+        }
+
+        private static void Tick()
+        {
+            var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+            if (form == null || busy.Contains(form) || !form.IsHandleCreated) return;
+            var type = form.GetType();
+            if (type.Name == "MessageBoxForm") MessageBoxAnswer(form);
+            else if (type.Name == "DialogForm") CommonDialogAnswer(form, type.GetField("owner", Private)?.GetValue(form));
+            else FormAnswer(form);
+        }
+
+        private static void MessageBoxAnswer(Form box)
+        {
+            var text = box.GetType().GetField("msgbox_text", Private)?.GetValue(box) as string;
+            Host.Print("[" + box.Text + "] " + text + "\n");
+            var buttons = ((Button[])box.GetType().GetField("buttons", Private).GetValue(box)).Where(b => b != null).ToList();
+            var next = Host.Peek()?.Trim();
+            var chosen = buttons.FirstOrDefault(b => string.Equals(b.Text.Replace("&", ""), next, StringComparison.OrdinalIgnoreCase));
+            if (chosen != null) { Host.Next(); Host.Print("  -> " + next + "\n"); }
+            chosen = chosen ?? buttons.First();
+            Later(box, () => chosen.PerformClick());
+        }
+
+        private static void CommonDialogAnswer(Form form, object owner)
+        {
+            if (owner is FileDialog fd)
+            {
+                var path = Host.Answer((string.IsNullOrEmpty(fd.Title) ? (fd is SaveFileDialog ? "Save As" : "Open") : fd.Title) + ": ");
+                if (string.IsNullOrEmpty(path)) { Later(form, () => form.DialogResult = DialogResult.Cancel); return; }
+                var combo = (ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Private).GetValue(fd);
+                var ok = (Button)typeof(FileDialog).GetField("openSaveButton", Private).GetValue(fd);
+                combo.Text = Path.GetFullPath(path);
+                Later(form, () => ok.PerformClick());
+            }
+            else if (owner is FolderBrowserDialog fb)
+            {
+                var path = Host.Answer((fb.Description ?? "Folder") + ": ");
+                if (string.IsNullOrEmpty(path)) { Later(form, () => form.DialogResult = DialogResult.Cancel); return; }
+                Later(form, () => { fb.SelectedPath = Path.GetFullPath(path); form.DialogResult = DialogResult.OK; });
+            }
+            else Later(form, () => form.DialogResult = DialogResult.Cancel);
+        }
+
+        /// <summary>"Name=value" sets a control, "click Name" clicks it; any other line closes the form.</summary>
+        private static void FormAnswer(Form form)
+        {
+            var line = Host.Answer("[" + form.Name + "] ");
+            if (line == null) { Later(form, () => form.DialogResult = DialogResult.Cancel); return; }
+            if (line.StartsWith("click ", StringComparison.OrdinalIgnoreCase))
+            {
+                var control = Find(form, line.Substring(6).Trim());
+                if (control == null) return;
+                Later(form, () =>
+                {
+                    if (control is Button b) b.PerformClick();
+                    else typeof(Control).GetMethod("OnClick", Private).Invoke(control, new object[] { EventArgs.Empty });
+                });
+                return;
+            }
+            int eq = line.IndexOf('=');
+            var target = eq > 0 ? Find(form, line.Substring(0, eq).Trim()) : null;
+            if (target == null)
+            {
+                Host.PushBack(line);
+                Later(form, () => form.DialogResult = DialogResult.Cancel);
+                return;
+            }
+            var value = line.Substring(eq + 1);
+            Later(form, () => Set(target, value));
+        }
+
+        private static Control Find(Form form, string name)
+        {
+            var c = form.Controls.Find(name, true).FirstOrDefault();
+            if (c == null) Host.Print("; no control named " + name + "\n");
+            return c;
+        }
+
+        private static void Set(Control control, string value)
+        {
+            switch (control)
+            {
+                case CheckBox cb: cb.Checked = bool.Parse(value); break;
+                case RadioButton rb: rb.Checked = bool.Parse(value); break;
+                case NumericUpDown n: n.Value = decimal.Parse(value, System.Globalization.CultureInfo.InvariantCulture); break;
+                case ComboBox combo:
+                    int i = combo.FindStringExact(value);
+                    if (i >= 0) combo.SelectedIndex = i; else combo.Text = value;
+                    break;
+                case ListBox list:
+                    list.ClearSelected();
+                    foreach (var item in value.Split('|')) { int k = list.FindStringExact(item); if (k >= 0) list.SetSelected(k, true); }
+                    break;
+                default: control.Text = value; break;
+            }
+        }
+    }
+}

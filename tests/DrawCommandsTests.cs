@@ -1,0 +1,45 @@
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Xunit;
+
+namespace Tests
+{
+    public class DrawCommandsTests : Drawing
+    {
+        [Fact]
+        public void Add3DPolyLineKeepsEveryPickedVertex()
+        {
+            Run("Add3DPolyLine", "0,0,0", "3,4,0", "3,4,12", "");
+            var pl = ModelSpace().OfType<Polyline3d>().Single();
+            Assert.Equal(17, pl.Length, 9);
+            Assert.Equal(3, pl.Cast<ObjectId>().Count());
+        }
+
+        [Fact]
+        public void Add3DPolyLineNeedsTwoPoints()
+        {
+            Run("Add3DPolyLine", "1,1,1", "*Cancel*");
+            Assert.Empty(ModelSpace());
+        }
+
+        [Fact]
+        public void AddPolyLineIsMadeOnlyWhenInputEndsWithEnter()
+        {
+            Run("AddPolyLine", "0,0", "10,0", "10,5", "", "AddPolyLine", "0,0", "1,1", "*Cancel*");
+            var pl = ModelSpace().OfType<Polyline>().Single();
+            Assert.Equal(3, pl.NumberOfVertices);
+            Assert.Equal(15, pl.Length, 9);
+        }
+
+        [Fact]
+        public void AddLineAndAddCircle()
+        {
+            Run("AddLine", "0,0", "3,4", "*Cancel*", "*Cancel*", "AddCircle", "2.5", "7,8");
+            var line = ModelSpace().OfType<Line>().First();
+            Assert.Equal(5, line.Length, 9);
+            var circle = ModelSpace().OfType<Circle>().First();
+            Assert.Equal(2.5, circle.Radius);
+            Assert.Equal(7, circle.Center.X);
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Each test opens a copy of the example drawing in the stand-in host, with its own home folder.</summary>
+    public abstract class Drawing : IDisposable
+    {
+        protected readonly string Folder = Path.Combine(Path.GetTempPath(), "qtest-" + Guid.NewGuid().ToString("N"));
+        protected Database Db;
+        protected static readonly string Settings = VELNODEX.MySoftware.PointSetup.SettingsPath;
+        private readonly string saved;
+
+        protected Drawing()
+        {
+            Directory.CreateDirectory(Folder);
+            saved = File.Exists(Settings) ? File.ReadAllText(Settings) : null;
+            File.Delete(Settings);
+            Host.Reset();
+            Host.Load(typeof(ACPOintTools.AutoCADPoints).Assembly);
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "example"))) root = Path.GetDirectoryName(root);
+            var file = Path.Combine(Folder, "drawing.json");
+            File.Copy(Path.Combine(root, "example", "points.json"), file);
+            Db = Host.Open(file).Database;
+        }
+
+        protected string Run(params string[] lines) { Host.Run(string.Join("\n", lines)); return Host.Output; }
+        protected string InFolder(string name) => Path.Combine(Folder, name);
+
+        protected Entity[] ModelSpace() =>
+            ((BlockTableRecord)SymbolUtilityServices.GetBlockModelSpaceId(Db).GetObject(OpenMode.ForRead)).Cast<ObjectId>().Select(id => (Entity)id.GetObject(OpenMode.ForRead)).ToArray();
+
+        protected static string Attribute(BlockReference br, string tag) =>
+            br.AttributeCollection.Cast<ObjectId>().Select(id => (AttributeReference)id.GetObject(OpenMode.ForRead)).First(a => a.Tag == tag).TextString;
+
+        protected void WriteSettings(string line)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Settings));
+            File.WriteAllText(Settings, line + "\n");
+        }
+
+        public void Dispose()
+        {
+            Host.Reset();
+            File.Delete(Settings);
+            if (saved != null) File.WriteAllText(Settings, saved);
+        }
+    }
+}

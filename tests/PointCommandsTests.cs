@@ -1,0 +1,70 @@
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Xunit;
+
+namespace Tests
+{
+    public class PointCommandsTests : Drawing
+    {
+        [Fact]
+        public void PointSetupWritesTheSettingsThatAddPtUses()
+        {
+            Run("PointSetup", "txtLayer=SURVEY", "txtDesc=EP", "txtGrade=1.5", "click btnOK",
+                "AddPt", "5,6", "12.25", "", "", "*Cancel*");
+            var br = ModelSpace().OfType<BlockReference>().Single();
+            Assert.Equal("SURVEY", br.Layer);
+            Assert.Equal(new[] { "1", "12.25", "EP" }, new[] { "PTNUM", "ELEV", "DESC" }.Select(t => Attribute(br, t)));
+            Assert.Equal(5, br.Position.X);
+        }
+
+        [Fact]
+        public void PointSetupRefusesANonNumericGrade()
+        {
+            var output = Run("PointSetup", "txtGrade=steep", "click btnOK", "click btnCancel");
+            Assert.Contains("Enter a layer name and a numeric grade.", output);
+            Assert.False(File.Exists(Settings));
+        }
+
+        [Fact]
+        public void AddPtNumbersPointsAndRotatesPerpendicular()
+        {
+            WriteSettings("PNTS,TOP,2");
+            Run("AddPt", "1,1", "", "", "3", "2,2", "7.5", "BOT", "", "*Cancel*");
+            var blocks = ModelSpace().OfType<BlockReference>().ToArray();
+            Assert.Equal(new[] { "1", "2" }, blocks.Select(b => Attribute(b, "PTNUM")));
+            Assert.Equal(new[] { "0.00", "7.5" }, blocks.Select(b => Attribute(b, "ELEV")));
+            Assert.Equal(new[] { "TOP", "BOT" }, blocks.Select(b => Attribute(b, "DESC")));
+            Assert.Equal(System.Math.PI / 2, blocks[0].Rotation, 9);
+        }
+
+        [Fact]
+        public void AddPtWithoutSettingsFailsAndPlacesNothing()
+        {
+            var output = Run("AddPt", "1,1");
+            Assert.Contains("error", output);
+            Assert.Empty(ModelSpace());
+        }
+
+        [Fact]
+        public void ImportThenExportSurveyPointsRoundTrips()
+        {
+            WriteSettings("PNTS,TOP,2");
+            File.WriteAllLines(InFolder("in.csv"), new[] { "P,E,N,Z,D", "7,100.5,200.25,12.5,EP", "8,110,210,13,\"MH, top\"" });
+            Run("ImportSurveyPoints", InFolder("in.csv"), "", "");
+            var blocks = ModelSpace().OfType<BlockReference>().ToArray();
+            Assert.Equal(12.5, blocks[0].Position.Z);
+            var handles = string.Join(" ", blocks.Select(b => b.Handle.ToString()));
+            Run("ExportSurveyPoints", handles, InFolder("out.csv"));
+            Assert.Equal(new[] { "PTNUM,X,Y,ELEV,DESC", "7,100.5,200.25,12.5,EP", "8,110,210,13,MH, top" }, File.ReadAllLines(InFolder("out.csv")));
+        }
+
+        [Fact]
+        public void ExportSurveyPointsWritesNothingWhenTheSaveIsCancelled()
+        {
+            WriteSettings("PNTS,TOP,2");
+            Run("AddPt", "1,1", "", "", "", "*Cancel*", "ExportSurveyPoints", "ALL", "");
+            Assert.Empty(Directory.GetFiles(Folder, "*.csv"));
+        }
+    }
+}
