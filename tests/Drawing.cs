@@ -51,6 +51,7 @@ namespace Tests
             Host.Reset();
             File.Delete(Settings);
             if (saved != null) File.WriteAllText(Settings, saved);
+            Directory.Delete(Folder, true);
         }
     }
 }
