@@ -54,15 +54,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectIdCollection(ObjectId[] ids) : base(ids) { }
     }
 
-    public abstract class DisposableWrapper : IDisposable
-    {
-        public bool IsDisposed { get; private set; }
-        public virtual void Dispose() { IsDisposed = true; }
-    }
-
     public class Drawable : RXObject { }
 
-    public abstract class DBObject : Drawable, IDisposable
+    public abstract class DBObject : Drawable
     {
         public Database Database { get; internal set; }
         public Handle Handle { get; internal set; }
@@ -80,7 +74,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void DowngradeOpen() { }
         public void Erase() => Erase(true);
         public void Erase(bool erasing) { IsErased = erasing; }
-        public virtual void Dispose() { }
+        public override void Dispose() { }
         public void CreateExtensionDictionary()
         {
             if (!ExtensionDictionary.IsNull) return;
@@ -405,4 +399,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
     }
 
     public enum LineWeight { ByLayer = -1, ByBlock = -2, ByLineWeightDefault = -3, LineWeight000 = 0, LineWeight025 = 25, LineWeight050 = 50 }
+}
+
+namespace Autodesk.AutoCAD.DatabaseServices.Filters
+{
+    /// <summary>Present so that the namespace exists; the code uses no type from it.</summary>
+    public abstract class Filter : DBObject { }
 }

@@ -32,10 +32,15 @@ namespace Autodesk.AutoCAD.Runtime
         void Terminate();
     }
 
-    public class RXObject : IDisposable
+    public abstract class DisposableWrapper : MarshalByRefObject, IDisposable
+    {
+        public bool IsDisposed { get; private set; }
+        public virtual void Dispose() { IsDisposed = true; }
+    }
+
+    public class RXObject : DisposableWrapper
     {
         public static RXClass GetClass(Type type) => RXClass.Of(type);
-        public void Dispose() { }
     }
 
     public class RXClass

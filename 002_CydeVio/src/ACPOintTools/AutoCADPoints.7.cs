@@ -16,7 +16,6 @@ using Autodesk.AutoCAD.Geometry;
 
 using Autodesk.AutoCAD.Runtime;
 
-using LandXMLToAutoCADPoints;
 
 using System.Windows.Forms;
 
