@@ -802,10 +802,10 @@ namespace ACPOintTools
 
                                             // A typed height change is stored, then the offset
                                             // block is built as in the branches above.
-                                            if (pr3.StringResult != string.Empty)
+                                            // Enter keeps the last ZDelta.
                                             {
 
-                                                offsetZdelta2 = pr3.StringResult;
+                                                if (pr3.StringResult != string.Empty) offsetZdelta2 = pr3.StringResult;
                                                 double offsetZdelta2Double = Convert.ToDouble(offsetZdelta2);
                                                 double angleRadian90 = angleRadian + (Math.PI / 2);
                                                 double newElevROund = newElevRound + (offsetZdelta2Double);
@@ -937,10 +937,10 @@ namespace ACPOintTools
                                             PromptStringOptions pso3 = new PromptStringOptions("\nZDelta<" + offsetZdelta2 + ">: ");
                                             PromptResult pr3 = ed.GetString(pso3);
 
-                                            if (pr3.StringResult != string.Empty)
+                                            // Enter keeps the last ZDelta.
                                             {
 
-                                                offsetZdelta2 = pr3.StringResult;
+                                                if (pr3.StringResult != string.Empty) offsetZdelta2 = pr3.StringResult;
                                                 double offsetZdelta2Double = Convert.ToDouble(offsetZdelta2);
                                                 double angleRadian90 = angleRadian + (Math.PI / 2);
                                                 double newElevROund = newElevRound + (offsetZdelta2Double);
