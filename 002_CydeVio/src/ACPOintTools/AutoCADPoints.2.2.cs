@@ -307,7 +307,7 @@ namespace ACPOintTools
             // sort ascending by 2nd field
             var sortedLines = from line in contents
                               let split = line.Split(',')
-                              orderby split[1]
+                              orderby Convert.ToDouble(split[1])
                               select split[0] + ", " + split[1] + "," + split[2] + "," + split[3] + "," + split[4] + "," + split[5];
 
             //write to CSV with headers

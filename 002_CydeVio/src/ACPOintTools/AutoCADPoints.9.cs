@@ -180,13 +180,13 @@ namespace ACPOintTools
                                 atValue1 = attResult.StringResult;
                                 // The number is fetched afresh for each vertex instead of being
                                 // counted locally, as the other commands do.
-                                int nextnum = GetNextPtnum();
+                                int nextnum = GetNextPtnum() + 1;
                                 AddBlock(blockName, pt3d, nextnum, z, atValue1);
                                 acCurDb.TransactionManager.QueueForGraphicsFlush();
                             }
                             else if (attResult.StringResult == String.Empty)
                             {
-                                int nextnum = GetNextPtnum();
+                                int nextnum = GetNextPtnum() + 1;
                                 AddBlock(blockName, pt3d, nextnum, z, atValue1);
                               
                                 // Flushes graphics after each vertex so points show up while the
