@@ -711,7 +711,7 @@ namespace ACPOintTools
                 PromptPointOptions ppo = new PromptPointOptions("\nPick a point:");
                 ppr = ed.GetPoint(ppo);
                 Point3d ucs = ppr.Value;
-                AddPickPoint(ucs);
+                if (ppr.Status == PromptStatus.OK) AddPickPoint(ucs);
 
             } while (ppr.Status == PromptStatus.OK);
         }
