@@ -458,6 +458,8 @@ namespace Autodesk.AutoCAD.EditorInput
                 case AttributeReference _: return "ATTRIB";
                 case DBText _: return "TEXT";
                 case MText _: return "MTEXT";
+                case Autodesk.Civil.DatabaseServices.CogoPoint _: return "AECC_COGO_POINT";
+                case Autodesk.Civil.DatabaseServices.Alignment _: return "AECC_ALIGNMENT";
             }
             return o.GetType().Name.ToUpperInvariant();
         }

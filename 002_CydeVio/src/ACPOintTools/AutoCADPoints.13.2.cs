@@ -8,14 +8,8 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices;
 using containers = Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.Internal;
-using Autodesk.AutoCAD.Internal.Calculator;
 using static System.Math;
 using static Autodesk.Civil.ApplicationServices.CivilApplication;
-using static CydeVio.CreateHalfCrossSection;
-using static CydeVio.NewViewports;
-using static CydeVio.ProfileLabelingAndSorting;
-using static CydeVio.ViewPortManipulations;
 using acApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.Colors;
 

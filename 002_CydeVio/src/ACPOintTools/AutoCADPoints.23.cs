@@ -17,7 +17,6 @@ using System.Windows.Forms;
 using AcAp = Autodesk.AutoCAD.ApplicationServices.Application; //Autodesk.AutoCAD.ApplicationServices
 using AcDb = Autodesk.AutoCAD.DatabaseServices;
 using AcGe = Autodesk.AutoCAD.Geometry;
-using AcCmt = Autodesk.AutoCAD.ComponentModel;
 using AcEd = Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices; //Defines the Document class.
 using Autodesk.AutoCAD.EditorInput; //Defines the Editor class.
@@ -25,18 +24,14 @@ using Autodesk.AutoCAD.Geometry; //Defines the Point3d class.
 using Autodesk.AutoCAD.Runtime; //Defines the CommandMethodAttribute class.
 using Autodesk.AutoCAD.DatabaseServices; //Provides database transaction support.
 
-using Microsoft.VisualBasic;
 using Autodesk.AutoCAD.Colors;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application; //Autodesk.AutoCAD.ApplicationServices
 using Autodesk.Civil;
 using Autodesk.Civil.ApplicationServices;
-using System.Windows.Documents;
 using Form = System.Windows.Forms.Form;
-using System.Windows.Forms.Integration;
 using System.Xml.Linq;
 using Autodesk.AutoCAD.DatabaseServices.Filters;
 using System.Reflection.Emit;
-using NetTopologySuite.Operation.Linemerge;
 using Autodesk.Civil.DatabaseServices;
 using static Autodesk.AutoCAD.EditorInput.Editor;
 

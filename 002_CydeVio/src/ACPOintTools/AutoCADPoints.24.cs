@@ -18,10 +18,8 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 
-using Autodesk.AutoCAD.GraphicsInterface;
 using AcAp = Autodesk.AutoCAD.ApplicationServices.Application;
 
-using OfficeOpenXml;
 
 using Microsoft.Win32;
 
@@ -32,26 +30,9 @@ using Microsoft.Win32;
 
 using Autodesk.Civil;
 using Autodesk.Civil.ApplicationServices;
-using Autodesk.Civil.DataShortcuts;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.Civil.DatabaseServices.Styles;
-using Autodesk.Civil.Settings;
-using Autodesk.Civil.Jobs;
 
 
-using NetTopologySuite;
-using NetTopologySuite.Geometries;
-using NetTopologySuite.Algorithm.Distance;
-using NetTopologySuite.Densify;
-using NetTopologySuite.Features;
-using NetTopologySuite.Index.Strtree;
-using NetTopologySuite.IO;
-using NetTopologySuite.Operation.Distance;
-using NetTopologySuite.Operation.Union;
-using NetTopologySuite.Simplify;
-using NetTopologySuite.Triangulate;
-using NetTopologySuite.Triangulate.Polygon;
-using NetTopologySuite.Triangulate.Tri;
 
 
 
