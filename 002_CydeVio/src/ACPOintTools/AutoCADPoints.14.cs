@@ -116,7 +116,7 @@ namespace ACPOintTools
                     // Example: staDist 25 with increment 10 gives 2.5, so i runs 1 and 2.
                     double numStat = staDist / staIncNum;
 
-                    for (int i = 1; i <= numStat; i++)
+                    for (int i = 1; staIncNum > 0 && i <= numStat; i++)
                     {
                       // Continuing the example, stations 20 and 30 are visited, and the picked
                       // start at 10 is skipped because i starts at 1.
@@ -164,7 +164,7 @@ namespace ACPOintTools
 
                     double numStat = staDist / staIncNum;
 
-                    for (int i = 1; i <= numStat; i++)
+                    for (int i = 1; staIncNum > 0 && i <= numStat; i++)
                     {
                       double curStat = staIncNum * i + sta2;
 
@@ -208,7 +208,7 @@ namespace ACPOintTools
 
                     double numStat = staDist / staIncNum;
 
-                    for (int i = 1; i <= numStat; i++)
+                    for (int i = 1; staIncNum > 0 && i <= numStat; i++)
                     {
                       double curStat = staIncNum * i + sta1;
 
@@ -244,7 +244,7 @@ namespace ACPOintTools
 
                     double numStat = staDist / staIncNum;
 
-                    for (int i = 1; i <= numStat; i++)
+                    for (int i = 1; staIncNum > 0 && i <= numStat; i++)
                     {
                       double curStat = staIncNum * i + sta2;
 
@@ -293,11 +293,11 @@ namespace ACPOintTools
     [CommandMethod("Create3DPolyFromCL")]
     public static void Create3DPolyFromCL()
     {
-      string tempFile = @"C:\Users\jdoe\OneDrive\Development\Fennetia Add - Ons\Velnodex\TEMP - Sorted.csv";
+      string tempFile = Path.GetTempPath() + "TEMP - Sorted.csv";
       // Clears temporary output from an earlier run; File.Delete raises no error when the file
       // does not exist.
       File.Delete(tempFile);
-      string tempFile2 = @"C:\Users\jdoe\OneDrive\Development\Fennetia Add-Ons\Velnodex\TEMP.csv";
+      string tempFile2 = Path.GetTempPath() + "TEMP.csv";
       File.Delete(tempFile2);
 
       Document acDoc = Application.DocumentManager.MdiActiveDocument;
@@ -354,7 +354,7 @@ namespace ACPOintTools
               {
                 double interval = pres.Value;
 
-                string tempFileName = @"C:\Users\jdoe\OneDrive\Development\Fennetia Add-Ons\Velnodex\TEMP.csv";
+                string tempFileName = Path.GetTempPath() + "TEMP.csv";
 
                 //Wirte one and two regardless
                 StationPointXY one = new StationPointXY
@@ -465,7 +465,7 @@ namespace ACPOintTools
                   wr.Close();
                 }
 
-                string sortedFile = @"C:\Users\jdoe\OneDrive\Development\Fennetia Add-Ons\Velnodex\TEMP-Sorted.csv";
+                string sortedFile = Path.GetTempPath() + "TEMP-Sorted.csv";
                 // The temporary file and the path read back below are handed to sortCSV, so the
                 // vertex order depends on the rows it produces.
                 sortCSV(tempFileName, sortedFile);
@@ -548,7 +548,7 @@ namespace ACPOintTools
       Point3dCollection pointCollectionNew = new Point3dCollection();
 
       //open our csv
-      string sortedFile = @"C:\Users\asmith\OneDrive\Corporate\Development\Fennetia Add-Ons\Velnodex\TEMP-Sorted.csv";
+      string sortedFile = Path.GetTempPath() + "TEMP-Sorted.csv";
 
       using (Polyline3d pLine = new Polyline3d())
       {
@@ -666,9 +666,8 @@ namespace ACPOintTools
 
               foreach (Point2d pnt in pointCollection)
               {
-                for (int j = 0; j < count; j++)
                 {
-                  line.AddVertexAt(j, pnt, 0, 0, 0);
+                  line.AddVertexAt(line.NumberOfVertices, pnt, 0, 0, 0);
                 }
               }
 
@@ -688,7 +687,8 @@ namespace ACPOintTools
                   int countNew = pl.NumberOfVertices;
                   for (int k = 0; k < countNew; k++)
                   {
-                    for (int j = 0; j < count; j++)
+                    // Offset vertex k takes the Z of source vertex k.
+                    int j = k;
                     {
                       PolylineVertex3d vert = tr.GetObject(idArr[j], OpenMode.ForRead) as PolylineVertex3d;
                       thisPoint = vert.Position;
