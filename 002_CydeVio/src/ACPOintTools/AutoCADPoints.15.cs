@@ -727,14 +727,14 @@ namespace ACPOintTools
                                             // meeting point, is written to the command line
                                             // without a newline before it is checked.
                                             ed.WriteMessage(interx.ToString());
-                                            // On success, interx is passed to GetPointAtDist as a
-                                            // distance along the polyline. A distance outside 0 to
+                                            // On success, interx is added to the first block's
+                                            // station for GetPointAtDist. A distance outside 0 to
                                             // the polyline's length is rejected by AutoCAD with an
                                             // exception.
                                             if (interx!= -1)
                                             {
                                                 //Determine the position of intersection point along a polyline
-                                                Point3d intersect = polyGet.GetPointAtDist(interx);
+                                                Point3d intersect = polyGet.GetPointAtDist(ax + interx);
 
                                                 // The elevation comes from the grade-in line at the
                                                 // meeting distance and is rounded to two decimals.
@@ -780,7 +780,7 @@ namespace ACPOintTools
                                             if (interx != -1)
                                             {
                                                 //Determine the position of intersection point along a polyline
-                                                Point3d intersect = polyGet.GetPointAtDist(interx);
+                                                Point3d intersect = polyGet.GetPointAtDist(ax + interx);
 
                                                 double elev = originalx1 + (grade / 100) * interx;
                                                 double roudN = System.Math.Round(elev, 2);
@@ -830,7 +830,7 @@ namespace ACPOintTools
                                             if (interx != -1)
                                             {
                                                 //Determine the position of intersection point along a polyline
-                                                Point3d intersect = polyGet.GetPointAtDist(interx);
+                                                Point3d intersect = polyGet.GetPointAtDist(ax + interx);
 
                                                 double elev = originalx1 + (gradeINversion2 / 100) * interx;
                                                 double roudN = System.Math.Round(elev, 2);
@@ -867,7 +867,7 @@ namespace ACPOintTools
                                             if (interx != -1)
                                             {
                                                 //Determine the position of intersection point along a polyline
-                                                Point3d intersect = polyGet.GetPointAtDist(interx);
+                                                Point3d intersect = polyGet.GetPointAtDist(ax + interx);
 
                                                 double elev = originalx1 + (gradeINversion2 / 100) * interx;
                                                 double roudN = System.Math.Round(elev, 2);
@@ -930,7 +930,7 @@ namespace ACPOintTools
                     // The ObjRef comes from the remoting support of the managed wrapper object and
                     // is used here only for its ToString text in the xdata.
                     System.Type type = typeof(DBObject);
-                    ObjRef myRef = obj.CreateObjRef(type);
+                    ObjRef myRef = RemotingServices.Marshal(obj, null, type);
 
                     // The application name must be registered in the drawing before xdata that
                     // names it can be assigned to an object.

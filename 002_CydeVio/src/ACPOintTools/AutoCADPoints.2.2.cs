@@ -266,15 +266,14 @@ namespace ACPOintTools
                 LayerTable lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
 
                 // The loop body runs once, and it repeats only for an empty name. An empty name
-                // makes Has throw, which prints the message and repeats forever. When the layer
-                // already exists, break leaves the loop but the add below still runs, and Add
-                // throws for the duplicate name.
+                // makes Has throw, which prints the message and repeats forever. A layer that
+                // already exists is left as it is.
                 do
                 {
                     try
                     {
                         if (lt.Has(layName))
-                            break;
+                            return;
                     }
                     catch
                     {
