@@ -10,8 +10,9 @@ namespace Tests
         [Fact]
         public void PointSetupWritesTheSettingsThatAddPtUses()
         {
-            Run("PointSetup", "txtLayer=SURVEY", "txtDesc=EP", "txtGrade=1.5", "click btnOK",
+            Run("PointSetup", "txtLayer=SURVEY", "txtDesc=EP", "txtGradeIn=1.5", "txtGradeOut=3", "click btnOK",
                 "AddPt", "5,6", "12.25", "", "", "*Cancel*");
+            Assert.Equal("SURVEY,EP,1.5,3", File.ReadAllLines(Settings).Last());
             var br = ModelSpace().OfType<BlockReference>().Single();
             Assert.Equal("SURVEY", br.Layer);
             Assert.Equal(new[] { "1", "12.25", "EP" }, new[] { "PTNUM", "ELEV", "DESC" }.Select(t => Attribute(br, t)));
@@ -21,8 +22,8 @@ namespace Tests
         [Fact]
         public void PointSetupRefusesANonNumericGrade()
         {
-            var output = Run("PointSetup", "txtGrade=steep", "click btnOK", "click btnCancel");
-            Assert.Contains("Enter a layer name and a numeric grade.", output);
+            var output = Run("PointSetup", "txtGradeIn=steep", "click btnOK", "click btnCancel");
+            Assert.Contains("Enter a layer name and numeric grades.", output);
             Assert.False(File.Exists(Settings));
         }
 

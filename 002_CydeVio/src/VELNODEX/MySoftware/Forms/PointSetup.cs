@@ -7,9 +7,9 @@ using Microsoft.VisualBasic.FileIO;
 namespace VELNODEX.MySoftware
 {
     /// <summary>
-    /// Point settings: the layer that point blocks go on, the default DESC and the default grade
-    /// in percent. They are kept as the first line of Documents\Quaviren\Velnodex.ini, the line
-    /// that AutoCADPoints.GetPointSettings reads.
+    /// Point settings: the layer that point blocks go on, the default DESC and the default grades
+    /// in and out in percent. They are kept as the first line of Documents\Quaviren\Velnodex.ini,
+    /// the line that AutoCADPoints.GetPointSettings reads.
     /// </summary>
     public partial class PointSetup : Form
     {
@@ -17,7 +17,8 @@ namespace VELNODEX.MySoftware
 
         private TextBox txtLayer;
         private TextBox txtDesc;
-        private TextBox txtGrade;
+        private TextBox txtGradeIn;
+        private TextBox txtGradeOut;
         private Button btnOK;
         private Button btnCancel;
 
@@ -30,18 +31,20 @@ namespace VELNODEX.MySoftware
         {
             txtLayer = new TextBox { Name = "txtLayer", Left = 120, Top = 12, Width = 160, Text = "PNTS" };
             txtDesc = new TextBox { Name = "txtDesc", Left = 120, Top = 40, Width = 160, Text = "PT" };
-            txtGrade = new TextBox { Name = "txtGrade", Left = 120, Top = 68, Width = 160, Text = "2.00" };
-            btnOK = new Button { Name = "btnOK", Text = "OK", Left = 124, Top = 100 };
-            btnCancel = new Button { Name = "btnCancel", Text = "Cancel", Left = 205, Top = 100, DialogResult = DialogResult.Cancel };
+            txtGradeIn = new TextBox { Name = "txtGradeIn", Left = 120, Top = 68, Width = 160, Text = "2.00" };
+            txtGradeOut = new TextBox { Name = "txtGradeOut", Left = 120, Top = 96, Width = 160, Text = "2.00" };
+            btnOK = new Button { Name = "btnOK", Text = "OK", Left = 124, Top = 128 };
+            btnCancel = new Button { Name = "btnCancel", Text = "Cancel", Left = 205, Top = 128, DialogResult = DialogResult.Cancel };
             btnOK.Click += btnOK_Click;
             Controls.AddRange(new Control[] {
                 new Label { Text = "Point layer", Left = 12, Top = 15, Width = 100 }, txtLayer,
                 new Label { Text = "Default DESC", Left = 12, Top = 43, Width = 100 }, txtDesc,
-                new Label { Text = "Default grade %", Left = 12, Top = 71, Width = 100 }, txtGrade,
+                new Label { Text = "Grade in %", Left = 12, Top = 71, Width = 100 }, txtGradeIn,
+                new Label { Text = "Grade out %", Left = 12, Top = 99, Width = 100 }, txtGradeOut,
                 btnOK, btnCancel });
             Name = "PointSetup";
             Text = "Point Setup";
-            ClientSize = new System.Drawing.Size(295, 135);
+            ClientSize = new System.Drawing.Size(295, 163);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             AcceptButton = btnOK;
             CancelButton = btnCancel;
@@ -60,20 +63,21 @@ namespace VELNODEX.MySoftware
                 string[] fields = parser.ReadFields();
                 if (fields.Length > 0) txtLayer.Text = fields[0];
                 if (fields.Length > 1) txtDesc.Text = fields[1];
-                if (fields.Length > 2) txtGrade.Text = fields[2];
+                if (fields.Length > 2) txtGradeIn.Text = fields[2];
+                if (fields.Length > 3) txtGradeOut.Text = fields[3];
             }
         }
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            if (txtLayer.Text.Trim() == string.Empty || !double.TryParse(txtGrade.Text, out _))
+            if (txtLayer.Text.Trim() == string.Empty || !double.TryParse(txtGradeIn.Text, out _) || !double.TryParse(txtGradeOut.Text, out _))
             {
-                MessageBox.Show("Enter a layer name and a numeric grade.", "Point Setup", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show("Enter a layer name and numeric grades.", "Point Setup", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
             string Field(TextBox box) => box.Text.Contains(",") || box.Text.Contains("\"") ? "\"" + box.Text.Replace("\"", "\"\"") + "\"" : box.Text;
-            File.WriteAllLines(SettingsPath, new[] { "# layer,DESC,grade %", string.Join(",", new[] { txtLayer, txtDesc, txtGrade }.Select(Field)) });
+            File.WriteAllLines(SettingsPath, new[] { "# layer,DESC,grade in %,grade out %", string.Join(",", new[] { txtLayer, txtDesc, txtGradeIn, txtGradeOut }.Select(Field)) });
             DialogResult = DialogResult.OK;
         }
     }
