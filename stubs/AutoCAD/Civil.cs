@@ -51,6 +51,8 @@ namespace Autodesk.Civil.DatabaseServices
     {
         public string Name { get; set; }
         public string Description { get; set; }
+        [NotSaved]
+        public override bool Closed { get => false; set { } }
     }
 
     public abstract class Feature : Entity { }
@@ -113,6 +115,8 @@ namespace Autodesk.Civil.DatabaseServices
         public double EndingStation => StartingStation + Length;
         public double Length => PathLength;
         internal override List<Point3d> Path => vertices.Select(v => new Point3d(v.X, v.Y, 0)).ToList();
+        /// <summary>A point is on the alignment when it is on it in plan, whatever its elevation.</summary>
+        public override double GetParameterAtPoint(Point3d point) => base.GetParameterAtPoint(new Point3d(point.X, point.Y, 0));
         public AlignmentEntityCollection Entities => entities ?? (entities = new AlignmentEntityCollection(vertices, StartingStation));
 
         public void StationOffset(double easting, double northing, ref double station, ref double offset) =>

@@ -388,10 +388,10 @@ namespace ACPOintTools
                         // the loop. The outer transaction then commits.
                         if (ppr.Status != PromptStatus.OK) break;
                         Point3d selectedPoint = ppr.Value;
-                        // The distance is measured from the first point in any direction, with no
+                        // The plan distance is measured from the first point in any direction, with no
                         // sign. A pick on the far side of point 1 from point 2 still rises toward
                         // point 2's elevation, and picks beyond point 2 extrapolate.
-                        double distancePoints = pointLoc1.DistanceTo(selectedPoint);
+                        double distancePoints = new Point2d(pointLoc1.X, pointLoc1.Y).GetDistanceTo(new Point2d(selectedPoint.X, selectedPoint.Y));
                         // Placed elevations are rounded to 2 decimals, while the grade keeps full
                         // precision.
                         double elev = Round(pt1Elev + (distancePoints * grade), 2);

@@ -80,7 +80,7 @@ namespace ACPOintTools
                             //declare base point
                             CogoPoint cogoPoint = (CogoPoint)tr.GetObject(acSSPrObj.ObjectId, OpenMode.ForWrite);
                             // The base elevation is the one value of the picked point used in the
-                            // grade maths. Its 3D location feeds the distance and the start of the
+                            // grade maths. Its plan location feeds the distance and the start of the
                             // drawn line.
                             double cnbElev = cogoPoint.Elevation;
                             double cnbX = cogoPoint.Location.X;
@@ -124,10 +124,8 @@ namespace ACPOintTools
                                     dirPt = editor.GetPoint(dirPtOpt);
 
                                     Point3d cnbIncrement = dirPt.Value;
-                                    // DistanceTo is a 3D distance between the two Point3d values.
-                                    // Any difference between the base point's Z and the picked
-                                    // point's Z adds to the run used with the grade.
-                                    double distHypot = cnbLocation3d.DistanceTo(cnbIncrement);
+                                    // The run is the plan distance from the base point to the pick.
+                                    double distHypot = cnbLocation.GetDistanceTo(new Point2d(cnbIncrement.X, cnbIncrement.Y));
                                     // Elevation equals base plus grade divided by 100 times
                                     // distance. Example: base 100.00, grade 2 and distance 15.0
                                     // give 100 + 0.02 × 15 = 100.30. Grade -2 gives 99.70.
@@ -253,9 +251,9 @@ namespace ACPOintTools
                                     dirPt = editor.GetPoint(dirPtOpt);
 
                                     Point3d cnbIncrement = dirPt.Value;
-                                    double distHypot = cnbLocation3d.DistanceTo(cnbIncrement);
+                                    double distHypot = cnbLocation.GetDistanceTo(new Point2d(cnbIncrement.X, cnbIncrement.Y));
                                     // Same elevation rule as the typed-grade branch: base + grade
-                                    // × 0.01 × 3D distance, rounded to two places.
+                                    // × 0.01 × plan distance, rounded to two places.
                                     double addDist = cnbElev + ((gradeInDou) * 0.01 * distHypot);
                                     double roundAddDist = Math.Round(addDist, 2);
 

@@ -115,7 +115,7 @@ namespace ACPOintTools
                             Point3d OffsetPt = OnPt.Value;
 
                             // Get the elevation to add
-                            double SDist = StartPt.DistanceTo(OffsetPt);
+                            double SDist = new Point2d(StartPt.X, StartPt.Y).GetDistanceTo(new Point2d(OffsetPt.X, OffsetPt.Y));
                             // Elevation is the start elevation plus distance times gradient,
                             // rounded to two decimals with Math.Round's default midpoint-to-even
                             // rule. With the example above, a pick 20 units from the start gives
