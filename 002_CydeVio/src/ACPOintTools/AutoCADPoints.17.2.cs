@@ -228,7 +228,7 @@ namespace ACPOintTools
 
 						double EndPntElevation = EndPoint.Elevation;
 
-						double d = StartPntLoc.DistanceTo(EndPntLoc);
+						double d = StartPntId.GetDistanceTo(EndPntId);
 
 						// Slope as elevation change per unit of horizontal distance. For example,
 						// start 100.00, end 110.00 and 50 apart gives e = 0.2. It is negative when
