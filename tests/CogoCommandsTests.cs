@@ -1,0 +1,219 @@
+using System;
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Civil.DatabaseServices;
+using StandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The COGO point commands, on a copy of example/alignment.json: alignment A0 through (0,0),
+    /// (100,0), (100,50); COGO points C1 (#1, 10,0 at 100) and C2 (#2, 60,0 at 101); text D1 "12.5"
+    /// with xdata; node D2 at (30,5,7.25). Settings: layer COGO, DESC EP, grade in 2, grade out -3.
+    /// </summary>
+    public class CogoCommandsTests : Drawing
+    {
+        public CogoCommandsTests()
+        {
+            Host.Reset();
+            var file = InFolder("alignment.json");
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "example"))) root = Path.GetDirectoryName(root);
+            File.Copy(Path.Combine(root, "example", "alignment.json"), file);
+            Db = Host.Open(file).Database;
+            WriteSettings("COGO,EP,2,-3");
+        }
+
+        /// <summary>The COGO points added by the command (numbers 3 and up), as "E,N,Z,DESC".</summary>
+        private string[] NewPoints() =>
+            ModelSpace().OfType<CogoPoint>().Where(p => p.PointNumber > 2)
+                .Select(p => FormattableString.Invariant($"{Math.Round(p.Easting, 3)},{Math.Round(p.Northing, 3)},{p.Elevation},{p.RawDescription}")).ToArray();
+
+        [Fact]
+        public void AddCOGOPtNumbersPointsAndKeepsTheLastAnswers()
+        {
+            Run("AddCOGOPt", "5,6", "TOP OF BANK", "12.5", "7,8", "", "", "*Cancel*");
+            Assert.Equal(new[] { "5,6,12.5,TOP OF BANK", "7,8,12.5,TOP OF BANK" }, NewPoints());
+            var pts = ModelSpace().OfType<CogoPoint>().Skip(2).ToArray();
+            Assert.Equal(new uint[] { 3, 4 }, pts.Select(p => p.PointNumber));
+            Assert.All(pts, p => Assert.Equal("COGO", p.Layer));
+        }
+
+        [Fact]
+        public void ImportThenExportSurveyCOGOPointsRoundTrips()
+        {
+            File.WriteAllLines(InFolder("in.csv"), new[] { "P,E,N,Z,D", "# skipped", "7,100.5,200.25,12.5,EP", "8,110,210,13,\"MH, top\"" });
+            Run("ImportSurveyCOGOPoints", InFolder("in.csv"), "ExportSurveyCOGOPoints", InFolder("out.csv"));
+            Assert.Equal(new[] { "PTNUM,EASTING,NORTHING,ELEV,DESC", "1,10,0,100,EP", "2,60,0,101,EP", "7,100.5,200.25,12.5,EP", "8,110,210,13,MH, top" },
+                File.ReadAllLines(InFolder("out.csv")));
+        }
+
+        [Fact]
+        public void ExportSurveyCOGOPointsWritesNothingWhenTheSaveIsCancelled()
+        {
+            Run("ExportSurveyCOGOPoints", "");
+            Assert.Empty(Directory.GetFiles(Folder, "*.csv"));
+        }
+
+        [Fact]
+        public void GetDistanceBetweenCOGOPtsLabelsTheMidpoint()
+        {
+            Run("GetDistanceBetweenCOGOPts", "C1", "C2");
+            var m = ModelSpace().OfType<MText>().Single();
+            Assert.Equal("50.01m @ 0%", m.Contents);
+            Assert.Equal(new Autodesk.AutoCAD.Geometry.Point3d(35, 0, 100.5), m.Location);
+        }
+
+        [Fact]
+        public void AddCOGOPtDistGradeRisesByTheGradeOverThePlanDistance()
+        {
+            Run("AddCOGOPtDistGrade", "C1", "", "30,0", "TOE", "*Cancel*");
+            Assert.Equal(new[] { "30,0,100.4,TOE" }, NewPoints());
+            Assert.Equal("Dist = 20m \nGrade = 2%", ModelSpace().OfType<MText>().Single().Contents);
+            Assert.Single(ModelSpace().OfType<Line>());
+        }
+
+        [Fact]
+        public void AddCOGOPtDistGradeAlignmentMeasuresAlongTheAlignment()
+        {
+            Run("AddCOGOPtDistGradeAlignment", "A0", "C1", "100,20", "5", "EOA");
+            Assert.Equal(new[] { "100,20,105.5,EOA" }, NewPoints());
+        }
+
+        [Fact]
+        public void InfoBetween2COGOPtsShowsGradeAndDistance()
+        {
+            var output = Run("InfoBetween2COGOPts", "C1", "C2", "InfoBetween2COGOPtsAlignment", "C1", "C2", "A0");
+            Assert.Contains("[Info] Pt1 ELEV = 100\n Pt2 ELEV = 101\n delta = 1\n distance = 50.01\n grade = 2\n", output);
+            Assert.Contains("[Info] Pt1 ELEV 100\n Pt2 ELEV = 101\n delta = 1\n distance between points on polyline = 50\n grade = 2\n", output);
+        }
+
+        [Fact]
+        public void AddCOGOPtAtVertexAlignmentAsksForEachTangentsEnds()
+        {
+            Run("AddCOGOPtAtVertexAlignment", "A0", "50", "V1", "51", "V2", "52", "", "", "V4");
+            Assert.Equal(new[] { "0,0,50,V1", "100,0,51,V2", "100,0,52,V2", "100,50,51,V4" }, NewPoints());
+        }
+
+        [Fact]
+        public void InterpolateCOGOPtBetween2COGOPtsFollowsTheGrade()
+        {
+            Run("InterpolateCOGOPtBetween2COGOPts", "C1", "C2", "35,0", "MID", "*Cancel*");
+            Assert.Equal(new[] { "35,0,100.5,MID" }, NewPoints());
+        }
+
+        [Fact]
+        public void InterpolateCOGOPtBetween2PtsAlignmentFollowsTheStations()
+        {
+            Run("InterpolateCOGOPtBetween2PtsAlignment", "A0", "C1", "C2", "35,0", "", "100,10", "RISE", "*Cancel*");
+            Assert.Equal(new[] { "35,0,100.5,EP", "100,10,102,RISE" }, NewPoints());
+        }
+
+        [Fact]
+        public void SetOffsetCOGOPtAddsAPointSquareToTheLine()
+        {
+            Run("SetOffsetCOGOPt", "C1", "C2", "35,0", "CL", "4", "0.5", "EDGE", "*Cancel*");
+            Assert.Equal(new[] { "35,0,100.5,CL", "35,4,101,EDGE" }, NewPoints());
+        }
+
+        [Fact]
+        public void SetOffsetCOGOPtAlignmentOffsetsSquareToTheTangent()
+        {
+            Run("SetOffsetCOGOPtAlignment", "A0", "C1", "C2", "100,20", "CL", "4", "0.5", "EDGE", "*Cancel*");
+            Assert.Equal(new[] { "100,20,102.2,CL", "96,20,102.7,EDGE" }, NewPoints());
+        }
+
+        [Fact]
+        public void SetCLCOGOPtPutsAPointOnTheLineAndOneAtThePick()
+        {
+            Run("SetCLCOGOPt", "C1", "C2", "35,4", "CL", "d", "0.25", "EDGE", "*Cancel*");
+            Assert.Equal(new[] { "35,0,100.5,CL", "35,4,100.75,EDGE" }, NewPoints());
+        }
+
+        [Fact]
+        public void SetCLCOGOPtAlignmentPutsAPointOnTheAlignmentAndOneAtThePick()
+        {
+            Run("SetCLCOGOPtAlignment", "A0", "C1", "C2", "104,20", "CL", "d", "0.25", "EDGE", "*Cancel*");
+            Assert.Equal(new[] { "100,20,102.2,CL", "104,20,102.45,EDGE" }, NewPoints());
+        }
+
+        [Fact]
+        public void ImportStaElevCOGOCSVNumbersThePointsFromTheFile()
+        {
+            File.WriteAllLines(InFolder("sta.csv"), new[] { "PTNUM,STA,ELEV,OFF,X,Y", "21,0,99.5,0,5,0", "22,0,98.25,0,100,30" });
+            Run("ImportStaElevCOGOCSV", InFolder("sta.csv"));
+            Assert.Equal(new[] { "5,0,99.5,Survey Point", "100,30,98.25,Survey Point" }, NewPoints());
+            Assert.Equal(new uint[] { 21, 22 }, ModelSpace().OfType<CogoPoint>().Skip(2).Select(p => p.PointNumber));
+        }
+
+        [Fact]
+        public void ExportStaElevCOGOCSVWritesTheSelectedPoints()
+        {
+            Run("ExportStaElevCOGOCSV", "C2 C1", "A0", InFolder("sta.csv"));
+            Assert.Equal(new[] { "STATION,ELEV,OFFSET,X,Y", "2,60,0,101,EP", "1,10,0,100,EP" }, File.ReadAllLines(InFolder("sta.csv")));
+        }
+
+        [Fact]
+        public void InterpElevCOGOPtPlacesTheElevationOrSaysItIsOutside()
+        {
+            var output = Run("InterpElevCOGOPt", "C1", "C2", "100.25", "INT", "105", "*Cancel*");
+            Assert.Equal(new[] { "22.5,0,100.25,INT" }, NewPoints());
+            Assert.Contains("Elevation was not between points.", output);
+        }
+
+        [Fact]
+        public void InterpElevAlignmentCOGOPtPlacesTheElevationAtItsStation()
+        {
+            Run("InterpElevAlignmentCOGOPt", "C1", "C2", "A0", "100.25", "INTA", "*Cancel*");
+            Assert.Equal(new[] { "22.5,0,100.25,INTA" }, NewPoints());
+        }
+
+        [Fact]
+        public void AddStatCOGOPtsStepsBetweenTheTwoPoints()
+        {
+            Run("AddStatCOGOPts", "C1", "C2", "20", "S1", "",
+                "AddStatCOGOPtsAlignment", "A0", "C1", "C2", "20", "T1", "");
+            Assert.Equal(new[] { "30,0,100.4,S1", "50,0,100.8,S1", "30,0,100.4,T1", "50,0,100.8,T1" }, NewPoints());
+        }
+
+        [Fact]
+        public void Text2COGOPointTakesTheTextsElevation()
+        {
+            Run("Text2COGOPoint", "D1", "I", "SPOT");
+            Assert.Equal(new[] { "20,5,12.5,SPOT" }, NewPoints());
+            Assert.Equal("0-Block", ModelSpace().OfType<CogoPoint>().Last().Layer);
+        }
+
+        [Fact]
+        public void Node2COGOPointTakesTheNodesElevation()
+        {
+            Run("Node2COGOPoint", "ALL", "NODE");
+            Assert.Equal(new[] { "30,5,7.25,NODE" }, NewPoints());
+        }
+
+        [Fact]
+        public void AddCOGOPtHLLineFindsWhereTheGradesMeet()
+        {
+            Run("AddCOGOPtHLLine", "C1", "C2", "4", "2", "HP");
+            Assert.Equal(new[] { "43.337,0,101.33,HP" }, NewPoints());
+        }
+
+        [Fact]
+        public void AddCOGOPtHLLineAlignmentFindsWhereTheGradesMeet()
+        {
+            var output = Run("AddCOGOPtHLLineAlignment", "A0", "C1", "C2", "4", "2", "HP");
+            Assert.Contains("33.3333333333333", output);
+            Assert.Equal(101.33, ModelSpace().OfType<CogoPoint>().Last().Elevation);
+        }
+
+        [Fact]
+        public void GXDListsTheXDataOrSaysThereIsNone()
+        {
+            var output = Run("GXD", "D1", "GXD", "C1");
+            Assert.Contains("TypedValue 0 - type: 1001, value: LPPointLink\nTypedValue 1 - type: 1000, value: Object", output);
+            Assert.Contains("Entity does not have XData attached.", output);
+        }
+    }
+}
