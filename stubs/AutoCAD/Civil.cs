@@ -123,30 +123,26 @@ namespace Autodesk.Civil.DatabaseServices
             StationOffset(easting, northing, 1e-6, ref station, ref offset);
         public void StationOffset(double easting, double northing, double tolerance, ref double station, ref double offset)
         {
-            double best = double.MaxValue, along = 0;
+            var p = new Point2d(easting, northing);
+            double best = double.MaxValue, along = 0, beyond = 0;
             for (int i = 0; i + 1 < vertices.Count; i++)
             {
                 var a = vertices[i]; var seg = a.GetVectorTo(vertices[i + 1]); double len = seg.Length;
                 if (len == 0) continue;
                 var dir = seg.GetNormal();
-                var v = a.GetVectorTo(new Point2d(easting, northing));
-                double t = v.DotProduct(dir);
-                bool first = i == 0, last = i + 2 == vertices.Count;
-                if ((t >= -tolerance || !first) && (t <= len + tolerance || !last))
+                var v = a.GetVectorTo(p);
+                double t = v.DotProduct(dir), tc = Math.Max(0, Math.Min(len, t));
+                double d = (a + dir * tc).GetDistanceTo(p);
+                if (d < best - 1e-12)
                 {
-                    double tc = Math.Max(first ? -tolerance : 0, Math.Min(last ? len + tolerance : len, t));
-                    var foot = a + dir * tc;
-                    double d = foot.GetDistanceTo(new Point2d(easting, northing));
-                    if (d < best)
-                    {
-                        best = d;
-                        station = StartingStation + along + tc;
-                        offset = dir.X * v.Y - dir.Y * v.X > 0 ? -d : d;
-                    }
+                    best = d;
+                    station = StartingStation + along + tc;
+                    offset = dir.X * v.Y - dir.Y * v.X > 0 ? -d : d;
+                    beyond = i == 0 && t < 0 ? -t : i + 2 == vertices.Count && t > len ? t - len : 0;
                 }
                 along += len;
             }
-            if (best == double.MaxValue) throw new PointNotOnEntityException("The point is beyond the ends of alignment " + Name);
+            if (best == double.MaxValue || beyond > tolerance) throw new PointNotOnEntityException("The point is beyond the ends of alignment " + Name);
         }
 
         public void PointLocation(double station, double offset, ref double easting, ref double northing) =>
