@@ -128,8 +128,8 @@ namespace Tests
         [Fact]
         public void SetCLCOGOPtPutsAPointOnTheLineAndOneAtThePick()
         {
-            Run("SetCLCOGOPt", "C1", "C2", "35,4", "CL", "d", "0.25", "EDGE", "*Cancel*");
-            Assert.Equal(new[] { "35,0,100.5,CL", "35,4,100.75,EDGE" }, NewPoints());
+            Run("SetCLCOGOPt", "C1", "C2", "35,4", "CL", "g", "2", "EDGE", "*Cancel*");
+            Assert.Equal(new[] { "35,0,100.5,CL", "35,4,100.58,EDGE" }, NewPoints());
         }
 
         [Fact]
@@ -205,7 +205,9 @@ namespace Tests
         {
             var output = Run("AddCOGOPtHLLineAlignment", "A0", "C1", "C2", "4", "2", "HP");
             Assert.Contains("33.3333333333333", output);
-            Assert.Equal(101.33, ModelSpace().OfType<CogoPoint>().Last().Elevation);
+            var point = ModelSpace().OfType<CogoPoint>().Last();
+            Assert.Equal(101.33, point.Elevation);
+            Assert.Equal(43.333333, point.Easting, 5);
         }
 
         [Fact]

@@ -216,15 +216,14 @@ namespace ACPOintTools
                                             if (UserGrid.StringResult != String.Empty)
                                             {
                                                 Grade = UserGrid.StringResult;
-                                                var convertGrade = Convert.ToDouble(Grade);
+                                                var convertGrade = Convert.ToDouble(Grade) * 0.01;
                                                 // DistanceTo is three-dimensional, so any Z
                                                 // difference between the projected point and the raw
                                                 // pick adds to this distance.
                                                 var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
-                                                // The grade multiplies the distance as entered.
-                                                // Example: a base of 100.50, a distance of 5 and an
-                                                // entry of 0.02 give 100.50 + 0.10 = 100.60, while
-                                                // an entry of 2 gives 110.50. The sum is rounded to
+                                                // The grade is entered in percent. Example: a base
+                                                // of 100.50, a distance of 5 and an entry of 2 give
+                                                // 100.50 + 0.10 = 100.60. The sum is rounded to
                                                 // two decimals like the line point.
                                                 var calcPickZ2 = Math.Round(NewCOGOPt3dElev + (dblPickPt * convertGrade), 2);
 
@@ -261,7 +260,7 @@ namespace ACPOintTools
                                                 // stored Grade, which is pointSettings[2] until the
                                                 // user types a value. That stored text must itself
                                                 // parse as a number.
-                                                var convertGrade = Convert.ToDouble(Grade);
+                                                var convertGrade = Convert.ToDouble(Grade) * 0.01;
                                                 var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
                                                 var calcPickZ3 = Math.Round(NewCOGOPt3dElev + (dblPickPt * convertGrade), 2);
 
@@ -368,7 +367,7 @@ namespace ACPOintTools
                                                 // any of them becomes the default shown at the next
                                                 // grade prompt, whichever path reaches it.
                                                 Grade = UserGrid.StringResult;
-                                                var convertGrade = Convert.ToDouble(Grade);
+                                                var convertGrade = Convert.ToDouble(Grade) * 0.01;
                                                 var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
                                                 // Example: a base of 98.25, a distance of 12 and a
                                                 // grade of 0.015 give 98.25 + 0.18 = 98.43 after
@@ -394,7 +393,7 @@ namespace ACPOintTools
                                             }
                                             else if (UserGrid.StringResult == String.Empty)
                                             {
-                                                var convertGrade = Convert.ToDouble(Grade);
+                                                var convertGrade = Convert.ToDouble(Grade) * 0.01;
                                                 var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
                                                 // If Grade has not been typed since the command
                                                 // started, this parses pointSettings[2] again on
@@ -515,7 +514,7 @@ namespace ACPOintTools
                                                 // and the next run starts again from
                                                 // pointSettings[2].
                                                 Grade = UserGrid.StringResult;
-                                                var convertGrade = Convert.ToDouble(Grade);
+                                                var convertGrade = Convert.ToDouble(Grade) * 0.01;
                                                 var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
                                                 // Example: with a pick 3 units from its projection
                                                 // and a grade of 0.04, 0.12 is added to the line
@@ -541,7 +540,7 @@ namespace ACPOintTools
                                             }
                                             else if (UserGrid.StringResult == String.Empty)
                                             {
-                                                var convertGrade = Convert.ToDouble(Grade);
+                                                var convertGrade = Convert.ToDouble(Grade) * 0.01;
                                                 var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
                                                 // On this path no value has been typed at any prompt
                                                 // for this pick, so the stored style, descriptions
@@ -639,7 +638,7 @@ namespace ACPOintTools
                                             if (UserGrid.StringResult != String.Empty)
                                             {
                                                 Grade = UserGrid.StringResult;
-                                                var convertGrade = Convert.ToDouble(Grade);
+                                                var convertGrade = Convert.ToDouble(Grade) * 0.01;
                                                 var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
                                                 // The projected point and the pick both come from
                                                 // this pass of the loop, so every raised point is
@@ -666,7 +665,7 @@ namespace ACPOintTools
                                             }
                                             else if (UserGrid.StringResult == String.Empty)
                                             {
-                                                var convertGrade = Convert.ToDouble(Grade);
+                                                var convertGrade = Convert.ToDouble(Grade) * 0.01;
                                                 var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
                                                 // With both prompts accepted, the stored Grade is
                                                 // applied to this pick's own distance. Consecutive

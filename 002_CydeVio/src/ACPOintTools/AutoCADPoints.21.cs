@@ -222,8 +222,8 @@ namespace ACPOintTools
                                                 if (zdeltaU1 == "G")
                                                 {
                                                     // This is the grade prompt. Its default is the
-                                                    // remembered gradez text, and the value is later
-                                                    // multiplied directly by the offset distance.
+                                                    // remembered gradez text, a percent that is later
+                                                    // applied to the offset distance.
                                                     PromptStringOptions pPrompt4 =
                                                         new PromptStringOptions(
                                                             "\nGrade from alignment to pickpoint<" + gradez + "%>: ");
@@ -234,7 +234,7 @@ namespace ACPOintTools
                                                     if (pResult4.StringResult != string.Empty)
                                                     {
                                                         gradez = pResult4.StringResult;
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         // DistanceTo is the 3D distance between the click
                                                         // and its closest point on the alignment, so it is
                                                         // never negative. The side of the alignment that was
@@ -294,7 +294,7 @@ namespace ACPOintTools
                                                         // settings grade; later it is the last grade typed.
                                                         // The same parsing rule applies, so a non-numeric
                                                         // setting throws here.
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         // The offset is measured the same way as when a
                                                         // grade is typed: it is never negative and does not
                                                         // depend on which side was clicked.
@@ -459,7 +459,7 @@ namespace ACPOintTools
                                                         // becomes the default for the next grade prompt
                                                         // whichever mode reply led there.
                                                         gradez = pResult6.StringResult;
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 50.50, grade 0.03 and
                                                         // an offset of 5 give 50.50 + 0.15 = 50.65.
@@ -497,7 +497,7 @@ namespace ACPOintTools
                                                         // Both the mode and the grade come from earlier
                                                         // replies or the settings here. Only the click
                                                         // position and the description are new.
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 51.20, grade -0.01 and
                                                         // an offset of 20 give 51.20 − 0.20 = 51.00.
@@ -656,7 +656,7 @@ namespace ACPOintTools
                                                         // The typed grade is remembered in gradez for all
                                                         // later grade prompts in this session.
                                                         gradez = pResult4.StringResult;
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 50.40, grade 0.025 and
                                                         // an offset of 4 give 50.40 + 0.10 = 50.50.
@@ -689,7 +689,7 @@ namespace ACPOintTools
                                                     {
                                                         // Enter at the grade prompt reuses gradez, which
                                                         // starts as the settings grade.
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // Rounding happens after the addition. For example,
                                                         // 51.60 with grade 0.02 and an offset of 7.3 gives a
@@ -819,7 +819,7 @@ namespace ACPOintTools
                                                     if (pResult6.StringResult != string.Empty)
                                                     {
                                                         gradez = pResult6.StringResult;
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 50.20, grade 0.05 and
                                                         // an offset of 3 give 50.20 + 0.15 = 50.35.
@@ -854,7 +854,7 @@ namespace ACPOintTools
                                                         // All defaults are taken here: the mode, the grade
                                                         // and possibly the description come from earlier
                                                         // replies.
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // When the click lies on the alignment the offset is
                                                         // 0. For example, 51.30 with grade 0.01 stays 51.30,
@@ -1079,7 +1079,7 @@ namespace ACPOintTools
                                                         // The typed grade becomes the default for every
                                                         // later grade prompt in the session.
                                                         gradez = pResult4.StringResult;
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         // The offset is the 3D distance from the click to
                                                         // its clamped point on the alignment. It is never
                                                         // negative, so only the grade sets the direction.
@@ -1124,7 +1124,7 @@ namespace ACPOintTools
                                                     {
                                                         // Enter reuses gradez, which is the settings grade
                                                         // until a grade is typed.
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 47.80, grade -0.03 and
                                                         // an offset of 4 give 47.80 − 0.12 = 47.68.
@@ -1256,7 +1256,7 @@ namespace ACPOintTools
                                                         // The typed grade replaces gradez before it is
                                                         // parsed.
                                                         gradez = pResult6.StringResult;
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 47.40, grade 0.04 and
                                                         // an offset of 2.5 give 47.40 + 0.10 = 47.50.
@@ -1292,7 +1292,7 @@ namespace ACPOintTools
                                                     {
                                                         // Both the mode and the grade are defaults on this
                                                         // path.
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 47.00, grade -0.02 and
                                                         // an offset of 15 give 47.00 − 0.30 = 46.70.
@@ -1440,7 +1440,7 @@ namespace ACPOintTools
                                                     {
                                                         // The typed grade is remembered for later clicks.
                                                         gradez = pResult4.StringResult;
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 47.75, grade 0.01 and
                                                         // an offset of 9 give 47.75 + 0.09 = 47.84.
@@ -1474,7 +1474,7 @@ namespace ACPOintTools
                                                     else if (pResult4.StringResult == string.Empty)
                                                     {
                                                         // Enter reuses the remembered gradez.
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 46.95, grade 0.02 and
                                                         // an offset of 2.5 give 46.95 + 0.05 = 47.00.
@@ -1602,7 +1602,7 @@ namespace ACPOintTools
                                                         gradez = pResult6.StringResult;
                                                         // The typed grade replaces gradez, and an unparsable
                                                         // value throws during conversion.
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 47.10, grade 0.03 and
                                                         // an offset of 10 give 47.10 + 0.30 = 47.40.
@@ -1638,7 +1638,7 @@ namespace ACPOintTools
                                                     {
                                                         // The remembered grade is reused, starting from the
                                                         // settings value.
-                                                        double grade_get = Convert.ToDouble(gradez);
+                                                        double grade_get = Convert.ToDouble(gradez) * 0.01;
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 47.90, grade 0.005 and
                                                         // an offset of 20 give 47.90 + 0.10 = 48.00.

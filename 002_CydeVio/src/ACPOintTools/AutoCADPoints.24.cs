@@ -189,7 +189,7 @@ namespace ACPOintTools
                                             if (StationVert != -1)
                                             {
                                                 // find point on alignment at found station
-                                                Autodesk.AutoCAD.Geometry.Point3d pl = acAlign.GetPointAtDist(StationVert);
+                                                Autodesk.AutoCAD.Geometry.Point3d pl = acAlign.GetPointAtDist(alDist1 + StationVert);
 
                                                 // calcaulte new elevation
                                                 double ele = grid1 + ((grade1 / 100) * StationVert);
@@ -260,7 +260,7 @@ namespace ACPOintTools
                                             if (StationVert != -1)
                                             {
                                                 // find point on alignment at found station
-                                                Autodesk.AutoCAD.Geometry.Point3d pl = acAlign.GetPointAtDist(StationVert);
+                                                Autodesk.AutoCAD.Geometry.Point3d pl = acAlign.GetPointAtDist(alDist1 + StationVert);
 
                                                 // calcaulte new elevation
                                                 double ele = grid1 + ((grade1 / 100) * StationVert);
@@ -336,7 +336,7 @@ namespace ACPOintTools
                                             if (StationVert != -1)
                                             {
                                                 // find point on alignment at found station
-                                                Autodesk.AutoCAD.Geometry.Point3d pl = acAlign.GetPointAtDist(StationVert);
+                                                Autodesk.AutoCAD.Geometry.Point3d pl = acAlign.GetPointAtDist(alDist1 + StationVert);
 
                                                 // calcaulte new elevation
                                                 double ele = grid1 + ((grade1 / 100) * StationVert);
@@ -390,7 +390,7 @@ namespace ACPOintTools
                                             if (StationVert != -1)
                                             {
                                                 // find point on alignment at found station
-                                                Autodesk.AutoCAD.Geometry.Point3d pl = acAlign.GetPointAtDist(StationVert);
+                                                Autodesk.AutoCAD.Geometry.Point3d pl = acAlign.GetPointAtDist(alDist1 + StationVert);
 
                                                 // calcaulte new elevation
                                                 double ele = grid1 + ((grade1 / 100) * StationVert);
