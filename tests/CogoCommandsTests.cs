@@ -152,7 +152,8 @@ namespace Tests
         public void ExportStaElevCOGOCSVWritesTheSelectedPoints()
         {
             Run("ExportStaElevCOGOCSV", "C2 C1", "A0", InFolder("sta.csv"));
-            Assert.Equal(new[] { "STATION,ELEV,OFFSET,X,Y", "2,60,0,101,EP", "1,10,0,100,EP" }, File.ReadAllLines(InFolder("sta.csv")));
+            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "2,60,101,0,60,0", "1,10,100,0,10,0" }, File.ReadAllLines(InFolder("sta.csv")));
+            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "1, 10,100,0,10,0", "2, 60,101,0,60,0" }, File.ReadAllLines(InFolder("sta-Sorted.csv")));
         }
 
         [Fact]

@@ -107,7 +107,7 @@ namespace ACPOintTools
 						if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 						{
 							// headerLine for column header
-							const string headerLine = "STATION,ELEV,OFFSET,X,Y";
+							const string headerLine = "PTNUM,STATION,ELEV,OFFSET,X,Y";
 							// file to save
 							string sfdFile = sfd.FileName;
 							// The header is written before any point rows, so it is always the
@@ -132,18 +132,18 @@ namespace ACPOintTools
 								// still get a closest point.
 								Point3d closestPoint = curAlign.GetClosestPointTo(cPointLocation, true);
 
-								double distFromAlign = closestPoint.DistanceTo(cPointLocation);
+								double distFromAlign = closestPoint.DistanceTo(new Point3d(eastingX, northingY, closestPoint.Z));
 								// A point lying exactly on the alignment is measured at its own
 								// location, and any other point at its projection.
 								if (distFromAlign == 0)
 								{
 									double closestStation = curAlign.GetDistAtPoint(cPointLocation);
-									addRecord(pNum, eastingX, northingY, elevZ, cPoint.RawDescription, sfdFile);
+									addRecord(pNum.ToString(), closestStation, elevZ.ToString(), distFromAlign, eastingX, northingY, sfdFile);
 								}
 								else
 								{
 									double closestStation = curAlign.GetDistAtPoint(closestPoint);
-									addRecord(pNum, eastingX, northingY, elevZ, cPoint.RawDescription, sfdFile);
+									addRecord(pNum.ToString(), closestStation, elevZ.ToString(), distFromAlign, eastingX, northingY, sfdFile);
 								}
 							}
 							//close file
