@@ -30,7 +30,7 @@ namespace Autodesk.Civil.ApplicationServices
     }
 
     /// <summary>The Civil side of one drawing: its COGO points and alignments live in model space.</summary>
-    public class CivilDocument
+    public partial class CivilDocument
     {
         private static readonly ConditionalWeakTable<Database, CivilDocument> documents = new ConditionalWeakTable<Database, CivilDocument>();
         internal readonly Database Database;
