@@ -122,8 +122,10 @@ namespace Tests
         public void AddPtDistGradeRaisesByGradeOverPlanDistance()
         {
             var bas = Point("0,0", "100");
-            Run("AddPtDistGrade", bas, "", "3,4", "", "", bas, "-10", "6,8", "LOW", "", "*Cancel*");
+            Run("AddPtDistGrade", bas, "", "3,4", "", "", bas, "-10", "6,8", "LOW", "", "*Cancel*",
+                "AddPtDistGrade", bas, "", "*Cancel*");
             var b = Blocks();
+            Assert.Equal(3, b.Length);
             Assert.Equal(new[] { "2", "100.1", "TOP" }, Attrs(b[1]));
             Assert.Equal(new[] { "3", "99", "LOW" }, Attrs(b[2]));
         }

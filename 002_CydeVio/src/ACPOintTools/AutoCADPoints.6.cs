@@ -278,6 +278,7 @@ namespace ACPOintTools
                                     PromptPointOptions ppOpts = new PromptPointOptions("");
                                     ppOpts.Message = "\nSelect location of new point:";
                                     ppRes = acDoc.Editor.GetPoint(ppOpts);
+                                    if (ppRes.Status != PromptStatus.OK) break;
 
                                     Point3d ptStart = ppRes.Value;
                                     double ptX = ptStart.X;
@@ -321,6 +322,7 @@ namespace ACPOintTools
                                     PromptPointOptions ppOpts = new PromptPointOptions("");
                                     ppOpts.Message = "\nSelect location of new point:";
                                     ppRes = acDoc.Editor.GetPoint(ppOpts);
+                                    if (ppRes.Status != PromptStatus.OK) break;
 
                                     Point3d ptStart = ppRes.Value;
                                     double ptX = ptStart.X;
