@@ -22,7 +22,7 @@ using TableStyle = Autodesk.AutoCAD.DatabaseServices.TableStyle;
 
 namespace Common
 {
-    public class Functions
+    public partial class Functions
     {
         //add general DWG block into Modelspace/ Pspace
         public static void AddDWGBlock(string blockDWG, string layName, Point3d insertionpt, string desc, ResultBuffer rb = null, int rotationAng = 0, bool paper = false, double scale = 1.0)

@@ -460,6 +460,8 @@ namespace Autodesk.AutoCAD.EditorInput
                 case MText _: return "MTEXT";
                 case Autodesk.Civil.DatabaseServices.CogoPoint _: return "AECC_COGO_POINT";
                 case Autodesk.Civil.DatabaseServices.Alignment _: return "AECC_ALIGNMENT";
+                case Autodesk.Civil.DatabaseServices.Pipe _: return "AECC_PIPE";
+                case Autodesk.Civil.DatabaseServices.Structure _: return "AECC_STRUCTURE";
             }
             return o.GetType().Name.ToUpperInvariant();
         }
