@@ -1296,7 +1296,7 @@ namespace Common
         /// set to Null after creation. The returned point belongs to a committed, disposed
         /// transaction, so treat it as read-only.
         /// </summary>
-        public static CogoPoint SetAECCPt(ref Database db, double x, double y, double z, string desc, string layer, double r)
+        public static CogoPoint SetAECCPt(ref Database db, double x, double y, double z, string desc, string layer, double r = 0)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {

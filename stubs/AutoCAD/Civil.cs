@@ -79,7 +79,7 @@ namespace Autodesk.Civil.DatabaseServices
     }
 
     /// <summary>A COGO point: number, name, description and a 3D location (no grid scale: grid = local).</summary>
-    public class CogoPoint : Entity, IHasSavedData
+    public partial class CogoPoint : Entity, IHasSavedData
     {
         public uint PointNumber { get; set; }
         public string PointName { get; set; }
@@ -107,7 +107,7 @@ namespace Autodesk.Civil.DatabaseServices
     /// A horizontal alignment made of straight tangents through its vertices (in plan, Z = 0).
     /// Station = StartingStation + distance along; offset is positive to the right.
     /// </summary>
-    public class Alignment : Feature, IHasSavedData
+    public partial class Alignment : Feature, IHasSavedData
     {
         private readonly List<Point2d> vertices = new List<Point2d>();
         private AlignmentEntityCollection entities;
@@ -117,7 +117,7 @@ namespace Autodesk.Civil.DatabaseServices
         internal override List<Point3d> Path => vertices.Select(v => new Point3d(v.X, v.Y, 0)).ToList();
         /// <summary>A point is on the alignment when it is on it in plan, whatever its elevation.</summary>
         public override double GetParameterAtPoint(Point3d point) => base.GetParameterAtPoint(new Point3d(point.X, point.Y, 0));
-        public AlignmentEntityCollection Entities => entities ?? (entities = new AlignmentEntityCollection(vertices, StartingStation));
+        public AlignmentEntityCollection Entities => entities ?? (entities = new AlignmentEntityCollection(vertices, StartingStation) { Owner = this });
 
         public void StationOffset(double easting, double northing, ref double station, ref double offset) =>
             StationOffset(easting, northing, 1e-6, ref station, ref offset);
@@ -188,7 +188,7 @@ namespace Autodesk.Civil.DatabaseServices
     }
 
     /// <summary>The alignment's tangents, one entity (with one sub-entity) per straight piece.</summary>
-    public class AlignmentEntityCollection : IEnumerable
+    public partial class AlignmentEntityCollection : IEnumerable
     {
         private readonly List<AlignmentEntity> items = new List<AlignmentEntity>();
         internal AlignmentEntityCollection(List<Point2d> vertices, double startingStation)

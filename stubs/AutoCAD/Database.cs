@@ -166,6 +166,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId RegAppTableId { get; internal set; }
         public ObjectId LinetypeTableId { get; internal set; }
         public ObjectId NamedObjectsDictionaryId { get; internal set; }
+        /// <summary>The table styles: the named objects dictionary's entry "ACAD_TABLESTYLE".</summary>
+        public ObjectId TableStyleDictionaryId
+        {
+            get
+            {
+                var nod = (DBDictionary)NamedObjectsDictionaryId.Target;
+                return nod.Contains("ACAD_TABLESTYLE") ? nod.GetAt("ACAD_TABLESTYLE") : nod.SetAt("ACAD_TABLESTYLE", new DBDictionary());
+            }
+        }
         public ObjectId CurrentSpaceId => ((BlockTable)BlockTableId.Target)[BlockTableRecord.ModelSpace];
         public ObjectId Clayer { get; set; }
         public ObjectId Textstyle { get; set; }
@@ -396,6 +405,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Xrecord : DBObject
     {
         public ResultBuffer Data { get; set; }
+    }
+
+    public class TableStyle : DBObject
+    {
+        public string Name { get; set; } = "";
     }
 
     public enum LineWeight { ByLayer = -1, ByBlock = -2, ByLineWeightDefault = -3, LineWeight000 = 0, LineWeight025 = 25, LineWeight050 = 50 }

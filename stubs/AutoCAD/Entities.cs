@@ -520,7 +520,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ResultBuffer(params TypedValue[] values) { this.values.AddRange(values); }
         public void Add(TypedValue value) => values.Add(value);
         public TypedValue[] AsArray() => values.ToArray();
-        public IEnumerator<TypedValue> GetEnumerator() => values.GetEnumerator();
+        public ResultBufferEnumerator GetEnumerator() => new ResultBufferEnumerator(values);
+        IEnumerator<TypedValue> IEnumerable<TypedValue>.GetEnumerator() => GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         /// <summary>The part of an xdata buffer that belongs to one registered application.</summary>
         internal ResultBuffer ForApplication(string app)
@@ -534,5 +535,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
             return result.values.Count == 0 ? null : result;
         }
+    }
+
+    public class ResultBufferEnumerator : IEnumerator<TypedValue>
+    {
+        private readonly List<TypedValue> values;
+        private int index = -1;
+        internal ResultBufferEnumerator(List<TypedValue> values) { this.values = values; }
+        public TypedValue Current => values[index];
+        object IEnumerator.Current => Current;
+        public bool MoveNext() => ++index < values.Count;
+        public void Reset() => index = -1;
+        public void Dispose() { }
     }
 }

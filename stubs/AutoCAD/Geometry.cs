@@ -109,6 +109,15 @@ namespace Autodesk.AutoCAD.Geometry
     }
 
     /// <summary>4x4 affine matrix, row-major, applied to column vectors.</summary>
+    public struct CoordinateSystem3d
+    {
+        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis, Vector3d zAxis) { Origin = origin; Xaxis = xAxis; Yaxis = yAxis; Zaxis = zAxis; }
+        public Point3d Origin { get; }
+        public Vector3d Xaxis { get; }
+        public Vector3d Yaxis { get; }
+        public Vector3d Zaxis { get; }
+    }
+
     public struct Matrix3d
     {
         private readonly double[] m;
@@ -136,6 +145,8 @@ namespace Autodesk.AutoCAD.Geometry
             for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) for (int k = 0; k < 4; k++) r[i * 4 + j] += a[i, k] * b[k, j];
             return new Matrix3d(r);
         }
+        public CoordinateSystem3d CoordinateSystem3d =>
+            new CoordinateSystem3d(Apply(Point3d.Origin), Apply(Vector3d.XAxis), Apply(Vector3d.YAxis), Apply(Vector3d.ZAxis));
         public Matrix3d PreMultiplyBy(Matrix3d left) => left * this;
         public Matrix3d PostMultiplyBy(Matrix3d right) => this * right;
         internal Point3d Apply(Point3d p) => new Point3d(
