@@ -94,3 +94,12 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         public static void UpdateScreen() { }
     }
 }
+
+namespace Autodesk.AutoCAD.Internal
+{
+    /// <summary>Display only: nothing to flush.</summary>
+    public static class Utils
+    {
+        public static void FlushGraphics() { }
+    }
+}

@@ -188,6 +188,19 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
+    /// <summary>A pipe or structure as drawn in a profile view: it stands for its model part.</summary>
+    public class ProfileViewPart : Entity
+    {
+        public ObjectId ModelPartId { get; set; }
+        internal override List<Point3d> Path => new List<Point3d> { Point3d.Origin };
+    }
+
+    /// <summary>A parcel (only its type is named, in selection filters).</summary>
+    public class Parcel : Feature
+    {
+        internal override List<Point3d> Path => new List<Point3d> { Point3d.Origin };
+    }
+
     /// <summary>A named parts list: pipe and structure families, each with its sizes.</summary>
     public class PartsList : DBObject, IHasSavedData
     {

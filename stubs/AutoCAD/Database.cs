@@ -221,6 +221,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) => id.GetObject(mode, openErased);
         public void AddNewlyCreatedDBObject(DBObject obj, bool add) => TopTransaction?.AddNewlyCreatedDBObject(obj, add);
         public void QueueForGraphicsFlush() { }
+        public void EnableGraphicsFlush(bool enable) { }
         public void FlushGraphics() { }
     }
 
@@ -320,6 +321,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class RegAppTable : SymbolTable { }
     public class LinetypeTable : SymbolTable { }
     public class RegAppTableRecord : SymbolTableRecord { }
+    /// <summary>A view: only its window is kept (display only).</summary>
+    public class ViewTableRecord : SymbolTableRecord
+    {
+        public Autodesk.AutoCAD.Geometry.Point2d CenterPoint { get; set; }
+        public double Height { get; set; }
+        public double Width { get; set; }
+    }
     public class LinetypeTableRecord : SymbolTableRecord { }
 
     public class TextStyleTableRecord : SymbolTableRecord

@@ -126,6 +126,9 @@ namespace StandIn
                     int i = combo.FindStringExact(value);
                     if (i >= 0) combo.SelectedIndex = i; else combo.Text = value;
                     break;
+                case CheckedListBox checks:
+                    foreach (var item in value.Split('|')) { int k = checks.FindStringExact(item); if (k >= 0) checks.SetItemChecked(k, true); }
+                    break;
                 case ListBox list:
                     list.ClearSelected();
                     foreach (var item in value.Split('|')) { int k = list.FindStringExact(item); if (k >= 0) list.SetSelected(k, true); }

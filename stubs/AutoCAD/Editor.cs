@@ -236,6 +236,9 @@ namespace Autodesk.AutoCAD.EditorInput
         public void WriteMessage(string message) => Host.Print(message);
         public void WriteMessage(string format, params object[] args) => Host.Print(args == null || args.Length == 0 ? format : string.Format(format, args));
         public void Regen() { }
+        private ViewTableRecord view = new ViewTableRecord { Height = 100, Width = 100 };
+        public ViewTableRecord GetCurrentView() => view;
+        public void SetCurrentView(ViewTableRecord value) { view = value; }
         public void UpdateScreen() { }
         public void DrawVector(Point3d from, Point3d to, int color, bool highlighted) { }
         public void DrawVectors(ResultBuffer rb, Matrix3d transform) { }

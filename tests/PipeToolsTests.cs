@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Civil.DatabaseServices;
+using CydeVio.Forms;
+using StandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The pipe-network tools, each form driven directly on a copy of example/pipes.json.</summary>
+    public class PipeToolsTests : Drawing, IDisposable
+    {
+        /// <summary>Where ResetPipeNetworkLayers keeps its rows: in Settings when that folder exists.</summary>
+        private readonly string layersIni = Path.Combine(Common.GlobalVariables.FennetiaQuavirenDirectory,
+            Directory.Exists(Path.Combine(Common.GlobalVariables.FennetiaQuavirenDirectory, "Settings")) ? "Settings" : "", "PipeLayers.ini");
+        private readonly string savedIni;
+
+        public PipeToolsTests()
+        {
+            Host.Reset();
+            var file = InFolder("pipes.json");
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "example"))) root = Path.GetDirectoryName(root);
+            File.Copy(Path.Combine(root, "example", "pipes.json"), file);
+            Db = Host.Open(file).Database;
+            savedIni = File.Exists(layersIni) ? File.ReadAllText(layersIni) : null;
+        }
+
+        public new void Dispose()
+        {
+            if (savedIni != null) File.WriteAllText(layersIni, savedIni); else File.Delete(layersIni);
+            base.Dispose();
+        }
+
+        private T Part<T>(string name) where T : Part => ModelSpace().OfType<T>().Single(p => p.Name == name);
+
+        [Fact]
+        public void GlobalInvertEdit_LowersCheckedPipesAndRefitsTheirStructures()
+        {
+            Host.Feed("NetworkCB=Storm Network", "PipeListCB=P1", "InvertAdjTB=-0.2", "click ProcessBtn", "OK");
+            Host.ShowDialog(new GlobalInvertEdit());
+            var p1 = Part<Pipe>("P1");
+            Assert.Equal(97.95, p1.StartPoint.Z, 6);
+            Assert.Equal(97.45, p1.EndPoint.Z, 6);
+            Assert.Equal(97.625, Part<Pipe>("P2").StartPoint.Z, 6);
+            Assert.Equal(97.8, Part<Structure>("MH1").SumpElevation, 6);
+            Assert.Equal(97.3, Part<Structure>("MH2").SumpElevation, 6);
+            Assert.Contains("Process is completed.", Host.Output);
+        }
+
+        [Fact]
+        public void GlobalInvertEdit_AnAdjustmentThatIsNoNumberMovesNoPipe()
+        {
+            Host.Feed("NetworkCB=Storm Network", "PipeListCB=P1", "InvertAdjTB=-", "click ProcessBtn", "OK");
+            Host.ShowDialog(new GlobalInvertEdit());
+            Assert.Equal(98.15, Part<Pipe>("P1").StartPoint.Z, 6);
+        }
+
+        [Fact]
+        public void FindReplacePipeParts_SwapsTheMatchingPipesFamilyAndSize()
+        {
+            Host.Feed("FindFamilyCB=Concrete Pipe", "FindPartCB=300 mm Concrete Pipe", "ReplaceFamilyCB=PVC Pipe", "ReplacePartCB=300 mm PVC Pipe", "click ProcessBtn", "done");
+            Host.ShowDialog(new FindReplacePipeParts());
+            var p1 = Part<Pipe>("P1");
+            Assert.Equal(("PVC Pipe", "300 mm PVC Pipe", "PVC", 0.01), (p1.PartFamilyName, p1.PartSizeName, p1.Material, p1.WallThickness));
+            Assert.Equal(("Concrete Pipe", "450 mm Concrete Pipe"), (Part<Pipe>("P2").PartFamilyName, Part<Pipe>("P2").PartSizeName));
+        }
+
+        [Fact]
+        public void ResetPipeNetworkLayers_MovesPartsAndSavesTheLayers()
+        {
+            Host.Feed("NetworkCB=Storm Network", "PipeCB=NEW-PIPE", "StructureCB=NEW-STR", "click RelayerPipeButton", "OK", "done");
+            Host.ShowDialog(new ResetPipeNetworkLayers());
+            Assert.All(ModelSpace().OfType<Pipe>(), p => Assert.Equal("NEW-PIPE", p.Layer));
+            Assert.All(ModelSpace().OfType<Structure>(), s => Assert.Equal("NEW-STR", s.Layer));
+            var net = ModelSpace().OfType<Network>().Single();
+            Assert.Equal(("NEW-PIPE", "NEW-STR"), (net.PipePlanLayerName, net.StructurePlanLayerName));
+            Assert.Contains("Storm Network,NEW-PIPE,NEW-STR", File.ReadAllText(layersIni));
+        }
+    }
+}
