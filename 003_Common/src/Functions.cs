@@ -22,7 +22,7 @@ using TableStyle = Autodesk.AutoCAD.DatabaseServices.TableStyle;
 
 namespace Common
 {
-    public class Functions
+    public partial class Functions
     {
         //add general DWG block into Modelspace/ Pspace
         public static void AddDWGBlock(string blockDWG, string layName, Point3d insertionpt, string desc, ResultBuffer rb = null, int rotationAng = 0, bool paper = false, double scale = 1.0)
@@ -1296,7 +1296,7 @@ namespace Common
         /// set to Null after creation. The returned point belongs to a committed, disposed
         /// transaction, so treat it as read-only.
         /// </summary>
-        public static CogoPoint SetAECCPt(ref Database db, double x, double y, double z, string desc, string layer, double r)
+        public static CogoPoint SetAECCPt(ref Database db, double x, double y, double z, string desc, string layer, double r = 0)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
