@@ -21,6 +21,8 @@ namespace StandIn
             if (timer != null) return;
             try
             {
+                // The file dialogs under Mono open on the desktop folder and fail when it is missing.
+                Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Desktop"));
                 busy = new HashSet<Form>();
                 timer = new Timer { Interval = 5 };
                 timer.Tick += (s, e) => Tick();
