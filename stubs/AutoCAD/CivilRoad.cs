@@ -16,7 +16,6 @@ using Newtonsoft.Json.Linq;
 namespace Autodesk.Civil
 {
     public enum FeatureLinePointType { PIPoint, ElevationPoint, AllPoints }
-    public enum StationTypes { Major, Minor, GeometryPoint, All, Equation }
 }
 
 namespace Autodesk.Civil.ApplicationServices
@@ -55,6 +54,9 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectId StyleId { get; set; }
         public ObjectId LabelStyleId { get; set; }
     }
+
+    public enum StationTypes { Major, Minor, GeometryPoint, All, Equation }
+    public enum ElevationRangeType { Automatic, UserSpecified }
 
     public class PolylineOptions
     {
@@ -113,6 +115,17 @@ namespace Autodesk.Civil.DatabaseServices
             if ((type == StationTypes.Major || type == StationTypes.All) && increment > 0)
                 for (double s = Math.Ceiling(StartingStation / increment) * increment; s <= EndingStation + 1e-9; s += increment) list.Add(new Station(s, StationTypes.Major));
             return list.OrderBy(s => s.RawStation).ToArray();
+        }
+        /// <summary>A new polyline through the alignment's vertices, in the current space.</summary>
+        public ObjectId GetPolyline()
+        {
+            var pl = new Polyline();
+            foreach (var v in vertices) pl.AddVertexAt(pl.NumberOfVertices, v, 0, 0, 0);
+            pl.SetPropertiesFrom(this);
+            var space = (BlockTableRecord)Database.CurrentSpaceId.GetObject(OpenMode.ForWrite);
+            var id = space.AppendEntity(pl);
+            Database.TransactionManager.TopTransaction?.AddNewlyCreatedDBObject(pl, true);
+            return id;
         }
         internal void AddVertices(IEnumerable<Point2d> pts)
         {
@@ -268,17 +281,29 @@ namespace Autodesk.Civil.DatabaseServices
     /// A profile view: a graph with its lower left corner (StationStart, ElevationMin) at Location,
     /// one drawing unit per station unit across and VerticalExaggeration units per elevation unit up.
     /// </summary>
-    public class ProfileView : Entity
+    public class ProfileView : Entity, IHasSavedData
     {
+        private double elevationMin, elevationMax = 10;
         public ObjectId AlignmentId { get; set; }
         public ObjectId StyleId { get; set; }
         public ObjectId BandSetStyleId { get; set; }
         public Point3d Location { get; set; }
         public double StationStart { get; set; }
         public double StationEnd { get; set; }
-        public double ElevationMin { get; set; }
-        public double ElevationMax { get; set; }
+        public ElevationRangeType ElevationRangeMode { get; set; }
+        /// <summary>Kept only while the range is user specified (the automatic range stays otherwise).</summary>
+        [NotSaved]
+        public double ElevationMin { get => elevationMin; set { if (ElevationRangeMode == ElevationRangeType.UserSpecified) elevationMin = value; } }
+        [NotSaved]
+        public double ElevationMax { get => elevationMax; set { if (ElevationRangeMode == ElevationRangeType.UserSpecified) elevationMax = value; } }
         public double VerticalExaggeration { get; set; } = 10;
+        [NotSaved]
+        public string StyleName
+        {
+            get => StyleId.IsNull ? "" : ((ProfileViewStyle)StyleId.GetObject(OpenMode.ForRead)).Name;
+            set => StyleId = CivilDocument.GetCivilDocument(Database).Named<ProfileViewStyle>(CivilDocument.GetCivilDocument(Database).Styles.ProfileViewStyles, value)?.ObjectId
+                ?? throw new ArgumentException("No profile view style named " + value);
+        }
         public ProfileViewBandSet Bands => new ProfileViewBandSet(this);
         internal override List<Point3d> Path
         {
@@ -304,8 +329,8 @@ namespace Autodesk.Civil.DatabaseServices
                 Location = insertionPoint,
                 StationStart = alignment.StartingStation,
                 StationEnd = alignment.EndingStation,
-                ElevationMin = elevations.Count == 0 ? 0 : Math.Floor(elevations.Min()),
-                ElevationMax = elevations.Count == 0 ? 10 : Math.Ceiling(elevations.Max()),
+                elevationMin = elevations.Count == 0 ? 0 : Math.Floor(elevations.Min()),
+                elevationMax = elevations.Count == 0 ? 10 : Math.Ceiling(elevations.Max()),
             };
             return document.Append(view, alignment.Layer);
         }
@@ -321,6 +346,13 @@ namespace Autodesk.Civil.DatabaseServices
             elevation = ElevationMin + (y - Location.Y) / VerticalExaggeration;
             return true;
         }
+        void IHasSavedData.Save(JObject j) { j["ElevationMin"] = elevationMin; j["ElevationMax"] = elevationMax; }
+        void IHasSavedData.Load(JObject j, List<Action<Database>> links)
+        {
+            if (j["ElevationMin"] != null) elevationMin = (double)j["ElevationMin"];
+            if (j["ElevationMax"] != null) elevationMax = (double)j["ElevationMax"];
+        }
+        void IHasSavedData.AddChild(DBObject child) { }
     }
 
     /// <summary>A feature line: PI points and elevation points along one 3D path.</summary>

@@ -206,7 +206,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public ObjectId ObjectId { get; }
     }
 
-    public class SelectionSet : IEnumerable
+    public class SelectionSet : IEnumerable, IDisposable
     {
         private readonly List<ObjectId> ids;
         internal SelectionSet(IEnumerable<ObjectId> ids) { this.ids = ids.ToList(); }
@@ -215,6 +215,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public SelectedObject this[int index] => new SelectedObject(ids[index]);
         public ObjectId[] GetObjectIds() => ids.ToArray();
         public IEnumerator GetEnumerator() => ids.Select(i => (object)new SelectedObject(i)).ToList().GetEnumerator();
+        public void Dispose() { }
     }
 
     public class SelectionFilter

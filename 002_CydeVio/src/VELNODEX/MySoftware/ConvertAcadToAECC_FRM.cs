@@ -9,7 +9,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.Civil.ApplicationServices;
-using Microsoft.VisualBasic;
+using Conversion = Microsoft.VisualBasic.Conversion;
 
 namespace VELNODEX.MySoftware
 {

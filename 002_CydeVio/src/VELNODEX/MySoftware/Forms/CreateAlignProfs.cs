@@ -3,7 +3,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using Microsoft.VisualBasic;
+using Conversion = Microsoft.VisualBasic.Conversion;
 using System;
 using System.Collections.Generic;
 using System.Linq;
