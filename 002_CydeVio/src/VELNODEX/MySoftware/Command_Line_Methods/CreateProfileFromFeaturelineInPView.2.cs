@@ -50,7 +50,7 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                 Autodesk.Civil.DatabaseServices.Profile profile = (Autodesk.Civil.DatabaseServices.Profile)ObjID.GetObject(OpenMode.ForWrite);
 
 
-                Point3dCollection Pts = fLine.GetPoints(FeatureLinePointType.ElevationPoint);
+                Point3dCollection Pts = fLine.GetPoints(FeatureLinePointType.AllPoints);
 
                 // Vertical alignment
                 double xAsStation = 0, yAsElevation = 0;

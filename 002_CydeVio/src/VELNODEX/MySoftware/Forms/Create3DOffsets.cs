@@ -256,10 +256,8 @@ namespace VELNODEX.MySoftware.Forms
                 double elev = 0;
                 double northing = 0;
                 double easting = 0;
-                // The loop stops at NoOfSegs - 1, so the last sampled station is StartingStation +
-                // (NoOfSegs - 2) * seg. Example: a 0 to 100 profile with seg 2 gives NoOfSegs 50
-                // and samples stations 0 through 96, 49 points in all.
-                for (long n = 0; n < NoOfSegs - 1; n++)
+                // Samples StartingStation + n * seg for n = 0 .. NoOfSegs, so the profile end is reached.
+                for (long n = 0; n <= NoOfSegs; n++)
                 {
                     if (n == 0)
                         stationStart = profid.StartingStation;
