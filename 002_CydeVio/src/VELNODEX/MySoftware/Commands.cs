@@ -16,7 +16,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Common;
 
-using static Common.Helpers.Helper;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 using DocumentCollection = Autodesk.AutoCAD.ApplicationServices.DocumentCollection;
@@ -643,9 +642,9 @@ namespace VELNODEX.MySoftware
                 List<Autodesk.Civil.DatabaseServices.Structure> strList = Common.Functions.GetStructureList(network);
                 Common.Functions.ResizeAllStr(strList);
             }
-            // Uses the WPF MessageBox; with an empty network list the loop does nothing and this
+            // With an empty network list the loop does nothing and this
             // message still appears.
-            System.Windows.MessageBox.Show("The resizing is completed!");
+            System.Windows.Forms.MessageBox.Show("The resizing is completed!");
         }
 
         [CommandMethod("LP-LISTPIPEGROUP", CommandFlags.Modal)]
@@ -700,11 +699,11 @@ namespace VELNODEX.MySoftware
                                 // A null or empty group name counts as no group.
                                 if (!string.IsNullOrEmpty(groupName))
                                 {
-                                    System.Windows.MessageBox.Show("This pipe is part of group: " + groupName);
+                                    System.Windows.Forms.MessageBox.Show("This pipe is part of group: " + groupName);
                                 }
                                 else
                                 {
-                                    System.Windows.MessageBox.Show("This pipe is not part of any group.");
+                                    System.Windows.Forms.MessageBox.Show("This pipe is not part of any group.");
                                 }
                             }
                             // Check if it's a structure
@@ -721,18 +720,18 @@ namespace VELNODEX.MySoftware
                                 // group.
                                 if (!string.IsNullOrEmpty(groupName))
                                 {
-                                    System.Windows.MessageBox.Show("This structure is part of group: " + groupName);
+                                    System.Windows.Forms.MessageBox.Show("This structure is part of group: " + groupName);
                                 }
                                 else
                                 {
-                                    System.Windows.MessageBox.Show("This structure is not part of any group.");
+                                    System.Windows.Forms.MessageBox.Show("This structure is not part of any group.");
                                 }
                             }
                             // Not a valid entity
                             else
                             {
                                 // Reached only when the opened object matches neither type test.
-                                System.Windows.MessageBox.Show("Selected entity is neither a pipe nor a structure.");
+                                System.Windows.Forms.MessageBox.Show("Selected entity is neither a pipe nor a structure.");
                             }
                         }
                         catch
@@ -740,7 +739,7 @@ namespace VELNODEX.MySoftware
                             // This bare catch takes any exception, discards its details and shows
                             // a generic message; the loop then prompts again, so one failed pick
                             // does not end the command.
-                            System.Windows.MessageBox.Show("Something went wrong. Please try again.");
+                            System.Windows.Forms.MessageBox.Show("Something went wrong. Please try again.");
                         }
                     }
                 }
