@@ -5,7 +5,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using WelveTra.qNGeom;
+using static WelveTra.qNGeom;
 using AcadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 /// <summary>

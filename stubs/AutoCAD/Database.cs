@@ -322,6 +322,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class RegAppTableRecord : SymbolTableRecord { }
     public class LinetypeTableRecord : SymbolTableRecord { }
 
+    /// <summary>A named view: its centre, height and width in drawing units.</summary>
+    public class ViewTableRecord : SymbolTableRecord
+    {
+        public Autodesk.AutoCAD.Geometry.Point2d CenterPoint { get; set; }
+        public double Height { get; set; }
+        public double Width { get; set; }
+    }
+
     public class TextStyleTableRecord : SymbolTableRecord
     {
         public string FileName { get; set; } = "txt";
@@ -334,6 +342,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsFrozen { get; set; }
         public bool IsLocked { get; set; }
         public bool IsOff { get; set; }
+        public bool IsHidden { get; set; }
         public bool IsPlottable { get; set; } = true;
         public string Description { get; set; }
         public ObjectId LinetypeObjectId { get; set; }

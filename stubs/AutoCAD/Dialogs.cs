@@ -1,6 +1,9 @@
 // The stand-in host's answers to modal Windows Forms dialogs: a timer on the UI thread finds the
 // topmost open dialog and plays the next script line on it. Message boxes print their caption and
-// text; file dialogs take a path; a project form takes "Name=value" and "click Name" lines.
+// text; file dialogs take a path; a project form takes "Name=value" and "click Name" lines. While
+// no dialog is open and a message filter is installed (a command tracking the mouse itself), the
+// line is the user's mouse or key: a point moves the cursor there, "click" presses the left button,
+// a key name (Space, Enter, ...) presses that key, an empty line is Enter and "*Cancel*" is Escape.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,11 +44,42 @@ namespace StandIn
         private static void Tick()
         {
             var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
-            if (form == null || busy.Contains(form) || !form.IsHandleCreated) return;
+            if (form == null) { Drag(); return; }
+            if (busy.Contains(form) || !form.IsHandleCreated) return;
             var type = form.GetType();
             if (type.Name == "MessageBoxForm") MessageBoxAnswer(form);
             else if (type.Name == "DialogForm") CommonDialogAnswer(form, type.GetField("owner", Private)?.GetValue(form));
             else FormAnswer(form);
+        }
+
+        private const int WM_KEYDOWN = 0x0100, WM_MOUSEMOVE = 0x0200, WM_LBUTTONDOWN = 0x0201;
+
+        private static void Drag()
+        {
+            var filters = typeof(Application).GetField("message_filters", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) as System.Collections.IList;
+            if (filters == null || !filters.Cast<object>().Any(f => f.GetType().Assembly != typeof(Application).Assembly)) return;
+            if (!Autodesk.AutoCAD.EditorInput.Editor.Updated) return;
+            Autodesk.AutoCAD.EditorInput.Editor.Updated = false;
+            var line = Host.Answer("[mouse] ");
+            Message m;
+            if (line == null) m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)Keys.Escape, IntPtr.Zero);
+            else if (line == "") m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)Keys.Return, IntPtr.Zero);
+            else if (line.Equals("click", StringComparison.OrdinalIgnoreCase)) m = Mouse(WM_LBUTTONDOWN);
+            else if (Autodesk.AutoCAD.EditorInput.Editor.TryPoint(line, out var p))
+            {
+                Cursor.Position = Autodesk.AutoCAD.EditorInput.Editor.ScreenOf(p);
+                m = Mouse(WM_MOUSEMOVE);
+            }
+            else if (Enum.TryParse(line, true, out Keys key)) m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)key, IntPtr.Zero);
+            else { Host.PushBack(line); m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)Keys.Escape, IntPtr.Zero); }
+            foreach (IMessageFilter f in filters.Cast<IMessageFilter>().ToList())
+                if (f.PreFilterMessage(ref m)) break;
+        }
+
+        private static Message Mouse(int msg)
+        {
+            var at = Cursor.Position;
+            return Message.Create(IntPtr.Zero, msg, IntPtr.Zero, (IntPtr)((at.Y << 16) | (at.X & 0xFFFF)));
         }
 
         private static void MessageBoxAnswer(Form box)

@@ -235,9 +235,18 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public void WriteMessage(string message) => Host.Print(message);
         public void WriteMessage(string format, params object[] args) => Host.Print(args == null || args.Length == 0 ? format : string.Format(format, args));
-        public void Regen() { }
-        public void UpdateScreen() { }
-        public void DrawVector(Point3d from, Point3d to, int color, bool highlighted) { }
+        /// <summary>Temporary vectors drawn since the last regen (they are not part of the drawing).</summary>
+        public List<(Point3d From, Point3d To, int Color)> Vectors { get; } = new List<(Point3d, Point3d, int)>();
+        public void Regen() => Vectors.Clear();
+        /// <summary>Set when the screen is updated: the user's next mouse or key event waits for it.</summary>
+        internal static bool Updated = true;
+        public void UpdateScreen() => Updated = true;
+        public void DrawVector(Point3d from, Point3d to, int color, bool highlighted) => Vectors.Add((from, to, color));
+        public void SetCurrentView(ViewTableRecord view) { }
+        /// <summary>The view shows one drawing unit per pixel, the drawing's origin at the screen's lower left.</summary>
+        public Point3d PointToWorld(System.Windows.Point pt) => new Point3d(pt.X, ScreenHeight - pt.Y, 0);
+        internal static System.Drawing.Point ScreenOf(Point3d pt) => new System.Drawing.Point((int)Math.Round(pt.X), ScreenHeight - (int)Math.Round(pt.Y));
+        private static int ScreenHeight => System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
         public void DrawVectors(ResultBuffer rb, Matrix3d transform) { }
         public void UpdateTiledViewportsFromDatabase() { }
         public void SwitchToModelSpace() { }

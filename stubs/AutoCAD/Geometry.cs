@@ -106,6 +106,7 @@ namespace Autodesk.AutoCAD.Geometry
         public double GetAngleTo(Vector2d v) => Math.Acos(Math.Max(-1, Math.Min(1, GetNormal().DotProduct(v.GetNormal()))));
         public static Vector2d operator *(Vector2d a, double s) => new Vector2d(a.X * s, a.Y * s);
         public static Vector2d operator +(Vector2d a, Vector2d b) => new Vector2d(a.X + b.X, a.Y + b.Y);
+        public static Vector2d operator /(Vector2d a, double s) => new Vector2d(a.X / s, a.Y / s);
     }
 
     /// <summary>4x4 affine matrix, row-major, applied to column vectors.</summary>

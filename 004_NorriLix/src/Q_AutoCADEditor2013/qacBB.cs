@@ -3,12 +3,11 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using WelveTra;
-using WelveTra.qNGeom;
+using static WelveTra.qNGeom;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.Runtime;
-using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Colors;
 
 namespace Q_AutoCADEditor2013

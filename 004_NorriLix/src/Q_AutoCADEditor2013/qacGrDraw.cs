@@ -9,7 +9,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Colors;
 
 using WelveTra;
-using WelveTra.qNGeom;
+using static WelveTra.qNGeom;
 using System.Drawing;
 
 namespace Q_AutoCADEditor2013
