@@ -1,4 +1,8 @@
+using System;
+using System.IO;
 using System.Linq;
+using Autodesk.Civil.DatabaseServices;
+using OfficeOpenXml;
 using Autodesk.AutoCAD.Geometry;
 using CoreApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using StandIn;
@@ -7,9 +11,36 @@ using Xunit;
 namespace Tests
 {
     /// <summary>NorriLix surface tools: GrDrawTest and ElevationBands.</summary>
-    public class SurfaceToolsTests : Drawing
+    public class SurfaceToolsTests : Drawing, IDisposable
     {
-        public SurfaceToolsTests() { Host.Load(typeof(Q_AutoCADEditor2013.qacGrDraw).Assembly); }
+        private static readonly string Standards = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Quaviren", "DirtDemon", "ElevationBanding.xlsx");
+        private readonly byte[] savedStandards;
+
+        public SurfaceToolsTests()
+        {
+            Host.Load(typeof(Q_AutoCADEditor2013.qacGrDraw).Assembly);
+            savedStandards = File.Exists(Standards) ? File.ReadAllBytes(Standards) : null;
+            File.Delete(Standards);
+        }
+
+        public new void Dispose()
+        {
+            File.Delete(Standards);
+            if (savedStandards != null) File.WriteAllBytes(Standards, savedStandards);
+            base.Dispose();
+        }
+
+        /// <summary>Opens a drawing with one TIN surface (handle 5A, elevations 100 to 130) and shows the banding form.</summary>
+        private string Banding(params string[] lines)
+        {
+            var file = InFolder("surface.json");
+            File.WriteAllText(file, "{ \"objects\": [ { \"type\": \"BlockTable\", \"children\": [ { \"type\": \"BlockTableRecord\", \"Name\": \"*Model_Space\", \"children\": [ " +
+                "{ \"type\": \"TinSurface\", \"handle\": \"5A\", \"Name\": \"EG\", \"points\": [[0,0,100],[10,0,110],[0,10,120],[10,10,130]] } ] } ] } ] }");
+            Db = Host.Open(file).Database;
+            Host.Feed(lines);
+            Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(new QuaviRen.frmColourBanding());
+            return Host.Output;
+        }
 
         private static string[] Vectors(int color) =>
             CoreApp.DocumentManager.MdiActiveDocument.Editor.Vectors.Where(v => v.Color == color)
@@ -28,6 +59,41 @@ namespace Tests
         {
             Run("GrDrawTest", "10,10", "*Cancel*");
             Assert.Empty(CoreApp.DocumentManager.MdiActiveDocument.Editor.Vectors);
+        }
+
+        [Fact]
+        public void ElevationBandsAppliesTheDefaultStandardToThePickedSurface()
+        {
+            Banding("click btnApplyBanding", "5A", "close");
+            Assert.True(File.Exists(Standards));
+            var surface = (TinSurface)ModelSpace().Single();
+            var bands = surface.Analysis.GetElevationData();
+            Assert.Equal(new[] { 100.0, 106, 112, 118, 124 }, bands.Select(b => Math.Round(b.MinimumElevation, 9)));
+            Assert.Equal(130, bands[4].MaximumElevation, 9);
+            Assert.Equal(new[] { System.Drawing.Color.Blue, System.Drawing.Color.Cyan, System.Drawing.Color.Lime, System.Drawing.Color.Yellow, System.Drawing.Color.Red }.Select(c => c.ToArgb()),
+                bands.Select(b => b.Scheme.ColorValue.ToArgb()));
+        }
+
+        [Fact]
+        public void ElevationBandsSavesANewStandardToTheWorkbook()
+        {
+            var output = Banding("click btnCreateNew", "txtName=Mine", "click btnOK", "cmbBandStand=Mine", "click btnSave", "close");
+            Assert.Contains("Band collection is empty.", output);
+            Assert.Contains("Banding standard successfully saved", output);
+            using (var pck = new ExcelPackage(new FileInfo(Standards)))
+            {
+                var ws = pck.Workbook.Worksheets["Mine"];
+                Assert.Equal(new[] { "Index", "1", "2" }, Enumerable.Range(1, 3).Select(r => ws.Cells[r, 1].Text));
+                Assert.Equal(2, pck.Workbook.Worksheets.Count);
+            }
+        }
+
+        [Fact]
+        public void ElevationBandsKeepsTheLastStandardAndIgnoresAWrongPick()
+        {
+            var output = Banding("click btnDelete", "Yes", "click btnApplyBanding", "ZZ", "*Cancel*", "close");
+            Assert.Contains("Cannot have fewer than one standard", output);
+            Assert.Empty(((TinSurface)ModelSpace().Single()).Analysis.GetElevationData());
         }
     }
 }

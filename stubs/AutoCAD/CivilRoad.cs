@@ -365,7 +365,7 @@ namespace Autodesk.Civil.DatabaseServices
         void IHasSavedData.AddChild(DBObject child) { }
     }
 
-    public abstract class Surface : Entity
+    public abstract partial class Surface : Entity
     {
         public ObjectId StyleId { get; set; }
         internal abstract bool TryElevation(double x, double y, out double elevation);

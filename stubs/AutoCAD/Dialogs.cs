@@ -54,24 +54,35 @@ namespace StandIn
 
         private const int WM_KEYDOWN = 0x0100, WM_MOUSEMOVE = 0x0200, WM_LBUTTONDOWN = 0x0201;
 
+        [ThreadStatic] private static Message? moved;
+
+        /// <summary>
+        /// One event per screen update. A move warps the real pointer first and is sent on the next
+        /// tick, after the display's own pointer messages have gone through the filters.
+        /// </summary>
         private static void Drag()
         {
             var filters = typeof(Application).GetField("message_filters", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) as System.Collections.IList;
             if (filters == null || !filters.Cast<object>().Any(f => f.GetType().Assembly != typeof(Application).Assembly)) return;
-            if (!Autodesk.AutoCAD.EditorInput.Editor.Updated) return;
-            Autodesk.AutoCAD.EditorInput.Editor.Updated = false;
-            var line = Host.Answer("[mouse] ");
             Message m;
-            if (line == null) m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)Keys.Escape, IntPtr.Zero);
-            else if (line == "") m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)Keys.Return, IntPtr.Zero);
-            else if (line.Equals("click", StringComparison.OrdinalIgnoreCase)) m = Mouse(WM_LBUTTONDOWN);
-            else if (Autodesk.AutoCAD.EditorInput.Editor.TryPoint(line, out var p))
+            if (moved.HasValue) { m = moved.Value; moved = null; }
+            else
             {
-                Cursor.Position = Autodesk.AutoCAD.EditorInput.Editor.ScreenOf(p);
-                m = Mouse(WM_MOUSEMOVE);
+                if (!Autodesk.AutoCAD.EditorInput.Editor.Updated) return;
+                var line = Host.Answer("[mouse] ");
+                if (line == null) m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)Keys.Escape, IntPtr.Zero);
+                else if (line == "") m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)Keys.Return, IntPtr.Zero);
+                else if (line.Equals("click", StringComparison.OrdinalIgnoreCase)) m = Mouse(WM_LBUTTONDOWN);
+                else if (Autodesk.AutoCAD.EditorInput.Editor.TryPoint(line, out var p))
+                {
+                    Cursor.Position = Autodesk.AutoCAD.EditorInput.Editor.ScreenOf(p);
+                    moved = Mouse(WM_MOUSEMOVE);
+                    return;
+                }
+                else if (Enum.TryParse(line, true, out Keys key)) m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)key, IntPtr.Zero);
+                else { Host.PushBack(line); m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)Keys.Escape, IntPtr.Zero); }
             }
-            else if (Enum.TryParse(line, true, out Keys key)) m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)key, IntPtr.Zero);
-            else { Host.PushBack(line); m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)Keys.Escape, IntPtr.Zero); }
+            Autodesk.AutoCAD.EditorInput.Editor.Updated = false;
             foreach (IMessageFilter f in filters.Cast<IMessageFilter>().ToList())
                 if (f.PreFilterMessage(ref m)) break;
         }

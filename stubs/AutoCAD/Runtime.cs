@@ -94,6 +94,7 @@ namespace Autodesk.AutoCAD.Colors
         public static Color FromColorIndex(ColorMethod method, short index) =>
             new Color { ColorMethod = method, ColorIndex = method == ColorMethod.ByLayer ? (short)256 : method == ColorMethod.ByBlock ? (short)0 : index };
         public static Color FromRgb(byte red, byte green, byte blue) => new Color { ColorMethod = ColorMethod.ByColor, Red = red, Green = green, Blue = blue, ColorIndex = 256 };
+        public static Color FromColor(System.Drawing.Color color) => FromRgb(color.R, color.G, color.B);
         public System.Drawing.Color ColorValue => System.Drawing.Color.FromArgb(Red, Green, Blue);
         public override string ToString() => ColorMethod == ColorMethod.ByColor ? $"{Red},{Green},{Blue}" : ColorIndex.ToString();
         public override bool Equals(object obj) => obj is Color c && c.ColorMethod == ColorMethod && c.ColorIndex == ColorIndex && c.Red == Red && c.Green == Green && c.Blue == Blue;

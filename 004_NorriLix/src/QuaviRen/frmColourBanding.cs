@@ -71,7 +71,8 @@ namespace QuaviRen
 
             if (!File.Exists(templatepath))
             {
-                string sourcepath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Autodesk\\ApplicationPlugins\\NorriLix.bundle\\Contents\\Support\\ElevationBanding.xlsx";
+                string sourcepath = Path.Combine(Path.GetDirectoryName(new Uri(typeof(frmColourBanding).Assembly.CodeBase).LocalPath), "Support", "ElevationBanding.xlsx");
+                Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Quaviren", "DirtDemon"));
                 File.Copy(sourcepath, templatepath);
             }
 
