@@ -342,6 +342,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsFrozen { get; set; }
         public bool IsLocked { get; set; }
         public bool IsOff { get; set; }
+        public bool IsHidden { get; set; }
         public bool IsPlottable { get; set; } = true;
         public string Description { get; set; }
         public ObjectId LinetypeObjectId { get; set; }
