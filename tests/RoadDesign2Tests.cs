@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.Civil.DatabaseServices;
+using StandIn;
+using VELNODEX.MySoftware.Forms;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Road design II: flags, intersection markers, captured profile points, lot grading, stage storage; forms driven directly.</summary>
+    public class RoadDesign2Tests : Drawing
+    {
+        // CL (A0) along y = 0 crossed by X (A1) at x = 40; CL's FG profile (B1) rises 100 -> 104 at 50 then falls to 102;
+        // its view (B2) at (0,-200), elevations 95..110 at x10; a COGO point (C1), a feature line (B3) and a TIN pond (B6).
+        private const string Road = @"{ ""objects"": [ { ""type"": ""BlockTable"", ""children"": [ { ""type"": ""BlockTableRecord"", ""Name"": ""*Model_Space"", ""children"": [
+  { ""type"": ""Alignment"", ""handle"": ""A0"", ""Name"": ""CL"", ""vertices"": [[0, 0], [100, 0]] },
+  { ""type"": ""Alignment"", ""handle"": ""A1"", ""Name"": ""X"", ""vertices"": [[40, -30], [40, 30]] },
+  { ""type"": ""Profile"", ""handle"": ""B1"", ""Name"": ""FG"", ""AlignmentId"": ""A0"", ""ProfileType"": ""FG"", ""pvis"": [[0, 100], [50, 104], [100, 102]] },
+  { ""type"": ""ProfileView"", ""handle"": ""B2"", ""Name"": ""CL PV"", ""AlignmentId"": ""A0"", ""Location"": [0, -200, 0], ""StationEnd"": 100, ""ElevationMin"": 95, ""ElevationMax"": 110 },
+  { ""type"": ""CogoPoint"", ""handle"": ""C1"", ""PointNumber"": 1, ""RawDescription"": ""LOT"", ""Easting"": 10, ""Northing"": 20, ""Elevation"": 101 },
+  { ""type"": ""FeatureLine"", ""handle"": ""B3"", ""Name"": ""FL1"", ""points"": [[0, 10, 100], [40, 10, 101]] },
+  { ""type"": ""TinSurface"", ""handle"": ""B6"", ""Name"": ""POND"", ""points"": [[0, 0, 12], [10, 0, 12], [10, 10, 12], [0, 10, 12], [5, 5, 10]] } ] } ] } ] }";
+
+        public RoadDesign2Tests()
+        {
+            var file = InFolder("road2.json");
+            File.WriteAllText(file, Road);
+            Db = Host.Open(file).Database;
+        }
+
+        private T[] All<T>() => ModelSpace().OfType<T>().ToArray();
+        private string Show(System.Windows.Forms.Form form, params string[] lines) { Host.Feed(lines); Host.ShowDialog(form); return Host.Output; }
+        private static string[] Xdata(DBObject o) => o.XData.AsArray().Select(v => v.Value.ToString()).ToArray();
+        private string Blocks(string name) => string.Join(" ", All<BlockReference>().Where(b => b.Name == name)
+            .Select(b => $"{b.Position.X:0.##},{b.Position.Y:0.##}@{b.Rotation * 180 / Math.PI:0}x{b.ScaleFactors.X:0.##}"));
+
+        [Fact]
+        public void IntersectionMarkersInPlanAndProfileFlagsInTheView()
+        {
+            Show(new DrawIntersectionMarkers(), "AlignmentCheckBox=CL", "AddPlanViewFlagBool=True", "PlanViewScale=2", "ProfileViewFlagBool=False", "click ProcessBtn", "OK");
+            // the block comes in as MultiFlag (the name AddDWGBlock gets) from Support\INTFLAG.DWG
+            Assert.Equal("40,0@45x2", Blocks("MultiFlag"));
+            Assert.Equal(new[] { "MULTIFLAG", "CL", "INTFLAGPLAN" }, Xdata(All<BlockReference>().Single()));
+            // lp-DrawProfileFlags opens the same form; a rerun replaces the plan marker, and the view gets a flag 3 above its top
+            Show(new DrawProfileFlag(), "AlignmentCheckBox=CL", "AddPlanViewFlagBool=True", "PlanViewScale=2", "ProfileViewFlagBool=True", "PViewFlagScaleTB=1", "OffsetTextBox=3", "click ProcessBtn", "OK");
+            Assert.Equal("40,0@45x2 40,-47@90x1", Blocks("MultiFlag"));
+            var text = All<MText>().Single();
+            Assert.Equal(("C/L OF X", 40.0, -47.0, "C-PROF-TEXT"), (text.Contents, text.Location.X, text.Location.Y, text.Layer));
+        }
+
+        [Fact]
+        public void CapturedProfilePointsBecomeCogoPointsInPlan()
+        {
+            var output = Show(new CaptureProfilePoints(), "OffsetTB=-2", "click PickBtn", "B2", "25,-180", "150,-180", "75,-170", "", "OK", "click QuitBtn");
+            var pts = All<CogoPoint>().Where(p => p.RawDescription == "PROF").Select(p => (p.Easting, p.Northing, p.Elevation, p.Layer)).ToArray();
+            Assert.Equal(new[] { (25.0, 2.0, 97.0, "C-TOPO-PNTS"), (75.0, 2.0, 98.0, "C-TOPO-PNTS") }, pts);
+            Assert.Contains("Point is outside the profile view.", output);
+            Assert.Contains("2 points captured.", output);
+        }
+
+        [Fact]
+        public void SetAppPathKeepsAnExistingFolderOnly()
+        {
+            var old = Common.GlobalVariables.FennetiaQuavirenDirectory;
+            try
+            {
+                var output = Show(new SetAppPath(), "PathTB=" + InFolder("none"), "click OKBtn", "OK", "PathTB=" + Folder, "click OKBtn");
+                Assert.Contains("Folder not found: " + InFolder("none"), output);
+                Assert.Equal(Folder, Common.GlobalVariables.FennetiaQuavirenDirectory);
+            }
+            finally { Common.GlobalVariables.FennetiaQuavirenDirectory = old; }
+        }
+
+        [Fact]
+        public void LotGraderTagsPointsAndFeatureLines()
+        {
+            var output = Show(new LotGrader3DPoints(), "SlopeTB=steep", "click SelectPointsBtn", "OK",
+                "TypeCB=Avg PR Slope Behavior", "LevelTB=2", "DirectionTB=N", "SlopeTB=2.5", "click SelectPointsBtn", "ALL", "OK", "click QuitBtn");
+            Assert.Contains("Enter a whole level and a numeric slope.", output);
+            Assert.Equal(new[] { "LotGrader3D", "1", "2", "N", "2.5" }, Xdata(All<CogoPoint>().Single()));
+            Show(new LotGrader3DFeaturelines(), "DirectionTB=S", "SlopeTB=1.5", "InfoTB=rear", "click SelectFeaturelinesBtn", "ALL", "OK", "click QuitBtn");
+            Assert.Equal(new[] { "FLGraderLine", "0", "S", "1.5", "rear" }, Xdata(All<FeatureLine>().Single()));
+        }
+    }
+}
