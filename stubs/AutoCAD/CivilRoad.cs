@@ -198,6 +198,51 @@ namespace Autodesk.Civil.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    public enum ProfileEntityType { Tangent, ParabolaSymmetric, ParabolaAsymmetric }
+
+    /// <summary>One piece of a profile between two stations.</summary>
+    public abstract class ProfileEntity
+    {
+        public abstract ProfileEntityType EntityType { get; }
+        public double StartStation { get; internal set; }
+        public double EndStation { get; internal set; }
+        public double StartElevation { get; internal set; }
+        public double EndElevation { get; internal set; }
+        public double Length => EndStation - StartStation;
+    }
+
+    /// <summary>A straight grade from one PVI to the next.</summary>
+    public class ProfileTangent : ProfileEntity
+    {
+        public override ProfileEntityType EntityType => ProfileEntityType.Tangent;
+        public double Grade => (EndElevation - StartElevation) / Length;
+    }
+
+    /// <summary>Vertical curves: the stand-in's profiles have none, so these are never made.</summary>
+    public class ProfileParabolaSymmetric : ProfileEntity
+    {
+        public override ProfileEntityType EntityType => ProfileEntityType.ParabolaSymmetric;
+        public double K { get; internal set; }
+        public double HighLowPointStation { get; internal set; }
+        public double HighLowPointElevation { get; internal set; }
+    }
+    public class ProfileParabolaAsymmetric : ProfileEntity
+    {
+        public override ProfileEntityType EntityType => ProfileEntityType.ParabolaAsymmetric;
+        public double K { get; internal set; }
+        public double HighLowPointStation { get; internal set; }
+        public double HighLowPointElevation { get; internal set; }
+    }
+
+    public class ProfileEntityCollection : IEnumerable<ProfileEntity>
+    {
+        private readonly List<ProfileEntity> items;
+        internal ProfileEntityCollection(List<ProfileEntity> items) { this.items = items; }
+        public int Count => items.Count;
+        public IEnumerator<ProfileEntity> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
     /// <summary>A profile of an alignment: straight grades between its PVIs (no vertical curves).</summary>
     public class Profile : Entity, IHasSavedData
     {
@@ -208,6 +253,9 @@ namespace Autodesk.Civil.DatabaseServices
         public double StartingStation => PVIs.Count == 0 ? 0 : PVIs[0].Station;
         public double EndingStation => PVIs.Count == 0 ? 0 : PVIs[PVIs.Count - 1].Station;
         public double Length => EndingStation - StartingStation;
+        /// <summary>The tangents between consecutive PVIs, in station order.</summary>
+        public ProfileEntityCollection Entities => new ProfileEntityCollection(PVIs.Items.Zip(PVIs.Items.Skip(1), (a, b) =>
+            (ProfileEntity)new ProfileTangent { StartStation = a.Station, EndStation = b.Station, StartElevation = a.Elevation, EndElevation = b.Elevation }).ToList());
         /// <summary>Drawn nowhere in plan: its path is (station, elevation) per PVI.</summary>
         internal override List<Point3d> Path => PVIs.Select(p => new Point3d(p.Station, p.Elevation, 0)).ToList();
 
@@ -395,6 +443,27 @@ namespace Autodesk.Civil.DatabaseServices
         void IHasSavedData.Save(JObject j) { j["points"] = Json.Points(piPoints); j["elevationPoints"] = Json.Points(elevationPoints); }
         void IHasSavedData.Load(JObject j, List<Action<Database>> links) { piPoints.AddRange(Json.Points(j["points"])); elevationPoints.AddRange(Json.Points(j["elevationPoints"])); }
         void IHasSavedData.AddChild(DBObject child) { }
+    }
+
+    /// <summary>A station/offset label of an alignment at a plan point.</summary>
+    public class StationOffsetLabel : Entity
+    {
+        public ObjectId FeatureId { get; set; }
+        public ObjectId StyleId { get; set; }
+        public ObjectId MarkerStyleId { get; set; }
+        public Point2d Location { get; set; }
+        public bool AnchorAtXY { get; set; } = true;
+        internal override List<Point3d> Path => new List<Point3d> { new Point3d(Location.X, Location.Y, 0) };
+
+        /// <summary>As the host, it takes only a station offset label style: a label set style is refused.</summary>
+        public static ObjectId Create(ObjectId alignmentId, ObjectId labelStyleId, ObjectId markerStyleId, Point2d location)
+        {
+            var alignment = (Alignment)alignmentId.GetObject(OpenMode.ForRead);
+            var style = labelStyleId.IsNull ? null : labelStyleId.GetObject(OpenMode.ForRead);
+            if (style == null || style is AlignmentLabelSetStyle) throw new ArgumentException("labelStyleId is not an alignment station offset label style");
+            var document = CivilDocument.GetCivilDocument(alignment.Database);
+            return document.Append(new StationOffsetLabel { FeatureId = alignmentId, StyleId = labelStyleId, MarkerStyleId = markerStyleId, Location = location }, alignment.Layer);
+        }
     }
 
     public abstract class Surface : Entity
