@@ -96,5 +96,21 @@ namespace Tests
             Assert.Equal(("50,0@0x2", "100,0@0x2"), (Blocks("FLAGHP"), Blocks("FLAGUP").Split(' ')[1]));
             Assert.Empty(All<StationOffsetLabel>());
         }
+
+        [Fact]
+        public void StageStorageTabulatesPondVolumesAndDrawsTheTable()
+        {
+            // the pond is an inverted pyramid 10 x 10, 2 deep: 25 d^3 / 3 of water at depth d
+            var form = new StageStorage();
+            var output = Show(form, "SurfaceCB=POND", "IncrementTB=0.5", "click CalculateVolumesBtn", "click CreateAutoCADTableBtn", "*Cancel*", "OK", "click CreateAutoCADTableBtn", "20,0", "OK");
+            var grid = (System.Windows.Forms.DataGridView)form.Controls.Find("ResultsGrid", true).Single();
+            var rows = grid.Rows.Cast<System.Windows.Forms.DataGridViewRow>().Select(r => string.Join(" ", r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Select(c => c.Value)));
+            Assert.Equal("10.000 10.500 1.04 1.04|10.500 11.000 7.29 8.33|11.000 11.500 19.79 28.13|11.500 12.000 38.54 66.67", string.Join("|", rows));
+            Assert.Contains("No Selected Point", output);
+            var table = All<Table>().Single();
+            Assert.Equal((new Point3d(20, 0, 0), "C-AREA-TABL", "Stage Storage Pond Volumes Table", "11.500", "66.67"),
+                (table.Position, table.Layer, table.Cells[0, 0].TextString.Split('\n')[0], table.Cells[4, 0].TextString, table.Cells[4, 3].TextString));
+            Assert.Single(All<Autodesk.Civil.DatabaseServices.Surface>());
+        }
     }
 }

@@ -466,9 +466,33 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
+    public class GeneralSurfaceProperties
+    {
+        public double MinimumElevation { get; internal set; }
+        public double MaximumElevation { get; internal set; }
+    }
+
+    /// <summary>Volumes between a volume surface's two surfaces: Fill where the comparison lies above the base.</summary>
+    public class VolumeSurfaceProperties
+    {
+        public double Cut { get; internal set; }
+        public double Fill { get; internal set; }
+        public double Net => Fill - Cut;
+    }
+
     public abstract class Surface : Entity
     {
         public ObjectId StyleId { get; set; }
+        [NotSaved]
+        public string StyleName
+        {
+            get => StyleId.IsNull ? "" : ((SurfaceStyle)StyleId.GetObject(OpenMode.ForRead)).Name;
+            set => StyleId = CivilDocument.GetCivilDocument(Database).Named<SurfaceStyle>(CivilDocument.GetCivilDocument(Database).Styles.SurfaceStyles, value)?.ObjectId
+                ?? throw new ArgumentException("No surface style named " + value);
+        }
+        public GeneralSurfaceProperties GetGeneralProperties() => new GeneralSurfaceProperties { MinimumElevation = Path.Count == 0 ? 0 : Path.Min(p => p.Z), MaximumElevation = Path.Count == 0 ? 0 : Path.Max(p => p.Z) };
+        /// <summary>Nothing is cached between queries except a TIN's triangles, which its Rebuild refreshes.</summary>
+        public virtual void Rebuild() { }
         internal abstract bool TryElevation(double x, double y, out double elevation);
         /// <summary>Where the plan segment a-b crosses the surface's triangle edges, as fractions of it.</summary>
         internal abstract IEnumerable<double> Crossings(Point3d a, Point3d b);
@@ -480,9 +504,28 @@ namespace Autodesk.Civil.DatabaseServices
     public class TinSurface : Surface, IHasSavedData
     {
         private readonly List<Point3d> points = new List<Point3d>();
+        private readonly List<Point3d> breaklinePoints = new List<Point3d>();
         private List<Point3d[]> triangles;
-        internal override List<Point3d> Path => points.ToList();
-        private List<Point3d[]> Triangles => triangles ?? (triangles = Triangulate(points));
+        internal override List<Point3d> Path => points.Concat(breaklinePoints).ToList();
+        internal List<Point3d[]> Triangles => triangles ?? (triangles = Path.Count < 3 ? new List<Point3d[]>() : Triangulate(Path));
+        public Extents3d? Bounds => Path.Count == 0 ? (Extents3d?)null : Extents3d.Of(Path);
+        public SurfaceDefinitionBreaklines BreaklinesDefinition => new SurfaceDefinitionBreaklines(this);
+        internal readonly List<ObjectId> Breaklines = new List<ObjectId>();
+
+        /// <summary>An empty TIN surface in model space, with the first surface style.</summary>
+        public static ObjectId Create(Database database, string surfaceName)
+        {
+            var document = CivilDocument.GetCivilDocument(database);
+            return document.Append(new TinSurface { Name = surfaceName, StyleId = document.Styles.SurfaceStyles[0] }, null);
+        }
+        /// <summary>Takes the breaklines' vertices as they are now (another surface gives none).</summary>
+        public override void Rebuild()
+        {
+            breaklinePoints.Clear();
+            foreach (var id in Breaklines)
+                if (!id.IsErased && id.GetObject(OpenMode.ForRead) is Curve c && !(c is Surface)) breaklinePoints.AddRange(c.Path);
+            triangles = null;
+        }
 
         private static List<Point3d[]> Triangulate(List<Point3d> pts)
         {
@@ -529,6 +572,111 @@ namespace Autodesk.Civil.DatabaseServices
         void IHasSavedData.Save(JObject j) => j["points"] = Json.Points(points);
         void IHasSavedData.Load(JObject j, List<Action<Database>> links) => points.AddRange(Json.Points(j["points"]));
         void IHasSavedData.AddChild(DBObject child) { }
+    }
+
+    public class SurfaceDefinitionBreaklines
+    {
+        private readonly TinSurface surface;
+        internal SurfaceDefinitionBreaklines(TinSurface surface) { this.surface = surface; }
+        public void AddStandardBreaklines(ObjectIdCollection entities, double maximumDistance, double weedingDistance, double weedingAngle, double maximumMidOrdinateDistance)
+        {
+            surface.Breaklines.AddRange(entities.Cast<ObjectId>());
+            surface.Rebuild();
+        }
+    }
+
+    /// <summary>
+    /// A TIN volume surface: the difference between a comparison and a base TIN, both read live.
+    /// Bounded volumes are exact: each base triangle is cut by each comparison triangle and by the
+    /// (convex) boundary, and the linear difference is integrated over each piece.
+    /// </summary>
+    public class TinVolumeSurface : Surface
+    {
+        public ObjectId BaseSurfaceId { get; set; }
+        public ObjectId ComparisonSurfaceId { get; set; }
+        internal override List<Point3d> Path => new List<Point3d>();
+
+        public static ObjectId Create(string surfaceName, ObjectId baseSurfaceId, ObjectId comparisonSurfaceId)
+        {
+            var document = CivilDocument.GetCivilDocument(baseSurfaceId.Database);
+            return document.Append(new TinVolumeSurface { Name = surfaceName, StyleId = document.Styles.SurfaceStyles[0], BaseSurfaceId = baseSurfaceId, ComparisonSurfaceId = comparisonSurfaceId }, null);
+        }
+        private TinSurface Base => (TinSurface)BaseSurfaceId.GetObject(OpenMode.ForRead);
+        private TinSurface Comparison => (TinSurface)ComparisonSurfaceId.GetObject(OpenMode.ForRead);
+        internal override bool TryElevation(double x, double y, out double elevation)
+        {
+            elevation = 0;
+            if (!Base.TryElevation(x, y, out double b) || !Comparison.TryElevation(x, y, out double c)) return false;
+            elevation = c - b;
+            return true;
+        }
+        internal override IEnumerable<double> Crossings(Point3d a, Point3d b) => Enumerable.Empty<double>();
+
+        public VolumeSurfaceProperties GetBoundedVolumes(Point3dCollection polygon)
+        {
+            var boundary = polygon.Cast<Point3d>().Select(p => new Point2d(p.X, p.Y)).ToList();
+            if (boundary.Count > 1 && boundary[0].GetDistanceTo(boundary[boundary.Count - 1]) < 1e-9) boundary.RemoveAt(boundary.Count - 1);
+            boundary = Ccw(boundary);
+            double cut = 0, fill = 0;
+            foreach (var bt in Base.Triangles)
+                foreach (var ct in Comparison.Triangles)
+                {
+                    var piece = Clip(Clip(Ccw(bt.Select(p => new Point2d(p.X, p.Y)).ToList()), ct), boundary);
+                    if (piece.Count < 3) continue;
+                    Func<Point2d, double> d = p => PlaneZ(ct, p) - PlaneZ(bt, p);
+                    fill += Integral(ClipBy(piece, d), d);
+                    cut -= Integral(ClipBy(piece, p => -d(p)), d);
+                }
+            return new VolumeSurfaceProperties { Cut = cut, Fill = fill };
+        }
+
+        private static double PlaneZ(Point3d[] t, Point2d p)
+        {
+            double det = (t[1].Y - t[2].Y) * (t[0].X - t[2].X) + (t[2].X - t[1].X) * (t[0].Y - t[2].Y);
+            double l0 = ((t[1].Y - t[2].Y) * (p.X - t[2].X) + (t[2].X - t[1].X) * (p.Y - t[2].Y)) / det;
+            double l1 = ((t[2].Y - t[0].Y) * (p.X - t[2].X) + (t[0].X - t[2].X) * (p.Y - t[2].Y)) / det;
+            return l0 * t[0].Z + l1 * t[1].Z + (1 - l0 - l1) * t[2].Z;
+        }
+        private static double Area(List<Point2d> p) => Enumerable.Range(0, p.Count).Sum(i => p[i].X * p[(i + 1) % p.Count].Y - p[(i + 1) % p.Count].X * p[i].Y) / 2;
+        private static List<Point2d> Ccw(List<Point2d> p) { if (Area(p) < 0) p.Reverse(); return p; }
+        private static List<Point2d> Clip(List<Point2d> poly, Point3d[] t) => Clip(poly, Ccw(t.Select(p => new Point2d(p.X, p.Y)).ToList()));
+        /// <summary>The part of poly inside the convex counter-clockwise polygon clip.</summary>
+        private static List<Point2d> Clip(List<Point2d> poly, List<Point2d> clip)
+        {
+            for (int i = 0; i < clip.Count && poly.Count > 0; i++)
+            {
+                Point2d a = clip[i], b = clip[(i + 1) % clip.Count];
+                poly = ClipBy(poly, p => (b.X - a.X) * (p.Y - a.Y) - (b.Y - a.Y) * (p.X - a.X));
+            }
+            return poly;
+        }
+        /// <summary>The part of poly where the linear function f is not negative.</summary>
+        private static List<Point2d> ClipBy(List<Point2d> poly, Func<Point2d, double> f)
+        {
+            var result = new List<Point2d>();
+            for (int i = 0; i < poly.Count; i++)
+            {
+                Point2d p = poly[i], q = poly[(i + 1) % poly.Count];
+                double fp = f(p), fq = f(q);
+                if (fp >= 0) result.Add(p);
+                if (fp >= 0 != fq >= 0) { double t = fp / (fp - fq); result.Add(new Point2d(p.X + (q.X - p.X) * t, p.Y + (q.Y - p.Y) * t)); }
+            }
+            return result;
+        }
+        /// <summary>A linear function over a polygon: its area times the value at its centroid.</summary>
+        private static double Integral(List<Point2d> p, Func<Point2d, double> f)
+        {
+            if (p.Count < 3) return 0;
+            double a = Area(p);
+            if (Math.Abs(a) < 1e-12) return 0;
+            double cx = 0, cy = 0;
+            for (int i = 0; i < p.Count; i++)
+            {
+                var u = p[i]; var v = p[(i + 1) % p.Count]; double k = u.X * v.Y - v.X * u.Y;
+                cx += (u.X + v.X) * k; cy += (u.Y + v.Y) * k;
+            }
+            return a * f(new Point2d(cx / (6 * a), cy / (6 * a)));
+        }
     }
 
     /// <summary>A named point group.</summary>

@@ -415,9 +415,22 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ResultBuffer Data { get; set; }
     }
 
+    public enum FlowDirection { NotSet = 0, TopToBottom = 1, BottomToTop = 2 }
+    public enum CellAlignment { TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6, BottomLeft = 7, BottomCenter = 8, BottomRight = 9 }
+
+    /// <summary>A table style: its settings are kept; text style and alignment per row kind or cell style.</summary>
     public class TableStyle : DBObject
     {
         public string Name { get; set; } = "";
+        public string Description { get; set; } = "";
+        public FlowDirection FlowDirection { get; set; } = FlowDirection.TopToBottom;
+        public double VerticalCellMargin { get; set; }
+        public double HorizontalCellMargin { get; set; }
+        public int BitFlags { get; set; }
+        private readonly Dictionary<string, ObjectId> textStyles = new Dictionary<string, ObjectId>();
+        private readonly Dictionary<int, CellAlignment> alignments = new Dictionary<int, CellAlignment>();
+        public void SetTextStyle(ObjectId textStyleId, string cellStyle) => textStyles[cellStyle] = textStyleId;
+        public void SetAlignment(CellAlignment alignment, int rowTypes) => alignments[rowTypes] = alignment;
     }
 
     public enum LineWeight { ByLayer = -1, ByBlock = -2, ByLineWeightDefault = -3, LineWeight000 = 0, LineWeight025 = 25, LineWeight050 = 50 }

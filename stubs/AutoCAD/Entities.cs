@@ -7,6 +7,7 @@ using System.Linq;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
@@ -259,6 +260,69 @@ namespace Autodesk.AutoCAD.DatabaseServices
             l.SetPropertiesFrom(this);
             return new DBObjectCollection { l };
         }
+    }
+
+    /// <summary>A table: a grid of cell texts with column widths and row heights, at Position.</summary>
+    public class Table : Entity, IHasSavedData
+    {
+        private string[,] texts = new string[0, 0];
+        private double[] widths = new double[0], heights = new double[0];
+        public ObjectId TableStyle { get; set; }
+        public Point3d Position { get; set; }
+        public void SetSize(int rows, int columns)
+        {
+            texts = new string[rows, columns];
+            widths = Enumerable.Repeat(1.0, columns).ToArray();
+            heights = Enumerable.Repeat(1.0, rows).ToArray();
+        }
+        [NotSaved] public CellRange Cells => new CellRange(this);
+        [NotSaved] public Sizes Columns => new Sizes(widths);
+        [NotSaved] public Sizes Rows => new Sizes(heights);
+        public void SuppressRegenerateTable(bool suppress) { }
+        internal override IEnumerable<Point3d> ExtentPoints => new[] { Position, Position + new Vector3d(widths.Sum(), -heights.Sum(), 0) };
+        public override void TransformBy(Matrix3d m) => Position = Position.TransformBy(m);
+
+        public class CellRange
+        {
+            private readonly Table table;
+            internal CellRange(Table table) { this.table = table; }
+            public Cell this[int row, int column] => new Cell(table, row, column);
+        }
+        public class Cell
+        {
+            private readonly Table table; private readonly int row, column;
+            internal Cell(Table table, int row, int column) { this.table = table; this.row = row; this.column = column; }
+            public string TextString { get => table.texts[row, column] ?? ""; set => table.texts[row, column] = value; }
+        }
+        /// <summary>The widths of the columns or the heights of the rows.</summary>
+        public class Sizes
+        {
+            private readonly double[] values;
+            internal Sizes(double[] values) { this.values = values; }
+            public Size this[int index] => new Size(values, index);
+        }
+        public class Size
+        {
+            private readonly double[] values; private readonly int index;
+            internal Size(double[] values, int index) { this.values = values; this.index = index; }
+            public double Width { get => values[index]; set => values[index] = value; }
+            public double Height { get => values[index]; set => values[index] = value; }
+        }
+
+        void IHasSavedData.Save(JObject j)
+        {
+            j["cells"] = new JArray(Enumerable.Range(0, texts.GetLength(0)).Select(r => new JArray(Enumerable.Range(0, texts.GetLength(1)).Select(c => texts[r, c] ?? ""))));
+            j["widths"] = new JArray(widths); j["heights"] = new JArray(heights);
+        }
+        void IHasSavedData.Load(JObject j, List<Action<Database>> links)
+        {
+            var rows = (JArray)j["cells"] ?? new JArray();
+            SetSize(rows.Count, rows.Count == 0 ? 0 : ((JArray)rows[0]).Count);
+            for (int r = 0; r < rows.Count; r++) for (int c = 0; c < rows[r].Count(); c++) texts[r, c] = (string)rows[r][c];
+            if (j["widths"] != null) widths = j["widths"].Select(v => (double)v).ToArray();
+            if (j["heights"] != null) heights = j["heights"].Select(v => (double)v).ToArray();
+        }
+        void IHasSavedData.AddChild(DBObject child) { }
     }
 
     public class Circle : Curve

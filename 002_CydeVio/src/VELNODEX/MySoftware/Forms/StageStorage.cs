@@ -286,9 +286,9 @@ namespace VELNODEX.MySoftware.Forms
                 tsd.HorizontalCellMargin = 1.0;
                 tsd.BitFlags = 1;
 
-                tsd.SetTextStyle(tempTsd["TitleText"], textStyleName);
-                tsd.SetTextStyle(tempTsd["HeaderText"], textStyleName);
-                tsd.SetTextStyle(tempTsd["DataText"], textStyleName);
+                tsd.SetTextStyle(tempTsd[textStyleName], "_TITLE");
+                tsd.SetTextStyle(tempTsd[textStyleName], "_HEADER");
+                tsd.SetTextStyle(tempTsd[textStyleName], "_DATA");
 
                 tsd.SetAlignment(CellAlignment.TopLeft, 2);
                 tsd.SetAlignment(CellAlignment.MiddleCenter, 4);
@@ -383,7 +383,7 @@ namespace VELNODEX.MySoftware.Forms
                 tinsrf.Name = tmpSurfName;
                 tinsrf.StyleName = style;
                 ObjectIdCollection oic = new ObjectIdCollection();
-                oic.Add(tinsrf.ObjectId);
+                oic.Add(polyline.ObjectId);
                 tinsrf.BreaklinesDefinition.AddStandardBreaklines(oic, 0, 0, 0, 0);
                 tinsrf.Rebuild();
 
@@ -436,7 +436,6 @@ namespace VELNODEX.MySoftware.Forms
                         ResultsGrid.Rows[ResultsGrid.RowCount - 2].Cells[2].Value = setDecimalFormat("0.00", Qty);
                         ResultsGrid.Rows[ResultsGrid.RowCount - 2].Cells[3].Value = setDecimalFormat("0.00", total);
                     }
-                }
 
                 prevvol = vol;
 
@@ -444,14 +443,15 @@ namespace VELNODEX.MySoftware.Forms
                 polyline.Elevation += incr;
                 tinsrf.Rebuild();
                 tinvol.Rebuild();
+                }
  
 
                 // Regenerates the TIN Volume Surface
                 vol = tinvol.GetBoundedVolumes(PointCol).Fill;
                 Qty = vol - prevvol;
                 total += Qty;
-                ResultsGrid.Rows[j].Cells[2].Value = setDecimalFormat("0.00", Qty);
-                ResultsGrid.Rows[j].Cells[3].Value = setDecimalFormat("0.00", total);
+                ResultsGrid.Rows[j - 1].Cells[2].Value = setDecimalFormat("0.00", Qty);
+                ResultsGrid.Rows[j - 1].Cells[3].Value = setDecimalFormat("0.00", total);
             
                 // The temporaries are erased before the commit, so the drawing keeps only what it
                 // had before the calculation.
