@@ -164,7 +164,7 @@ namespace VELNODEX.MySoftware.Forms
                     if (el != -99999.99)
                     {
                         double xn1 = 0, yn1 = 0;
-                        align.PointLocation(sta + 1, 0, ref xn1, ref yn1);
+                        align.PointLocation(Math.Min(sta + 1, align.EndingStation), 0, ref xn1, ref yn1);
                         Point3d p1 = new Point3d(xn1, yn1, 0);
 
                         double ang;
