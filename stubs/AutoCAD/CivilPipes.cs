@@ -192,7 +192,30 @@ namespace Autodesk.Civil.DatabaseServices
     public class ProfileViewPart : Entity
     {
         public ObjectId ModelPartId { get; set; }
+        /// <summary>The profile view it is drawn in.</summary>
+        public ObjectId ProfileViewId { get; set; }
         internal override List<Point3d> Path => new List<Point3d> { Point3d.Origin };
+    }
+
+    /// <summary>The pipes and structures drawn in a profile view: the profile view parts that name it.</summary>
+    public partial class ProfileView
+    {
+        private IEnumerable<ProfileViewPart> Parts<T>() where T : Part =>
+            Autodesk.Civil.ApplicationServices.CivilDocument.GetCivilDocument(Database).Live<ProfileViewPart>().Where(p => p.ProfileViewId == ObjectId && p.ModelPartId.Target is T);
+        public ProfileViewPipeOverrideCollection PipeOverrides =>
+            new ProfileViewPipeOverrideCollection(Parts<Pipe>().Select(p => new ProfileViewPipeOverride { PipeId = p.ObjectId }));
+        public ProfileViewStructureOverrideCollection StructureOverrides =>
+            new ProfileViewStructureOverrideCollection(Parts<Structure>().Select(p => new ProfileViewStructureOverride { StructId = p.ObjectId }));
+    }
+    public class ProfileViewPipeOverride { public ObjectId PipeId { get; internal set; } }
+    public class ProfileViewStructureOverride { public ObjectId StructId { get; internal set; } }
+    public class ProfileViewPipeOverrideCollection : List<ProfileViewPipeOverride>
+    {
+        internal ProfileViewPipeOverrideCollection(IEnumerable<ProfileViewPipeOverride> items) : base(items) { }
+    }
+    public class ProfileViewStructureOverrideCollection : List<ProfileViewStructureOverride>
+    {
+        internal ProfileViewStructureOverrideCollection(IEnumerable<ProfileViewStructureOverride> items) : base(items) { }
     }
 
     /// <summary>A parcel (only its type is named, in selection filters).</summary>

@@ -281,7 +281,7 @@ namespace Autodesk.Civil.DatabaseServices
     /// A profile view: a graph with its lower left corner (StationStart, ElevationMin) at Location,
     /// one drawing unit per station unit across and VerticalExaggeration units per elevation unit up.
     /// </summary>
-    public class ProfileView : Entity, IHasSavedData
+    public partial class ProfileView : Entity, IHasSavedData
     {
         private double elevationMin, elevationMax = 10;
         public ObjectId AlignmentId { get; set; }

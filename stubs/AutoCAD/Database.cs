@@ -12,6 +12,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum OpenMode { ForRead, ForWrite, ForNotify }
     public enum FileOpenMode { OpenForReadAndReadShare, OpenForReadAndWriteNoShare, OpenForReadAndAllShare, OpenTryForReadShare }
     public enum DwgVersion { Current, Newest, AC1024, AC1027, AC1032 }
+    public enum UnitsValue { Undefined = 0, Inches = 1, Feet = 2, Millimeters = 4, Centimeters = 5, Meters = 6 }
 
     public struct Handle
     {
@@ -181,6 +182,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Color Cecolor { get; set; } = Color.FromColorIndex(ColorMethod.ByLayer, 256);
         public int Pdmode { get; set; }
         public double Pdsize { get; set; }
+        public UnitsValue Insunits { get; set; }
         public string Filename { get; internal set; } = "";
         public string OriginalFileName => Filename;
 

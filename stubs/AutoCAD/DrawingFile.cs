@@ -34,6 +34,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     ["Clayer"] = db.Clayer.IsNull ? "0" : ((LayerTableRecord)db.Clayer.Target).Name,
                     ["Pdmode"] = db.Pdmode,
                     ["Pdsize"] = db.Pdsize,
+                    ["Insunits"] = db.Insunits.ToString(),
                 },
                 ["objects"] = new JArray(new[] { db.LayerTableId, db.TextStyleTableId, db.LinetypeTableId, db.RegAppTableId, db.BlockTableId, db.NamedObjectsDictionaryId }
                     .Where(id => !id.IsNull).Select(id => Write(id.Target, true))),
@@ -203,6 +204,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (header?["Clayer"] != null && ((LayerTable)db.LayerTableId.Target).Has((string)header["Clayer"])) db.Clayer = ((LayerTable)db.LayerTableId.Target)[(string)header["Clayer"]];
             if (header?["Pdmode"] != null) db.Pdmode = (int)header["Pdmode"];
             if (header?["Pdsize"] != null) db.Pdsize = (double)header["Pdsize"];
+            if (header?["Insunits"] != null) db.Insunits = (UnitsValue)Enum.Parse(typeof(UnitsValue), (string)header["Insunits"], true);
         }
 
         /// <summary>A copy of an object and what it owns, outside any database.</summary>

@@ -214,7 +214,8 @@ namespace Autodesk.AutoCAD.EditorInput
         public int Count => ids.Count;
         public SelectedObject this[int index] => new SelectedObject(ids[index]);
         public ObjectId[] GetObjectIds() => ids.ToArray();
-        public IEnumerator GetEnumerator() => ids.Select(i => (object)new SelectedObject(i)).ToList().GetEnumerator();
+        public IEnumerator<SelectedObject> GetEnumerator() => ids.Select(i => new SelectedObject(i)).ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         public void Dispose() { }
     }
 

@@ -7,6 +7,7 @@ using System.Linq;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
@@ -479,6 +480,34 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         internal override IEnumerable<DBObject> Children => Attributes;
         internal override void RemoveChild(DBObject child) => Attributes.Remove((AttributeReference)child);
+    }
+
+    public enum HatchLoopTypes { Default = 0, External = 1, Polyline = 2, Derived = 4, Textbox = 8, Outermost = 16 }
+    public enum HatchPatternType { UserDefined, PreDefined, CustomDefined }
+
+    /// <summary>
+    /// A hatch: its pattern and its boundary loops, each the outline of the curves given to
+    /// AppendLoop, copied when appended; the area is the sum of the loops' areas.
+    /// </summary>
+    public class Hatch : Entity, IHasSavedData
+    {
+        private readonly List<List<Point3d>> loops = new List<List<Point3d>>();
+        public HatchPatternType PatternType { get; set; }
+        public string PatternName { get; set; } = "";
+        public int NumberOfLoops => loops.Count;
+        public void AppendLoop(HatchLoopTypes loopType, ObjectIdCollection dbObjIds) =>
+            loops.Add(dbObjIds.SelectMany(id => ((Curve)id.Target).Path).ToList());
+        public void SetHatchPattern(HatchPatternType patternType, string patternName) { PatternType = patternType; PatternName = patternName; }
+        public void EvaluateHatch(bool underestimateNumberOfLines) { }
+        public double Area => loops.Sum(l => Math.Abs(Enumerable.Range(0, l.Count).Sum(i => l[i].X * l[(i + 1) % l.Count].Y - l[(i + 1) % l.Count].X * l[i].Y)) / 2);
+        internal override IEnumerable<Point3d> ExtentPoints => loops.SelectMany(l => l);
+        public override void TransformBy(Matrix3d m) { foreach (var l in loops) for (int i = 0; i < l.Count; i++) l[i] = l[i].TransformBy(m); }
+        void IHasSavedData.Save(JObject j) => j["loops"] = new JArray(loops.Select(l => new JArray(l.Select(p => new JArray(p.X, p.Y, p.Z)))));
+        void IHasSavedData.Load(JObject j, List<Action<Database>> links)
+        {
+            foreach (var l in j["loops"] ?? new JArray()) loops.Add(l.Select(p => new Point3d((double)p[0], (double)p[1], (double)p[2])).ToList());
+        }
+        void IHasSavedData.AddChild(DBObject child) { }
     }
 
     public class MText : Entity

@@ -9,7 +9,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Windows;
 using CydeVio.Model;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
@@ -22,10 +21,6 @@ namespace CydeVio.Services
 
         public ExportToExcel()
         {
-            // The license context must be set before any ExcelPackage is created, so it is done
-            // here ahead of the package construction below.
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             excelFile = new ExcelPackage();
         }
 
@@ -220,7 +215,7 @@ namespace CydeVio.Services
             }
             catch (Exception ex)
             {
-                MessageBox.Show($"Error creating Excel file: {ex.Message}");
+                System.Windows.Forms.MessageBox.Show($"Error creating Excel file: {ex.Message}");
                 return false;
             }
         }
