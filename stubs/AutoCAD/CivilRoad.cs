@@ -178,6 +178,41 @@ namespace Autodesk.Civil.DatabaseServices
         internal ProfilePVI(double station, double elevation) { Station = station; Elevation = elevation; }
         public double Station { get; }
         public double Elevation { get; }
+        /// <summary>The station without station equations (the stand-in has none).</summary>
+        public double RawStation => Station;
+    }
+
+    public enum ProfileEntityType { None = 256, Tangent = 257, Circular = 258, ParabolaSymmetric = 259, ParabolaAsymmetric = 260 }
+
+    /// <summary>One piece of a profile between two stations.</summary>
+    public abstract class ProfileEntity
+    {
+        public abstract ProfileEntityType EntityType { get; }
+        public double StartStation { get; internal set; }
+        public double EndStation { get; internal set; }
+        public double StartElevation { get; internal set; }
+        public double EndElevation { get; internal set; }
+        public double Length => EndStation - StartStation;
+    }
+    /// <summary>A straight grade between two PVIs.</summary>
+    public class ProfileTangent : ProfileEntity
+    {
+        public override ProfileEntityType EntityType => ProfileEntityType.Tangent;
+        public double Grade => Length == 0 ? 0 : (EndElevation - StartElevation) / Length;
+    }
+    /// <summary>The vertical curves' types (the stand-in's profiles are straight grades, so none is made).</summary>
+    public abstract class ProfileCurve : ProfileEntity
+    {
+        public double K { get; internal set; }
+        public double HighLowPointStation { get; internal set; }
+        public double HighLowPointElevation { get; internal set; }
+    }
+    public class ProfileCircular : ProfileCurve { public override ProfileEntityType EntityType => ProfileEntityType.Circular; }
+    public class ProfileParabolaSymmetric : ProfileCurve { public override ProfileEntityType EntityType => ProfileEntityType.ParabolaSymmetric; }
+    public class ProfileParabolaAsymmetric : ProfileCurve { public override ProfileEntityType EntityType => ProfileEntityType.ParabolaAsymmetric; }
+    public class ProfileEntityCollection : List<ProfileEntity>
+    {
+        internal ProfileEntityCollection(IEnumerable<ProfileEntity> items) : base(items) { }
     }
 
     /// <summary>The profile's PVIs, kept in station order.</summary>
@@ -208,6 +243,9 @@ namespace Autodesk.Civil.DatabaseServices
         public double StartingStation => PVIs.Count == 0 ? 0 : PVIs[0].Station;
         public double EndingStation => PVIs.Count == 0 ? 0 : PVIs[PVIs.Count - 1].Station;
         public double Length => EndingStation - StartingStation;
+        /// <summary>Its pieces: one tangent between each two PVIs.</summary>
+        public ProfileEntityCollection Entities => new ProfileEntityCollection(PVIs.Items.Zip(PVIs.Items.Skip(1), (a, b) =>
+            (ProfileEntity)new ProfileTangent { StartStation = a.Station, EndStation = b.Station, StartElevation = a.Elevation, EndElevation = b.Elevation }));
         /// <summary>Drawn nowhere in plan: its path is (station, elevation) per PVI.</summary>
         internal override List<Point3d> Path => PVIs.Select(p => new Point3d(p.Station, p.Elevation, 0)).ToList();
 

@@ -1,0 +1,83 @@
+/*
+ * Draws a feature line along a saved pipe group: pick a network and one of its saved groups (the
+ * handle lists under "GROUPS" on the network), give an offset above the invert and press Create.
+ * The line runs through each grouped pipe's start and end invert, raised by the offset, and is
+ * named after the group. Written for lp-PipeFeatureLine, whose form was missing (the points are
+ * those of CreatePolylineForPipes.DrawPolyline: invert plus offset).
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.Civil.DatabaseServices;
+using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+
+namespace CydeVio.Forms
+{
+    public class PIpeGroupFeatureLine : Form
+    {
+        private readonly Database db = Application.DocumentManager.MdiActiveDocument.Database;
+        private readonly ComboBox NetworkCB = new ComboBox { Name = "NetworkCB", DropDownStyle = ComboBoxStyle.DropDownList, DisplayMember = "Name", Left = 10, Top = 10, Width = 260 };
+        private readonly ComboBox GroupCB = new ComboBox { Name = "GroupCB", DropDownStyle = ComboBoxStyle.DropDownList, Left = 10, Top = 40, Width = 260 };
+        private readonly TextBox OffsetTB = new TextBox { Name = "OffsetTB", Text = "0", Left = 10, Top = 70, Width = 100 };
+        private readonly Button CreateBtn = new Button { Name = "CreateBtn", Text = "Create", Left = 10, Top = 100, Width = 100 };
+
+        public PIpeGroupFeatureLine()
+        {
+            Text = "Pipe Group Feature Line";
+            ClientSize = new System.Drawing.Size(280, 135);
+            Controls.AddRange(new Control[] { NetworkCB, GroupCB, OffsetTB, CreateBtn });
+            NetworkCB.SelectedIndexChanged += NetworkCB_SelectedIndexChanged;
+            CreateBtn.Click += CreateBtn_Click;
+            foreach (var net in Common.Functions.GetNetworkList()) NetworkCB.Items.Add(net);
+        }
+
+        private void NetworkCB_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            GroupCB.Items.Clear();
+            if (NetworkCB.SelectedItem is Network net) foreach (var name in Common.Functions.GetPipeGroupNames(net)) GroupCB.Items.Add(name);
+        }
+
+        private void CreateBtn_Click(object sender, EventArgs e)
+        {
+            string group = GroupCB.Text;
+            if (!(NetworkCB.SelectedItem is Network net) || string.IsNullOrEmpty(group) || !double.TryParse(OffsetTB.Text, out double offset))
+            {
+                MessageBox.Show("Please select a network and a pipe group, and enter a numeric offset.", "Pipe Group Feature Line");
+                return;
+            }
+            // Each grouped pipe adds its start and end invert (centre Z less half the inner
+            // height) raised by the offset; a point equal to the one before is not repeated.
+            var points = new List<Point3d>();
+            foreach (var pipe in Common.Functions.GetPipeList(net).Where(p => Common.Functions.GetGroupNameOfPipe(net, p) == group))
+                foreach (var end in new[] { pipe.StartPoint, pipe.EndPoint })
+                {
+                    var pt = new Point3d(end.X, end.Y, end.Z - pipe.InnerHeight / 2 + offset);
+                    if (points.Count == 0 || !points[points.Count - 1].IsEqualTo(pt)) points.Add(pt);
+                }
+            if (points.Count < 2)
+            {
+                MessageBox.Show("The group holds no pipe.", "Pipe Group Feature Line");
+                return;
+            }
+            using (Application.DocumentManager.MdiActiveDocument.LockDocument())
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
+                // A temporary 3D polyline carries the points, since FeatureLine.Create works from
+                // an entity; it is erased once the feature line exists.
+                var poly = new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(points.ToArray()), false);
+                poly.SetDatabaseDefaults();
+                ms.AppendEntity(poly);
+                tr.AddNewlyCreatedDBObject(poly, true);
+                FeatureLine.Create(net.Name + " " + group, poly.ObjectId);
+                poly.Erase();
+                tr.Commit();
+            }
+            MessageBox.Show("Feature line created for group " + group + ".", "Pipe Group Feature Line");
+        }
+    }
+}
