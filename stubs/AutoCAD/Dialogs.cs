@@ -129,7 +129,7 @@ namespace StandIn
                     if (i >= 0) combo.SelectedIndex = i; else combo.Text = value;
                     break;
                 case CheckedListBox checks:
-                    foreach (var item in value.Split('|')) { int k = checks.FindStringExact(item); if (k >= 0) checks.SetItemChecked(k, true); }
+                    foreach (var item in value.Split('|')) { int k = checks.FindStringExact(item); if (k >= 0) { checks.SelectedIndex = k; checks.SetItemChecked(k, true); } }
                     break;
                 case ListBox list:
                     list.ClearSelected();

@@ -1,0 +1,133 @@
+using System;
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Civil.DatabaseServices;
+using CydeVio.Forms;
+using Newtonsoft.Json.Linq;
+using OfficeOpenXml;
+using StandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The rest of the pipe-network tools, each driven directly on example/pipes.json plus an
+    /// alignment along P1 (with an FG profile), a profile view showing P1, MH1 and MH2, and a flat
+    /// ground surface at 101.
+    /// </summary>
+    public class PipeTools2Tests : Drawing
+    {
+        private const string Extra = @"[
+  { ""type"": ""Alignment"", ""handle"": ""A0"", ""Name"": ""CL"", ""StartingStation"": 0, ""vertices"": [[0, 0], [100, 0]] },
+  { ""type"": ""Profile"", ""handle"": ""A1"", ""Name"": ""FG"", ""AlignmentId"": ""A0"", ""ProfileType"": ""FG"", ""pvis"": [[0, 100], [50, 104], [100, 102]] },
+  { ""type"": ""ProfileView"", ""handle"": ""300"", ""Name"": ""PV"", ""AlignmentId"": ""A0"", ""Location"": [0, 200, 0], ""StationEnd"": 50, ""ElevationMin"": 95, ""ElevationMax"": 101 },
+  { ""type"": ""ProfileViewPart"", ""handle"": ""301"", ""Name"": ""P1"", ""ModelPartId"": ""211"", ""ProfileViewId"": ""300"" },
+  { ""type"": ""ProfileViewPart"", ""handle"": ""302"", ""Name"": ""MH1"", ""ModelPartId"": ""201"", ""ProfileViewId"": ""300"" },
+  { ""type"": ""ProfileViewPart"", ""handle"": ""303"", ""Name"": ""MH2"", ""ModelPartId"": ""202"", ""ProfileViewId"": ""300"" },
+  { ""type"": ""TinSurface"", ""handle"": ""400"", ""Name"": ""EG"", ""points"": [[-10, -10, 101], [110, -10, 101], [110, 50, 101], [-10, 50, 101]] }
+]";
+
+        public PipeTools2Tests()
+        {
+            Host.Reset();
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "example"))) root = Path.GetDirectoryName(root);
+            var json = JObject.Parse(File.ReadAllText(Path.Combine(root, "example", "pipes.json")));
+            var modelSpace = (JArray)json["objects"].First(o => (string)o["type"] == "BlockTable")["children"][0]["children"];
+            foreach (var o in JArray.Parse(Extra)) modelSpace.Add(o);
+            var file = InFolder("pipes.json");
+            File.WriteAllText(file, json.ToString());
+            Db = Host.Open(file).Database;
+        }
+
+        private T Part<T>(string name) where T : Part => ModelSpace().OfType<T>().Single(p => p.Name == name);
+
+        [Fact]
+        public void SumpFill_OutlinesAndHatchesEachShownStructureBelowItsPipe()
+        {
+            Host.Feed("300");
+            new CydeVio.Services.SumpFillManager().GetProfileViewParts();
+            var outlines = ModelSpace().OfType<Polyline>().ToList();
+            var hatches = ModelSpace().OfType<Hatch>().ToList();
+            Assert.Equal(2, outlines.Count);
+            Assert.All(hatches, h => Assert.Equal(("Solid", 2), (h.PatternName, h.ColorIndex)));
+            // MH1: 1.05 wide, from P1's invert 98.0 down to the floor 97.55, ten times exaggerated
+            // (the view's bottom 95 lies at y 200); MH2: from P1's invert 97.5 down to 96.95.
+            var mh1 = outlines.Single(p => p.GeometricExtents.MinPoint.X < 1);
+            Assert.Equal((-0.525, 225.5, 0.525, 230.0), (Math.Round(mh1.GeometricExtents.MinPoint.X, 6), Math.Round(mh1.GeometricExtents.MinPoint.Y, 6),
+                Math.Round(mh1.GeometricExtents.MaxPoint.X, 6), Math.Round(mh1.GeometricExtents.MaxPoint.Y, 6)));
+            Assert.Equal(new[] { 4.725, 5.775 }, hatches.Select(h => Math.Round(h.Area, 6)).OrderBy(a => a));
+        }
+
+        [Fact]
+        public void PipeDepthReport_WritesTheFourSheets()
+        {
+            Host.Feed("NetworkCL=Storm Network", "AllPipesCB=true", "DepthTB=1", "SampleTB=5", "ExcelPathTB=" + Folder, "ExcelNameTB=depth", "click button1", "OK", "done");
+            Host.ShowDialog(new PipeDepthReport());
+            using (var xlsx = new ExcelPackage(new FileInfo(InFolder("depth.xlsx"))))
+            {
+                var sheets = xlsx.Workbook.Worksheets;
+                Assert.Equal(new[] { "Pipe Depth", "Pipe Depth By Size Material", "Structure Depth", "Structure Depth By Count" }, sheets.Select(s => s.Name));
+                var pipeSheet = sheets["Pipe Depth"];
+                var cells = Enumerable.Range(1, pipeSheet.Dimension.End.Row).Select(r => string.Join("|", Enumerable.Range(1, pipeSheet.Dimension.End.Column).Select(c => pipeSheet.Cells[r, c].Text))).ToList();
+                Console.WriteLine(string.Join("\n", cells));
+                Assert.Contains(cells, r => r.Contains("|P1|"));
+            }
+        }
+
+        [Fact]
+        public void PipeDepthReport_RejectsADepthIncrementOfZero()
+        {
+            Host.Feed("NetworkCL=Storm Network", "AllPipesCB=true", "DepthTB=0", "ExcelPathTB=" + Folder, "ExcelNameTB=depth", "click button1", "OK", "done");
+            Host.ShowDialog(new PipeDepthReport());
+            Assert.Contains("Invalid report number.", Host.Output);
+            Assert.False(File.Exists(InFolder("depth.xlsx")));
+        }
+
+        [Fact]
+        public void SwapPipeParts_GivesTheCheckedPipesTheChosenFamilyAndSize()
+        {
+            Host.Feed("NetworkCB=Storm Network", "PipeCL=P2", "FamilyCB=PVC Pipe", "SizeCB=300 mm PVC Pipe", "click SwapBtn", "OK", "done");
+            Host.ShowDialog(new SwapPipeParts());
+            var p2 = Part<Pipe>("P2");
+            Assert.Equal(("PVC Pipe", "300 mm PVC Pipe", "PVC", 0.3), (p2.PartFamilyName, p2.PartSizeName, p2.Material, p2.InnerDiameterOrWidth));
+            Assert.Equal("Concrete Pipe", Part<Pipe>("P1").PartFamilyName);
+        }
+
+        [Fact]
+        public void PipeGroupFeatureLine_RunsThroughTheGroupsInvertsRaisedByTheOffset()
+        {
+            Host.Feed("NetworkCB=Storm Network", "GroupCB=Trunk", "OffsetTB=0.1", "click CreateBtn", "OK", "done");
+            Host.ShowDialog(new PIpeGroupFeatureLine());
+            var line = ModelSpace().OfType<FeatureLine>().Single();
+            Assert.Equal("Storm Network Trunk", line.Name);
+            var points = line.GetPoints(Autodesk.Civil.FeatureLinePointType.AllPoints).Cast<Autodesk.AutoCAD.Geometry.Point3d>()
+                .Select(p => (p.X, p.Y, Math.Round(p.Z, 6)));
+            Assert.Equal(new[] { (0.0, 0.0, 98.1), (50.0, 0.0, 97.6), (50.0, 0.0, 97.5), (50.0, 40.0, 97.1) }, points);
+            Assert.Empty(ModelSpace().OfType<Polyline3d>());
+        }
+
+        [Fact]
+        public void ImportProfFlagsPoints_FlagsThePVIsAndLabelsTheGrades()
+        {
+            var dir = Path.GetDirectoryName(typeof(ImportProfFlagsPoints).Assembly.Location);
+            var flags = new[] { "FLAGUP", "FLAGDN", "FLAGHP", "FLAGLP" }.Select(n => Path.Combine(dir, n + ".DWG")).Where(f => !File.Exists(f)).ToList();
+            foreach (var f in flags)
+                File.WriteAllText(f, @"{ ""objects"": [ { ""type"": ""BlockTable"", ""children"": [ { ""type"": ""BlockTableRecord"", ""Name"": ""*Model_Space"", ""children"": [ { ""type"": ""Line"", ""StartPoint"": [0, 0, 0], ""EndPoint"": [0, 1, 0] } ] } ] } ] }");
+            try
+            {
+                Host.Feed("AlignmentLB=CL", "LayerCB=FLAGS", "click ImportBtn", "OK", "done");
+                Host.ShowDialog(new ImportProfFlagsPoints());
+            }
+            finally { foreach (var f in flags) File.Delete(f); }
+            Console.WriteLine(Host.Output);
+            var blocks = ModelSpace().OfType<BlockReference>().Select(b => (b.Name, b.Position.X, b.Position.Y)).ToList();
+            Console.WriteLine(string.Join("\n", blocks));
+            var texts = ModelSpace().OfType<MText>().Select(t => t.Contents).ToList();
+            Console.WriteLine(string.Join("\n", texts));
+            Assert.Contains(("FLAGHP", 50.0, 0.0), blocks);
+            Assert.Contains("50.00m @ 8.00%", texts);
+        }
+    }
+}
