@@ -36,6 +36,7 @@ namespace Tests
             var json = JObject.Parse(File.ReadAllText(Path.Combine(root, "example", "pipes.json")));
             var modelSpace = (JArray)json["objects"].First(o => (string)o["type"] == "BlockTable")["children"][0]["children"];
             foreach (var o in JArray.Parse(Extra)) modelSpace.Add(o);
+            json["header"]["Insunits"] = "Meters";
             var file = InFolder("pipes.json");
             File.WriteAllText(file, json.ToString());
             Db = Host.Open(file).Database;
@@ -71,8 +72,9 @@ namespace Tests
                 Assert.Equal(new[] { "Pipe Depth", "Pipe Depth By Size Material", "Structure Depth", "Structure Depth By Count" }, sheets.Select(s => s.Name));
                 var pipeSheet = sheets["Pipe Depth"];
                 var cells = Enumerable.Range(1, pipeSheet.Dimension.End.Row).Select(r => string.Join("|", Enumerable.Range(1, pipeSheet.Dimension.End.Column).Select(c => pipeSheet.Cells[r, c].Text))).ToList();
-                Console.WriteLine(string.Join("\n", cells));
-                Assert.Contains(cells, r => r.Contains("|P1|"));
+                // Flat ground at 101: P2's invert runs from 97.4 to 97.0, so all of it lies 3-4 deep.
+                Assert.Contains("Storm Network|P2|Trunk|MH2|MH3|450|450|Reinforced Concrete|40|-1|0.0|0.0|0.0|40.00|0.0", cells);
+                Assert.Contains(cells, r => r.StartsWith("Storm Network|P1|Trunk|MH1|MH2|300|300|Reinforced Concrete|50|-1|"));
             }
         }
 
@@ -115,19 +117,28 @@ namespace Tests
             var flags = new[] { "FLAGUP", "FLAGDN", "FLAGHP", "FLAGLP" }.Select(n => Path.Combine(dir, n + ".DWG")).Where(f => !File.Exists(f)).ToList();
             foreach (var f in flags)
                 File.WriteAllText(f, @"{ ""objects"": [ { ""type"": ""BlockTable"", ""children"": [ { ""type"": ""BlockTableRecord"", ""Name"": ""*Model_Space"", ""children"": [ { ""type"": ""Line"", ""StartPoint"": [0, 0, 0], ""EndPoint"": [0, 1, 0] } ] } ] } ] }");
+            // The form keeps a row per alignment in PlanFlags.ini (in Settings, which it creates):
+            // both are put back as they were.
+            var settings = Path.Combine(Common.GlobalVariables.FennetiaQuavirenDirectory, "Settings");
+            var made = new[] { Common.GlobalVariables.FennetiaQuavirenDirectory, settings }.Where(d => !Directory.Exists(d)).Reverse().ToList();
+            var ini = Path.Combine(settings, "PlanFlags.ini");
+            var savedIni = File.Exists(ini) ? File.ReadAllText(ini) : null;
             try
             {
                 Host.Feed("AlignmentLB=CL", "LayerCB=FLAGS", "click ImportBtn", "OK", "done");
                 Host.ShowDialog(new ImportProfFlagsPoints());
             }
-            finally { foreach (var f in flags) File.Delete(f); }
-            Console.WriteLine(Host.Output);
+            finally
+            {
+                foreach (var f in flags) File.Delete(f);
+                if (savedIni != null) File.WriteAllText(ini, savedIni); else File.Delete(ini);
+                foreach (var d in made) if (!Directory.EnumerateFileSystemEntries(d).Any()) Directory.Delete(d);
+            }
             var blocks = ModelSpace().OfType<BlockReference>().Select(b => (b.Name, b.Position.X, b.Position.Y)).ToList();
-            Console.WriteLine(string.Join("\n", blocks));
             var texts = ModelSpace().OfType<MText>().Select(t => t.Contents).ToList();
-            Console.WriteLine(string.Join("\n", texts));
-            Assert.Contains(("FLAGHP", 50.0, 0.0), blocks);
-            Assert.Contains("50.00m @ 8.00%", texts);
+            // PVIs 0/100, 50/104, 100/102: up at the start, a high point, down at the end.
+            Assert.Equal(new[] { ("FLAGUP", 0.001), ("FLAGHP", 50.0), ("FLAGDN", 99.999) }, blocks.Select(b => (b.Name, Math.Round(b.X, 6))));
+            Assert.Equal(new[] { "50.00m @ 8.00%", "50.00m @ 4.00%" }, texts);
         }
     }
 }
