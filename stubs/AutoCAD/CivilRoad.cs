@@ -178,6 +178,41 @@ namespace Autodesk.Civil.DatabaseServices
         internal ProfilePVI(double station, double elevation) { Station = station; Elevation = elevation; }
         public double Station { get; }
         public double Elevation { get; }
+        /// <summary>The station without station equations (the stand-in has none).</summary>
+        public double RawStation => Station;
+    }
+
+    public enum ProfileEntityType { None = 256, Tangent = 257, Circular = 258, ParabolaSymmetric = 259, ParabolaAsymmetric = 260 }
+
+    /// <summary>One piece of a profile between two stations.</summary>
+    public abstract class ProfileEntity
+    {
+        public abstract ProfileEntityType EntityType { get; }
+        public double StartStation { get; internal set; }
+        public double EndStation { get; internal set; }
+        public double StartElevation { get; internal set; }
+        public double EndElevation { get; internal set; }
+        public double Length => EndStation - StartStation;
+    }
+    /// <summary>A straight grade between two PVIs.</summary>
+    public class ProfileTangent : ProfileEntity
+    {
+        public override ProfileEntityType EntityType => ProfileEntityType.Tangent;
+        public double Grade => Length == 0 ? 0 : (EndElevation - StartElevation) / Length;
+    }
+    /// <summary>The vertical curves' types (the stand-in's profiles are straight grades, so none is made).</summary>
+    public abstract class ProfileCurve : ProfileEntity
+    {
+        public double K { get; internal set; }
+        public double HighLowPointStation { get; internal set; }
+        public double HighLowPointElevation { get; internal set; }
+    }
+    public class ProfileCircular : ProfileCurve { public override ProfileEntityType EntityType => ProfileEntityType.Circular; }
+    public class ProfileParabolaSymmetric : ProfileCurve { public override ProfileEntityType EntityType => ProfileEntityType.ParabolaSymmetric; }
+    public class ProfileParabolaAsymmetric : ProfileCurve { public override ProfileEntityType EntityType => ProfileEntityType.ParabolaAsymmetric; }
+    public class ProfileEntityCollection : List<ProfileEntity>
+    {
+        internal ProfileEntityCollection(IEnumerable<ProfileEntity> items) : base(items) { }
     }
 
     /// <summary>The profile's PVIs, kept in station order.</summary>
@@ -195,51 +230,6 @@ namespace Autodesk.Civil.DatabaseServices
             return pvi;
         }
         public IEnumerator<ProfilePVI> GetEnumerator() => Items.ToList().GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-    }
-
-    public enum ProfileEntityType { Tangent, ParabolaSymmetric, ParabolaAsymmetric }
-
-    /// <summary>One piece of a profile between two stations.</summary>
-    public abstract class ProfileEntity
-    {
-        public abstract ProfileEntityType EntityType { get; }
-        public double StartStation { get; internal set; }
-        public double EndStation { get; internal set; }
-        public double StartElevation { get; internal set; }
-        public double EndElevation { get; internal set; }
-        public double Length => EndStation - StartStation;
-    }
-
-    /// <summary>A straight grade from one PVI to the next.</summary>
-    public class ProfileTangent : ProfileEntity
-    {
-        public override ProfileEntityType EntityType => ProfileEntityType.Tangent;
-        public double Grade => (EndElevation - StartElevation) / Length;
-    }
-
-    /// <summary>Vertical curves: the stand-in's profiles have none, so these are never made.</summary>
-    public class ProfileParabolaSymmetric : ProfileEntity
-    {
-        public override ProfileEntityType EntityType => ProfileEntityType.ParabolaSymmetric;
-        public double K { get; internal set; }
-        public double HighLowPointStation { get; internal set; }
-        public double HighLowPointElevation { get; internal set; }
-    }
-    public class ProfileParabolaAsymmetric : ProfileEntity
-    {
-        public override ProfileEntityType EntityType => ProfileEntityType.ParabolaAsymmetric;
-        public double K { get; internal set; }
-        public double HighLowPointStation { get; internal set; }
-        public double HighLowPointElevation { get; internal set; }
-    }
-
-    public class ProfileEntityCollection : IEnumerable<ProfileEntity>
-    {
-        private readonly List<ProfileEntity> items;
-        internal ProfileEntityCollection(List<ProfileEntity> items) { this.items = items; }
-        public int Count => items.Count;
-        public IEnumerator<ProfileEntity> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
@@ -329,7 +319,7 @@ namespace Autodesk.Civil.DatabaseServices
     /// A profile view: a graph with its lower left corner (StationStart, ElevationMin) at Location,
     /// one drawing unit per station unit across and VerticalExaggeration units per elevation unit up.
     /// </summary>
-    public class ProfileView : Entity, IHasSavedData
+    public partial class ProfileView : Entity, IHasSavedData
     {
         private double elevationMin, elevationMax = 10;
         public ObjectId AlignmentId { get; set; }

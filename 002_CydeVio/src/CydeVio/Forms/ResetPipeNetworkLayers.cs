@@ -101,8 +101,8 @@ namespace CydeVio.Forms
                     filePath = System.IO.Path.Combine(homeDirectory, "Quaviren", "PipeLayers.ini");
                 }
                 // A new file is empty, so SplitContent then finds no content and writes the header
-                // row. If the parent folder does not exist, CreateFile only logs its error, and
-                // the read that follows throws into the catch below.
+                // row. The folder is made first on a machine that has none yet.
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filePath));
                 if (!System.IO.File.Exists(filePath)) {
                     CreateFile(filePath);
                 }
