@@ -77,11 +77,11 @@ namespace Tests
         [Fact]
         public void LotGraderTagsPointsAndFeatureLines()
         {
-            var output = Show(new LotGrader3DPoints(), "SlopeTB=steep", "click SelectPointsBtn", "OK",
+            var output = Run("lp-LotGrader3DPoints", "SlopeTB=steep", "click SelectPointsBtn", "OK",
                 "TypeCB=Avg PR Slope Behavior", "LevelTB=2", "DirectionTB=N", "SlopeTB=2.5", "click SelectPointsBtn", "ALL", "OK", "click QuitBtn");
             Assert.Contains("Enter a whole level and a numeric slope.", output);
             Assert.Equal(new[] { "LotGrader3D", "1", "2", "N", "2.5" }, Xdata(All<CogoPoint>().Single()));
-            Show(new LotGrader3DFeaturelines(), "DirectionTB=S", "SlopeTB=1.5", "InfoTB=rear", "click SelectFeaturelinesBtn", "ALL", "OK", "click QuitBtn");
+            Run("lp-LotGrader3DFeatureLines", "DirectionTB=S", "SlopeTB=1.5", "InfoTB=rear", "click SelectFeaturelinesBtn", "ALL", "OK", "click QuitBtn");
             Assert.Equal(new[] { "FLGraderLine", "0", "S", "1.5", "rear" }, Xdata(All<FeatureLine>().Single()));
         }
 
