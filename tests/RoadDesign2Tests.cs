@@ -90,8 +90,8 @@ namespace Tests
         {
             Show(new RoadPVIs(), "SingleAlignBool=True", "click PickAlignBtn", "A0", "AddLabelsBool=True", "AddPVIBool=True", "TextHeightTB=2", "click ProcessBtn", "OK");
             var pts = All<CogoPoint>().Where(p => p.Layer == "C-NODE-RDCL").Select(p => $"{p.RawDescription}@{p.Easting:0.##},{p.Elevation:0.##}");
-            // the PVI at the profile end is kept (its look-ahead is clamped to the alignment end, as for the flags); its curve points are not
-            Assert.Equal("PVI@0,100 PVI@50,104 PVI@100,102 BC@0,100 EC@0,100 LP@0,100 BC@50,104 EC@50,104 LP@50,104", string.Join(" ", pts));
+            // the PVI at the profile end keeps its points (look-ahead clamped to the alignment end, as for the flags)
+            Assert.Equal("PVI@0,100 PVI@50,104 PVI@100,102 BC@0,100 EC@0,100 LP@0,100 BC@50,104 EC@50,104 LP@50,104 BC@100,102 EC@100,102 LP@100,102", string.Join(" ", pts));
             Assert.Equal(new[] { "50.00m @ 8.00%@25", "50.00m @ 4.00%@75" }, All<MText>().Select(t => $"{t.Contents}@{t.Location.X:0.##}"));
             Assert.Equal("0,0@0x2", Blocks("FLAGUP").Split(' ')[0]);
             Assert.Equal(("50,0@0x2", "100,0@0x2"), (Blocks("FLAGHP"), Blocks("FLAGUP").Split(' ')[1]));

@@ -226,7 +226,7 @@ namespace VELNODEX.MySoftware.Forms
                     elb = prof.ElevationAt(sta);
 
                     double xn1 = 0, yn1 = 0;
-                    align.PointLocation(sta + 1, 0, ref xn1, ref yn1);
+                    align.PointLocation(Math.Min(sta + 1, align.EndingStation), 0, ref xn1, ref yn1);
                     Point3d p1 = new Point3d(xn1, yn1, 0);
 
                     double ang;
@@ -253,7 +253,7 @@ namespace VELNODEX.MySoftware.Forms
                     p = new Point3d(xa, ya, 0);
                     enc = prof.ElevationAt(sta);
 
-                    align.PointLocation(sta + 1, 0, ref xn1, ref yn1);
+                    align.PointLocation(Math.Min(sta + 1, align.EndingStation), 0, ref xn1, ref yn1);
                     p1 = new Point3d(xn1, yn1, 0);
 
                     if (p1.X != -99999.99 && p1.Y != -99999.99)
@@ -280,7 +280,7 @@ namespace VELNODEX.MySoftware.Forms
                     p = new Point3d(xa, ya, 0);
                     var el = prof.ElevationAt(sta);
 
-                    align.PointLocation(sta + 1, 0, ref xn1, ref yn1);
+                    align.PointLocation(Math.Min(sta + 1, align.EndingStation), 0, ref xn1, ref yn1);
                     p1 = new Point3d(xn1, yn1, 0);
 
                     if (p1.X != -99999.99 && p1.Y != -99999.99)
