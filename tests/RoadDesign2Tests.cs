@@ -93,8 +93,8 @@ namespace Tests
             // the PVI at the profile end keeps its points (look-ahead clamped to the alignment end, as for the flags)
             Assert.Equal("PVI@0,100 PVI@50,104 PVI@100,102 BC@0,100 EC@0,100 LP@0,100 BC@50,104 EC@50,104 LP@50,104 BC@100,102 EC@100,102 LP@100,102", string.Join(" ", pts));
             Assert.Equal(new[] { "50.00m @ 8.00%@25", "50.00m @ 4.00%@75" }, All<MText>().Select(t => $"{t.Contents}@{t.Location.X:0.##}"));
-            Assert.Equal("0,0@0x2", Blocks("FLAGUP").Split(' ')[0]);
-            Assert.Equal(("50,0@0x2", "100,0@0x2"), (Blocks("FLAGHP"), Blocks("FLAGUP").Split(' ')[1]));
+            // up from the start, the high point at 50, and down into the end (the grade falls from 104 to 102)
+            Assert.Equal(("0,0@0x2", "50,0@0x2", "100,0@0x2"), (Blocks("FLAGUP"), Blocks("FLAGHP"), Blocks("FLAGDN")));
             Assert.Empty(All<StationOffsetLabel>());
         }
 

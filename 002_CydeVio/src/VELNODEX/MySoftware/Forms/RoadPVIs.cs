@@ -589,7 +589,7 @@ namespace VELNODEX.MySoftware.Forms
                     // when the list has one item.
                     case int z when (z== cnt1) :
 
-                        if (zc0 < zc2) { flagdesc = "FLAGUP"; }
+                        if (zc0 > zc2) { flagdesc = "FLAGUP"; }
                         else
                         {
                             flagdesc = "FLAGDN";
