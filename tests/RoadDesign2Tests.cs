@@ -77,11 +77,11 @@ namespace Tests
         [Fact]
         public void LotGraderTagsPointsAndFeatureLines()
         {
-            var output = Show(new LotGrader3DPoints(), "SlopeTB=steep", "click SelectPointsBtn", "OK",
+            var output = Run("lp-LotGrader3DPoints", "SlopeTB=steep", "click SelectPointsBtn", "OK",
                 "TypeCB=Avg PR Slope Behavior", "LevelTB=2", "DirectionTB=N", "SlopeTB=2.5", "click SelectPointsBtn", "ALL", "OK", "click QuitBtn");
             Assert.Contains("Enter a whole level and a numeric slope.", output);
             Assert.Equal(new[] { "LotGrader3D", "1", "2", "N", "2.5" }, Xdata(All<CogoPoint>().Single()));
-            Show(new LotGrader3DFeaturelines(), "DirectionTB=S", "SlopeTB=1.5", "InfoTB=rear", "click SelectFeaturelinesBtn", "ALL", "OK", "click QuitBtn");
+            Run("lp-LotGrader3DFeatureLines", "DirectionTB=S", "SlopeTB=1.5", "InfoTB=rear", "click SelectFeaturelinesBtn", "ALL", "OK", "click QuitBtn");
             Assert.Equal(new[] { "FLGraderLine", "0", "S", "1.5", "rear" }, Xdata(All<FeatureLine>().Single()));
         }
 
@@ -90,11 +90,11 @@ namespace Tests
         {
             Show(new RoadPVIs(), "SingleAlignBool=True", "click PickAlignBtn", "A0", "AddLabelsBool=True", "AddPVIBool=True", "TextHeightTB=2", "click ProcessBtn", "OK");
             var pts = All<CogoPoint>().Where(p => p.Layer == "C-NODE-RDCL").Select(p => $"{p.RawDescription}@{p.Easting:0.##},{p.Elevation:0.##}");
-            // the PVI at the profile end is kept (its look-ahead is clamped to the alignment end, as for the flags); its curve points are not
-            Assert.Equal("PVI@0,100 PVI@50,104 PVI@100,102 BC@0,100 EC@0,100 LP@0,100 BC@50,104 EC@50,104 LP@50,104", string.Join(" ", pts));
+            // the PVI at the profile end keeps its points (look-ahead clamped to the alignment end, as for the flags)
+            Assert.Equal("PVI@0,100 PVI@50,104 PVI@100,102 BC@0,100 EC@0,100 LP@0,100 BC@50,104 EC@50,104 LP@50,104 BC@100,102 EC@100,102 LP@100,102", string.Join(" ", pts));
             Assert.Equal(new[] { "50.00m @ 8.00%@25", "50.00m @ 4.00%@75" }, All<MText>().Select(t => $"{t.Contents}@{t.Location.X:0.##}"));
-            Assert.Equal("0,0@0x2", Blocks("FLAGUP").Split(' ')[0]);
-            Assert.Equal(("50,0@0x2", "100,0@0x2"), (Blocks("FLAGHP"), Blocks("FLAGUP").Split(' ')[1]));
+            // up from the start, the high point at 50, and down into the end (the grade falls from 104 to 102)
+            Assert.Equal(("0,0@0x2", "50,0@0x2", "100,0@0x2"), (Blocks("FLAGUP"), Blocks("FLAGHP"), Blocks("FLAGDN")));
             Assert.Empty(All<StationOffsetLabel>());
         }
 
