@@ -1142,9 +1142,8 @@ namespace CydeVio.Forms
 
         /// <summary>
         /// Returns the share of a segment that is credited to a band when only one end lies inside
-        /// it. The share is the segment length, less the distance from the start pipe elevation to
-        /// the band top, divided by the sum of that distance and the distance from the end pipe
-        /// elevation to the band bottom; the caller multiplies the segment length by it.
+        /// it: the part of the segment's rise or fall that lies between the band top and bottom;
+        /// the caller multiplies the segment length by it.
         /// </summary>
         double GetSegmentFractionInDepthRange(Point3d startPoint, Point3d endPoint, double depthStartElevation, double depthEndElevation,
                                               double startPipeElevation, double endPipeElevation)
@@ -1153,10 +1152,8 @@ namespace CydeVio.Forms
             var pipeTotalLength = (endPoint - startPoint).Length;
 
 
-            var firstDiff = Math.Abs(startPipeElevation - depthStartElevation);
-            var secondDiff = Math.Abs(endPipeElevation - depthEndElevation);
-
-            var fraction = (pipeTotalLength - firstDiff) / (firstDiff + secondDiff);
+            var fraction = (Math.Min(Math.Max(startPipeElevation, endPipeElevation), depthStartElevation) - Math.Max(Math.Min(startPipeElevation, endPipeElevation), depthEndElevation))
+                / Math.Abs(endPipeElevation - startPipeElevation);
 
             return fraction;
         }
