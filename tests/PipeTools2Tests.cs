@@ -62,6 +62,17 @@ namespace Tests
         }
 
         [Fact]
+        public void SumpFillScreen_TakesOnlyAProfileView()
+        {
+            Host.Feed("click ProcessBtn", "211", "300", "click ProcessBtn", "*Cancel*");
+            Host.ShowDialog(new CydeVio.Forms.SumpFill());
+            var output = Host.Output;
+            Assert.Contains("Only Profile Views are allowed.", output);
+            Assert.Contains("Select a ProfileView: 300", output);
+            Assert.Empty(ModelSpace().OfType<Hatch>());
+        }
+
+        [Fact]
         public void PipeDepthReport_WritesTheFourSheets()
         {
             Host.Feed("NetworkCL=Storm Network", "AllPipesCB=true", "DepthTB=1", "SampleTB=5", "ExcelPathTB=" + Folder, "ExcelNameTB=depth", "click button1", "OK", "done");
