@@ -100,10 +100,9 @@ namespace Tests
         }
 
         [Fact]
-        public void SwapPipeParts_GivesTheCheckedPipesTheChosenFamilyAndSize()
+        public void SwapPipeParts_SwapsTheMatchingPipesThroughItsCommand()
         {
-            Host.Feed("NetworkCB=Storm Network", "PipeCL=P2", "FamilyCB=PVC Pipe", "SizeCB=300 mm PVC Pipe", "click SwapBtn", "OK", "done");
-            Host.ShowDialog(new SwapPipeParts());
+            Run("lp-SwapPipeParts", "FindFamilyCB=Concrete Pipe", "FindPartCB=450 mm Concrete Pipe", "ReplaceFamilyCB=PVC Pipe", "ReplacePartCB=300 mm PVC Pipe", "click ProcessBtn", "done");
             var p2 = Part<Pipe>("P2");
             Assert.Equal(("PVC Pipe", "300 mm PVC Pipe", "PVC", 0.3), (p2.PartFamilyName, p2.PartSizeName, p2.Material, p2.InnerDiameterOrWidth));
             Assert.Equal("Concrete Pipe", Part<Pipe>("P1").PartFamilyName);
