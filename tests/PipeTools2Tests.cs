@@ -116,8 +116,9 @@ namespace Tests
             var line = ModelSpace().OfType<FeatureLine>().Single();
             Assert.Equal("Storm Network Trunk", line.Name);
             var points = line.GetPoints(Autodesk.Civil.FeatureLinePointType.AllPoints).Cast<Autodesk.AutoCAD.Geometry.Point3d>()
-                .Select(p => (p.X, p.Y, Math.Round(p.Z, 6)));
-            Assert.Equal(new[] { (0.0, 0.0, 98.1), (50.0, 0.0, 97.6), (50.0, 0.0, 97.5), (50.0, 40.0, 97.1) }, points);
+                .Select(p => (Math.Round(p.X, 3), Math.Round(p.Y, 3), Math.Round(p.Z, 3)));
+            // P1 from MH1 to MH2's face and centre, P2 from MH2's face to MH3's face and centre (MH 1.05 wide).
+            Assert.Equal(new[] { (0.0, 0.0, 98.1), (49.475, 0.0, 97.605), (50.0, 0.0, 97.6), (50.0, 0.525, 97.495), (50.0, 39.475, 97.105), (50.0, 40.0, 97.1) }, points);
             Assert.Empty(ModelSpace().OfType<Polyline3d>());
         }
 

@@ -1,9 +1,9 @@
 /*
  * Draws a feature line along a saved pipe group: pick a network and one of its saved groups (the
  * handle lists under "GROUPS" on the network), give an offset above the invert and press Create.
- * The line runs through each grouped pipe's start and end invert, raised by the offset, and is
- * named after the group. Written for lp-PipeFeatureLine, whose form was missing (the points are
- * those of CreatePolylineForPipes.DrawPolyline: invert plus offset).
+ * The line runs through the points CreatePolylineForPipes samples along the grouped pipes (their
+ * ends and the structure faces), at the invert raised by the offset, and is named after the
+ * group. Written for lp-PipeFeatureLine, whose form was missing.
  */
 using System;
 using System.Collections.Generic;
@@ -49,16 +49,12 @@ namespace CydeVio.Forms
                 MessageBox.Show("Please select a network and a pipe group, and enter a numeric offset.", "Pipe Group Feature Line");
                 return;
             }
-            // Each grouped pipe adds its start and end invert (centre Z less half the inner
-            // height) raised by the offset; a point equal to the one before is not repeated.
-            var points = new List<Point3d>();
-            foreach (var pipe in Common.Functions.GetPipeList(net).Where(p => Common.Functions.GetGroupNameOfPipe(net, p) == group))
-                foreach (var end in new[] { pipe.StartPoint, pipe.EndPoint })
-                {
-                    var pt = new Point3d(end.X, end.Y, end.Z - pipe.InnerHeight / 2 + offset);
-                    if (points.Count == 0 || !points[points.Count - 1].IsEqualTo(pt)) points.Add(pt);
-                }
-            if (points.Count < 2)
+            // The group's pipes go through CreatePolylineForPipes: its sampled points, dropped to
+            // the invert and raised by the offset.
+            var pipes = Common.Functions.GetPipeList(net).Where(p => Common.Functions.GetGroupNameOfPipe(net, p) == group).ToList();
+            var builder = new CydeVio.Services.CreatePolylineForPipes();
+            var drawn = pipes.Count == 0 ? null : builder.DrawPolyline(builder.GeneratePointsList(pipes), offset, null);
+            if (drawn == null)
             {
                 MessageBox.Show("The group holds no pipe.", "Pipe Group Feature Line");
                 return;
@@ -67,9 +63,9 @@ namespace CydeVio.Forms
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(db), OpenMode.ForWrite);
-                // A temporary 3D polyline carries the points, since FeatureLine.Create works from
-                // an entity; it is erased once the feature line exists.
-                var poly = new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(points.ToArray()), false);
+                // The 3D polyline carries the points, since FeatureLine.Create works from an
+                // entity; it is erased once the feature line exists.
+                var poly = drawn.Item1;
                 poly.SetDatabaseDefaults();
                 ms.AppendEntity(poly);
                 tr.AddNewlyCreatedDBObject(poly, true);
