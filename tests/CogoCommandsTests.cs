@@ -17,12 +17,7 @@ namespace Tests
     {
         public CogoCommandsTests()
         {
-            Host.Reset();
-            var file = InFolder("alignment.json");
-            var root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "example"))) root = Path.GetDirectoryName(root);
-            File.Copy(Path.Combine(root, "example", "alignment.json"), file);
-            Db = Host.Open(file).Database;
+            OpenExample("alignment.json");
             WriteSettings("COGO,EP,2,-3");
         }
 

@@ -22,13 +22,24 @@ namespace Tests
             Directory.CreateDirectory(Folder);
             saved = File.Exists(Settings) ? File.ReadAllText(Settings) : null;
             File.Delete(Settings);
-            Host.Reset();
             Host.Load(typeof(ACPOintTools.AutoCADPoints).Assembly);
+            OpenExample("points.json");
+        }
+
+        /// <summary>A file of the repository's example folder.</summary>
+        protected static string ExampleFile(string name)
+        {
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(root, "example"))) root = Path.GetDirectoryName(root);
-            var file = Path.Combine(Folder, "drawing.json");
-            File.Copy(Path.Combine(root, "example", "points.json"), file);
-            Db = Host.Open(file).Database;
+            return Path.Combine(root, "example", name);
+        }
+
+        /// <summary>Closes what is open and opens a copy of an example drawing in the test's folder.</summary>
+        protected void OpenExample(string name)
+        {
+            Host.Reset();
+            File.Copy(ExampleFile(name), InFolder(name), true);
+            Db = Host.Open(InFolder(name)).Database;
         }
 
         protected string Run(params string[] lines) { Host.Run(string.Join("\n", lines)); return Host.Output; }

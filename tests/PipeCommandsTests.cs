@@ -12,12 +12,7 @@ namespace Tests
     {
         public PipeCommandsTests()
         {
-            Host.Reset();
-            var root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "example"))) root = Path.GetDirectoryName(root);
-            var file = InFolder("pipes.json");
-            File.Copy(Path.Combine(root, "example", "pipes.json"), file);
-            Db = Host.Open(file).Database;
+            OpenExample("pipes.json");
         }
 
         private Structure Str(string name) => ModelSpace().OfType<Structure>().Single(s => s.Name == name);

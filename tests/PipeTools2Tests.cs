@@ -31,9 +31,7 @@ namespace Tests
         public PipeTools2Tests()
         {
             Host.Reset();
-            var root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "example"))) root = Path.GetDirectoryName(root);
-            var json = JObject.Parse(File.ReadAllText(Path.Combine(root, "example", "pipes.json")));
+            var json = JObject.Parse(File.ReadAllText(ExampleFile("pipes.json")));
             var modelSpace = (JArray)json["objects"].First(o => (string)o["type"] == "BlockTable")["children"][0]["children"];
             foreach (var o in JArray.Parse(Extra)) modelSpace.Add(o);
             json["header"]["Insunits"] = "Meters";

@@ -19,12 +19,7 @@ namespace Tests
 
         public PipeToolsTests()
         {
-            Host.Reset();
-            var file = InFolder("pipes.json");
-            var root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "example"))) root = Path.GetDirectoryName(root);
-            File.Copy(Path.Combine(root, "example", "pipes.json"), file);
-            Db = Host.Open(file).Database;
+            OpenExample("pipes.json");
             savedIni = File.Exists(layersIni) ? File.ReadAllText(layersIni) : null;
         }
 

@@ -31,7 +31,7 @@ namespace Tests
         {
             var texts = "[" + string.Join(",", new[] { ("101.5", "1, 2", "3, 2"), ("99.25", "5, 6", "0, 0"), ("98", "7, 8", "0, 0") }.Select(t =>
                 $"{{ \"type\": \"DBText\", \"Layer\": \"SPOT\", \"TextString\": \"{t.Item1}\", \"Position\": [{t.Item2}, 0], \"AlignmentPoint\": [{t.Item3}, 0] }}")) + "]";
-            var json = File.ReadAllText(InFolder("drawing.json")).Replace("\"*Model_Space\"", "\"*Model_Space\", \"children\": " + texts);
+            var json = File.ReadAllText(InFolder("points.json")).Replace("\"*Model_Space\"", "\"*Model_Space\", \"children\": " + texts);
             File.WriteAllText(InFolder("texts.json"), json);
             Db = Host.Open(InFolder("texts.json")).Database;
             // Alignment point with a new DESC, insertion point keeping it, then an unknown option.
