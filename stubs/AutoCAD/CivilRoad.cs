@@ -627,7 +627,7 @@ namespace Autodesk.Civil.DatabaseServices
             double l1 = ((t[2].Y - t[0].Y) * (p.X - t[2].X) + (t[0].X - t[2].X) * (p.Y - t[2].Y)) / det;
             return l0 * t[0].Z + l1 * t[1].Z + (1 - l0 - l1) * t[2].Z;
         }
-        private static double Area(List<Point2d> p) => Enumerable.Range(0, p.Count).Sum(i => p[i].X * p[(i + 1) % p.Count].Y - p[(i + 1) % p.Count].X * p[i].Y) / 2;
+        private static double Area(List<Point2d> p) => Polyline.SignedArea(p);
         private static List<Point2d> Ccw(List<Point2d> p) { if (Area(p) < 0) p.Reverse(); return p; }
         private static List<Point2d> Clip(List<Point2d> poly, Point3d[] t) => Clip(poly, Ccw(t.Select(p => new Point2d(p.X, p.Y)).ToList()));
         /// <summary>The part of poly inside the convex counter-clockwise polygon clip.</summary>

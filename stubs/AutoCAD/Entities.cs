@@ -357,8 +357,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Length => PathLength;
         public double Area
         {
-            get { double a = 0; for (int i = 0; i < Vertices.Count; i++) { var p = Vertices[i].Point; var q = Vertices[(i + 1) % Vertices.Count].Point; a += p.X * q.Y - q.X * p.Y; } return Math.Abs(a) / 2; }
+            get => Math.Abs(SignedArea(Vertices.Select(v => v.Point).ToList()));
         }
+        /// <summary>Plan area of a closed ring (shoelace), positive when counter-clockwise.</summary>
+        internal static double SignedArea(IList<Point2d> p) =>
+            Enumerable.Range(0, p.Count).Sum(i => p[i].X * p[(i + 1) % p.Count].Y - p[(i + 1) % p.Count].X * p[i].Y) / 2;
         public void AddVertexAt(int index, Point2d pt, double bulge, double startWidth, double endWidth) =>
             Vertices.Insert(index, new Vertex { Point = pt, Bulge = bulge, StartWidth = startWidth, EndWidth = endWidth });
         public void RemoveVertexAt(int index) => Vertices.RemoveAt(index);
@@ -562,7 +565,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             loops.Add(dbObjIds.SelectMany(id => ((Curve)id.Target).Path).ToList());
         public void SetHatchPattern(HatchPatternType patternType, string patternName) { PatternType = patternType; PatternName = patternName; }
         public void EvaluateHatch(bool underestimateNumberOfLines) { }
-        public double Area => loops.Sum(l => Math.Abs(Enumerable.Range(0, l.Count).Sum(i => l[i].X * l[(i + 1) % l.Count].Y - l[(i + 1) % l.Count].X * l[i].Y)) / 2);
+        public double Area => loops.Sum(l => Math.Abs(Polyline.SignedArea(l.Select(p => new Point2d(p.X, p.Y)).ToList())));
         internal override IEnumerable<Point3d> ExtentPoints => loops.SelectMany(l => l);
         public override void TransformBy(Matrix3d m) { foreach (var l in loops) for (int i = 0; i < l.Count; i++) l[i] = l[i].TransformBy(m); }
         void IHasSavedData.Save(JObject j) => j["loops"] = new JArray(loops.Select(l => new JArray(l.Select(p => new JArray(p.X, p.Y, p.Z)))));
