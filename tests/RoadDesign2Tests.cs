@@ -95,7 +95,8 @@ namespace Tests
             Assert.Equal(new[] { "50.00m @ 8.00%@25", "50.00m @ 4.00%@75" }, All<MText>().Select(t => $"{t.Contents}@{t.Location.X:0.##}"));
             // up from the start, the high point at 50, and down into the end (the grade falls from 104 to 102)
             Assert.Equal(("0,0@0x2", "50,0@0x2", "100,0@0x2"), (Blocks("FLAGUP"), Blocks("FLAGHP"), Blocks("FLAGDN")));
-            Assert.Empty(All<StationOffsetLabel>());
+            // a station label every 5 (the default increment) on the alignment's label layer
+            Assert.Equal(Enumerable.Range(0, 21).Select(i => $"{i * 5}@C-ROAD-LABL-CL"), All<StationOffsetLabel>().Select(l => $"{l.Location.X:0.##}@{l.Layer}"));
         }
 
         [Fact]
@@ -103,11 +104,12 @@ namespace Tests
         {
             // the pond is an inverted pyramid 10 x 10, 2 deep: 25 d^3 / 3 of water at depth d
             var form = new StageStorage();
-            var output = Show(form, "SurfaceCB=POND", "IncrementTB=0.5", "click CalculateVolumesBtn", "click CreateAutoCADTableBtn", "*Cancel*", "OK", "click CreateAutoCADTableBtn", "20,0", "OK");
+            var output = Show(form, "SurfaceCB=POND", "IncrementTB=0.5", "click CalculateVolumesBtn", "click CreateAutoCADTableBtn", "*Cancel*", "OK", "click CreateAutoCADTableBtn", "20,0", "click SaveToASCIIBtn", InFolder("pond.asc"));
             var grid = (System.Windows.Forms.DataGridView)form.Controls.Find("ResultsGrid", true).Single();
             var rows = grid.Rows.Cast<System.Windows.Forms.DataGridViewRow>().Select(r => string.Join(" ", r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Select(c => c.Value)));
             Assert.Equal("10.000 10.500 1.04 1.04|10.500 11.000 7.29 8.33|11.000 11.500 19.79 28.13|11.500 12.000 38.54 66.67", string.Join("|", rows));
             Assert.Contains("No Selected Point", output);
+            Assert.Equal(new[] { "From\tTo\tVolume\tAcc. Volume\t", "10.000\t10.500\t1.04\t1.04\t" }, File.ReadAllLines(InFolder("pond.asc")).Take(2));
             var table = All<Table>().Single();
             Assert.Equal((new Point3d(20, 0, 0), "C-AREA-TABL", "Stage Storage Pond Volumes Table", "11.500", "66.67"),
                 (table.Position, table.Layer, table.Cells[0, 0].TextString.Split('\n')[0], table.Cells[4, 0].TextString, table.Cells[4, 3].TextString));

@@ -674,6 +674,25 @@ namespace Common
         }
         #endregion
 
+        #region Get Alignment Station Offset Label Style
+        public static List<LabelStyle> GetAlignStationOffsetLabelStyles()
+        {
+            Document doc = Application.DocumentManager.MdiActiveDocument;
+            List<LabelStyle> labelStyles = new List<LabelStyle>();
+            using (Transaction tr = doc.TransactionManager.StartTransaction())
+            {
+                CivilDocument docCiv = CivilApplication.ActiveDocument;
+                foreach (ObjectId id in docCiv.Styles.LabelStyles.AlignmentLabelStyles.StationOffsetLabelStyles)
+                {
+                    LabelStyle labelStyle = (LabelStyle)tr.GetObject(id, OpenMode.ForRead);
+                    if (labelStyle != null) labelStyles.Add(labelStyle);
+                }
+                tr.Commit();
+            }
+            return labelStyles;
+        }
+        #endregion
+
         #region Get Align Marker Style
         public static List<MarkerStyle> GetAlignMarkerStyles()
         {

@@ -450,7 +450,7 @@ namespace Autodesk.Civil.DatabaseServices
         {
             var alignment = (Alignment)alignmentId.GetObject(OpenMode.ForRead);
             var style = labelStyleId.IsNull ? null : labelStyleId.GetObject(OpenMode.ForRead);
-            if (style == null || style is AlignmentLabelSetStyle) throw new ArgumentException("labelStyleId is not an alignment station offset label style");
+            if (!(style is LabelStyle)) throw new ArgumentException("labelStyleId is not an alignment station offset label style");
             var document = CivilDocument.GetCivilDocument(alignment.Database);
             return document.Append(new StationOffsetLabel { FeatureId = alignmentId, StyleId = labelStyleId, MarkerStyleId = markerStyleId, Location = location }, alignment.Layer);
         }

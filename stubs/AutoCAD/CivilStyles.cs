@@ -75,6 +75,21 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public FeatureLineStyleCollection FeatureLineStyles => new FeatureLineStyleCollection(db);
         public PointStyleCollection PointStyles => new PointStyleCollection(db);
         public LabelSetStylesRoot LabelSetStyles => new LabelSetStylesRoot(db);
+        public LabelStylesRoot LabelStyles => new LabelStylesRoot(db);
+    }
+
+    public class LabelStylesRoot
+    {
+        private readonly Database db;
+        internal LabelStylesRoot(Database db) { this.db = db; }
+        public AlignmentLabelStylesRoot AlignmentLabelStyles => new AlignmentLabelStylesRoot(db);
+    }
+
+    public class AlignmentLabelStylesRoot
+    {
+        private readonly Database db;
+        internal AlignmentLabelStylesRoot(Database db) { this.db = db; }
+        public LabelStyleCollection StationOffsetLabelStyles => new LabelStyleCollection(db, "StationOffsetLabelStyles");
     }
 
     public class LabelSetStylesRoot
@@ -105,6 +120,8 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     public class FeatureLineStyleCollection : StyleCollectionBase { internal FeatureLineStyleCollection(Database db) : base(db, "FeatureLineStyles", typeof(FeatureLineStyle)) { } }
     public class PointStyle : StyleBase { }
     public class PointStyleCollection : StyleCollectionBase { internal PointStyleCollection(Database db) : base(db, "PointStyles", typeof(PointStyle)) { } }
+    public class LabelStyle : StyleBase { }
+    public class LabelStyleCollection : StyleCollectionBase { internal LabelStyleCollection(Database db, string kind) : base(db, kind, typeof(LabelStyle)) { } }
     public class AlignmentLabelSetStyle : StyleBase { }
     public class AlignmentLabelSetStyleCollection : StyleCollectionBase { internal AlignmentLabelSetStyleCollection(Database db) : base(db, "AlignmentLabelSetStyles", typeof(AlignmentLabelSetStyle)) { } }
     public class ProfileLabelSetStyle : StyleBase { }

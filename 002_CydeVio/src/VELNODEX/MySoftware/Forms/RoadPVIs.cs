@@ -31,7 +31,7 @@ namespace VELNODEX.MySoftware.Forms
 
             this.TextStyleCB.DataSource =  Common.Functions.GetTextStyles().Where(a=> !a.Name.Contains("|")).Select(a=> a.Name).ToList();
 
-            this.LabelStyleCB.DataSource = Common.Functions.GetAlignLabelSetStyles().Select(a => a.Name).ToList();
+            this.LabelStyleCB.DataSource = Common.Functions.GetAlignStationOffsetLabelStyles().Select(a => a.Name).ToList();
 
             this.MarkerStyleCB.DataSource = Common.Functions.GetAlignMarkerStyles().Select(a => a.Name).ToList();
 
@@ -99,10 +99,11 @@ namespace VELNODEX.MySoftware.Forms
                     if (zc0 != -99999.99)
                     {
                         double xn1 = 0, yn1 = 0;
-                        // The direction is taken from the point one unit further on. The same
+                        // The direction is taken from the point one unit further on (at most the
+                        // alignment end, so the end station keeps its label). The same
                         // sentinel is then tested on the returned X and Y, and when it is hit the
                         // previous angle is reused.
-                        align.PointLocation(sta + 1, 0, ref xn1, ref yn1);
+                        align.PointLocation(Math.Min(sta + 1, align.EndingStation), 0, ref xn1, ref yn1);
                         Point3d p1 = new Point3d(xn1, yn1, 0);
 
                         double ang;
@@ -994,7 +995,7 @@ namespace VELNODEX.MySoftware.Forms
             align.PointLocation(sta, 0, ref x, ref y);
 
 
-            var styles = Common.Functions.GetAlignLabelSetStyles().Where(a => a.Name == LabelStyle).FirstOrDefault();
+            var styles = Common.Functions.GetAlignStationOffsetLabelStyles().Where(a => a.Name == LabelStyle).FirstOrDefault();
 
 
             var mrkrs = Common.Functions.GetAlignMarkerStyles().Where(a => a.Name == MarkerStyle).FirstOrDefault();
