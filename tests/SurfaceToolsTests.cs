@@ -43,6 +43,15 @@ namespace Tests
         }
 
         [Fact]
+        public void GrDrawTestDragsTheOppositeSideOfTheRectangle()
+        {
+            Run("GrDrawTest", "10,10", "110,10", "60,60", "Space");
+            Assert.Equal(new[] { "10,10>110,10", "10,60>10,10", "110,10>110,60", "110,60>10,60", "60,60>10,60", "10,60>60,60" }.OrderBy(s => s),
+                CoreApp.DocumentManager.MdiActiveDocument.Editor.Vectors.Where(v => v.Color == 7)
+                    .Select(v => $"{v.From.X},{v.From.Y}>{v.To.X},{v.To.Y}").Distinct().OrderBy(s => s));
+        }
+
+        [Fact]
         public void GrDrawTestCancelledAtTheSecondPointDrawsNothing()
         {
             Run("GrDrawTest", "10,10", "*Cancel*");

@@ -59,13 +59,17 @@ namespace StandIn
         [ThreadStatic] private static Message? moved;
 
         /// <summary>
-        /// One event per screen update. A move warps the real pointer first and is sent on the next
-        /// tick, after the display's own pointer messages have gone through the filters.
+        /// One event per screen update. A move warps the real pointer (which the command reads) and
+        /// is sent on the next tick.
         /// </summary>
         private static void Drag()
         {
             var filters = typeof(Application).GetField("message_filters", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) as System.Collections.IList;
-            if (filters == null || !filters.Cast<object>().Any(f => f.GetType().Assembly != typeof(Application).Assembly)) return;
+            if (filters == null) return;
+            for (int i = 0; i < filters.Count; i++)
+                if (filters[i] is IMessageFilter f && !(f is Scripted) && f.GetType().Assembly != typeof(Application).Assembly) filters[i] = new Scripted(f);
+            var scripted = filters.OfType<Scripted>().ToList();
+            if (scripted.Count == 0) return;
             Message m;
             if (moved.HasValue) { m = moved.Value; moved = null; }
             else
@@ -85,8 +89,22 @@ namespace StandIn
                 else { Host.PushBack(line); m = Message.Create(IntPtr.Zero, WM_KEYDOWN, (IntPtr)Keys.Escape, IntPtr.Zero); }
             }
             Autodesk.AutoCAD.EditorInput.Editor.Updated = false;
-            foreach (IMessageFilter f in filters.Cast<IMessageFilter>().ToList())
-                if (f.PreFilterMessage(ref m)) break;
+            foreach (var f in scripted)
+                if (f.Inner.PreFilterMessage(ref m)) break;
+        }
+
+        /// <summary>
+        /// Stands in the application's filter list for a command's filter, so that only the script's
+        /// mouse and key lines reach it, not the display's own messages; removing the command's
+        /// filter removes it.
+        /// </summary>
+        private sealed class Scripted : IMessageFilter
+        {
+            internal readonly IMessageFilter Inner;
+            internal Scripted(IMessageFilter inner) { Inner = inner; }
+            public bool PreFilterMessage(ref Message m) => false;
+            public override bool Equals(object o) => ReferenceEquals(o, this) || ReferenceEquals(o, Inner);
+            public override int GetHashCode() => Inner.GetHashCode();
         }
 
         private static Message Mouse(int msg)
