@@ -9,10 +9,8 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil;
-using Autodesk.AutoCAD.GraphicsInterface;
 using System.Windows.Forms;
-using System.Windows.Forms.Integration;
-using WelveTra.qNGeom;
+using static WelveTra.qNGeom;
 using Autodesk.AutoCAD.Colors;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 using Line = Autodesk.AutoCAD.DatabaseServices.Line;
@@ -22,6 +20,8 @@ using AcCm = Autodesk.AutoCAD.Colors;
 using AcGe = Autodesk.AutoCAD.Geometry;
 using AcDb = Autodesk.AutoCAD.DatabaseServices;
 using QuaviRen.forms;
+using QuaviRen;
+using Q_AutoCADEditor2013;
 
 public static class qCurrProject1
 {

@@ -491,7 +491,7 @@ namespace Autodesk.Civil.DatabaseServices
     }
 
     /// <summary>A TIN surface: the Delaunay triangulation of its points, elevations interpolated in each triangle.</summary>
-    public class TinSurface : Surface, IHasSavedData
+    public partial class TinSurface : Surface, IHasSavedData
     {
         private readonly List<Point3d> points = new List<Point3d>();
         private readonly List<Point3d> breaklinePoints = new List<Point3d>();
@@ -573,6 +573,9 @@ namespace Autodesk.Civil.DatabaseServices
             surface.Breaklines.AddRange(entities.Cast<ObjectId>());
             surface.Rebuild();
         }
+        /// <summary>A breakline given by its vertices: they join the surface's data (inside any data clip boundary).</summary>
+        public void AddStandardBreaklines(Point3dCollection points, double maximumDistance, double weedingDistance, double weedingAngle, double maximumMidOrdinateDistance) =>
+            surface.AddData(points);
     }
 
     /// <summary>

@@ -176,6 +176,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 return nod.Contains("ACAD_TABLESTYLE") ? nod.GetAt("ACAD_TABLESTYLE") : nod.SetAt("ACAD_TABLESTYLE", new DBDictionary());
             }
         }
+        /// <summary>The current table style: "Standard" when the drawing has it, else none.</summary>
+        public ObjectId Tablestyle
+        {
+            get { var d = (DBDictionary)TableStyleDictionaryId.Target; return d.Contains("Standard") ? d.GetAt("Standard") : ObjectId.Null; }
+        }
         public ObjectId CurrentSpaceId => ((BlockTable)BlockTableId.Target)[BlockTableRecord.ModelSpace];
         public ObjectId Clayer { get; set; }
         public ObjectId Textstyle { get; set; }

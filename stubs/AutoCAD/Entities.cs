@@ -65,6 +65,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         internal virtual IEnumerable<Point3d> ExtentPoints => Enumerable.Empty<Point3d>();
         public virtual Extents3d GeometricExtents => Extents3d.Of(ExtentPoints);
+        public Extents3d? Bounds => ExtentPoints.Any() ? GeometricExtents : (Extents3d?)null;
         public virtual void TransformBy(Matrix3d m) { }
         public Entity GetTransformedCopy(Matrix3d m) { var e = (Entity)DrawingFile.Copy(this); e.TransformBy(m); return e; }
         public void Highlight() { }
@@ -279,20 +280,37 @@ namespace Autodesk.AutoCAD.DatabaseServices
         [NotSaved] public Sizes Columns => new Sizes(widths);
         [NotSaved] public Sizes Rows => new Sizes(heights);
         public void SuppressRegenerateTable(bool suppress) { }
+        /// <summary>Merged ranges (kept in memory): the top left cell holds the text.</summary>
+        internal readonly List<global::Autodesk.AutoCAD.DatabaseServices.CellRange> Merged = new List<global::Autodesk.AutoCAD.DatabaseServices.CellRange>();
+        private readonly Dictionary<(int, int), CellAlignment> alignments = new Dictionary<(int, int), CellAlignment>();
+        private readonly Dictionary<(int, int), double> textHeights = new Dictionary<(int, int), double>();
+        private double textHeight = 0.18;
+        public void MergeCells(global::Autodesk.AutoCAD.DatabaseServices.CellRange range) => Merged.Add(range);
+        public void GenerateLayout() { }
         internal override IEnumerable<Point3d> ExtentPoints => new[] { Position, Position + new Vector3d(widths.Sum(), -heights.Sum(), 0) };
-        public override void TransformBy(Matrix3d m) => Position = Position.TransformBy(m);
+        public override void TransformBy(Matrix3d m)
+        {
+            Position = Position.TransformBy(m);
+            double scale = Vector3d.XAxis.TransformBy(m).Length;
+            widths = widths.Select(w => w * scale).ToArray(); heights = heights.Select(h => h * scale).ToArray(); textHeight *= scale;
+            foreach (var k in textHeights.Keys.ToList()) textHeights[k] *= scale;
+        }
 
         public class CellRange
         {
             private readonly Table table;
             internal CellRange(Table table) { this.table = table; }
             public Cell this[int row, int column] => new Cell(table, row, column);
+            public bool IsMergeAllEnabled { get; set; }
+            public double TextHeight { get => table.textHeight; set => table.textHeight = value; }
         }
         public class Cell
         {
             private readonly Table table; private readonly int row, column;
             internal Cell(Table table, int row, int column) { this.table = table; this.row = row; this.column = column; }
             public string TextString { get => table.texts[row, column] ?? ""; set => table.texts[row, column] = value; }
+            public CellAlignment Alignment { get => table.alignments.TryGetValue((row, column), out var a) ? a : CellAlignment.TopLeft; set => table.alignments[(row, column)] = value; }
+            public double TextHeight { get => table.textHeights.TryGetValue((row, column), out var h) ? h : table.textHeight; set => table.textHeights[(row, column)] = value; }
         }
         /// <summary>The widths of the columns or the heights of the rows.</summary>
         public class Sizes
@@ -300,6 +318,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             private readonly double[] values;
             internal Sizes(double[] values) { this.values = values; }
             public Size this[int index] => new Size(values, index);
+            public int Count => values.Length;
         }
         public class Size
         {
@@ -323,6 +342,28 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (j["heights"] != null) heights = j["heights"].Select(v => (double)v).ToArray();
         }
         void IHasSavedData.AddChild(DBObject child) { }
+    }
+
+    /// <summary>A rectangle of a table's cells, from its top left to its bottom right cell.</summary>
+    public class CellRange
+    {
+        public static CellRange Create(Table table, int topRow, int leftColumn, int bottomRow, int rightColumn) =>
+            new CellRange { TopRow = topRow, LeftColumn = leftColumn, BottomRow = bottomRow, RightColumn = rightColumn };
+        public int TopRow { get; private set; }
+        public int LeftColumn { get; private set; }
+        public int BottomRow { get; private set; }
+        public int RightColumn { get; private set; }
+    }
+
+    /// <summary>A table cell as the code names it outside the table.</summary>
+    public class Cell
+    {
+        private readonly Table.Cell cell;
+        private Cell(Table.Cell cell) { this.cell = cell; }
+        public static implicit operator Cell(Table.Cell cell) => new Cell(cell);
+        public string TextString { get => cell.TextString; set => cell.TextString = value; }
+        public CellAlignment Alignment { get => cell.Alignment; set => cell.Alignment = value; }
+        public double TextHeight { get => cell.TextHeight; set => cell.TextHeight = value; }
     }
 
     public class Circle : Curve
@@ -370,6 +411,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void SetPointAt(int index, Point2d pt) => Vertices[index].Point = pt;
         public double GetBulgeAt(int index) => Vertices[index].Bulge;
         public void SetBulgeAt(int index, double bulge) => Vertices[index].Bulge = bulge;
+        public LineSegment3d GetLineSegmentAt(int index) => new LineSegment3d(GetPoint3dAt(index), GetPoint3dAt((index + 1) % Vertices.Count));
+        public CircularArc2d GetArcSegment2dAt(int index) => new CircularArc2d(GetPoint2dAt(index), GetPoint2dAt((index + 1) % Vertices.Count), GetBulgeAt(index));
         internal override List<Point3d> Path
         {
             get
@@ -427,7 +470,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     }
 
     public enum TextHorizontalMode { TextLeft, TextCenter, TextRight, TextAlign, TextMid, TextFit }
-    public enum TextVerticalMode { TextBase, TextBottom, TextVerticalMid, TextTop }
+    public enum TextVerticalMode { TextBase, TextBottom, TextVerticalMid, TextTop, TextVertMid = TextVerticalMid }
     public enum AttachmentPoint { TopLeft = 1, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
 
     public class DBText : Entity

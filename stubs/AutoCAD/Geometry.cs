@@ -51,6 +51,7 @@ namespace Autodesk.AutoCAD.Geometry
         public double GetDistanceTo(Point2d p) => Math.Sqrt((p.X - X) * (p.X - X) + (p.Y - Y) * (p.Y - Y));
         public Vector2d GetVectorTo(Point2d p) => new Vector2d(p.X - X, p.Y - Y);
         public bool IsEqualTo(Point2d p) => GetDistanceTo(p) <= Tolerance.Global.EqualPoint;
+        public bool IsEqualTo(Point2d p, Tolerance t) => GetDistanceTo(p) <= t.EqualPoint;
         public Point3d To3d(double z = 0) => new Point3d(X, Y, z);
         public static Point2d operator +(Point2d a, Vector2d v) => new Point2d(a.X + v.X, a.Y + v.Y);
         public static Point2d operator -(Point2d a, Vector2d v) => new Point2d(a.X - v.X, a.Y - v.Y);
@@ -203,5 +204,44 @@ namespace Autodesk.AutoCAD.Geometry
     {
         public Point2dCollection() { }
         public Point2dCollection(Point2d[] points) : base(points) { }
+        public new Point2dCollectionEnumerator GetEnumerator() => new Point2dCollectionEnumerator(base.GetEnumerator());
+    }
+
+    public class Point2dCollectionEnumerator
+    {
+        private List<Point2d>.Enumerator inner;
+        internal Point2dCollectionEnumerator(List<Point2d>.Enumerator inner) { this.inner = inner; }
+        public bool MoveNext() => inner.MoveNext();
+        public Point2d Current => inner.Current;
+    }
+
+    public class LineSegment3d
+    {
+        public LineSegment3d(Point3d start, Point3d end) { StartPoint = start; EndPoint = end; }
+        public Point3d StartPoint { get; }
+        public Point3d EndPoint { get; }
+        public double Length => StartPoint.DistanceTo(EndPoint);
+    }
+
+    /// <summary>A polyline's arc segment: angles of the start and end points seen from the centre (0 to 2π).</summary>
+    public class CircularArc2d
+    {
+        /// <summary>The arc from start to end with the polyline's bulge (tan of a quarter of the sweep, negative clockwise).</summary>
+        internal CircularArc2d(Point2d start, Point2d end, double bulge)
+        {
+            StartPoint = start; EndPoint = end; IsClockWise = bulge < 0;
+            double c = start.GetDistanceTo(end), dx = (end.X - start.X) / c, dy = (end.Y - start.Y) / c, off = c * (1 - bulge * bulge) / (4 * bulge);
+            Center = new Point2d((start.X + end.X) / 2 - dy * off, (start.Y + end.Y) / 2 + dx * off);
+            Radius = Math.Abs(c * (1 + bulge * bulge) / (4 * bulge));
+            StartAngle = Center.GetVectorTo(start).Angle;
+            EndAngle = Center.GetVectorTo(end).Angle;
+        }
+        public Point2d StartPoint { get; }
+        public Point2d EndPoint { get; }
+        public Point2d Center { get; }
+        public double Radius { get; }
+        public double StartAngle { get; }
+        public double EndAngle { get; }
+        public bool IsClockWise { get; }
     }
 }

@@ -98,7 +98,7 @@ namespace QuaviRen.forms
                 // plug-in's support folder is copied over the local path and read again. File.Copy
                 // without overwrite throws if a file already exists there but could not be read,
                 // and nothing catches that second failure.
-                string foldMatLib = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Autodesk\\ApplicationPlugins\\NorriLix.bundle\\Contents\\Support\\DefaultMaterialList.xml";
+                string foldMatLib = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(frmMatListEditor).Assembly.Location), "Support", "DefaultMaterialList.xml");
                 System.IO.File.Copy(foldMatLib, fileMatLib);
                 dataSet.ReadXml(fileMatLib);
 
@@ -643,8 +643,8 @@ namespace QuaviRen.forms
                 return;
 
             // select mat list form library file
-            List<string> curLibMatLNs = Support.qCurrProject1.GetMaterilListFromFile(fileMatLib);
-            List<string> newLibrMatLNs = Support.qCurrProject1.GetMaterilListFromFile(newMatLibLocat);
+            List<string> curLibMatLNs = qCurrProject1.GetMaterilListFromFile(fileMatLib);
+            List<string> newLibrMatLNs = qCurrProject1.GetMaterilListFromFile(newMatLibLocat);
             List<List<string>> matCopond = new List<List<string>>();
 
             frmSelectStock frmSS1 = new frmSelectStock();
@@ -821,7 +821,7 @@ namespace QuaviRen.forms
             string oldMLName = this.lstB_MLName.SelectedItem.ToString();
             string fileMatLib = QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST");
 
-            List<string> curLibmatNames = Support.qCurrProject1.GetMaterilListFromFile(fileMatLib);
+            List<string> curLibmatNames = qCurrProject1.GetMaterilListFromFile(fileMatLib);
             // Names are compared without case, so a new name that differs from an existing list
             // only in case is refused.
             if (curLibmatNames.Count > 0)
@@ -968,7 +968,7 @@ namespace QuaviRen.forms
             string oldMLName = this.lstB_MLName.SelectedItem.ToString();
             string fileMatLib = QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST");
 
-            List<string> curLibmatNames = Support.qCurrProject1.GetMaterilListFromFile(fileMatLib);
+            List<string> curLibmatNames = qCurrProject1.GetMaterilListFromFile(fileMatLib);
             if (curLibmatNames.Count > 0)
             {
                 for (int i = 0; i < curLibmatNames.Count; i++)

@@ -10,8 +10,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 
-using System.Windows.Forms.Integration;
-using System.Windows.Interop;
 
 using QuaviRen;
 

@@ -11,10 +11,9 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 
-using System.Windows.Forms.Integration;
-using System.Windows.Interop;
 
 using QuaviRen;
+using WelveTra;
 
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 

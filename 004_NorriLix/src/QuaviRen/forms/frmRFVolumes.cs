@@ -2,23 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using qNGeom;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using System.Linq;
 using Autodesk.AutoCAD.EditorInput;
-using NorriLix.DirtDemon.forms;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;
 using System.IO;
-using WelveTra.qNGeom;
-using NorriLix.DirtDemon;
-using QACS_IO;
-using QACS;
-using CenterLine;
-using QuaviRen.Classes;
+using static WelveTra.qNGeom;
 using Autodesk.AutoCAD.Colors;
+using Q_AutoCADEditor2013;
 
 
 namespace QuaviRen.forms
@@ -738,9 +732,7 @@ namespace QuaviRen.forms
             dCut = 0;
             dFill1 = 0;
             dNet = 0;
-            // The loop starts at index 1, so the total is added up from the second grid row
-            // onward.
-            for (int i = 1; i < dgVolumeAnalysis.Rows.Count; i++)
+            for (int i = 0; i < dgVolumeAnalysis.Rows.Count; i++)
             {
                 dCut += Convert.ToDouble(dgVolumeAnalysis.Rows[i].Cells["Cut"].Value);
                 dFill1 += Convert.ToDouble(dgVolumeAnalysis.Rows[i].Cells["Fill"].Value);
