@@ -14,13 +14,14 @@ namespace Tests
     /// <summary>The NorriLix screens that no command opens: regional flood volumes, the material list editor, polyline elevations.</summary>
     public class VolumesTests : Drawing
     {
-        /// <summary>Opens a drawing whose model space holds the given objects (JSON).</summary>
-        private void Open(string objects)
+        /// <summary>Opens a drawing whose model space holds the given objects (JSON), with the given layers.</summary>
+        private void Open(string objects, params string[] layers)
         {
             Host.Reset();
             Host.Load(typeof(qacsSurfTools).Assembly);
             var file = InFolder("site.json");
-            File.WriteAllText(file, "{ \"objects\": [ { \"type\": \"BlockTable\", \"children\": [ { \"type\": \"BlockTableRecord\", \"Name\": \"*Model_Space\", \"children\": [ " + objects + " ] } ] } ] }");
+            File.WriteAllText(file, "{ \"objects\": [ { \"type\": \"LayerTable\", \"children\": [ " + string.Join(",", layers.Select(l => "{ \"type\": \"LayerTableRecord\", \"Name\": \"" + l + "\" }")) + " ] }, " +
+                "{ \"type\": \"BlockTable\", \"children\": [ { \"type\": \"BlockTableRecord\", \"Name\": \"*Model_Space\", \"children\": [ " + objects + " ] } ] } ] }");
             Db = Host.Open(file).Database;
         }
 
@@ -94,6 +95,101 @@ namespace Tests
             Assert.Contains("Selected surfaces should not be same", Host.Output);
             Assert.Equal(0, Ctl<DataGridView>(form, "dgSampleSurface").Rows.Count);
             form.Dispose();
+        }
+
+        /// <summary>Shows the material list editor on a fresh library (the default one is copied in) in a metric drawing.</summary>
+        private string MatList(params string[] lines)
+        {
+            Open("");
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("MEASUREMENT", 1);
+            File.Delete(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
+            Host.Feed(lines);
+            Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(new frmMatListEditor());
+            var library = File.ReadAllText(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
+            File.Delete(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
+            return library;
+        }
+
+        [Fact]
+        public void MatListEditorAddsAListWithALayerAndSavesTheLibrary()
+        {
+            var library = MatList("click btnNew", "txtBoxInput=Gravel", "click btnOK", "click btnAddLayer", "click btnSave", "close");
+            var rows = System.Xml.Linq.XDocument.Parse(library).Root.Elements().Select(e => string.Join("|", e.Elements().Select(v => v.Value))).ToArray();
+            Assert.Equal(new[] { "0|Default|Topsoil|cu.m|150", "1|Gravel||sq.m|0", "2|Gravel||sq.m|0" }, rows);
+        }
+
+        [Fact]
+        public void MatListEditorRefusesAnEmptyNewName()
+        {
+            var library = MatList("click btnRename", "txtBoxInput=", "click btnOK", "OK", "close", "close");
+            Assert.Contains("Please type new material", Host.Output);
+            Assert.Contains("<listName>Default</listName>", library);
+        }
+    
+        /// <summary>Two open polylines (elevations 5 and 7, layers A and B) and a closed 10 × 10 square (elevation 3, layer A).</summary>
+        private void OpenPolylines() => Open(
+            "{ \"type\": \"Polyline\", \"handle\": \"E1\", \"Layer\": \"A\", \"Elevation\": 5, \"vertices\": [[0,0,0,0,0],[10,0,0,0,0]] }," +
+            "{ \"type\": \"Polyline\", \"handle\": \"E2\", \"Layer\": \"B\", \"Elevation\": 7, \"vertices\": [[0,5,0,0,0],[10,5,0,0,0]] }," +
+            "{ \"type\": \"Polyline\", \"handle\": \"E3\", \"Layer\": \"A\", \"Elevation\": 3, \"Closed\": true, \"vertices\": [[0,0,0,0,0],[10,0,0,0,0],[10,10,0,0,0],[0,10,0,0,0]] }", "A", "B");
+
+        private double Elevation(string handle) => ((Polyline)Db.GetObjectId(false, new Handle(Convert.ToInt64(handle, 16)), 0).GetObject(OpenMode.ForRead)).Elevation;
+
+        [Fact]
+        public void PlineCheckElevationShowsTheMixedElevationsAndSetsTheTypedOne()
+        {
+            OpenPolylines();
+            var form = new frmPlineCheckElevation();
+            Host.Feed("E1 E2", "OK");
+            form.Show();
+            Assert.Contains("LWPlines have Multiple evelvation" + Environment.NewLine + "5 ; 7", Host.Output);
+            Handle(form, "btnSelect_Click", "OK");
+            Assert.Contains("Elevation is empty", Host.Output);
+            Assert.Equal(5, Elevation("E1"));
+            form = new frmPlineCheckElevation();
+            Host.Feed("E1 E2", "OK");
+            form.Show();
+            form.numericTextBox1.Text = "12.5";
+            Handle(form, "btnSelect_Click");
+            Assert.Equal(new[] { 12.5, 12.5, 3 }, new[] { Elevation("E1"), Elevation("E2"), Elevation("E3") });
+        }
+
+        [Fact]
+        public void PlineSelectionSetsTheElevationOfTheChosenLayerOnly()
+        {
+            OpenPolylines();
+            var form = new frmPlineSelection("Elevation");
+            form.Show();
+            var layers = Ctl<ListView>(form, "lstViewLayerList");
+            Assert.Equal(new[] { "0", "A", "B" }, layers.Items.Cast<ListViewItem>().Select(i => i.Text));
+            layers.Items[1].Selected = true;
+            Ctl<NumericUpDown>(form, "ntxtBoxElevation").Value = 9;
+            Handle(form, "btnSelect_Click", "ALL");
+            Assert.Equal(new[] { 9.0, 7, 9 }, new[] { Elevation("E1"), Elevation("E2"), Elevation("E3") });
+        }
+
+        [Fact]
+        public void PlineSelectionOffsetsTheOutlinesIntoClosed3DPolylines()
+        {
+            OpenPolylines();
+            var form = new frmPlineSelection("Selection");
+            form.Show();
+            Handle(form, "btnSelect_Click", "E3");
+            var outline = ModelSpace().OfType<Polyline3d>().Single();
+            var extents = outline.GeometricExtents;
+            Assert.True(outline.Closed);
+            Assert.Equal("A", outline.Layer);
+            Assert.Equal(new[] { 0.2, 0.2, 3, 9.8, 9.8, 3 }, new[] { extents.MinPoint.X, extents.MinPoint.Y, extents.MinPoint.Z, extents.MaxPoint.X, extents.MaxPoint.Y, extents.MaxPoint.Z }.Select(v => Math.Round(v, 9)));
+        }
+
+        [Fact]
+        public void PlineSelectionCancelledPickChangesNothing()
+        {
+            OpenPolylines();
+            var form = new frmPlineSelection("Elevation");
+            form.Show();
+            Ctl<NumericUpDown>(form, "ntxtBoxElevation").Value = 9;
+            Handle(form, "btnSelect_Click", "*Cancel*");
+            Assert.Equal(new[] { 5.0, 7, 3 }, new[] { Elevation("E1"), Elevation("E2"), Elevation("E3") });
         }
     }
 }
