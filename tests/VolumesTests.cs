@@ -97,14 +97,27 @@ namespace Tests
             form.Dispose();
         }
 
-        /// <summary>Shows the material list editor on a fresh library (the default one is copied in) in a metric drawing.</summary>
-        private string MatList(params string[] lines)
+        /// <summary>
+        /// Shows the material list editor on a fresh library (the default one is copied in) in a
+        /// metric drawing: modally, or (with a handler no button runs) modeless to run that handler.
+        /// </summary>
+        private string MatList(string handler, params string[] lines)
         {
             Open("");
             Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("MEASUREMENT", 1);
             File.Delete(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
-            Host.Feed(lines);
-            Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(new frmMatListEditor());
+            var form = new frmMatListEditor();
+            if (handler == null)
+            {
+                Host.Feed(lines);
+                Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(form);
+            }
+            else
+            {
+                form.Show();
+                Handle(form, handler, lines);
+                form.Dispose();
+            }
             var library = File.ReadAllText(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
             File.Delete(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
             return library;
@@ -113,19 +126,24 @@ namespace Tests
         [Fact]
         public void MatListEditorAddsAListWithALayerAndSavesTheLibrary()
         {
-            var library = MatList("click btnNew", "txtBoxInput=Gravel", "click btnOK", "click btnAddLayer", "click btnSave", "close");
+            var library = MatList(null, "click btnNew", "txtBoxInput=Gravel", "click btnOK", "click btnAddLayer", "click btnSave", "close");
             var rows = System.Xml.Linq.XDocument.Parse(library).Root.Elements().Select(e => string.Join("|", e.Elements().Select(v => v.Value))).ToArray();
             Assert.Equal(new[] { "0|Default|Topsoil|cu.m|150", "1|Gravel||sq.m|0", "2|Gravel||sq.m|0" }, rows);
         }
 
         [Fact]
-        public void MatListEditorRefusesAnEmptyNewName()
+        public void MatListEditorImportsListsRenamingTheOneItHasAlready()
         {
-            var library = MatList("click btnRename", "txtBoxInput=", "click btnOK", "OK", "close", "close");
-            Assert.Contains("Please type new material", Host.Output);
-            Assert.Contains("<listName>Default</listName>", library);
+            var other = InFolder("other.xml");
+            File.WriteAllText(other, "<NewDataSet><Table1><ind>0</ind><listName>Default</listName><Name>Sand</Name><Units>cu.m</Units><Thickness>200</Thickness></Table1>" +
+                "<Table1><ind>1</ind><listName>Stone</listName><Name>Rock</Name><Units>cu.m</Units><Thickness>300</Thickness></Table1></NewDataSet>");
+            var library = MatList("btnImport_Click", other, "listView1=Default|Stone", "click btnSS",
+                "rdbRename=true", "click btnSelect", "OK", "txtBoxNewName=Imported", "click btnSelect");
+            Assert.Contains("Please type new name", Host.Output);
+            var rows = System.Xml.Linq.XDocument.Parse(library).Root.Elements().Select(e => string.Join("|", e.Elements().Skip(1).Select(v => v.Value))).ToArray();
+            Assert.Equal(new[] { "Default|Topsoil|cu.m|150", "Imported|Sand|cu.m|200", "Stone|Rock|cu.m|300" }, rows);
         }
-    
+
         /// <summary>Two open polylines (elevations 5 and 7, layers A and B) and a closed 10 × 10 square (elevation 3, layer A).</summary>
         private void OpenPolylines() => Open(
             "{ \"type\": \"Polyline\", \"handle\": \"E1\", \"Layer\": \"A\", \"Elevation\": 5, \"vertices\": [[0,0,0,0,0],[10,0,0,0,0]] }," +

@@ -176,6 +176,11 @@ namespace StandIn
                 case CheckedListBox checks:
                     foreach (var item in value.Split('|')) { int k = checks.FindStringExact(item); if (k >= 0) { checks.SelectedIndex = k; checks.SetItemChecked(k, true); } }
                     break;
+                case ListView view:
+                    foreach (ListViewItem item in view.Items)
+                        if (value.Split('|').Any(v => item.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(sub => sub.Text == v)))
+                        { if (view.CheckBoxes) item.Checked = true; else item.Selected = true; }
+                    break;
                 case ListBox list:
                     list.ClearSelected();
                     foreach (var item in value.Split('|')) { int k = list.FindStringExact(item); if (k >= 0) list.SetSelected(k, true); }
