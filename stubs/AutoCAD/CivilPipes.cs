@@ -77,6 +77,30 @@ namespace Autodesk.Civil.DatabaseServices
             TakeSize(size);
         }
         internal abstract void TakeSize(PartSize size);
+
+        [NotSaved]
+        public string RefSurfaceName => RefSurfaceId.IsNull ? "" : ((Surface)RefSurfaceId.GetObject(OpenMode.ForRead)).Name;
+        /// <summary>The part's COM object, read by late binding.</summary>
+        [NotSaved]
+        public object AcadObject => new PartComObject(this);
+        /// <summary>The profile views that draw this part: those of its profile view parts.</summary>
+        public ObjectIdCollection GetProfileViewsDisplayingMe() => new ObjectIdCollection(Autodesk.Civil.ApplicationServices.CivilDocument.GetCivilDocument(Database)
+            .Live<ProfileViewPart>().Where(p => p.ModelPartId == ObjectId).Select(p => p.ProfileViewId).Distinct().ToArray());
+        /// <summary>Draws the part in a profile view: a profile view part in model space.</summary>
+        public void AddToProfileView(ObjectId profileViewId)
+        {
+            if (!(profileViewId.GetObject(OpenMode.ForRead) is ProfileView)) throw new ArgumentException("Not a profile view");
+            Autodesk.Civil.ApplicationServices.CivilDocument.GetCivilDocument(Database).ModelSpace
+                .AppendEntity(new ProfileViewPart { Name = Name, ModelPartId = ObjectId, ProfileViewId = profileViewId });
+        }
+    }
+
+    /// <summary>A part's or family's COM object as late binding sees it: a part's PartFamily is its family's.</summary>
+    public class PartComObject
+    {
+        internal readonly DBObject Object;
+        internal PartComObject(DBObject o) { Object = o; }
+        public PartComObject PartFamily => new PartComObject(((Part)Object).PartFamilyId.GetObject(OpenMode.ForRead));
     }
 
     /// <summary>A straight pipe between its two centre-line end points.</summary>

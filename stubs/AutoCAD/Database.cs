@@ -19,6 +19,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Handle(long value) { Value = value; }
         public long Value { get; }
         public override string ToString() => Value.ToString("X");
+        public static bool operator ==(Handle a, Handle b) => a.Value == b.Value;
+        public static bool operator !=(Handle a, Handle b) => a.Value != b.Value;
+        public override bool Equals(object o) => o is Handle h && h.Value == Value;
+        public override int GetHashCode() => Value.GetHashCode();
     }
 
     public struct ObjectId : IComparable<ObjectId>
@@ -62,6 +66,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Database Database { get; internal set; }
         public Handle Handle { get; internal set; }
         public ObjectId ObjectId => Database == null ? ObjectId.Null : new ObjectId(this);
+        public ObjectId Id => ObjectId;
+        /// <summary>The object behind a COM object of the stand-in's (Part.AcadObject and what it hands out).</summary>
+        public static ObjectId FromAcadObject(object acadObject) => ((Autodesk.Civil.DatabaseServices.PartComObject)acadObject).Object.ObjectId;
         public Handle OwnerHandle { get; internal set; }
         public ObjectId OwnerId { get; internal set; }
         public bool IsErased { get; private set; }
@@ -415,7 +422,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class Xrecord : DBObject
     {
-        public ResultBuffer Data { get; set; }
+        private ResultBuffer data;
+        /// <summary>Kept as the drawing keeps it: a handle (code 1005) reads back as its hex string.</summary>
+        public ResultBuffer Data
+        {
+            get => data;
+            set => data = value == null ? null : new ResultBuffer(value.AsArray().Select(v => v.Value is Handle h ? new TypedValue(v.TypeCode, h.ToString()) : v).ToArray());
+        }
     }
 
     public enum FlowDirection { NotSet = 0, TopToBottom = 1, BottomToTop = 2 }

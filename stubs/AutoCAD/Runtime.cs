@@ -70,6 +70,15 @@ namespace Autodesk.AutoCAD.Runtime
         UserBreak, LockViolation, FileAccessErr, DuplicateKey, NotImplementedYet, OnLockedLayer,
     }
 
+    /// <summary>The host's progress bar: display only.</summary>
+    public class ProgressMeter : DisposableWrapper
+    {
+        public void Start(string displayString) { }
+        public void SetLimit(int max) { }
+        public void MeterProgress() { }
+        public void Stop() { }
+    }
+
     public class Exception : System.Exception
     {
         public Exception(ErrorStatus errorStatus) : this(errorStatus, "e" + errorStatus) { }

@@ -19,7 +19,7 @@ namespace NorriLix.PipeDataEditor
         /// Static, so it is shared across every call of the command; it holds at most one palette
         /// per title, and a second run can therefore find and close the first.
         /// </summary>
-        static Dictionary<string, PaletteSet> _paletteSets = new Dictionary<string, PaletteSet>();
+        internal static Dictionary<string, PaletteSet> _paletteSets = new Dictionary<string, PaletteSet>();
 
         [Autodesk.AutoCAD.Runtime.CommandMethod("PipeDataEditor")]
         public void PipeDataEditor()

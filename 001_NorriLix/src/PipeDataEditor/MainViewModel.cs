@@ -22,8 +22,7 @@ using Autodesk.AutoCAD.Windows;
 using System.Windows.Forms.Integration;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Runtime;
-using QuaviRen;
-using Autodesk.AutoCAD.GraphicsInterface;
+using CydeVio.PipeDataManager;
 using Autodesk.AutoCAD.Geometry;
 
 namespace NorriLix.PipeDataEditor
@@ -33,7 +32,7 @@ namespace NorriLix.PipeDataEditor
     /// structure list. AddObjects, RemoveObjects, UpdateDrawing, UpdateComponentOldValues and the
     /// constructor all index those two slots directly.
     /// </summary>
-    public class MainViewModel : INotifyPropertyChanged
+    public class MainViewModel : INotifyPropertyChanged, IMainViewModel
     {
         /// <summary>
         /// Backing fields for the command properties below. Each command is created on the first
@@ -447,7 +446,7 @@ namespace NorriLix.PipeDataEditor
 
         public bool CanRemoveObjects()
         {
-            return SelectedComponentGroup != null && SelectedComponentGroup.Type == PartType.Pipe &&
+            return SelectedComponentGroup != null && SelectedComponentGroup.Type == ComponentType.Pipe &&
                 SelectedComponentGroup.Components.Count >= 1;
         }
         /// <summary>
@@ -663,7 +662,7 @@ namespace NorriLix.PipeDataEditor
         public void UpdateTable()
         {
             // Updating the PalletteSet's table.
-            PaletteSet ps = CommandsRVolumes._ps;
+            Commands._paletteSets.TryGetValue("Pipe Data Editor", out PaletteSet ps);
             if ((ps != null) && (ps.Count > 0))
             {
                 ps.Remove(0);
@@ -786,7 +785,7 @@ namespace NorriLix.PipeDataEditor
                 // any command in progress.
                 Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.SendStringToExecute("\x1B\x1B",true,false,false);
             }
-            catch { System.Windows.MessageBox.Show("Error while updating the profile views."); }
+            catch { System.Windows.Forms.MessageBox.Show("Error while updating the profile views."); }
             }
         /// <summary>
         /// Makes the current values of every part the new baseline. Pipes are passed empty strings,
@@ -988,80 +987,6 @@ namespace NorriLix.PipeDataEditor
             EditModes = new String[] { "None", "Downstream", "Upstream" };
             SelectedEditMode = EditMode.None;
             IsInitializing = false;
-        }
-    }
-    /// <summary>
-    /// Common base for network, group and part-list nodes. It holds a name, a selection flag and
-    /// child nodes, and reports changes to all three through PropertyChanged.
-    /// </summary>
-    public class TreeViewModelBase : INotifyPropertyChanged
-    {
-        /// <summary>
-        /// Public fields shared with derived nodes, so each node can reach the drawing model and
-        /// the main view model.
-        /// </summary>
-        public Model Model;
-        public MainViewModel Vm;
-        private string _name;
-        private bool _isSelected;
-        private ObservableCollection<TreeViewModelBase> _items;
-
-        public string Name
-        {
-            get
-            {
-                return _name;
-            }
-            set
-            {
-                _name = value;
-                OnPropertyChanged("Name");
-            }
-        }
-        public bool IsSelected
-        {
-            get
-            {
-                return _isSelected;
-            }
-            set
-            {
-                _isSelected = value;
-                OnPropertyChanged("IsSelected");
-            }
-        }
-        public ObservableCollection<TreeViewModelBase> Items
-        {
-            get
-            {
-                return _items;
-            }
-            set
-            {
-                _items = value;
-                OnPropertyChanged("Items");
-            }
-        }
-        public event PropertyChangedEventHandler PropertyChanged;
-        public void OnPropertyChanged([CallerMemberName]string propertyName = "")
-        {
-            PropertyChangedEventHandler handler = PropertyChanged;
-            if (handler != null)
-                handler(this, new PropertyChangedEventArgs(propertyName));
-        }
-        /// <summary>
-        /// Every node forwards its own property changes to the given MainViewModel, which is how
-        /// tree selection reaches NotifyPropertyChanged. Because the constructor subscribes to vm,
-        /// vm must not be null.
-        /// </summary>
-        public TreeViewModelBase(Model model, MainViewModel vm)
-        {
-            this.Model = model;
-            this.Vm = vm;
-            this.PropertyChanged += Vm.NotifyPropertyChanged;
-            // Children start as an empty collection, so derived nodes can add to Items without a
-            // null check.
-            Items = new ObservableCollection<TreeViewModelBase>();
         }
     }
 }

@@ -10,6 +10,7 @@
  */
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
+using CydeVio.PipeDataManager;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -179,7 +180,7 @@ namespace NorriLix.PipeDataEditor
 
                     if (isSuccess)
                     {
-                        var sizes = QuaviRen.PipeTools.GetPipeSizes(pipe);
+                        var sizes = PipeTools.GetPipeSizes(pipe);
                         // Each size tuple's Item2 becomes one entry in the row's size list.
                         var heights = sizes.Select(size => size.Item2).ToArray();
 

@@ -48,7 +48,7 @@ namespace NorriLix.PipeDataEditor
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 PartFamily pf = tr.GetObject(SelectedPipe.PartFamilyId, OpenMode.ForRead) as PartFamily;
-                var sizes = NorriLix.Common.Functions.GetPartSizes(pf);
+                var sizes = Common.Functions.GetPartSizes(pf);
 
                 // Each PartSize is shown by its Name property, and SelectedItem later returns the
                 // PartSize object itself.

@@ -35,7 +35,7 @@ namespace CydeVio.PipeDataManager
     /// structure one at Items[1]; AddObjects, RemoveObjects, UpdateDrawing and
     /// UpdateComponentOldValues index them that way.
     /// </summary>
-    public class MainViewModel : INotifyPropertyChanged
+    public class MainViewModel : INotifyPropertyChanged, IMainViewModel
     {
         /// <summary>
         /// Raised with an Error code and optional parameters so a subscriber can show the message;
@@ -419,7 +419,7 @@ namespace CydeVio.PipeDataManager
         {
             // Only the pipe list allows removal, and it must hold at least one pipe; structures
             // leave the group as a result, once no remaining pipe touches them.
-            return SelectedComponentGroup != null && SelectedComponentGroup.Type == GroupType.Pipes
+            return SelectedComponentGroup != null && SelectedComponentGroup.Type == ComponentType.Pipe
                     && SelectedComponentGroup.Components.Count >= 1;
         }
         /// <summary>

@@ -15,9 +15,7 @@ using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Runtime;
-using Autodesk.Aec.DatabaseServices;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
@@ -36,7 +34,7 @@ namespace CydeVio.PipeDataManager
     /// NotifyPropertyChanged. Database access goes through the document captured at construction,
     /// except in a few methods that look up the document active at call time.
     /// </summary>
-    public class Model : INotifyPropertyChanged
+    public class Model : INotifyPropertyChanged, IModel
     {
         /// <summary>
         /// Filled once by the constructor with every pipe network in the drawing; nothing in this

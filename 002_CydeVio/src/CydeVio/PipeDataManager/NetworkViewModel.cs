@@ -9,7 +9,7 @@ namespace CydeVio.PipeDataManager
     public class NetworkViewModel : TreeViewModelBase
     {
         public Network Network; // it is public so the mainViewmodel can select it with {vm.SelectedNetwork.network}
-        public NetworkViewModel(Model.Model model, MainViewModel vm, Network network) : base(model, vm)
+        public NetworkViewModel(IModel model, IMainViewModel vm, Network network) : base(model, vm)
         {
             Network = network;
             Name = Network.Name;

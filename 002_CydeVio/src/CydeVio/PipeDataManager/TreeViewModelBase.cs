@@ -12,8 +12,8 @@ namespace CydeVio.PipeDataManager
 {
     public class TreeViewModelBase : INotifyPropertyChanged
     {
-        public Model.Model Model;
-        public MainViewModel Vm;
+        public IModel Model;
+        public IMainViewModel Vm;
         private string _name;
         private bool _isSelected;
         private ObservableCollection<TreeViewModelBase> _items;
@@ -72,7 +72,7 @@ namespace CydeVio.PipeDataManager
             }
         }
 
-        public TreeViewModelBase(Model.Model model, MainViewModel vm)
+        public TreeViewModelBase(IModel model, IMainViewModel vm)
         {
             Model = model;
             Vm = vm;

@@ -11,6 +11,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using Autodesk.Civil.DatabaseServices;
+using CydeVio.PipeDataManager;
 using AlignmentId = Autodesk.AutoCAD.DatabaseServices.ObjectId;
 using AutoCadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Civil = Autodesk.Civil.ApplicationServices.CivilApplication;
@@ -29,7 +30,7 @@ namespace NorriLix.PipeDataEditor
     /// Holds the active drawing's document, database and pipe networks for the editor, and performs
     /// all reads and writes under a document lock inside transactions.
     /// </summary>
-    public class Model : INotifyPropertyChanged
+    public class Model : INotifyPropertyChanged, IModel
     {
         private Document acadDoc;
         private CivilDocument civilDoc;
@@ -365,7 +366,7 @@ namespace NorriLix.PipeDataEditor
                                     // The size is passed as an int, so a fractional value is
                                     // truncated; for example, 12.7 becomes 12.
                                     if (request.Value is double)
-                                        QuaviRen.PipeTools.SwapPipeSize(db, pipe, Convert.ToInt32(request.Value));
+                                        PipeTools.SwapPipeSize(db, pipe, Convert.ToInt32(request.Value), false);
                                     break;
                             }
                         }

@@ -5,11 +5,10 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
-using System.ComponentModel.DataAnnotations;
 using WinForms = System.Windows.Forms;
 using CivNet = Autodesk.Civil.DatabaseServices.Network;
 
-namespace NorriLix.PipeDataEditor
+namespace CydeVio.PipeDataManager
 {
     /// <summary>
     /// Tree node for one saved group. Items always holds exactly two children, pipes at index 0 and
@@ -116,7 +115,7 @@ namespace NorriLix.PipeDataEditor
         /// The base constructor already wires this node to the main view model's selection handler;
         /// this constructor adds a handler of its own for renames.
         /// </summary>
-        public GroupViewModel(Model model, MainViewModel vm, CivNet network, string groupName) : base(model, vm)
+        public GroupViewModel(IModel model, IMainViewModel vm, CivNet network, string groupName) : base(model, vm)
         {
             Model = model;
             Vm = vm;

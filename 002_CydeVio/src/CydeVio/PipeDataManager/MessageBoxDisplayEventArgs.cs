@@ -1,6 +1,6 @@
 using System;
 
-namespace NorriLix.PipeDataEditor
+namespace CydeVio.PipeDataManager
 {
     /// <summary>
     /// Carries an error code and optional message parameters to whoever shows the message box.

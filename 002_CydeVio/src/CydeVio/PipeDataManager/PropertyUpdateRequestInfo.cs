@@ -1,7 +1,7 @@
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.DatabaseServices;
 
-namespace NorriLix.PipeDataEditor
+namespace CydeVio.PipeDataManager
 {
     /// <summary>
     /// Holds a part, which of its properties should change and the new value, to be applied to the

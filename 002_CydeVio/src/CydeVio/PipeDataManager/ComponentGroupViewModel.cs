@@ -8,7 +8,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Autodesk.AutoCAD.ApplicationServices;
 
-namespace NorriLix.PipeDataEditor
+namespace CydeVio.PipeDataManager
 {
     /// <summary>
     /// One branch of the tree holding either the pipes or the structures of a network; for pipes it
@@ -182,7 +182,7 @@ namespace NorriLix.PipeDataEditor
 
         public event EventHandler SaveCheckRequested;
 
-        public ComponentGroupViewModel(Model model, MainViewModel vm, Network network, ComponentType type) : base(model, vm)
+        public ComponentGroupViewModel(IModel model, IMainViewModel vm, Network network, ComponentType type) : base(model, vm)
         {
             switch (type)
             {

@@ -11,7 +11,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using Common;
-using QuaviRen;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -20,7 +19,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
-namespace NorriLix.PipeDataEditor
+namespace CydeVio.PipeDataManager
 {
     public class ComponentViewModel : INotifyPropertyChanged
     {
@@ -28,7 +27,7 @@ namespace NorriLix.PipeDataEditor
         /// Used to open drawing objects by id and to look up names, styles, surfaces and alignments
         /// while building and refreshing this view model.
         /// </summary>
-        protected Model Model;
+        protected IModel Model;
         private Part _component;
         private bool _isSelected;
         private bool _saveNeeded;
@@ -352,7 +351,7 @@ namespace NorriLix.PipeDataEditor
                             //it's needed to adjust pipes and their structures, only need to save one group since the pipe group will be saved when saving the group
                             //the more efficient way to do this would be to not re-save the pipe group but doing the calculations here is easier
                             //so we just re-save the pipe group
-                            MainViewModel vm = new MainViewModel(Model);
+                            MainViewModel vm = new MainViewModel((Model)Model);
                             vm.SaveGroup();
                         }
                     }
@@ -443,7 +442,7 @@ namespace NorriLix.PipeDataEditor
         /// kind. Fields that belong only to pipes or only to structures are left null for the other
         /// type.
         /// </summary>
-        public static ComponentViewModel Create(DBObject component, Model model, ComponentGroupViewModel cgvm)
+        public static ComponentViewModel Create(DBObject component, IModel model, ComponentGroupViewModel cgvm)
         {
             Part p = component as Part;
             if (p == null)
@@ -534,7 +533,7 @@ namespace NorriLix.PipeDataEditor
         /// its own PropertyChanged sends those events to NotifyPropertyChanged, where the
         /// generic-type check drops them.
         /// </summary>
-        private ComponentViewModel(Model model, ComponentGroupViewModel cgvm)
+        private ComponentViewModel(IModel model, ComponentGroupViewModel cgvm)
         {
             Model = model;
             ComponentGroup = cgvm;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-namespace NorriLix.PipeDataEditor
+namespace CydeVio.PipeDataManager
 {
     /// <summary>
     /// Wraps one editable value of a pipe or structure, tracking the value last read from the

@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Civil.DatabaseServices;
+using CydeVio.PipeDataManager;
+using StandIn;
+using Xunit;
+using Editor = NorriLix.PipeDataEditor;
+
+namespace Tests
+{
+    /// <summary>
+    /// The pipe data editors' view models (NorriLix's PipeDataEditor palette, CydeVio's
+    /// PipeDataManager view) driven on example/pipes.json: its Storm Network holds the group
+    /// Trunk (P1, P2); P1 runs MH1 to MH2 (300 mm), P2 MH2 to MH3 (450 mm).
+    /// </summary>
+    public class PipeDataEditorTests : Drawing
+    {
+        public PipeDataEditorTests() { OpenExample("pipes.json"); }
+
+        private T Part<T>(string name) where T : Part => ModelSpace().OfType<T>().Single(p => p.Name == name);
+
+        private static List<ComponentViewModel> Rows(GroupViewModel group, int list) => ((ComponentGroupViewModel)group.Items[list]).Components.ToList();
+
+        private static string[] Groups(Database db, Network network) =>
+            ((DBDictionary)((DBDictionary)network.ExtensionDictionary.GetObject(OpenMode.ForRead)).GetAt("GROUPS").GetObject(OpenMode.ForRead))
+            .Cast<DBDictionaryEntry>().Select(e => e.Key).ToArray();
+
+        [Fact]
+        public void PipeDataEditor_GroupsARunEditsItAndWritesTheDrawing()
+        {
+            Host.Feed("211", "212", "");
+            var vm = new Editor.MainViewModel(new Editor.Model());
+            var network = vm.Items.Single();
+            Assert.Equal("Trunk", network.Items.Single().Name);
+            network.IsSelected = true;
+            vm.CreateNewGroup();
+            var group = (GroupViewModel)network.Items.Last();
+            group.IsSelected = true;
+            vm.AddObjects();
+            Assert.Equal(new[] { "P1", "P2" }, Rows(group, 0).Select(r => r.Name.Value));
+            Assert.Equal(new[] { "MH1", "MH2", "MH3" }, Rows(group, 1).Select(r => r.Name.Value));
+            Rows(group, 0)[0].Size.Value = 450;
+            Rows(group, 0)[1].EndInvert.Value = 96.9;
+            group.Name = "Outfall";
+            vm.SaveGroup();
+
+            var read = new Editor.MainViewModel(new Editor.Model());
+            var saved = (GroupViewModel)read.Items.Single().Items.Single(g => g.Name == "Outfall");
+            Assert.Equal(new[] { "P1", "P2" }, Rows(saved, 0).Select(r => r.Name.Value));
+            Assert.Equal("450 mm Concrete Pipe", Part<Pipe>("P1").PartSizeName);
+            Assert.Equal(97.125, Part<Pipe>("P2").EndPoint.Z, 6);
+        }
+    }
+}
