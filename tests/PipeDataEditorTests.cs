@@ -22,8 +22,8 @@ namespace Tests
 
         private static List<ComponentViewModel> Rows(GroupViewModel group, int list) => ((ComponentGroupViewModel)group.Items[list]).Components.ToList();
 
-        private static string[] Groups(Database db, Network network) =>
-            ((DBDictionary)((DBDictionary)network.ExtensionDictionary.GetObject(OpenMode.ForRead)).GetAt("GROUPS").GetObject(OpenMode.ForRead))
+        private string[] Groups() =>
+            ((DBDictionary)((DBDictionary)ModelSpace().OfType<Network>().Single().ExtensionDictionary.GetObject(OpenMode.ForRead)).GetAt("GROUPS").GetObject(OpenMode.ForRead))
             .Cast<DBDictionaryEntry>().Select(e => e.Key).ToArray();
 
         [Fact]
@@ -44,12 +44,79 @@ namespace Tests
             Rows(group, 0)[1].EndInvert.Value = 96.9;
             group.Name = "Outfall";
             vm.SaveGroup();
+            Db.SaveAs(InFolder("saved.json"), DwgVersion.Current);
+            Host.Reset();
+            Db = Host.Open(InFolder("saved.json")).Database;
 
             var read = new Editor.MainViewModel(new Editor.Model());
             var saved = (GroupViewModel)read.Items.Single().Items.Single(g => g.Name == "Outfall");
             Assert.Equal(new[] { "P1", "P2" }, Rows(saved, 0).Select(r => r.Name.Value));
             Assert.Equal("450 mm Concrete Pipe", Part<Pipe>("P1").PartSizeName);
             Assert.Equal(97.125, Part<Pipe>("P2").EndPoint.Z, 6);
+        }
+
+        [Fact]
+        public void PipeDataManager_GroupsARunEditsItAndWritesTheDrawing()
+        {
+            Host.Feed("212", "");
+            var vm = new MainViewModel(new Model());
+            var network = vm.Items.Single();
+            network.Items.Single().IsSelected = true;
+            vm.RemoveGroup();
+            network.IsSelected = true;
+            vm.CreateNewGroup();
+            var group = (GroupViewModel)network.Items.Last();
+            group.IsSelected = true;
+            vm.AddObjects();
+            Assert.Equal(new[] { "MH2", "MH3" }, Rows(group, 1).Select(r => r.Name.Value));
+            var p2 = Rows(group, 0).Single();
+            p2.StartInvert.Value = 97.3;
+            p2.Size.Value = 300;
+            group.Name = "Branch";
+            vm.SaveGroup();
+
+            var read = new MainViewModel(new Model());
+            var saved = (GroupViewModel)read.Items.Single().Items.Single(g => g.Name == "Branch");
+            Assert.Equal("P2", Rows(saved, 0).Single().Name.Value);
+            Assert.Equal("300 mm Concrete Pipe", Part<Pipe>("P2").PartSizeName);
+            Assert.Equal(97.525, Part<Pipe>("P2").StartPoint.Z, 6);
+        }
+
+        [Fact]
+        public void Editors_RefuseADuplicateGroupNameAndAPipeOfAnotherGroup()
+        {
+            var vm = new Editor.MainViewModel(new Editor.Model());
+            var errors = new List<Error>();
+            vm.MessageBoxDisplayRequested += (o, e) => errors.Add(e.Error);
+            var network = vm.Items.Single();
+            network.IsSelected = true;
+            vm.CreateNewGroup();
+            var group = (GroupViewModel)network.Items.Last();
+            group.IsSelected = true;
+            group.Name = "Trunk";
+            vm.SaveGroup();
+            Assert.Equal(Error.GroupNameAlreadyExists, errors.Single());
+            Assert.Equal(new[] { "Trunk", "New Group" }, Groups());
+
+            Host.Feed("211", "OK", "");
+            var manager = new MainViewModel(new Model());
+            manager.Items.Single().IsSelected = true;
+            manager.CreateNewGroup();
+            var added = (GroupViewModel)manager.Items.Single().Items.Last();
+            added.IsSelected = true;
+            manager.AddObjects();
+            Assert.Contains("This part is already in another group!", Host.Output);
+            Assert.Empty(Rows(added, 0));
+        }
+
+        [Fact]
+        public void PipeSizes_SwapsThePipeToTheChosenSize()
+        {
+            var form = new Editor.PipeSizes { SelectedPipe = Part<Pipe>("P1") };
+            Host.Feed("PartSizeCB=450 mm Concrete Pipe", "click ProcessBTN");
+            Host.ShowDialog(form);
+            Assert.True(form.IsProcessSuccessful);
+            Assert.Equal(("450 mm Concrete Pipe", 0.45), (Part<Pipe>("P1").PartSizeName, Part<Pipe>("P1").InnerHeight));
         }
     }
 }

@@ -1354,7 +1354,7 @@ namespace CydeVio.PipeDataManager
                                 // A pipe already stored in another run is reported in a message
                                 // window rather than on the command line, and the user is prompted
                                 // again.
-                                System.Windows.MessageBox.Show("\nThis part is already in another group!");
+                                System.Windows.Forms.MessageBox.Show("\nThis part is already in another group!");
                                 entResult = MiscUtil.SelectPipe(ed, "\nSelect pipe");
                                 continue;
                             }
