@@ -22,6 +22,7 @@ using Autodesk.AutoCAD.Windows;
 using System.Windows.Forms.Integration;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Runtime;
+using QuaviRen;
 using CydeVio.PipeDataManager;
 using Autodesk.AutoCAD.Geometry;
 
