@@ -21,7 +21,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override string ToString() => Value.ToString("X");
         public static bool operator ==(Handle a, Handle b) => a.Value == b.Value;
         public static bool operator !=(Handle a, Handle b) => a.Value != b.Value;
-        public override bool Equals(object o) => o is Handle h && h.Value == Value;
+        public override bool Equals(object obj) => obj is Handle h && h.Value == Value;
         public override int GetHashCode() => Value.GetHashCode();
     }
 

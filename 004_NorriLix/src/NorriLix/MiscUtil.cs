@@ -11,7 +11,7 @@ using Autodesk.Civil.DatabaseServices.Styles;
 
 namespace NorriLix
 {
-  public class MiscUtil
+  class MiscUtil
   {
     public static void ZoomWindow(Editor ed, Point3d min, Point3d max)
     {
