@@ -15,9 +15,7 @@ using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Runtime;
-using Autodesk.Aec.DatabaseServices;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
@@ -36,7 +34,7 @@ namespace CydeVio.PipeDataManager
     /// NotifyPropertyChanged. Database access goes through the document captured at construction,
     /// except in a few methods that look up the document active at call time.
     /// </summary>
-    public class Model : INotifyPropertyChanged
+    public class Model : INotifyPropertyChanged, IModel
     {
         /// <summary>
         /// Filled once by the constructor with every pipe network in the drawing; nothing in this
@@ -1356,7 +1354,7 @@ namespace CydeVio.PipeDataManager
                                 // A pipe already stored in another run is reported in a message
                                 // window rather than on the command line, and the user is prompted
                                 // again.
-                                System.Windows.MessageBox.Show("\nThis part is already in another group!");
+                                System.Windows.Forms.MessageBox.Show("\nThis part is already in another group!");
                                 entResult = MiscUtil.SelectPipe(ed, "\nSelect pipe");
                                 continue;
                             }
