@@ -674,6 +674,13 @@ namespace Autodesk.Civil.DatabaseServices
     {
         public string Name { get; set; } = "";
         public string Description { get; set; } = "";
+        /// <summary>The group's query: the point numbers it includes, as "1-3,7" ("*" for all).</summary>
+        public string IncludeNumbers { get; set; } = "";
+        public uint[] GetPointNumbers() =>
+            CivilDocument.GetCivilDocument(Database).Live<CogoPoint>().Select(p => p.PointNumber)
+                .Where(n => IncludeNumbers.Split(',').Select(r => r.Trim().Split('-')).Any(r => r[0] == "*" ||
+                    (uint.TryParse(r[0], out var lo) && n >= lo && n <= (r.Length > 1 && uint.TryParse(r[1], out var hi) ? hi : lo))))
+                .OrderBy(n => n).ToArray();
     }
 
     /// <summary>The drawing's point groups, kept under the named objects dictionary entry "AECC_POINT_GROUPS".</summary>

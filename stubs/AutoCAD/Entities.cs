@@ -340,7 +340,33 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Enumerable.Range(0, 361).Select(i => new Point3d(Center.X + Radius * Math.Cos(i * Math.PI / 180), Center.Y + Radius * Math.Sin(i * Math.PI / 180), Center.Z)).ToList();
         public override Extents3d GeometricExtents => new Extents3d(new Point3d(Center.X - Radius, Center.Y - Radius, Center.Z), new Point3d(Center.X + Radius, Center.Y + Radius, Center.Z));
         public override void TransformBy(Matrix3d m) { var r = Center + Vector3d.XAxis * Radius; Center = Center.TransformBy(m); Radius = Center.DistanceTo(r.TransformBy(m)); }
+        public double Area => Math.PI * Radius * Radius;
     }
+
+    /// <summary>An arc counter-clockwise from StartAngle to EndAngle (radians), walked one piece per degree.</summary>
+    public class Arc : Curve
+    {
+        public Arc() { }
+        public Arc(Point3d center, double radius, double startAngle, double endAngle) { Center = center; Radius = radius; StartAngle = startAngle; EndAngle = endAngle; }
+        public Point3d Center { get; set; }
+        public double Radius { get; set; }
+        public double StartAngle { get; set; }
+        public double EndAngle { get; set; }
+        public Vector3d Normal { get; set; } = Vector3d.ZAxis;
+        private double Sweep { get { double s = EndAngle - StartAngle; while (s <= 0) s += 2 * Math.PI; return s; } }
+        public double Length => Radius * Sweep;
+        internal override List<Point3d> Path
+        {
+            get
+            {
+                int n = Math.Max(1, (int)Math.Ceiling(Sweep * 180 / Math.PI));
+                return Enumerable.Range(0, n + 1).Select(i => StartAngle + Sweep * i / n)
+                    .Select(a => new Point3d(Center.X + Radius * Math.Cos(a), Center.Y + Radius * Math.Sin(a), Center.Z)).ToList();
+            }
+        }
+    }
+
+    public enum SegmentType { Line = 0, Arc = 1, Coincident = 2, Point = 3, Empty = 4 }
 
     public class Polyline : Curve
     {
@@ -370,6 +396,27 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void SetPointAt(int index, Point2d pt) => Vertices[index].Point = pt;
         public double GetBulgeAt(int index) => Vertices[index].Bulge;
         public void SetBulgeAt(int index, double bulge) => Vertices[index].Bulge = bulge;
+        /// <summary>The segment from vertex index to the next (the first again, if closed).</summary>
+        public SegmentType GetSegmentType(int index)
+        {
+            if (index < 0 || index >= Vertices.Count) throw new Autodesk.AutoCAD.Runtime.Exception(ErrorStatus.InvalidInput);
+            if (index == Vertices.Count - 1 && !Closed) return Vertices.Count == 1 ? SegmentType.Point : SegmentType.Empty;
+            var next = Vertices[(index + 1) % Vertices.Count].Point;
+            if (Vertices[index].Point.GetDistanceTo(next) < 1e-10) return SegmentType.Coincident;
+            return Vertices[index].Bulge == 0 ? SegmentType.Line : SegmentType.Arc;
+        }
+        /// <summary>The arc of a bulged segment: bulge = tan(sweep / 4), counter-clockwise when positive.</summary>
+        public CircularArc3d GetArcSegmentAt(int index)
+        {
+            if (GetSegmentType(index) != SegmentType.Arc) throw new Autodesk.AutoCAD.Runtime.Exception(ErrorStatus.InvalidInput);
+            Point2d a = Vertices[index].Point, b = Vertices[(index + 1) % Vertices.Count].Point;
+            double bulge = Vertices[index].Bulge, chord = a.GetDistanceTo(b);
+            double radius = chord * (1 + bulge * bulge) / (4 * Math.Abs(bulge)), sagitta = Math.Abs(bulge) * chord / 2;
+            var dir = a.GetVectorTo(b) / chord;
+            var left = new Vector2d(-dir.Y, dir.X);
+            var c = new Point2d((a.X + b.X) / 2, (a.Y + b.Y) / 2) + left * ((radius - sagitta) * Math.Sign(bulge));
+            return new CircularArc3d(new Point3d(c.X, c.Y, Elevation), Normal, radius);
+        }
         internal override List<Point3d> Path
         {
             get

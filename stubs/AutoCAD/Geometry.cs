@@ -193,6 +193,15 @@ namespace Autodesk.AutoCAD.Geometry
         public Point2d ParameterOf(Point3d p) { var v = p - PointOnPlane; return new Point2d(v.DotProduct(XAxis), v.DotProduct(YAxis)); }
     }
 
+    /// <summary>A circle or arc in space: its centre, normal and radius.</summary>
+    public class CircularArc3d
+    {
+        public CircularArc3d(Point3d center, Vector3d normal, double radius) { Center = center; Normal = normal; Radius = radius; }
+        public Point3d Center { get; }
+        public Vector3d Normal { get; }
+        public double Radius { get; }
+    }
+
     public class Point3dCollection : List<Point3d>
     {
         public Point3dCollection() { }

@@ -38,4 +38,7 @@ namespace Autodesk.AutoCAD.Windows
             return System.Windows.Forms.DialogResult.OK;
         }
     }
+
+    /// <summary>A palette window: the code keeps one in a field; nothing is shown.</summary>
+    public class PaletteSet { }
 }

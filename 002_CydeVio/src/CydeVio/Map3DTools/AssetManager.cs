@@ -18,7 +18,6 @@ using Autodesk.AutoCAD.Runtime;
 using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Index.Strtree;
-using NetTopologySuite.IO.ShapeFile.Extended;
 
 using System;
 using System.Collections.Generic;

@@ -9,11 +9,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.GraphicsInterface;
-using Autodesk.AutoCAD.Internal.PropertyInspector;
-using Autodesk.AutoCAD.Internal.Reactors;
 using Autodesk.AutoCAD.Windows;
-using Autodesk.Aec.DatabaseServices;
 using System;
 using System.Diagnostics;
 using Autodesk.Gis.Map.Project;
@@ -32,7 +28,6 @@ using Line = Autodesk.AutoCAD.DatabaseServices.Line;
 using ColorConverter = System.Windows.Media.ColorConverter;
 using System.Windows.Media;
 using CydeVio.Map3DTools;
-using CydeVio.CadTools;
 using Autodesk.AutoCAD.Runtime;
 
 

@@ -186,12 +186,12 @@ namespace CydeVio.Map3DTools
             // click shows at most one message.
             if (string.IsNullOrEmpty(BlockLayerCB.Text) || BlockLayerCB.Text == "0")
             {
-                System.Windows.MessageBox.Show("Please select a text layer name");
+                System.Windows.Forms.MessageBox.Show("Please select a text layer name");
                 return false;
             }
             if (string.IsNullOrEmpty(PolygonLayerCB.Text) || PolygonLayerCB.Text == "0")
             {
-                System.Windows.MessageBox.Show("Please select a polygon layer name");
+                System.Windows.Forms.MessageBox.Show("Please select a polygon layer name");
                 return false;
             }
             return true;

@@ -184,12 +184,12 @@ namespace CydeVio.Map3DTools
             // empty entry.
             if (string.IsNullOrEmpty(TxtLayerCB.Text) || TxtLayerCB.Text == "0")
             {
-                System.Windows.MessageBox.Show("Please select a text layer name");
+                System.Windows.Forms.MessageBox.Show("Please select a text layer name");
                 return false;
             }
             if (string.IsNullOrEmpty(PolygonLayerCB.Text) || PolygonLayerCB.Text == "0")
             {
-                System.Windows.MessageBox.Show("Please select a polygon layer name");
+                System.Windows.Forms.MessageBox.Show("Please select a polygon layer name");
                 return false;
             }
             return true;

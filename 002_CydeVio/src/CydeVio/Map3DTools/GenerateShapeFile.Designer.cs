@@ -16,8 +16,6 @@ using Autodesk.AutoCAD.DatabaseServices.Filters;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using CivSurveyEvents = Autodesk.Civil.DatabaseServices.Events;
-using CivDbCmds = Autodesk.Civil.DatabaseServices.Styles.DatabaseCommands;
 using Autodesk.AutoCAD.Colors;
 using System.IO;
 

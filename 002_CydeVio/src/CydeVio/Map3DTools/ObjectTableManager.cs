@@ -18,7 +18,7 @@ using CydeVio.Model;
 using CydeVio.Model.DTO;
 using System;
 using System.Collections.Generic;
-using System.Windows;
+using MessageBox = System.Windows.Forms.MessageBox;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices.Filters;
 using Autodesk.AutoCAD.Colors;
@@ -521,7 +521,7 @@ namespace CydeVio.Map3DTools
                                 // For example, an EndPoint.Z of 10.5 and a width of 0.6 give a
                                 // StartInvert of 10.5 − 0.3 = 10.2. In every other flow direction,
                                 // each invert uses its own point's Z.
-                                if (pipe.FlowDirection == FlowDirectionType.downstream)
+                                if (pipe.FlowDirection == FlowDirectionType.EndToStart)
                                 {
                                     startInvert = pipe.EndPoint.Z - pipe.InnerDiameterOrWidth * 0.5;
                                     endInvert = pipe.StartPoint.Z - pipe.InnerDiameterOrWidth * 0.5;

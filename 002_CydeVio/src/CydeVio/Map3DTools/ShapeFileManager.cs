@@ -39,12 +39,8 @@ namespace CydeVio.Map3DTools
         // Helper for creating polylines for pipes
         CreatePolylineForPipes createPoly = new CreatePolylineForPipes();
 
-        // Constructor: Registers the encoding provider for compatibility
         public ShapeFileManager()
         {
-            // Registering the provider makes code-page encodings resolvable through
-            // Encoding.GetEncoding; the registration applies to the whole process.
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
         }
 
         // Write a shapefile using a list of features
@@ -150,7 +146,7 @@ namespace CydeVio.Map3DTools
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        System.Windows.MessageBox.Show("exporting error => " + ex.Message);
+                        System.Windows.Forms.MessageBox.Show("exporting error => " + ex.Message);
                     }
                 }
                

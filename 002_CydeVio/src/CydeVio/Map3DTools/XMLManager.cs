@@ -30,11 +30,11 @@ namespace CydeVio.Map3DTools
 
                 // The success message appears only once serialization and the closing of the
                 // writer have both completed without an exception.
-                System.Windows.MessageBox.Show("Assets saved successfully.");
+                System.Windows.Forms.MessageBox.Show("Assets saved successfully.");
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show("Error saving assets: " + ex.Message);
+                System.Windows.Forms.MessageBox.Show("Error saving assets: " + ex.Message);
             }
         }
 
@@ -53,7 +53,7 @@ namespace CydeVio.Map3DTools
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show("Error loading assets: " + ex.Message);
+                System.Windows.Forms.MessageBox.Show("Error loading assets: " + ex.Message);
                 return new List<AssetModel>(); // Return an empty list on failure
             }
         }
@@ -74,7 +74,7 @@ namespace CydeVio.Map3DTools
             }
             catch (Exception ex)
             {
-               System.Windows.MessageBox.Show("Error loading assets: " + ex.Message);
+               System.Windows.Forms.MessageBox.Show("Error loading assets: " + ex.Message);
                // Callers have to check both parts for null, because the failure is never rethrown.
                return (null, null);
             }
