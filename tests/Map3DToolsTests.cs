@@ -30,5 +30,49 @@ namespace Tests
             Assert.Equal(new[] { "Lot 1", "R1", "100" }, Parcel("A1"));
             Assert.Equal(new[] { "Lot 2", "C2", "100" }, Parcel("A2"));
         }
+
+        [Fact]
+        public void EnclosedText_CountsTextsThatDoNotFitARealFieldAndRefusesLayer0()
+        {
+            var output = Run("LP_EnclosedText", "click PickPolyBtn", "A1", "TxtLayerCB=0", "click ProcessBtn", "OK",
+                "TxtLayerCB=LABELS", "ODTListCB=Parcels", "ODPropCB=AREA", "click ProcessBtn", "OK");
+            Assert.Contains("Please select a text layer name", output);
+            Assert.Contains("The data types of 2 fields in this project do not match the values of the selected text.", output);
+            Assert.Equal(new[] { "P-1", "R1", "100" }, Parcel("A1"));
+        }
+
+        [Fact]
+        public void UpdateBlockUsingOData_CopiesTheEnclosingPolygonsRecordIntoTheAttributes()
+        {
+            var output = Run("LP_UpdateBlockUsingOData", "click PickPolygonBtn", "A1", "click PickBLockBtn", "C1", "OdtListCB=Parcels", "click ProcessBtn", "OK");
+            Assert.Contains("The process is done!", output);
+            Assert.Equal(("P-1", "R1"), (Attr("C1", "NAME"), Attr("C1", "ZONE")));
+            Assert.Equal(("P-2", "C2"), (Attr("C2", "NAME"), Attr("C2", "ZONE")));
+        }
+
+        [Fact]
+        public void UpdateBlockUsingOData_RefusesAnOpenPolyline()
+        {
+            var output = Run("LP_UpdateBlockUsingOData", "click PickPolygonBtn", "A3", "OK");
+            Assert.Contains("The selected polyline is not closed. Please select a closed polyline.", output);
+        }
+
+        [Fact]
+        public void EnclosedBlock_WritesTheAttributesIntoTheEnclosingPolygonsRecord()
+        {
+            var output = Run("LP_EnclosedBlock", "click PickPolygonBtn", "A2", "click PickBLockBtn", "C1", "OdtListCB=Parcels", "click ProcessBtn", "OK");
+            Assert.Contains("The process is done!", output);
+            Assert.Equal(new[] { "North lot", "R5", "100" }, Parcel("A1"));
+            Assert.Equal(new[] { "South lot", "C7", "100" }, Parcel("A2"));
+        }
+
+        [Fact]
+        public void EnclosedBlock_StopsAtABlockWithoutAttributes()
+        {
+            var output = Run("LP_EnclosedBlock", "click PickPolygonBtn", "A1", "click PickBLockBtn", "C3", "OdtListCB=Parcels", "click ProcessBtn", "OK", "OK");
+            Assert.Contains("The selected block does not contain any attributes. Please choose a different block.", output);
+            Assert.Contains("Something went wrong. Please try again.", output);
+            Assert.Equal(new[] { "P-1", "R1", "100" }, Parcel("A1"));
+        }
     }
 }
