@@ -74,5 +74,22 @@ namespace Tests
             Assert.Contains("Something went wrong. Please try again.", output);
             Assert.Equal(new[] { "P-1", "R1", "100" }, Parcel("A1"));
         }
+
+        [Fact]
+        public void AssetManager_SavesTheAssetAndExportsItsPolygonsWithTheirObjectData()
+        {
+            var output = Run("LP_AssetManager", "AssetTypeCB=Polygon", "ObjTypeCB=Polygon", "click PickBtn", "A1", "ObjectTableCBL=Parcels",
+                "AssetNameTB=Parcels", "click AddAssetBtn", "click SaveAssetBTN", InFolder("assets.xml"), "OK", "AssetLayerListCBL=Parcels",
+                "EastingOffsetTB=500", "NorthingOffsetTB=1000", "click SetExportPathBtn", Folder, "click ProcessBTN", "OK");
+            Assert.Contains("The shape files have been successfully saved.", output);
+            var xml = System.Xml.Linq.XDocument.Load(InFolder("assets.xml"));
+            Assert.Equal(new[] { "Area", "Elevation", "Parcel name", "Zoning" }, xml.Descendants("Attributes").First().Elements().Select(e => e.Value));
+            Assert.Equal(("Polygon", "PARCELS"), (xml.Descendants("Type").First().Value, xml.Descendants("LayerName").First().Value));
+            var features = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(Path.Combine(Folder, "ShapeFiles", "Parcels_Polygon.shp"));
+            Assert.Equal(2, features.Length);
+            Assert.Equal(new[] { "100", "0", "P-2", "C2" }, features[1].Attributes.GetValues().Select(v => v.ToString().Trim()));
+            var ring = features[1].Geometry.Coordinates;
+            Assert.Equal((520.0, 1000.0, 5), (ring[0].X, ring[0].Y, ring.Length));
+        }
     }
 }

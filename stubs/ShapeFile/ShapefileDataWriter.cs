@@ -1,6 +1,7 @@
 // Stand-in for NetTopologySuite.IO.ShapeFile's writer (that package is not served here): the
 // members the code calls, handing the features on to NetTopologySuite.IO.Esri.Shapefile, which
-// writes the .shp, .shx and .dbf (a column per attribute of the first feature).
+// writes the .shp, .shx and .dbf (a column per attribute of the first feature, its name cut to the
+// ten characters a dBase column name holds, as the original header does).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,11 +10,11 @@ using NetTopologySuite.IO.Esri;
 
 namespace NetTopologySuite.IO
 {
-    /// <summary>The dBase columns (attribute names and value types) and the number of records.</summary>
+    /// <summary>The dBase columns (attribute, column name and value type) and the number of records.</summary>
     public class DbaseFileHeader
     {
         public int NumRecords { get; set; }
-        public IList<(string Name, Type Type)> Fields { get; } = new List<(string, Type)>();
+        public IList<(string Attribute, string Name, Type Type)> Fields { get; } = new List<(string, string, Type)>();
     }
 
     public class ShapefileDataWriter
@@ -26,17 +27,24 @@ namespace NetTopologySuite.IO
         {
             var header = new DbaseFileHeader { NumRecords = count };
             foreach (var name in feature.Attributes.GetNames())
-                header.Fields.Add((name, feature.Attributes.GetType(name)));
+                header.Fields.Add((name, name.Length > 10 ? name.Substring(0, 10) : name, feature.Attributes.GetType(name)));
             return header;
         }
 
-        /// <summary>Writes the features; each must hold the header's columns.</summary>
+        /// <summary>Writes the features; each must hold the header's attributes.</summary>
         public void Write(IEnumerable<IFeature> features)
         {
             var list = features.ToList();
-            if (Header != null && Header.NumRecords != list.Count)
-                throw new ArgumentException("The header counts " + Header.NumRecords + " records, not " + list.Count + ".");
-            Shapefile.WriteAllFeatures(list, path);
+            var header = Header ?? GetHeader(list[0], list.Count);
+            if (header.NumRecords != list.Count)
+                throw new ArgumentException("The header counts " + header.NumRecords + " records, not " + list.Count + ".");
+            var columns = list.Select(f =>
+            {
+                var table = new AttributesTable();
+                foreach (var field in header.Fields) table.Add(field.Name, f.Attributes[field.Attribute]);
+                return (IFeature)new Feature(f.Geometry, table);
+            }).ToList();
+            Shapefile.WriteAllFeatures(columns, path);
         }
     }
 }

@@ -539,7 +539,7 @@ namespace CydeVio.Map3DTools
 
                             // Passes the settings parsed above and the attribute names gathered
                             // when the asset was added.
-                            shapeManager.ExportToShapeFile(entities, obj.Type, obj.BlockName, file, tNOffset, tEOffset, tScale, tInterval, obj.Attributes, AssetTypeCB.Text);
+                            shapeManager.ExportToShapeFile(entities, obj.Type, obj.BlockName, file, tEOffset, tNOffset, tScale, tInterval, obj.Attributes, AssetTypeCB.Text);
                         }
                         catch (Exception e1)
                         {
