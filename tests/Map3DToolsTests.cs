@@ -91,5 +91,41 @@ namespace Tests
             var ring = features[1].Geometry.Coordinates;
             Assert.Equal((520.0, 1000.0, 5), (ring[0].X, ring[0].Y, ring.Length));
         }
+
+        /// <summary>An asset file as the asset manager saves it.</summary>
+        private string AssetFile(string name, params CydeVio.Model.AssetModel[] assets)
+        {
+            var path = InFolder(name);
+            using (var writer = new StreamWriter(path))
+                new System.Xml.Serialization.XmlSerializer(typeof(System.Collections.Generic.List<CydeVio.Model.AssetModel>)).Serialize(writer, assets.ToList());
+            return path;
+        }
+
+        private static CydeVio.Model.AssetModel Asset(string name, string assetType, string type, string layer, string block, params string[] attributes) =>
+            new CydeVio.Model.AssetModel { Name = name, AssetType = assetType, assetObj = new CydeVio.Model.AssetObj { Type = type, LayerName = layer, BlockName = block, Attributes = attributes.ToList() } };
+
+        [Fact]
+        public void ExportAssets_WritesEveryAssetOfTheCheckedFiles()
+        {
+            var file = AssetFile("lots.xml", Asset("Lots", "Point", "BlockReference", "LOTS", "LOT", "BlockName", "Position", "NAME", "ZONE"),
+                Asset("Parcels", "Polygon", "Polygon", "PARCELS", "", "Area", "Elevation", "Zoning"));
+            var output = Run("LP_ExportAssets", "click AddFileBtn", file, "ExportPathTB=" + InFolder("out"), "click ExportBtn", "OK");
+            Assert.Contains("The shape files have been successfully saved.", output);
+            var lots = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Lots_BlockReference.shp"));
+            Assert.Equal(new[] { (25.0, 3.0, "LOT", "South lot", "C7") }, lots.Skip(1).Select(f => (f.Geometry.Coordinate.X, f.Geometry.Coordinate.Y,
+                f.Attributes["BlockName"].ToString(), f.Attributes["NAME"].ToString(), f.Attributes["ZONE"].ToString())));
+            var parcels = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Parcels_Polygon.shp"));
+            Assert.Equal(new[] { "R1", "C2" }, parcels.Select(f => f.Attributes["Zoning"].ToString()));
+        }
+
+        [Fact]
+        public void ExportAssets_NeedsAFileAndReportsAnAssetWithNothingToExport()
+        {
+            var file = AssetFile("roads.xml", Asset("Roads", "Polyline", "Line", "ROADS", "", "Length"));
+            var output = Run("LP_ExportAssets", "click ExportBtn", "OK", "click AddFileBtn", file, "ExportPathTB=" + InFolder("out"), "click ExportBtn", "OK");
+            Assert.Contains("Please add the asset files for exporting shapefiles.", output);
+            Assert.Contains("0 shape files saved. Not exported:\nRoads: Features list is empty or null.", output);
+            Assert.False(File.Exists(InFolder("out/Roads_Line.shp")));
+        }
     }
 }
