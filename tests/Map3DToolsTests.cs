@@ -127,5 +127,47 @@ namespace Tests
             Assert.Contains("0 shape files saved. Not exported:\nRoads: Features list is empty or null.", output);
             Assert.False(File.Exists(InFolder("out/Roads_Line.shp")));
         }
+
+        [Fact]
+        public void C3DExport_WritesTheAlignmentNetworkAndPointGroupShapefiles()
+        {
+            var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(ExampleFile("pipes.json")));
+            var objects = (Newtonsoft.Json.Linq.JArray)json["objects"];
+            ((Newtonsoft.Json.Linq.JArray)objects.First(o => (string)o["type"] == "DBDictionary")["children"]).Add(Newtonsoft.Json.Linq.JObject.Parse(
+                @"{ ""type"": ""DBDictionary"", ""key"": ""AECC_POINT_GROUPS"", ""children"": [ { ""type"": ""PointGroup"", ""key"": ""Trees"", ""Name"": ""Trees"", ""IncludeNumbers"": ""1-2"" } ] }"));
+            var modelSpace = (Newtonsoft.Json.Linq.JArray)objects.First(o => (string)o["type"] == "BlockTable")["children"][0]["children"];
+            foreach (var o in Newtonsoft.Json.Linq.JArray.Parse(@"[
+  { ""type"": ""Alignment"", ""handle"": ""600"", ""Name"": ""CL"", ""StartingStation"": 0, ""vertices"": [[0, 0], [100, 0]] },
+  { ""type"": ""Profile"", ""handle"": ""601"", ""Name"": ""FG"", ""AlignmentId"": ""600"", ""ProfileType"": ""FG"", ""pvis"": [[0, 100], [50, 104], [100, 102]] },
+  { ""type"": ""CogoPoint"", ""handle"": ""500"", ""PointNumber"": 1, ""RawDescription"": ""OAK"", ""Easting"": 10, ""Northing"": 5, ""Elevation"": 100 },
+  { ""type"": ""CogoPoint"", ""handle"": ""501"", ""PointNumber"": 2, ""RawDescription"": ""ASH"", ""Easting"": 20, ""Northing"": 5, ""Elevation"": 101 },
+  { ""type"": ""CogoPoint"", ""handle"": ""502"", ""PointNumber"": 3, ""RawDescription"": ""EP"", ""Easting"": 30, ""Northing"": 5, ""Elevation"": 102 }]")) modelSpace.Add(o);
+            Host.Reset();
+            File.WriteAllText(InFolder("c3d.json"), json.ToString());
+            Db = Host.Open(InFolder("c3d.json")).Database;
+
+            var output = Run("LP_C3DEXPORT", "click LocationSelectionBTN", Folder, "FileNameTB=Site", "AlignCGB=CL", "NtCGB=Storm Network", "PtGroupCGB=Trees",
+                "XOffsetTB=100", "IntervalTB=25", "click ProcessBTN", "OK");
+            Assert.Contains("The files have been successfully generated.", output);
+            var align = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Alignment - CL.shp")).Single();
+            Assert.Equal(new[] { (100.0, 100.0), (125, 102), (150, 104), (175, 103), (200, 102) }, align.Geometry.Coordinates.Select(c => (c.X, c.Z)));
+            Assert.Equal(("CL", "100"), (align.Attributes["Street Nam"].ToString(), align.Attributes["Length"].ToString()));
+            var pipes = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Storm Network Pipe.shp"));
+            Assert.Equal(new[] { ("P1", "MH1", "MH2", "98"), ("P2", "MH2", "MH3", "97.4") }, pipes.Select(f => (f.Attributes["PipeName"].ToString(),
+                f.Attributes["From MH"].ToString(), f.Attributes["To MH"].ToString(), f.Attributes["StartInver"].ToString())));
+            var structures = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Storm Network Structure.shp"));
+            Assert.Equal(new[] { ("MH1", 100.0), ("MH2", 150), ("MH3", 150) }, structures.Select(f => (f.Attributes["Str Name"].ToString(), f.Geometry.Coordinate.X)));
+            var trees = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site - CogoPoint - Trees.shp"));
+            Assert.Equal(new[] { ("1", "OAK", 110.0), ("2", "ASH", 120) }, trees.Select(f => (f.Attributes["Number"].ToString(), f.Attributes["Descriptio"].ToString(), f.Geometry.Coordinate.X)));
+        }
+
+        [Fact]
+        public void AssetManagerAndC3DExport_AskForWhatIsMissing()
+        {
+            var output = Run("LP_AssetManager", "click PickBtn", "OK", "click ProcessBTN", "OK", "LP_C3DEXPORT", "click ProcessBTN", "OK");
+            Assert.Contains("Please select the Asset Type", output);
+            Assert.Contains("Please select the asset layers for exporting shapefiles.", output);
+            Assert.Contains("Please enter your file name.", output);
+        }
     }
 }

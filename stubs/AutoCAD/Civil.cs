@@ -50,7 +50,7 @@ namespace Autodesk.Civil.DatabaseServices
     public abstract class Entity : Curve
     {
         public string Name { get; set; }
-        public string Description { get; set; }
+        public string Description { get; set; } = "";
         [NotSaved]
         public override bool Closed { get => false; set { } }
     }
@@ -82,7 +82,7 @@ namespace Autodesk.Civil.DatabaseServices
     public partial class CogoPoint : Entity, IHasSavedData
     {
         public uint PointNumber { get; set; }
-        public string PointName { get; set; }
+        public string PointName { get; set; } = "";
         public string RawDescription { get; set; } = "";
         /// <summary>No description keys here, so the full description is the raw one.</summary>
         public string FullDescription => RawDescription;
