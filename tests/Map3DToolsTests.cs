@@ -18,7 +18,7 @@ namespace Tests
         /// <summary>The values of the object's record of the Parcels table.</summary>
         private string[] Parcel(string handle) =>
             HostMapApplicationServices.Application.ActiveProject.ODTables["Parcels"]
-                .GetObjectTableRecords(0, Id(handle), Autodesk.Gis.Map.Constants.OpenMode.OpenForRead, true).Single().Select(v => v.StrValue).ToArray();
+                .GetObjectTableRecords(0, Id(handle), Autodesk.Gis.Map.Constants.OpenMode.OpenForRead, true).Single() is var r ? Enumerable.Range(0, r.Count).Select(i => r[i].StrValue).ToArray() : null;
 
         private string Attr(string handle, string tag) => Attribute((BlockReference)Id(handle).GetObject(OpenMode.ForRead), tag);
 

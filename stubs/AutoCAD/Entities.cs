@@ -347,12 +347,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Arc : Curve
     {
         public Arc() { }
-        public Arc(Point3d center, double radius, double startAngle, double endAngle) { Center = center; Radius = radius; StartAngle = startAngle; EndAngle = endAngle; }
         public Point3d Center { get; set; }
         public double Radius { get; set; }
         public double StartAngle { get; set; }
         public double EndAngle { get; set; }
-        public Vector3d Normal { get; set; } = Vector3d.ZAxis;
         private double Sweep { get { double s = EndAngle - StartAngle; while (s <= 0) s += 2 * Math.PI; return s; } }
         public double Length => Radius * Sweep;
         internal override List<Point3d> Path
@@ -415,7 +413,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var dir = a.GetVectorTo(b) / chord;
             var left = new Vector2d(-dir.Y, dir.X);
             var c = new Point2d((a.X + b.X) / 2, (a.Y + b.Y) / 2) + left * ((radius - sagitta) * Math.Sign(bulge));
-            return new CircularArc3d(new Point3d(c.X, c.Y, Elevation), Normal, radius);
+            return new CircularArc3d(new Point3d(c.X, c.Y, Elevation), radius);
         }
         internal override List<Point3d> Path
         {

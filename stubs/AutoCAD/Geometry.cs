@@ -193,12 +193,11 @@ namespace Autodesk.AutoCAD.Geometry
         public Point2d ParameterOf(Point3d p) { var v = p - PointOnPlane; return new Point2d(v.DotProduct(XAxis), v.DotProduct(YAxis)); }
     }
 
-    /// <summary>A circle or arc in space: its centre, normal and radius.</summary>
+    /// <summary>A circle or arc: its centre and radius.</summary>
     public class CircularArc3d
     {
-        public CircularArc3d(Point3d center, Vector3d normal, double radius) { Center = center; Normal = normal; Radius = radius; }
+        internal CircularArc3d(Point3d center, double radius) { Center = center; Radius = radius; }
         public Point3d Center { get; }
-        public Vector3d Normal { get; }
         public double Radius { get; }
     }
 

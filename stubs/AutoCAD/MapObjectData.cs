@@ -18,7 +18,7 @@ using Newtonsoft.Json.Linq;
 namespace Autodesk.Gis.Map.Constants
 {
     public enum DataType { UnknownType = 0, Integer = 1, Real = 2, Character = 3, Point = 4 }
-    public enum OpenMode { OpenForRead = 0, OpenForWrite = 1, OpenForNotify = 2 }
+    public enum OpenMode { OpenForRead = 0, OpenForWrite = 1 }
 }
 
 namespace Autodesk.Gis.Map.Utilities
@@ -28,7 +28,7 @@ namespace Autodesk.Gis.Map.Utilities
     {
         private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
         internal MapValue(DataType type, object value) { Type = type; Value = value; }
-        public DataType Type { get; private set; }
+        internal DataType Type { get; private set; }
         internal object Value { get; private set; }
         public string StrValue => Value is double d ? d.ToString(Inv) : Value is int i ? i.ToString(Inv) : Value?.ToString() ?? "";
 
@@ -61,7 +61,7 @@ namespace Autodesk.Gis.Map.ObjectData
         public DataType Type { get; }
     }
 
-    public class FieldDefinitions : IEnumerable<FieldDefinition>
+    public class FieldDefinitions
     {
         internal readonly List<FieldDefinition> Items = new List<FieldDefinition>();
         /// <summary>The table these belong to (null while not yet a table's): its records get the new field too.</summary>
@@ -77,11 +77,9 @@ namespace Autodesk.Gis.Map.ObjectData
             return def;
         }
         public int GetColumnIndex(string name) => Items.FindIndex(f => f.Name == name);
-        public IEnumerator<FieldDefinition> GetEnumerator() => Items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class Record : IDisposable, IEnumerable<MapValue>
+    public class Record : IDisposable
     {
         internal readonly List<MapValue> Values = new List<MapValue>();
         public static Record Create() => new Record();
@@ -89,8 +87,6 @@ namespace Autodesk.Gis.Map.ObjectData
         public int Count => Values.Count;
         public MapValue this[int index] => Values[index];
         public void Dispose() { }
-        public IEnumerator<MapValue> GetEnumerator() => Values.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     /// <summary>The records found for an object; RemoveRecord removes the one the enumeration stands on.</summary>
@@ -119,14 +115,13 @@ namespace Autodesk.Gis.Map.ObjectData
         internal readonly ObjectDataTable Data;
         internal Table(ObjectDataTable data) { Data = data; }
         public string Name => Data.TableName;
-        public string Description => Data.Description;
         public FieldDefinitions FieldDefinitions => Data.Fields;
 
         /// <summary>Sizes the record to the table's fields, each holding its type's default.</summary>
         public void InitRecord(Record record)
         {
             record.Values.Clear();
-            record.Values.AddRange(Data.Fields.Select(f => MapValue.Default(f.Type)));
+            record.Values.AddRange(Data.Fields.Items.Select(f => MapValue.Default(f.Type)));
             record.TableName = Name;
         }
 
@@ -203,7 +198,7 @@ namespace Autodesk.Gis.Map.ObjectData
 
         public void Save(JObject j)
         {
-            j["fields"] = new JArray(Fields.Select(f => new JArray(f.Name, f.Description, f.Type.ToString())));
+            j["fields"] = new JArray(Fields.Items.Select(f => new JArray(f.Name, f.Description, f.Type.ToString())));
             j["records"] = new JArray(Rows.Where(r => !r.Owner.IsErased)
                 .Select(r => new JArray(new JToken[] { r.Owner.Handle.ToString() }.Concat(r.Record.Values.Select(v => v.ToToken())))));
         }
