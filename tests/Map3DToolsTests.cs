@@ -11,14 +11,17 @@ namespace Tests
     /// <summary>The Map 3D tools (object data and shapefiles), run through their commands on example/map.json.</summary>
     public class Map3DToolsTests : Drawing
     {
-        public Map3DToolsTests() { Host.Load(typeof(CydeVio.Map3DTools.XMLManager).Assembly); OpenExample("map.json"); }
+        public Map3DToolsTests() { OpenExample("map.json"); }
 
         private ObjectId Id(string handle) => Db.GetObjectId(false, new Handle(Convert.ToInt64(handle, 16)), 0);
 
         /// <summary>The values of the object's record of the Parcels table.</summary>
-        private string[] Parcel(string handle) =>
-            HostMapApplicationServices.Application.ActiveProject.ODTables["Parcels"]
-                .GetObjectTableRecords(0, Id(handle), Autodesk.Gis.Map.Constants.OpenMode.OpenForRead, true).Single() is var r ? Enumerable.Range(0, r.Count).Select(i => r[i].StrValue).ToArray() : null;
+        private string[] Parcel(string handle)
+        {
+            var record = HostMapApplicationServices.Application.ActiveProject.ODTables["Parcels"]
+                .GetObjectTableRecords(0, Id(handle), Autodesk.Gis.Map.Constants.OpenMode.OpenForRead, true).Single();
+            return Enumerable.Range(0, record.Count).Select(i => record[i].StrValue).ToArray();
+        }
 
         private string Attr(string handle, string tag) => Attribute((BlockReference)Id(handle).GetObject(OpenMode.ForRead), tag);
 
