@@ -194,6 +194,14 @@ namespace Autodesk.AutoCAD.Geometry
         public Point2d ParameterOf(Point3d p) { var v = p - PointOnPlane; return new Point2d(v.DotProduct(XAxis), v.DotProduct(YAxis)); }
     }
 
+    /// <summary>A circle or arc: its centre and radius.</summary>
+    public class CircularArc3d
+    {
+        internal CircularArc3d(Point3d center, double radius) { Center = center; Radius = radius; }
+        public Point3d Center { get; }
+        public double Radius { get; }
+    }
+
     public class Point3dCollection : List<Point3d>
     {
         public Point3dCollection() { }

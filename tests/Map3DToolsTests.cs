@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.Gis.Map;
+using StandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The Map 3D tools (object data and shapefiles), run through their commands on example/map.json.</summary>
+    public class Map3DToolsTests : Drawing
+    {
+        public Map3DToolsTests() { OpenExample("map.json"); }
+
+        private ObjectId Id(string handle) => Db.GetObjectId(false, new Handle(Convert.ToInt64(handle, 16)), 0);
+
+        /// <summary>The values of the object's record of the Parcels table.</summary>
+        private string[] Parcel(string handle)
+        {
+            var record = HostMapApplicationServices.Application.ActiveProject.ODTables["Parcels"]
+                .GetObjectTableRecords(0, Id(handle), Autodesk.Gis.Map.Constants.OpenMode.OpenForRead, true).Single();
+            return Enumerable.Range(0, record.Count).Select(i => record[i].StrValue).ToArray();
+        }
+
+        private string Attr(string handle, string tag) => Attribute((BlockReference)Id(handle).GetObject(OpenMode.ForRead), tag);
+
+        [Fact]
+        public void EnclosedText_WritesEachPolygonsTextIntoItsRecord()
+        {
+            var output = Run("LP_EnclosedText", "click PickPolyBtn", "A1", "TxtLayerCB=LABELS", "ODTListCB=Parcels", "ODPropCB=NAME", "click ProcessBtn", "OK");
+            Assert.Contains("The process is done!", output);
+            Assert.Equal(new[] { "Lot 1", "R1", "100" }, Parcel("A1"));
+            Assert.Equal(new[] { "Lot 2", "C2", "100" }, Parcel("A2"));
+        }
+
+        [Fact]
+        public void EnclosedText_CountsTextsThatDoNotFitARealFieldAndRefusesLayer0()
+        {
+            var output = Run("LP_EnclosedText", "click PickPolyBtn", "A1", "TxtLayerCB=0", "click ProcessBtn", "OK",
+                "TxtLayerCB=LABELS", "ODTListCB=Parcels", "ODPropCB=AREA", "click ProcessBtn", "OK");
+            Assert.Contains("Please select a text layer name", output);
+            Assert.Contains("The data types of 2 fields in this project do not match the values of the selected text.", output);
+            Assert.Equal(new[] { "P-1", "R1", "100" }, Parcel("A1"));
+        }
+
+        [Fact]
+        public void UpdateBlockUsingOData_CopiesTheEnclosingPolygonsRecordIntoTheAttributes()
+        {
+            var output = Run("LP_UpdateBlockUsingOData", "click PickPolygonBtn", "A1", "click PickBLockBtn", "C1", "OdtListCB=Parcels", "click ProcessBtn", "OK");
+            Assert.Contains("The process is done!", output);
+            Assert.Equal(("P-1", "R1"), (Attr("C1", "NAME"), Attr("C1", "ZONE")));
+            Assert.Equal(("P-2", "C2"), (Attr("C2", "NAME"), Attr("C2", "ZONE")));
+        }
+
+        [Fact]
+        public void UpdateBlockUsingOData_RefusesAnOpenPolyline()
+        {
+            var output = Run("LP_UpdateBlockUsingOData", "click PickPolygonBtn", "A3", "OK");
+            Assert.Contains("The selected polyline is not closed. Please select a closed polyline.", output);
+        }
+
+        [Fact]
+        public void EnclosedBlock_WritesTheAttributesIntoTheEnclosingPolygonsRecord()
+        {
+            var output = Run("LP_EnclosedBlock", "click PickPolygonBtn", "A2", "click PickBLockBtn", "C1", "OdtListCB=Parcels", "click ProcessBtn", "OK");
+            Assert.Contains("The process is done!", output);
+            Assert.Equal(new[] { "North lot", "R5", "100" }, Parcel("A1"));
+            Assert.Equal(new[] { "South lot", "C7", "100" }, Parcel("A2"));
+        }
+
+        [Fact]
+        public void EnclosedBlock_StopsAtABlockWithoutAttributes()
+        {
+            var output = Run("LP_EnclosedBlock", "click PickPolygonBtn", "A1", "click PickBLockBtn", "C3", "OdtListCB=Parcels", "click ProcessBtn", "OK", "OK");
+            Assert.Contains("The selected block does not contain any attributes. Please choose a different block.", output);
+            Assert.Contains("Something went wrong. Please try again.", output);
+            Assert.Equal(new[] { "P-1", "R1", "100" }, Parcel("A1"));
+        }
+
+        [Fact]
+        public void AssetManager_SavesTheAssetAndExportsItsPolygonsWithTheirObjectData()
+        {
+            var output = Run("LP_AssetManager", "AssetTypeCB=Polygon", "ObjTypeCB=Polygon", "click PickBtn", "A1", "ObjectTableCBL=Parcels",
+                "AssetNameTB=Parcels", "click AddAssetBtn", "click SaveAssetBTN", InFolder("assets.xml"), "OK", "AssetLayerListCBL=Parcels",
+                "EastingOffsetTB=500", "NorthingOffsetTB=1000", "click SetExportPathBtn", Folder, "click ProcessBTN", "OK");
+            Assert.Contains("The shape files have been successfully saved.", output);
+            var xml = System.Xml.Linq.XDocument.Load(InFolder("assets.xml"));
+            Assert.Equal(new[] { "Area", "Elevation", "Parcel name", "Zoning" }, xml.Descendants("Attributes").First().Elements().Select(e => e.Value));
+            Assert.Equal(("Polygon", "PARCELS"), (xml.Descendants("Type").First().Value, xml.Descendants("LayerName").First().Value));
+            var features = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(Path.Combine(Folder, "ShapeFiles", "Parcels_Polygon.shp"));
+            Assert.Equal(2, features.Length);
+            Assert.Equal(new[] { "100", "0", "P-2", "C2" }, features[1].Attributes.GetValues().Select(v => v.ToString().Trim()));
+            var ring = features[1].Geometry.Coordinates;
+            Assert.Equal((520.0, 1000.0, 5), (ring[0].X, ring[0].Y, ring.Length));
+        }
+
+        /// <summary>An asset file as the asset manager saves it.</summary>
+        private string AssetFile(string name, params CydeVio.Model.AssetModel[] assets)
+        {
+            var path = InFolder(name);
+            using (var writer = new StreamWriter(path))
+                new System.Xml.Serialization.XmlSerializer(typeof(System.Collections.Generic.List<CydeVio.Model.AssetModel>)).Serialize(writer, assets.ToList());
+            return path;
+        }
+
+        private static CydeVio.Model.AssetModel Asset(string name, string assetType, string type, string layer, string block, params string[] attributes) =>
+            new CydeVio.Model.AssetModel { Name = name, AssetType = assetType, assetObj = new CydeVio.Model.AssetObj { Type = type, LayerName = layer, BlockName = block, Attributes = attributes.ToList() } };
+
+        [Fact]
+        public void ExportAssets_WritesEveryAssetOfTheCheckedFiles()
+        {
+            var file = AssetFile("lots.xml", Asset("Lots", "Point", "BlockReference", "LOTS", "LOT", "BlockName", "Position", "NAME", "ZONE"),
+                Asset("Parcels", "Polygon", "Polygon", "PARCELS", "", "Area", "Elevation", "Zoning"));
+            var output = Run("LP_ExportAssets", "click AddFileBtn", file, "ExportPathTB=" + InFolder("out"), "click ExportBtn", "OK");
+            Assert.Contains("The shape files have been successfully saved.", output);
+            var lots = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Lots_BlockReference.shp"));
+            Assert.Equal(new[] { (25.0, 3.0, "LOT", "South lot", "C7") }, lots.Skip(1).Select(f => (f.Geometry.Coordinate.X, f.Geometry.Coordinate.Y,
+                f.Attributes["BlockName"].ToString(), f.Attributes["NAME"].ToString(), f.Attributes["ZONE"].ToString())));
+            var parcels = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Parcels_Polygon.shp"));
+            Assert.Equal(new[] { "R1", "C2" }, parcels.Select(f => f.Attributes["Zoning"].ToString()));
+        }
+
+        [Fact]
+        public void ExportAssets_NeedsAFileAndReportsAnAssetWithNothingToExport()
+        {
+            var file = AssetFile("roads.xml", Asset("Roads", "Polyline", "Line", "ROADS", "", "Length"));
+            var output = Run("LP_ExportAssets", "click ExportBtn", "OK", "click AddFileBtn", file, "ExportPathTB=" + InFolder("out"), "click ExportBtn", "OK");
+            Assert.Contains("Please add the asset files for exporting shapefiles.", output);
+            Assert.Contains("0 shape files saved. Not exported:\nRoads: Features list is empty or null.", output);
+            Assert.False(File.Exists(InFolder("out/Roads_Line.shp")));
+        }
+
+        [Fact]
+        public void C3DExport_WritesTheAlignmentNetworkAndPointGroupShapefiles()
+        {
+            var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(ExampleFile("pipes.json")));
+            var objects = (Newtonsoft.Json.Linq.JArray)json["objects"];
+            ((Newtonsoft.Json.Linq.JArray)objects.First(o => (string)o["type"] == "DBDictionary")["children"]).Add(Newtonsoft.Json.Linq.JObject.Parse(
+                @"{ ""type"": ""DBDictionary"", ""key"": ""AECC_POINT_GROUPS"", ""children"": [ { ""type"": ""PointGroup"", ""key"": ""Trees"", ""Name"": ""Trees"", ""IncludeNumbers"": ""1-2"" } ] }"));
+            var modelSpace = (Newtonsoft.Json.Linq.JArray)objects.First(o => (string)o["type"] == "BlockTable")["children"][0]["children"];
+            foreach (var o in Newtonsoft.Json.Linq.JArray.Parse(@"[
+  { ""type"": ""Alignment"", ""handle"": ""600"", ""Name"": ""CL"", ""StartingStation"": 0, ""vertices"": [[0, 0], [100, 0]] },
+  { ""type"": ""Profile"", ""handle"": ""601"", ""Name"": ""FG"", ""AlignmentId"": ""600"", ""ProfileType"": ""FG"", ""pvis"": [[0, 100], [50, 104], [100, 102]] },
+  { ""type"": ""CogoPoint"", ""handle"": ""500"", ""PointNumber"": 1, ""RawDescription"": ""OAK"", ""Easting"": 10, ""Northing"": 5, ""Elevation"": 100 },
+  { ""type"": ""CogoPoint"", ""handle"": ""501"", ""PointNumber"": 2, ""RawDescription"": ""ASH"", ""Easting"": 20, ""Northing"": 5, ""Elevation"": 101 },
+  { ""type"": ""CogoPoint"", ""handle"": ""502"", ""PointNumber"": 3, ""RawDescription"": ""EP"", ""Easting"": 30, ""Northing"": 5, ""Elevation"": 102 }]")) modelSpace.Add(o);
+            Host.Reset();
+            File.WriteAllText(InFolder("c3d.json"), json.ToString());
+            Db = Host.Open(InFolder("c3d.json")).Database;
+
+            var output = Run("LP_C3DEXPORT", "click LocationSelectionBTN", Folder, "FileNameTB=Site", "AlignCGB=CL", "NtCGB=Storm Network", "PtGroupCGB=Trees",
+                "XOffsetTB=100", "IntervalTB=25", "click ProcessBTN", "OK");
+            Assert.Contains("The files have been successfully generated.", output);
+            var align = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Alignment - CL.shp")).Single();
+            Assert.Equal(new[] { (100.0, 100.0), (125, 102), (150, 104), (175, 103), (200, 102) }, align.Geometry.Coordinates.Select(c => (c.X, c.Z)));
+            Assert.Equal(("CL", "100"), (align.Attributes["Street Nam"].ToString(), align.Attributes["Length"].ToString()));
+            var pipes = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Storm Network Pipe.shp"));
+            Assert.Equal(new[] { ("P1", "MH1", "MH2", "98"), ("P2", "MH2", "MH3", "97.4") }, pipes.Select(f => (f.Attributes["PipeName"].ToString(),
+                f.Attributes["From MH"].ToString(), f.Attributes["To MH"].ToString(), f.Attributes["StartInver"].ToString())));
+            var structures = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Storm Network Structure.shp"));
+            Assert.Equal(new[] { ("MH1", 100.0), ("MH2", 150), ("MH3", 150) }, structures.Select(f => (f.Attributes["Str Name"].ToString(), f.Geometry.Coordinate.X)));
+            var trees = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site - CogoPoint - Trees.shp"));
+            Assert.Equal(new[] { ("1", "OAK", 110.0), ("2", "ASH", 120) }, trees.Select(f => (f.Attributes["Number"].ToString(), f.Attributes["Descriptio"].ToString(), f.Geometry.Coordinate.X)));
+        }
+
+        [Fact]
+        public void AssetManagerAndC3DExport_AskForWhatIsMissing()
+        {
+            var output = Run("LP_AssetManager", "click PickBtn", "OK", "click ProcessBTN", "OK", "LP_C3DEXPORT", "click ProcessBTN", "OK");
+            Assert.Contains("Please select the Asset Type", output);
+            Assert.Contains("Please select the asset layers for exporting shapefiles.", output);
+            Assert.Contains("Please enter your file name.", output);
+        }
+    }
+}
