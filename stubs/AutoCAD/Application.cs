@@ -17,6 +17,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public static void ShowAlertDialog(string message) => Core.Application.ShowAlertDialog(message);
         public static System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.Form form) => Host.ShowDialog(form);
         public static System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.IWin32Window owner, System.Windows.Forms.Form form, bool persist) => Host.ShowDialog(form);
+        /// <summary>A WPF window, shown modally (WPF can't run under Mono: the caller fails first).</summary>
+        public static bool? ShowModalWindow(System.Windows.Window window) => window.ShowDialog();
         public static object GetSystemVariable(string name) => Core.Application.GetSystemVariable(name);
         public static void SetSystemVariable(string name, object value) => Core.Application.SetSystemVariable(name, value);
         public static void UpdateScreen() { }
@@ -67,6 +69,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
     {
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
         public static void ShowAlertDialog(string message) => Host.Print("[Alert] " + message + "\n");
+        public static bool? ShowModalWindow(System.Windows.Window window) => window.ShowDialog();
         internal static readonly Dictionary<string, object> Variables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         public static object GetSystemVariable(string name)
         {

@@ -53,6 +53,8 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectId RefAlignmentId { get; set; }
         public ObjectId RefSurfaceId { get; set; }
         public ObjectId StyleId { get; set; }
+        /// <summary>True for a part of a data-referenced network (it can't be edited).</summary>
+        public bool IsReferenceObject { get; set; }
         [NotSaved]
         public string NetworkName => NetworkId.IsNull ? "" : ((Network)NetworkId.GetObject(OpenMode.ForRead)).Name;
         [NotSaved]
@@ -89,6 +91,8 @@ namespace Autodesk.Civil.DatabaseServices
         public double InnerDiameterOrWidth { get; set; }
         public double InnerHeight { get; set; }
         public double WallThickness { get; set; }
+        public double HydraulicGradeLineDown { get; set; }
+        public double HydraulicGradeLineUp { get; set; }
         public double OuterDiameter => InnerHeight + 2 * WallThickness;
         internal override List<Point3d> Path => new List<Point3d> { StartPoint, EndPoint };
         public double Length2D => new Point2d(StartPoint.X, StartPoint.Y).GetDistanceTo(new Point2d(EndPoint.X, EndPoint.Y));

@@ -19,6 +19,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Handle(long value) { Value = value; }
         public long Value { get; }
         public override string ToString() => Value.ToString("X");
+        public static bool operator ==(Handle a, Handle b) => a.Value == b.Value;
+        public static bool operator !=(Handle a, Handle b) => a.Value != b.Value;
+        public override bool Equals(object obj) => obj is Handle h && h.Value == Value;
+        public override int GetHashCode() => Value.GetHashCode();
     }
 
     public struct ObjectId : IComparable<ObjectId>
@@ -397,6 +401,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return Database.AddObject(value, this);
         }
         public void Remove(string key) => Entries.RemoveAll(e => string.Equals(e.Key, key, StringComparison.OrdinalIgnoreCase));
+        public ObjectId this[string key] => GetAt(key);
         public int Count => Entries.Count;
         public IEnumerator<DBDictionaryEntry> GetEnumerator() =>
             Entries.Where(e => !e.Value.IsErased).Select(e => new DBDictionaryEntry(e.Key, e.Value.ObjectId)).ToList().GetEnumerator();
@@ -419,6 +424,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     }
 
     public enum FlowDirection { NotSet = 0, TopToBottom = 1, BottomToTop = 2 }
+    [Flags]
+    public enum RowType { Unknown = 0, DataRow = 1, TitleRow = 2, HeaderRow = 4 }
     public enum CellAlignment { TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6, BottomLeft = 7, BottomCenter = 8, BottomRight = 9 }
 
     /// <summary>A table style: its settings are kept; text style and alignment per row kind or cell style.</summary>
@@ -434,6 +441,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private readonly Dictionary<int, CellAlignment> alignments = new Dictionary<int, CellAlignment>();
         public void SetTextStyle(ObjectId textStyleId, string cellStyle) => textStyles[cellStyle] = textStyleId;
         public void SetAlignment(CellAlignment alignment, int rowTypes) => alignments[rowTypes] = alignment;
+        public void SetTextStyle(ObjectId textStyleId, int rowTypes) => textStyles[((RowType)rowTypes).ToString()] = textStyleId;
     }
 
     public enum LineWeight { ByLayer = -1, ByBlock = -2, ByLineWeightDefault = -3, LineWeight000 = 0, LineWeight025 = 25, LineWeight050 = 50 }

@@ -67,7 +67,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return j;
         }
 
-        private static JArray Values(ResultBuffer rb) => new JArray(rb.AsArray().Select(v => new JArray(v.TypeCode, v.Value is Point3d p ? ToToken(p) : JToken.FromObject(v.Value ?? ""))));
+        private static JArray Values(ResultBuffer rb) => new JArray(rb.AsArray().Select(v => new JArray(v.TypeCode, v.Value is Point3d p ? ToToken(p) : v.Value is Handle h ? h.ToString() : JToken.FromObject(v.Value ?? ""))));
         private static ResultBuffer Buffer(JToken t) =>
             new ResultBuffer(t.Select(v => new TypedValue((int)v[0], v[1] is JArray a ? (object)new Point3d(a.Select(x => (double)x).ToArray())
                 : v[1].Type == JTokenType.Integer ? (object)Convert.ToInt32((long)v[1]) : v[1].Type == JTokenType.Float ? (object)(double)v[1] : (string)v[1])).ToArray());

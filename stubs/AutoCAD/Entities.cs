@@ -279,6 +279,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         [NotSaved] public Sizes Columns => new Sizes(widths);
         [NotSaved] public Sizes Rows => new Sizes(heights);
         public void SuppressRegenerateTable(bool suppress) { }
+        public void SetRowHeight(double height) { for (int i = 0; i < heights.Length; i++) heights[i] = height; }
+        public void SetColumnWidth(double width) { for (int i = 0; i < widths.Length; i++) widths[i] = width; }
         internal override IEnumerable<Point3d> ExtentPoints => new[] { Position, Position + new Vector3d(widths.Sum(), -heights.Sum(), 0) };
         public override void TransformBy(Matrix3d m) => Position = Position.TransformBy(m);
 
@@ -299,6 +301,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             private readonly double[] values;
             internal Sizes(double[] values) { this.values = values; }
+            public int Count => values.Length;
             public Size this[int index] => new Size(values, index);
         }
         public class Size

@@ -46,6 +46,88 @@ namespace NorriLix.PipeCrossing
 		/// </summary>
 		private void AnalyzeClickHandler(object sender, RoutedEventArgs e)
 		{
+			PipeCrossingReport.Analyze(CrossingReportInfo, CreateTagsCheckBox.IsChecked == true);
+		}
+
+		/// <summary>
+		/// Reads only the in-memory results, so the table reflects the last Analyze run even if the
+		/// drawing has changed since.
+		/// </summary>
+		private void InsertTableClickHandler(object sender, RoutedEventArgs e)
+		{
+			if (InfoGrid.Items.Count <= 0)
+			{
+				MessageBox.Show("Table does not contain any rows!");
+				return;
+			}
+
+			PipeCrossingReport.InsertTable(Headers(), CrossingReportInfo);
+		}
+
+		/// <summary>
+		/// Writes the results to a new workbook through Excel automation; any exception, including
+		/// one from the file delete or a COM call, is shown in a message box.
+		/// </summary>
+		private void ExcelSaveClickHandler(object sender, RoutedEventArgs e)
+		{
+			SaveFileDialog saveFileDialog = new SaveFileDialog();
+			saveFileDialog.FileName = "PipeCrossingData";
+			saveFileDialog.Filter = "Excel 2007 document|*.xlsx";
+			saveFileDialog.DefaultExt = ".xlsx";
+			if (saveFileDialog.ShowDialog() != true) return;
+			try
+			{
+				PipeCrossingReport.SaveToExcel(saveFileDialog.FileName, Headers(), CrossingReportInfo);
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message);
+			}
+		}
+
+		/// <summary>The grid's column headers, which the table and the sheet copy.</summary>
+		private List<string> Headers()
+		{
+			var headers = new List<string>();
+			foreach (var column in InfoGrid.Columns) headers.Add(column.Header.ToString());
+			return headers;
+		}
+
+		private void infoGrid_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+		{
+			// SelectedItem is null when the selection is cleared, such as when Analyze empties the
+			// collection, so nothing is zoomed then.
+			if (InfoGrid.SelectedItem != null)
+			{
+				var selectedRowInfo = InfoGrid.SelectedItem as CrossingReportRowInfo;
+
+				// Zooms to a 30 by 30 drawing-unit window centred on the crossing; both corners
+				// use Z 0 because only the plan position is used.
+				var xMin = new Point3d(selectedRowInfo.Intersect.X - 15, selectedRowInfo.Intersect.Y - 15, 0);
+				var xMax = new Point3d(selectedRowInfo.Intersect.X + 15, selectedRowInfo.Intersect.Y + 15, 0);
+
+				var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application
+					.DocumentManager.MdiActiveDocument;
+				var editor = doc.Editor;
+				MiscUtil.ZoomWindow(editor, xMin, xMax);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The window's work (analysis, table, workbook), apart from the window so that it runs
+	/// without WPF: the view's handlers call it with the grid's rows and column headers.
+	/// </summary>
+	internal static class PipeCrossingReport
+	{
+		/// <summary>
+		/// Tests every unordered pair of selected pipes for plan intersections. At each usable
+		/// crossing it computes the outer top and bottom elevations of both pipes, a clearance or
+		/// clash label, an optional leader tag and a report row. Results from the previous run are
+		/// dropped before the prompt, so cancelling the selection leaves the grid empty.
+		/// </summary>
+		public static void Analyze(ObservableCollection<CrossingReportRowInfo> CrossingReportInfo, bool createTags)
+		{
 			var civilDocument = CivilApplication.ActiveDocument;
 
 			var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application
@@ -223,7 +305,7 @@ namespace NorriLix.PipeCrossing
 
 							// Write to drawing
 							var space = tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite) as BlockTableRecord;
-							if (CreateTagsCheckBox.IsChecked == true)
+							if (createTags)
 							{
 								// The tag is an MLeader whose MText sits 10 drawing units up and
 								// right of the crossing, with one leader line ending at the
@@ -284,19 +366,13 @@ namespace NorriLix.PipeCrossing
 		/// Reads only the in-memory results, so the table reflects the last Analyze run even if the
 		/// drawing has changed since.
 		/// </summary>
-		private void InsertTableClickHandler(object sender, RoutedEventArgs e)
+		public static void InsertTable(IList<string> headers, IList<CrossingReportRowInfo> CrossingReportInfo)
 		{
 			var civilDocument = CivilApplication.ActiveDocument;
 
 			var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
 			var editor = doc.Editor;
 			var db = doc.Database;
-
-			if (InfoGrid.Items.Count <= 0)
-			{
-				MessageBox.Show("Table does not contain any rows!");
-				return;
-			}
 
 			// Create layer needed for labels
 			MiscUtil.AddLayer(db, "C-PIPE-TABL");
@@ -313,7 +389,7 @@ namespace NorriLix.PipeCrossing
 
 			// The table is built outside any transaction and only becomes part of the database
 			// when it is appended to the current space below.
-			var table = GenerateTable(insPt, tableStyleId);
+			var table = GenerateTable(insPt, tableStyleId, headers, CrossingReportInfo);
 
 			// Write to drawing
 			using (var tr = db.TransactionManager.StartTransaction())
@@ -331,14 +407,14 @@ namespace NorriLix.PipeCrossing
 		/// Builds a table sized to the results: row 0 holds the title, row 1 the grid headers and
 		/// rows 2 onward one crossing each, so 3 crossings give 5 rows by 12 columns.
 		/// </summary>
-		private Table GenerateTable(Point3d insertionPoint, ObjectId tableStyleId)
+		private static Table GenerateTable(Point3d insertionPoint, ObjectId tableStyleId, IList<string> headers, IList<CrossingReportRowInfo> CrossingReportInfo)
 		{
 			var tbl = new Table();
 			tbl.Layer = "C-PIPE-TABL";
 			tbl.Position = insertionPoint;
 
 			// Set to rows and columns
-			tbl.SetSize(InfoGrid.Items.Count + 2, InfoGrid.Columns.Count);
+			tbl.SetSize(CrossingReportInfo.Count + 2, headers.Count);
 			tbl.TableStyle = tableStyleId;
 			tbl.SetRowHeight(2.5);
 			tbl.SetColumnWidth(25);
@@ -351,7 +427,7 @@ namespace NorriLix.PipeCrossing
 			{
 				// Header text comes from the grid columns, so the data cell positions below must
 				// follow the same column order as the XAML.
-				tbl.Cells[1, i].TextString = InfoGrid.Columns[i].Header.ToString();
+				tbl.Cells[1, i].TextString = headers[i];
 			}
 
 			// Set target table rows
@@ -380,7 +456,7 @@ namespace NorriLix.PipeCrossing
 		/// style is returned as is, so changes to the settings below do not reach drawings that
 		/// already contain it.
 		/// </summary>
-		private ObjectId CreateTableStyle(Autodesk.AutoCAD.DatabaseServices.Database db, string keyName, string desc)
+		private static ObjectId CreateTableStyle(Autodesk.AutoCAD.DatabaseServices.Database db, string keyName, string desc)
 		{
 			ObjectId tsId = ObjectId.Null;
 			using (var tr = db.TransactionManager.StartTransaction())
@@ -451,67 +527,55 @@ namespace NorriLix.PipeCrossing
 		/// Writes the results to a new workbook through Excel automation; any exception, including
 		/// one from the file delete or a COM call, is shown in a message box.
 		/// </summary>
-		private void ExcelSaveClickHandler(object sender, RoutedEventArgs e)
+		public static void SaveToExcel(string fileName, IList<string> headers, IList<CrossingReportRowInfo> CrossingReportInfo)
 		{
-			SaveFileDialog saveFileDialog = new SaveFileDialog();
-			saveFileDialog.FileName = "PipeCrossingData";
-			saveFileDialog.Filter = "Excel 2007 document|*.xlsx";
-			saveFileDialog.DefaultExt = ".xlsx";
-			if (saveFileDialog.ShowDialog() != true) return;
-			try
+			// Save file to the selected location
+			var fileLoc = fileName;
+			// A file already at the chosen path is deleted first, so SaveAs writes a fresh
+			// file.
+			if (File.Exists(fileLoc))
 			{
-				// Save file to the selected location
-				var fileLoc = saveFileDialog.FileName;
-				// A file already at the chosen path is deleted first, so SaveAs writes a fresh
-				// file.
-				if (File.Exists(fileLoc))
-				{
-					File.Delete(fileLoc);
-				}
-
-				// Open excel application
-				var excelApp = new Application();
-
-				// Create excel workbook
-				var excelWorkBook = excelApp.Workbooks.Add(Type.Missing);
-
-				// Create excel worksheet
-				Worksheet excelWorkSheet = excelWorkBook.Sheets["Sheet1"];
-
-				for (var i = 0; i < InfoGrid.Columns.Count; i++)
-				{
-					// Excel cells are 1-based, so grid column i becomes sheet column i + 1, and
-					// data starts on row 2 below the headers.
-					excelWorkSheet.Cells[1, i + 1] = InfoGrid.Columns[i].Header.ToString();
-				}
-				for (var i = 0; i < CrossingReportInfo.Count; i++)
-				{
-					excelWorkSheet.Cells[2 + i, 1] = CrossingReportInfo[i].Index;
-					excelWorkSheet.Cells[2 + i, 2] = CrossingReportInfo[i].Pipe1Name;
-					// Sizes and elevations are written as text preformatted in the current
-					// culture, while Index and GapDistance go in as numbers.
-					excelWorkSheet.Cells[2 + i, 3] = CrossingReportInfo[i].Pipe1Diameter.ToString("N0");
-					excelWorkSheet.Cells[2 + i, 4] = CrossingReportInfo[i].Pipe1Thickness.ToString("N0");
-					excelWorkSheet.Cells[2 + i, 5] = CrossingReportInfo[i].Pipe1Top.ToString("N3");
-					excelWorkSheet.Cells[2 + i, 6] = CrossingReportInfo[i].Pipe1Bottom.ToString("N3");
-					excelWorkSheet.Cells[2 + i, 7] = CrossingReportInfo[i].Pipe2Name;
-					excelWorkSheet.Cells[2 + i, 8] = CrossingReportInfo[i].Pipe2Diameter.ToString("N0");
-					excelWorkSheet.Cells[2 + i, 9] = CrossingReportInfo[i].Pipe2Thickness.ToString("N0");
-					excelWorkSheet.Cells[2 + i, 10] = CrossingReportInfo[i].Pipe2Top.ToString("N3");
-					excelWorkSheet.Cells[2 + i, 11] = CrossingReportInfo[i].Pipe2Bottom.ToString("N3");
-					excelWorkSheet.Cells[2 + i, 12] = CrossingReportInfo[i].GapDistance;
-				}
-
-				// Save the excel file under the captured location from the SaveFileDialog
-				excelWorkBook.SaveAs(fileLoc, Type.Missing, Type.Missing, Type.Missing,
-					Type.Missing, Type.Missing, XlSaveAsAccessMode.xlNoChange,
-					Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-				CleanupExcel(excelApp, excelWorkBook);
+				File.Delete(fileLoc);
 			}
-			catch (Exception ex)
+
+			// Open excel application
+			var excelApp = new Application();
+
+			// Create excel workbook
+			var excelWorkBook = excelApp.Workbooks.Add(Type.Missing);
+
+			// Create excel worksheet
+			Worksheet excelWorkSheet = excelWorkBook.Sheets["Sheet1"];
+
+			for (var i = 0; i < headers.Count; i++)
 			{
-				MessageBox.Show(ex.Message);
+				// Excel cells are 1-based, so grid column i becomes sheet column i + 1, and
+				// data starts on row 2 below the headers.
+				excelWorkSheet.Cells[1, i + 1] = headers[i];
 			}
+			for (var i = 0; i < CrossingReportInfo.Count; i++)
+			{
+				excelWorkSheet.Cells[2 + i, 1] = CrossingReportInfo[i].Index;
+				excelWorkSheet.Cells[2 + i, 2] = CrossingReportInfo[i].Pipe1Name;
+				// Sizes and elevations are written as text preformatted in the current
+				// culture, while Index and GapDistance go in as numbers.
+				excelWorkSheet.Cells[2 + i, 3] = CrossingReportInfo[i].Pipe1Diameter.ToString("N0");
+				excelWorkSheet.Cells[2 + i, 4] = CrossingReportInfo[i].Pipe1Thickness.ToString("N0");
+				excelWorkSheet.Cells[2 + i, 5] = CrossingReportInfo[i].Pipe1Top.ToString("N3");
+				excelWorkSheet.Cells[2 + i, 6] = CrossingReportInfo[i].Pipe1Bottom.ToString("N3");
+				excelWorkSheet.Cells[2 + i, 7] = CrossingReportInfo[i].Pipe2Name;
+				excelWorkSheet.Cells[2 + i, 8] = CrossingReportInfo[i].Pipe2Diameter.ToString("N0");
+				excelWorkSheet.Cells[2 + i, 9] = CrossingReportInfo[i].Pipe2Thickness.ToString("N0");
+				excelWorkSheet.Cells[2 + i, 10] = CrossingReportInfo[i].Pipe2Top.ToString("N3");
+				excelWorkSheet.Cells[2 + i, 11] = CrossingReportInfo[i].Pipe2Bottom.ToString("N3");
+				excelWorkSheet.Cells[2 + i, 12] = CrossingReportInfo[i].GapDistance;
+			}
+
+			// Save the excel file under the captured location from the SaveFileDialog
+			excelWorkBook.SaveAs(fileLoc, Type.Missing, Type.Missing, Type.Missing,
+				Type.Missing, Type.Missing, XlSaveAsAccessMode.xlNoChange,
+				Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+			CleanupExcel(excelApp, excelWorkBook);
 		}
 
 		/// <summary>
@@ -519,7 +583,7 @@ namespace NorriLix.PipeCrossing
 		/// </summary>
 		/// <param name="app"></param>
 		/// <param name="workbook"></param>
-		private void CleanupExcel(Application app, Workbook workbook)
+		private static void CleanupExcel(Application app, Workbook workbook)
 		{
 			// The null checks let this run with either object absent; after Quit, the COM
 			// reference to the application is released.
@@ -527,30 +591,12 @@ namespace NorriLix.PipeCrossing
 			if (app != null)
 			{
 				app.Quit();
-				Marshal.ReleaseComObject(app);
-			}
-		}
-
-		private void infoGrid_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
-		{
-			// SelectedItem is null when the selection is cleared, such as when Analyze empties the
-			// collection, so nothing is zoomed then.
-			if (InfoGrid.SelectedItem != null)
-			{
-				var selectedRowInfo = InfoGrid.SelectedItem as CrossingReportRowInfo;
-
-				// Zooms to a 30 by 30 drawing-unit window centred on the crossing; both corners
-				// use Z 0 because only the plan position is used.
-				var xMin = new Point3d(selectedRowInfo.Intersect.X - 15, selectedRowInfo.Intersect.Y - 15, 0);
-				var xMax = new Point3d(selectedRowInfo.Intersect.X + 15, selectedRowInfo.Intersect.Y + 15, 0);
-
-				var doc = Autodesk.AutoCAD.ApplicationServices.Core.Application
-					.DocumentManager.MdiActiveDocument;
-				var editor = doc.Editor;
-				MiscUtil.ZoomWindow(editor, xMin, xMax);
+				// (the stand-in's Excel is no COM object)
+				if (Marshal.IsComObject(app)) Marshal.ReleaseComObject(app);
 			}
 		}
 	}
+
 
 	/// <summary>
 	/// Data holder for one crossing, shown by the grid and read by the table and Excel export; it

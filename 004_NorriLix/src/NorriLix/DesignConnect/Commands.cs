@@ -40,7 +40,7 @@ namespace NorriLix.DesignConnect
             // Tags are linked to parcels through PIPEAREATAG xdata, and parcels to pipes through
             // PIPEAREA xdata; InsertParcelTag writes both. This command follows that chain to
             // recompute each tag's area.
-            List<SelectedObject> tagList = TagUtil.SelectAllTags(ed, db);
+            SelectionSet tagList = TagUtil.SelectAllTags(ed, db);
 
             foreach (SelectedObject selObj in tagList)
             {
@@ -103,7 +103,7 @@ namespace NorriLix.DesignConnect
 
             if (pr.StringResult == "Shown")
             {
-                List<SelectedObject> tagList = TagUtil.SelectAllTags(ed, db);
+                SelectionSet tagList = TagUtil.SelectAllTags(ed, db);
                 foreach (SelectedObject selObj in tagList)
                 {
                     using (Transaction tr = db.TransactionManager.StartTransaction())

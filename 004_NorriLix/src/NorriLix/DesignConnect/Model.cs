@@ -10,11 +10,8 @@ using AcCmTx = Autodesk.AutoCAD.Colors.ColorMethod;
 using AcDb = Autodesk.AutoCAD.DatabaseServices;
 using AcEd = Autodesk.AutoCAD.EditorInput;
 using AcGe = Autodesk.AutoCAD.Geometry;
-using AcGi = Autodesk.AutoCAD.GraphicsInterface;
 using AcWnd = Autodesk.AutoCAD.Windows;
 
-using AeAe = Autodesk.Aec.ApplicationServices;
-using AeDb = Autodesk.Aec.DatabaseServices;
 using Ecl = Autodesk.Civil;
 using CivApp = Autodesk.Civil.ApplicationServices;
 using CivDb = Autodesk.Civil.DatabaseServices;
@@ -1193,7 +1190,8 @@ namespace NorriLix.DesignConnect
                 app.Quit();
                 // Only the application object is released. The workbook, sheets and ranges touched
                 // through interop are not released here.
-                RuntimeServices.Marshal.ReleaseComObject(app);
+                // (the stand-in's Excel is no COM object)
+                if (RuntimeServices.Marshal.IsComObject(app)) RuntimeServices.Marshal.ReleaseComObject(app);
             }
         }
 
