@@ -118,7 +118,7 @@ namespace NorriLix.PipeCrossing
 	/// The window's work (analysis, table, workbook), apart from the window so that it runs
 	/// without WPF: the view's handlers call it with the grid's rows and column headers.
 	/// </summary>
-	internal static class PipeCrossingReport
+	public static class PipeCrossingReport
 	{
 		/// <summary>
 		/// Tests every unordered pair of selected pipes for plan intersections. At each usable
