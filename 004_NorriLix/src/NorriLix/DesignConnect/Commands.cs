@@ -9,11 +9,13 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using Microsoft.Win32;
-using System.Windows;
 
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using DialogResult = System.Windows.Forms.DialogResult;
+using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
+using MessageBox = System.Windows.Forms.MessageBox;
+using MessageBoxButton = System.Windows.Forms.MessageBoxButtons;
+using MessageBoxImage = System.Windows.Forms.MessageBoxIcon;
 
 namespace NorriLix.DesignConnect
 {
@@ -210,9 +212,9 @@ namespace NorriLix.DesignConnect
                 string defaultTag = pr3.StringResult;
                 if (defaultTag == "Custom")
                 {
-                    bool? result = openFileDialog.ShowDialog();
-                    // ShowDialog returns a nullable bool. Cancel and close both end the command.
-                    if (result != true) return;
+                    DialogResult result = openFileDialog.ShowDialog();
+                    // Cancel and close both end the command.
+                    if (result != DialogResult.OK) return;
 
                     filepath = openFileDialog.FileName;
                     // A custom tag's block name is its file name, so C:\x\MYTAG.dwg defines block

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Windows;
 
 using AcAp = Autodesk.AutoCAD.ApplicationServices.Application;
 using Ac = Autodesk.AutoCAD.ApplicationServices.Core.Application;
@@ -17,6 +16,9 @@ using CivApp = Autodesk.Civil.ApplicationServices;
 using CivDb = Autodesk.Civil.DatabaseServices;
 using Excel = Microsoft.Office.Interop.Excel;
 using RuntimeServices = System.Runtime.InteropServices;
+using MessageBox = System.Windows.Forms.MessageBox;
+using MessageBoxButton = System.Windows.Forms.MessageBoxButtons;
+using MessageBoxImage = System.Windows.Forms.MessageBoxIcon;
 
 namespace NorriLix.DesignConnect
 {
@@ -33,7 +35,8 @@ namespace NorriLix.DesignConnect
         private Controller controller;
         private System.ComponentModel.BackgroundWorker _exportWorker;
         private System.ComponentModel.BackgroundWorker _importWorker;
-        private ProgressBarDialog _progressBar;
+        // dynamic: a field of a WPF window type stops the class loading where WPF is missing (Mono)
+        private dynamic _progressBar;
         private string[] fieldOpts;
         private List<string> _fieldNames;
         public DataItem[] rows { get; set; }
