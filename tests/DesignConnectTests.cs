@@ -65,7 +65,7 @@ namespace Tests
         }
 
         [Fact]
-        public void LinksOnTheAreaLinkLayerAreHiddenAndATagWithoutAreaIsRefused()
+        public void LinksAreHiddenAnErasedParcelIsSkippedAndATagWithoutAreaIsRefused()
         {
             InsertTag();
             using (var tr = Db.TransactionManager.StartTransaction())
@@ -77,6 +77,17 @@ namespace Tests
             Assert.Single(ModelSpace().OfType<Polyline>().Where(p => p.Layer == "C-STRM-AREA-LINK"));
             Run("ToggleLinksDisplay", "Hidden");
             Assert.Empty(ModelSpace().OfType<Polyline>().Where(p => p.Layer == "C-STRM-AREA-LINK"));
+
+            // The parcel is changed, then erased: the tag keeps its area.
+            using (var tr = Db.TransactionManager.StartTransaction())
+            {
+                var parcel = (Polyline)tr.GetObject(ModelSpace().OfType<Polyline>().Single(p => p.Handle.ToString() == "300").ObjectId, OpenMode.ForWrite);
+                parcel.SetPointAt(2, new Point2d(100, 110)); parcel.SetPointAt(3, new Point2d(0, 110));
+                parcel.Erase();
+                tr.Commit();
+            }
+            Run("UpdateParcelTags");
+            Assert.Equal("0.50", Attribute(Tag(), "AREA"));
 
             var custom = InFolder("MYTAG.dwg");
             File.WriteAllText(custom, @"{ ""objects"": [ { ""type"": ""BlockTable"", ""children"": [ { ""type"": ""BlockTableRecord"", ""Name"": ""*Model_Space"", ""children"": [
