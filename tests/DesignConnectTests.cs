@@ -6,6 +6,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.DatabaseServices;
 using NorriLix.DesignConnect;
 using Newtonsoft.Json.Linq;
+using OfficeOpenXml;
 using StandIn;
 using Xunit;
 
@@ -111,7 +112,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ModelMapsFieldsShowsTheNetworkAndUpdatesTheDrawing()
+        public void ModelMapsFieldsShowsTheNetworkAndUpdatesTheDrawingFromASheet()
         {
             InsertTag();
             var map = InFolder("fields.map");
@@ -125,8 +126,28 @@ namespace Tests
             var rows = model.GenerateNetworkData("Storm Network");
             Assert.Equal(new[] { "MH1 MH2 100.00 97.500 300 0.50 0.50", "MH2 MH3 99.50 97.000 450 - -" }, rows.Select(r => string.Join(" ", r.data)));
 
-            // As a sheet would bring them: P1's start rim, end invert, size and runoff coefficient.
-            rows[0].data = new[] { "MH1", "MH2", "100.25", "97.400", "450", "0.50", "0.65" };
+            // Exported as the export's worker writes it (the export's dialogs are WPF), then a
+            // sheet edit: P1's start rim, end invert, size and runoff coefficient; MH9 is no structure.
+            var sheet = InFolder("design.xlsx");
+            var excel = new Microsoft.Office.Interop.Excel.Application();
+            var book = excel.Workbooks.Add();
+            model.CreateSheetHeaders(book.Sheets[1]);
+            model.CopyDataToSheet(book.Sheets[1], rows);
+            book.SaveAs(sheet);
+            excel.Quit();
+            using (var pck = new ExcelPackage(new FileInfo(sheet)))
+            {
+                var ws = pck.Workbook.Worksheets["Sheet1"];
+                Assert.Equal(("Start MH", "MH2", "@", "97.500"), (ws.Cells["A1"].Text, ws.Cells["B2"].Text, ws.Cells["B2"].Style.Numberformat.Format, ws.Cells["D2"].Text));
+                ws.Cells["C2:E2"].LoadFromArrays(new[] { new object[] { 100.25, 97.4, 450 } });
+                ws.Cells["G2"].Value = "0.65";
+                ws.Cells["A4:G4"].LoadFromArrays(new[] { new object[] { "MH9", "MH2", 101, 97.4, 300, "-", "-" } });
+                pck.Save();
+            }
+            book = excel.Workbooks.Open(sheet);
+            model.ReadSheet(excel, book, book.Sheets["Sheet1"]);
+            Assert.Equal(new[] { "True MH1 MH2 100.25 97.400 450 0.50 0.65", "True MH2 MH3 99.50 97.000 450 - -", "False MH9 MH2 101.00 97.400 300 - -" },
+                model.rows.Select(r => r.Exists + " " + string.Join(" ", r.data)));
             model.UpdateDrawing();
             Assert.Contains("Operation complete. 4 fields updated on 1 pipes.", Host.Output);
             var p1 = ModelSpace().OfType<Pipe>().Single(p => p.Name == "P1");

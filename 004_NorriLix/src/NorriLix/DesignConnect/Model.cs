@@ -948,7 +948,7 @@ namespace NorriLix.DesignConnect
             _exportWorker.RunWorkerAsync(new Tuple<Excel.Application, Excel.Workbook, Excel.Worksheet, string>(excelApp, workbook, sheet, exportPath));
         }
 
-        private void CreateSheetHeaders(Excel.Worksheet sheet)
+        public void CreateSheetHeaders(Excel.Worksheet sheet)
         {
             for (int i = 0; i < _fieldNames.Count; i++)
             {
@@ -957,7 +957,7 @@ namespace NorriLix.DesignConnect
             }
         }
 
-        private void CopyDataToSheet(Excel.Worksheet sheet, DataItem[] data)
+        public void CopyDataToSheet(Excel.Worksheet sheet, DataItem[] data)
         {
             for (int row = 0; row < data.Length; row++)
             {
@@ -986,7 +986,7 @@ namespace NorriLix.DesignConnect
                 // Reported before the next row is written, so the last value is below 100.
                 // Example: 4 rows report 0, 25, 50 and 75.
                 var progressPercent = (int)(((double)row / (double)data.Length)*100.0);
-                _exportWorker.ReportProgress(progressPercent);
+                _exportWorker?.ReportProgress(progressPercent);
             }
         }
 
@@ -1030,96 +1030,13 @@ namespace NorriLix.DesignConnect
                 var book = importArgs.Item2;
                 var sourceSheet = importArgs.Item3;
 
-                //get sheet size
-                Excel.Range last = sourceSheet.Cells.SpecialCells(Excel.XlCellType.xlCellTypeLastCell, Type.Missing);
-                int totalRows = last.Row;
-                int totalCols = last.Column;
-
-                List<string>[] dataList = new List<string>[totalRows-1];
-                for (int i = 0; i < dataList.Length; i++)
-                    dataList[i] = new List<string>();
-
                 //sheet needs to start with "Start MH" in A1 and "End MH" in B1
-                if (sourceSheet.Cells[1, 1].Value2.ToString() != "Start MH" || sourceSheet.Cells[1, 2].Value2.ToString() != "End MH")
+                if (!ReadSheet(app, book, sourceSheet))
                 {
                     controller.view.Dispatcher.Invoke(() => {
                         MessageBox.Show("Start and End Manholes must be in Column 1 and 2", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     });
                     CleanupExcel(app, book);
-                    return;
-                }
-
-                //reset field names
-                while (_fieldNames.Count > 2)
-                {
-                    RemoveField();
-                }
-
-                //track progress
-                var totalSteps = totalRows + totalCols;
-                var curStep = 0;
-                double curProgressPercent = 0.0;
-
-                //get manholes
-                ImportExcelColumnToDataList(sourceSheet, dataList, 1, 1, 2, totalRows);
-                curProgressPercent = (double)(++curStep) / (double)totalSteps * 100.0;
-                _importWorker.ReportProgress((int)curProgressPercent);
-
-                ImportExcelColumnToDataList(sourceSheet, dataList, 2, 2, 2, totalRows);
-                curProgressPercent = (double)(++curStep) / (double)totalSteps * 100.0;
-                _importWorker.ReportProgress((int)curProgressPercent);
-
-                //get optional fields (we start at 3rd column and fieldColumn 3)
-                int fieldColumn = 3;
-                for (int excelColumn = 3; excelColumn <= totalCols; excelColumn++)
-                {
-                    //break at first empty header
-                    if (sourceSheet.Cells[1, excelColumn].Value2 == null)
-                    {
-                        break;
-                    }
-                    string fieldName = sourceSheet.Cells[1, excelColumn].Value2.ToString();
-
-                    //validate header
-                    if (fieldOpts.Contains(fieldName))
-                    {
-                        _fieldNames.Add(fieldName);
-
-                        //get data
-                        ImportExcelColumnToDataList(sourceSheet, dataList, fieldColumn, excelColumn, 2, totalRows);
-                        curProgressPercent = (double)(++curStep) / (double)totalSteps * 100.0;
-                        _importWorker.ReportProgress((int)curProgressPercent);
-
-                        fieldColumn++;
-                    }
-                }
-
-                //close excel file
-                CleanupExcel(app, book);
-
-                //make data items
-                rows = new DataItem[totalRows - 1];
-                for (int i = 0; i < rows.Length; i++)
-                {
-                    rows[i] = new DataItem(dataList[i].ToArray());
-                    // Needs rows[i] set first, because SearchForPipe reads data[0] and data[1]
-                    // from rows. It searches the network named in networkName, which must already
-                    // be chosen.
-                    var searchResult = SearchForPipe(networkName, i);
-                    var pipeHandleStr = searchResult.PipeHandleStr;
-                    var dashSuffix = searchResult.DashSuffix;
-                    if (pipeHandleStr != "")
-                    {
-                        rows[i].Exists = true;
-                        if(Settings.Default.DashSuffixEnabled)
-                            rows[i].data[1] += dashSuffix;
-                    }
-                    else
-                    {
-                        rows[i].Exists = false;
-                    }
-                    curProgressPercent = (double)(++curStep) / (double)totalSteps * 100.0;
-                    _importWorker.ReportProgress((int)curProgressPercent);
                 }
             };
 
@@ -1141,6 +1058,103 @@ namespace NorriLix.DesignConnect
             };
             _progressBar.Show();
             _importWorker.RunWorkerAsync(new Tuple<Excel.Application, Excel.Workbook, Excel.Worksheet>(excelApp, workbook, sheet));
+        }
+
+        /// <summary>
+        /// The import worker's work (apart from the worker so that it also runs without WPF): reads
+        /// the fields and rows of the sheet, closes Excel and matches each row to a pipe. False
+        /// (Excel left open) when A1 and B1 are not "Start MH" and "End MH".
+        /// </summary>
+        public bool ReadSheet(Excel.Application app, Excel.Workbook book, Excel.Worksheet sourceSheet)
+        {
+            //get sheet size
+            Excel.Range last = sourceSheet.Cells.SpecialCells(Excel.XlCellType.xlCellTypeLastCell, Type.Missing);
+            int totalRows = last.Row;
+            int totalCols = last.Column;
+
+            List<string>[] dataList = new List<string>[totalRows-1];
+            for (int i = 0; i < dataList.Length; i++)
+                dataList[i] = new List<string>();
+
+            //sheet needs to start with "Start MH" in A1 and "End MH" in B1
+            if (sourceSheet.Cells[1, 1].Value2.ToString() != "Start MH" || sourceSheet.Cells[1, 2].Value2.ToString() != "End MH")
+            {
+                return false;
+            }
+
+            //reset field names
+            while (_fieldNames.Count > 2)
+            {
+                RemoveField();
+            }
+
+            //track progress
+            var totalSteps = totalRows + totalCols;
+            var curStep = 0;
+            double curProgressPercent = 0.0;
+
+            //get manholes
+            ImportExcelColumnToDataList(sourceSheet, dataList, 1, 1, 2, totalRows);
+            curProgressPercent = (double)(++curStep) / (double)totalSteps * 100.0;
+            _importWorker?.ReportProgress((int)curProgressPercent);
+
+            ImportExcelColumnToDataList(sourceSheet, dataList, 2, 2, 2, totalRows);
+            curProgressPercent = (double)(++curStep) / (double)totalSteps * 100.0;
+            _importWorker?.ReportProgress((int)curProgressPercent);
+
+            //get optional fields (we start at 3rd column and fieldColumn 3)
+            int fieldColumn = 3;
+            for (int excelColumn = 3; excelColumn <= totalCols; excelColumn++)
+            {
+                //break at first empty header
+                if (sourceSheet.Cells[1, excelColumn].Value2 == null)
+                {
+                    break;
+                }
+                string fieldName = sourceSheet.Cells[1, excelColumn].Value2.ToString();
+
+                //validate header
+                if (fieldOpts.Contains(fieldName))
+                {
+                    _fieldNames.Add(fieldName);
+
+                    //get data
+                    ImportExcelColumnToDataList(sourceSheet, dataList, fieldColumn, excelColumn, 2, totalRows);
+                    curProgressPercent = (double)(++curStep) / (double)totalSteps * 100.0;
+                    _importWorker?.ReportProgress((int)curProgressPercent);
+
+                    fieldColumn++;
+                }
+            }
+
+            //close excel file
+            CleanupExcel(app, book);
+
+            //make data items
+            rows = new DataItem[totalRows - 1];
+            for (int i = 0; i < rows.Length; i++)
+            {
+                rows[i] = new DataItem(dataList[i].ToArray());
+                // Needs rows[i] set first, because SearchForPipe reads data[0] and data[1]
+                // from rows. It searches the network named in networkName, which must already
+                // be chosen.
+                var searchResult = SearchForPipe(networkName, i);
+                var pipeHandleStr = searchResult.PipeHandleStr;
+                var dashSuffix = searchResult.DashSuffix;
+                if (pipeHandleStr != "")
+                {
+                    rows[i].Exists = true;
+                    if(Settings.Default.DashSuffixEnabled)
+                        rows[i].data[1] += dashSuffix;
+                }
+                else
+                {
+                    rows[i].Exists = false;
+                }
+                curProgressPercent = (double)(++curStep) / (double)totalSteps * 100.0;
+                _importWorker?.ReportProgress((int)curProgressPercent);
+            }
+            return true;
         }
 
         private void ImportExcelColumnToDataList(Excel.Worksheet sheet, List<String>[] dataList, int fieldColumn, int excelColumn, int beginRow, int lastRow)
