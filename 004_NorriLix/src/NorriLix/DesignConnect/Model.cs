@@ -664,7 +664,7 @@ namespace NorriLix.DesignConnect
                                     {
                                         // The millimetre value is truncated to an int, so 300.9
                                         // asks for size 300.
-                                        QuaviRen.PipeTools.SwapPipeSize(db, curPipe, (int)newPipeDiamMM);
+                                        CydeVio.PipeDataManager.PipeTools.SwapPipeSize(db, curPipe, (int)newPipeDiamMM, false);
                                         curFieldUpdates++;
                                     }
                                     break;
