@@ -280,6 +280,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         [NotSaved] public Sizes Columns => new Sizes(widths);
         [NotSaved] public Sizes Rows => new Sizes(heights);
         public void SuppressRegenerateTable(bool suppress) { }
+        public void SetRowHeight(double height) { for (int i = 0; i < heights.Length; i++) heights[i] = height; }
+        public void SetColumnWidth(double width) { for (int i = 0; i < widths.Length; i++) widths[i] = width; }
         /// <summary>Merged ranges (kept in memory): the top left cell holds the text.</summary>
         internal readonly List<global::Autodesk.AutoCAD.DatabaseServices.CellRange> Merged = new List<global::Autodesk.AutoCAD.DatabaseServices.CellRange>();
         private readonly Dictionary<(int, int), CellAlignment> alignments = new Dictionary<(int, int), CellAlignment>();
