@@ -448,17 +448,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (Vertices[index].Point.GetDistanceTo(next) < 1e-10) return SegmentType.Coincident;
             return Vertices[index].Bulge == 0 ? SegmentType.Line : SegmentType.Arc;
         }
-        /// <summary>The arc of a bulged segment: bulge = tan(sweep / 4), counter-clockwise when positive.</summary>
+        /// <summary>The arc of a bulged segment, at the polyline's elevation.</summary>
         public CircularArc3d GetArcSegmentAt(int index)
         {
             if (GetSegmentType(index) != SegmentType.Arc) throw new Autodesk.AutoCAD.Runtime.Exception(ErrorStatus.InvalidInput);
-            Point2d a = Vertices[index].Point, b = Vertices[(index + 1) % Vertices.Count].Point;
-            double bulge = Vertices[index].Bulge, chord = a.GetDistanceTo(b);
-            double radius = chord * (1 + bulge * bulge) / (4 * Math.Abs(bulge)), sagitta = Math.Abs(bulge) * chord / 2;
-            var dir = a.GetVectorTo(b) / chord;
-            var left = new Vector2d(-dir.Y, dir.X);
-            var c = new Point2d((a.X + b.X) / 2, (a.Y + b.Y) / 2) + left * ((radius - sagitta) * Math.Sign(bulge));
-            return new CircularArc3d(new Point3d(c.X, c.Y, Elevation), radius);
+            var arc = GetArcSegment2dAt(index);
+            return new CircularArc3d(new Point3d(arc.Center.X, arc.Center.Y, Elevation), arc.Radius);
         }
         internal override List<Point3d> Path
         {
