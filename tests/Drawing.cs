@@ -48,6 +48,19 @@ namespace Tests
         protected Entity[] ModelSpace() =>
             ((BlockTableRecord)SymbolUtilityServices.GetBlockModelSpaceId(Db).GetObject(OpenMode.ForRead)).Cast<ObjectId>().Select(id => (Entity)id.GetObject(OpenMode.ForRead)).ToArray();
 
+        /// <summary>Adds the entity to model space and returns its handle.</summary>
+        protected string Add(Entity e)
+        {
+            using (var tr = Db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(Db), OpenMode.ForWrite);
+                ms.AppendEntity(e);
+                tr.AddNewlyCreatedDBObject(e, true);
+                tr.Commit();
+            }
+            return e.Handle.ToString();
+        }
+
         protected static string Attribute(BlockReference br, string tag) =>
             br.AttributeCollection.Cast<ObjectId>().Select(id => (AttributeReference)id.GetObject(OpenMode.ForRead)).First(a => a.Tag == tag).TextString;
 

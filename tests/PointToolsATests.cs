@@ -12,19 +12,6 @@ namespace Tests
     {
         public PointToolsATests() => WriteSettings("PNTS,TOP,2");
 
-        private string Add(Entity e)
-        {
-            using (var tr = Db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(Db), OpenMode.ForWrite);
-                ms.AppendEntity(e);
-                tr.AddNewlyCreatedDBObject(e, true);
-                if (e is Polyline3d p3) foreach (var p in Path) p3.AppendVertex(new PolylineVertex3d(p));
-                tr.Commit();
-            }
-            return e.Handle.ToString();
-        }
-
         // (0,0) → (30,0) → (30,40): 70 long.
         private static readonly Point3d[] Path = { new Point3d(0, 0, 0), new Point3d(30, 0, 0), new Point3d(30, 40, 0) };
         private string Polyline2d()
@@ -47,7 +34,7 @@ namespace Tests
         [Fact]
         public void AddPtDistGradePoly3DGradesAlongThePolylineEitherWay()
         {
-            var pl = Add(new Polyline3d());
+            var pl = Add(new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(Path), false));
             var bas = Point("10,0", "100");
             Run("AddPtDistGradePoly3D", pl, bas, "30,20", "", "", "", "0,0", "1", "BOT", "", "*Cancel*");
             var b = Blocks();

@@ -11,18 +11,6 @@ namespace Tests
     {
         public PointToolsBTests() => WriteSettings("PNTS,TOP,2");
 
-        private string Add(Entity e)
-        {
-            using (var tr = Db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(Db), OpenMode.ForWrite);
-                ms.AppendEntity(e);
-                tr.AddNewlyCreatedDBObject(e, true);
-                tr.Commit();
-            }
-            return e.Handle.ToString();
-        }
-
         private string Pline(double elevation, params double[] xy)
         {
             var pl = new Polyline { Elevation = elevation };

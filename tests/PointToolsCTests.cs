@@ -82,12 +82,7 @@ namespace Tests
             pl.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
             pl.AddVertexAt(1, new Point2d(20, 0), 0, 0, 0);
             pl.AddVertexAt(2, new Point2d(20, 40), 0, 0, 0);
-            using (var tr = Db.TransactionManager.StartTransaction())
-            {
-                ((BlockTableRecord)tr.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(Db), OpenMode.ForWrite)).AppendEntity(pl);
-                tr.AddNewlyCreatedDBObject(pl, true);
-                tr.Commit();
-            }
+            Add(pl);
             // Stations 10 and 50: 100 + 2% x = 100.5 + 3% (40 - x) gives x = 34, station 44.
             Run("AddPtHLLinePoly", pl.Handle.ToString(), pts[0], pts[1], "2", "", "", "");
             var b = Blocks()[2];
