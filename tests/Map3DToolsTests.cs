@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.Gis.Map;
 using StandIn;
 using Xunit;
@@ -110,8 +111,15 @@ namespace Tests
         [Fact]
         public void ExportAssets_WritesEveryAssetOfTheCheckedFiles()
         {
+            // An open road, as a polyline and as a 3D polyline.
+            var road = new[] { new Point3d(1180, 180, 10), new Point3d(1320, 180, 11), new Point3d(1480, 160, 12) };
+            var pl = new Polyline { Layer = "ROADS" };
+            for (int i = 0; i < road.Length; i++) pl.AddVertexAt(i, new Point2d(road[i].X, road[i].Y), 0, 0, 0);
+            Add(pl);
+            Add(new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(road), false) { Layer = "ROADS" });
             var file = AssetFile("lots.xml", Asset("Lots", "Point", "BlockReference", "LOTS", "LOT", "BlockName", "Position", "NAME", "ZONE"),
-                Asset("Parcels", "Polygon", "Polygon", "PARCELS", "", "Area", "Elevation", "Zoning"));
+                Asset("Parcels", "Polygon", "Polygon", "PARCELS", "", "Area", "Elevation", "Zoning"),
+                Asset("Roads", "Polyline", "Polyline", "ROADS", "", "Length"), Asset("Roads3D", "Polyline", "3D Polyline", "ROADS", "", "Length"));
             var output = Run("LP_ExportAssets", "click AddFileBtn", file, "ExportPathTB=" + InFolder("out"), "click ExportBtn", "OK");
             Assert.Contains("The shape files have been successfully saved.", output);
             var lots = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Lots_BlockReference.shp"));
@@ -119,6 +127,11 @@ namespace Tests
                 f.Attributes["BlockName"].ToString(), f.Attributes["NAME"].ToString(), f.Attributes["ZONE"].ToString())));
             var parcels = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Parcels_Polygon.shp"));
             Assert.Equal(new[] { "R1", "C2" }, parcels.Select(f => f.Attributes["Zoning"].ToString()));
+            // The open road keeps its vertices in their order and stays open.
+            var roads = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Roads_Polyline.shp"));
+            Assert.Equal(road.Select(p => (p.X, p.Y)), roads[1].Geometry.Coordinates.Select(c => (c.X, c.Y)));
+            var roads3D = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Roads3D_3D Polyline.shp")).Single();
+            Assert.Equal(road.Select(p => (p.X, p.Y, p.Z)), roads3D.Geometry.Coordinates.Select(c => (c.X, c.Y, c.Z)));
         }
 
         [Fact]

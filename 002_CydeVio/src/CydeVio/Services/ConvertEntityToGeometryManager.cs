@@ -200,8 +200,8 @@ namespace CydeVio.Services
 
         /// <summary>
         /// Uses the same bulge densification as the closed version but does not close the ring. It
-        /// makes sure the polyline's EndPoint is the last collected point, then passes the points
-        /// through Common.Functions.OrderPoints before the offset and scale transform.
+        /// makes sure the polyline's EndPoint is the last collected point, and keeps the points in
+        /// their order through the offset and scale transform.
         /// </summary>
         public static LineString ConvertPolylineToGeometry(Autodesk.AutoCAD.DatabaseServices.Polyline polyline, double xOffset, double yOffset, double scaleFactor, double interval)
         {
@@ -281,10 +281,7 @@ namespace CydeVio.Services
             }
 
             // Convert to coordinates with offsets
-            List<Point3d> orderedSegmentVertices = Common.Functions.OrderPoints(segmentVertices);
-            // The vertex order of the output is whatever OrderPoints returns, not necessarily the
-            // order in which the vertices were collected.
-            Coordinate[] coordinates = orderedSegmentVertices.Select(p => new CoordinateZ((p.X + xOffset) * scaleFactor, (p.Y + yOffset) * scaleFactor, p.Z)).ToArray();
+            Coordinate[] coordinates = segmentVertices.Select(p => new CoordinateZ((p.X + xOffset) * scaleFactor, (p.Y + yOffset) * scaleFactor, p.Z)).ToArray();
             return new LineString(coordinates);
 
         }
@@ -314,8 +311,7 @@ namespace CydeVio.Services
             }
 
             // Convert to coordinates with offsets
-            List<Point3d> orderedSegmentVertices = Common.Functions.OrderPoints(segmentVertices);
-            Coordinate[] coordinates = orderedSegmentVertices.Select(p => new CoordinateZ((p.X + xOffset) * scaleFactor, (p.Y + yOffset) * scaleFactor, p.Z)).ToArray();
+            Coordinate[] coordinates = segmentVertices.Select(p => new CoordinateZ((p.X + xOffset) * scaleFactor, (p.Y + yOffset) * scaleFactor, p.Z)).ToArray();
             return new LineString(coordinates);
 
         }
