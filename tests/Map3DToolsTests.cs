@@ -162,7 +162,8 @@ namespace Tests
             File.WriteAllText(InFolder("c3d.json"), json.ToString());
             Db = Host.Open(InFolder("c3d.json")).Database;
 
-            var output = Run("LP_C3DEXPORT", "click LocationSelectionBTN", Folder, "FileNameTB=Site", "AlignCGB=CL", "NtCGB=Storm Network", "PtGroupCGB=Trees",
+            // The location shown, the drawing's folder, is accepted.
+            var output = Run("LP_C3DEXPORT", "FileNameTB=Site", "AlignCGB=CL", "NtCGB=Storm Network", "PtGroupCGB=Trees",
                 "XOffsetTB=100", "IntervalTB=25", "click ProcessBTN", "OK");
             Assert.Contains("The files have been successfully generated.", output);
             var align = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Alignment - CL.shp")).Single();

@@ -183,6 +183,7 @@ namespace CydeVio.Map3DTools
                     MessageBox.Show("Please enter your file name.");
                     return;
                 }
+                fullFilePath = LocationTB.Text;
 
                 success &= GenerateAlignSHP(xOffset, yOffset, scaleFactor);
                 success &= GenerateNtSHP(xOffset, yOffset, scaleFactor);
