@@ -116,7 +116,7 @@ namespace Tests
         {
             InsertTag();
             var map = InFolder("fields.map");
-            File.WriteAllText(map, "Start RIM\nEnd Invert\nSize\nArea\nRunOff CoEff\n");
+            File.WriteAllText(map, "Start RIM\nSlope\nEnd Invert\nSize\nArea\nRunOff CoEff\n");
             var model = new Model(null);
             model.LoadMappingFromFile(map);
             model.SaveMappingToFile(InFolder("saved.map"));
@@ -124,7 +124,8 @@ namespace Tests
 
             model.networkName = "Storm Network";
             var rows = model.GenerateNetworkData("Storm Network");
-            Assert.Equal(new[] { "MH1 MH2 100.00 97.500 300 0.50 0.50", "MH2 MH3 99.50 97.000 450 - -" }, rows.Select(r => string.Join(" ", r.data)));
+            // Slopes as the host gives them, without sign: both pipes fall 1 %.
+            Assert.Equal(new[] { "MH1 MH2 100.00 1.00 97.500 300 0.50 0.50", "MH2 MH3 99.50 1.00 97.000 450 - -" }, rows.Select(r => string.Join(" ", r.data)));
 
             // Exported as the export's worker writes it (the export's dialogs are WPF), then a
             // sheet edit: P1's start rim, end invert, size and runoff coefficient; MH9 is no structure.
@@ -138,15 +139,16 @@ namespace Tests
             using (var pck = new ExcelPackage(new FileInfo(sheet)))
             {
                 var ws = pck.Workbook.Worksheets["Sheet1"];
-                Assert.Equal(("Start MH", "MH2", "@", "97.500"), (ws.Cells["A1"].Text, ws.Cells["B2"].Text, ws.Cells["B2"].Style.Numberformat.Format, ws.Cells["D2"].Text));
-                ws.Cells["C2:E2"].LoadFromArrays(new[] { new object[] { 100.25, 97.4, 450 } });
-                ws.Cells["G2"].Value = "0.65";
-                ws.Cells["A4:G4"].LoadFromArrays(new[] { new object[] { "MH9", "MH2", 101, 97.4, 300, "-", "-" } });
+                Assert.Equal(("Start MH", "MH2", "@", "97.500"), (ws.Cells["A1"].Text, ws.Cells["B2"].Text, ws.Cells["B2"].Style.Numberformat.Format, ws.Cells["E2"].Text));
+                ws.Cells["C2"].Value = 100.25;
+                ws.Cells["E2:F2"].LoadFromArrays(new[] { new object[] { 97.4, 450 } });
+                ws.Cells["H2"].Value = "0.65";
+                ws.Cells["A4:H4"].LoadFromArrays(new[] { new object[] { "MH9", "MH2", 101, "-", 97.4, 300, "-", "-" } });
                 pck.Save();
             }
             book = excel.Workbooks.Open(sheet);
             model.ReadSheet(excel, book, book.Sheets["Sheet1"]);
-            Assert.Equal(new[] { "True MH1 MH2 100.25 97.400 450 0.50 0.65", "True MH2 MH3 99.50 97.000 450 - -", "False MH9 MH2 101.00 97.400 300 - -" },
+            Assert.Equal(new[] { "True MH1 MH2 100.25 1.00 97.400 450 0.50 0.65", "True MH2 MH3 99.50 1.00 97.000 450 - -", "False MH9 MH2 101.00 - 97.400 300 - -" },
                 model.rows.Select(r => r.Exists + " " + string.Join(" ", r.data)));
             model.UpdateDrawing();
             Assert.Contains("Operation complete. 4 fields updated on 1 pipes.", Host.Output);
@@ -159,7 +161,7 @@ namespace Tests
             File.WriteAllText(map, "Start RIM\nColour\n");
             model.LoadMappingFromFile(map);
             Assert.Contains("Mapping file contains incorrect field name", Host.Output);
-            Assert.Equal(7, model.GetFieldNames().Length);
+            Assert.Equal(8, model.GetFieldNames().Length);
         }
     }
 }

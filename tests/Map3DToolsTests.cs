@@ -170,8 +170,8 @@ namespace Tests
             Assert.Equal(new[] { (100.0, 100.0), (125, 102), (150, 104), (175, 103), (200, 102) }, align.Geometry.Coordinates.Select(c => (c.X, c.Z)));
             Assert.Equal(("CL", "100"), (align.Attributes["Street Nam"].ToString(), align.Attributes["Length"].ToString()));
             var pipes = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Storm Network Pipe.shp"));
-            Assert.Equal(new[] { ("P1", "MH1", "MH2", "98"), ("P2", "MH2", "MH3", "97.4") }, pipes.Select(f => (f.Attributes["PipeName"].ToString(),
-                f.Attributes["From MH"].ToString(), f.Attributes["To MH"].ToString(), f.Attributes["StartInver"].ToString())));
+            Assert.Equal(new[] { ("P1", "MH1", "MH2", "98", 0.01), ("P2", "MH2", "MH3", "97.4", 0.01) }, pipes.Select(f => (f.Attributes["PipeName"].ToString(),
+                f.Attributes["From MH"].ToString(), f.Attributes["To MH"].ToString(), f.Attributes["StartInver"].ToString(), Math.Round(double.Parse(f.Attributes["Slope"].ToString()), 9))));
             var structures = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Storm Network Structure.shp"));
             Assert.Equal(new[] { ("MH1", 100.0), ("MH2", 150), ("MH3", 150) }, structures.Select(f => (f.Attributes["Str Name"].ToString(), f.Geometry.Coordinate.X)));
             var trees = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site - CogoPoint - Trees.shp"));

@@ -82,9 +82,9 @@ namespace Tests
                 var pipeSheet = sheets["Pipe Depth"];
                 var cells = Enumerable.Range(1, pipeSheet.Dimension.End.Row).Select(r => string.Join("|", Enumerable.Range(1, pipeSheet.Dimension.End.Column).Select(c => pipeSheet.Cells[r, c].Text))).ToList();
                 // Flat ground at 101: P2's invert runs from 97.4 to 97.0, so all of it lies 3-4 deep.
-                Assert.Contains("Storm Network|P2|Trunk|MH2|MH3|450|450|Reinforced Concrete|40|-1|0.0|0.0|0.0|40.00|0.0", cells);
+                Assert.Contains("Storm Network|P2|Trunk|MH2|MH3|450|450|Reinforced Concrete|40|1|0.0|0.0|0.0|40.00|0.0", cells);
                 // P1 runs from 3.0 deep (on the band edge) to 3.5 deep: its 50 m all lie 3-4 deep.
-                Assert.Contains("Storm Network|P1|Trunk|MH1|MH2|300|300|Reinforced Concrete|50|-1|0.0|0.0|0.0|50.00|0.0", cells);
+                Assert.Contains("Storm Network|P1|Trunk|MH1|MH2|300|300|Reinforced Concrete|50|1|0.0|0.0|0.0|50.00|0.0", cells);
             }
         }
 

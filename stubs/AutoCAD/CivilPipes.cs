@@ -123,8 +123,8 @@ namespace Autodesk.Civil.DatabaseServices
         public double Length3D => StartPoint.DistanceTo(EndPoint);
         public double Length2DCenterToCenter => StartStructureId.IsNull || EndStructureId.IsNull ? Length2D
             : new Point2d(Start.Position.X, Start.Position.Y).GetDistanceTo(new Point2d(End.Position.X, End.Position.Y));
-        /// <summary>Rise over run from start to end (negative when the pipe falls towards its end).</summary>
-        public double Slope => Length2D == 0 ? 0 : (EndPoint.Z - StartPoint.Z) / Length2D;
+        /// <summary>Rise over run from start to end, as an absolute value (as the host gives it).</summary>
+        public double Slope => Length2D == 0 ? 0 : Math.Abs(EndPoint.Z - StartPoint.Z) / Length2D;
         /// <summary>Straight pipes have no radius.</summary>
         public double Radius => 0;
         public double Bearing => Math.Atan2(EndPoint.Y - StartPoint.Y, EndPoint.X - StartPoint.X);
