@@ -52,7 +52,7 @@ namespace Tests
             PipeCrossingReport.InsertTable(Headers, rows);
             var table = ModelSpace().OfType<Table>().Single();
             Assert.Equal(("C-PIPE-TABL", 4, 12), (table.Layer, table.Rows.Count, table.Columns.Count));
-            Assert.StartsWith("Pipe Crossing Table\nCalculation by : ", table.Cells[0, 0].TextString);
+            Assert.StartsWith("Pipe Crossing Table\nCalculation by : " + System.Environment.UserName + "\nDated : ", table.Cells[0, 0].TextString);
             Assert.Equal(Headers, Enumerable.Range(0, 12).Select(c => table.Cells[1, c].TextString));
             Assert.Equal(new[] { "1", "P1", "300", "50", "98.150", "97.750", "P3", "300", "10", "99.160", "98.840", "0.690" },
                 Enumerable.Range(0, 12).Select(c => table.Cells[2, c].TextString));

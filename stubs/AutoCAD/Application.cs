@@ -81,6 +81,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 case "DWGPREFIX": return System.IO.Path.GetDirectoryName(db?.Filename ?? "") + System.IO.Path.DirectorySeparatorChar;
                 case "DWGNAME": return System.IO.Path.GetFileName(db?.Filename ?? "Drawing1.dwg");
                 case "CLAYER": return db == null ? "0" : ((LayerTableRecord)db.Clayer.GetObject(OpenMode.ForRead)).Name;
+                case "LOGINNAME": return Environment.UserName;
             }
             return Variables.TryGetValue(name, out var v) ? v : (object)(short)0;
         }
