@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.Gis.Map;
 using StandIn;
 using Xunit;
@@ -110,8 +111,15 @@ namespace Tests
         [Fact]
         public void ExportAssets_WritesEveryAssetOfTheCheckedFiles()
         {
+            // An open road, as a polyline and as a 3D polyline.
+            var road = new[] { new Point3d(1180, 180, 10), new Point3d(1320, 180, 11), new Point3d(1480, 160, 12) };
+            var pl = new Polyline { Layer = "ROADS" };
+            for (int i = 0; i < road.Length; i++) pl.AddVertexAt(i, new Point2d(road[i].X, road[i].Y), 0, 0, 0);
+            Add(pl);
+            Add(new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(road), false) { Layer = "ROADS" });
             var file = AssetFile("lots.xml", Asset("Lots", "Point", "BlockReference", "LOTS", "LOT", "BlockName", "Position", "NAME", "ZONE"),
-                Asset("Parcels", "Polygon", "Polygon", "PARCELS", "", "Area", "Elevation", "Zoning"));
+                Asset("Parcels", "Polygon", "Polygon", "PARCELS", "", "Area", "Elevation", "Zoning"),
+                Asset("Roads", "Polyline", "Polyline", "ROADS", "", "Length"), Asset("Roads3D", "Polyline", "3D Polyline", "ROADS", "", "Length"));
             var output = Run("LP_ExportAssets", "click AddFileBtn", file, "ExportPathTB=" + InFolder("out"), "click ExportBtn", "OK");
             Assert.Contains("The shape files have been successfully saved.", output);
             var lots = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Lots_BlockReference.shp"));
@@ -119,6 +127,11 @@ namespace Tests
                 f.Attributes["BlockName"].ToString(), f.Attributes["NAME"].ToString(), f.Attributes["ZONE"].ToString())));
             var parcels = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Parcels_Polygon.shp"));
             Assert.Equal(new[] { "R1", "C2" }, parcels.Select(f => f.Attributes["Zoning"].ToString()));
+            // The open road keeps its vertices in their order and stays open.
+            var roads = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Roads_Polyline.shp"));
+            Assert.Equal(road.Select(p => (p.X, p.Y)), roads[1].Geometry.Coordinates.Select(c => (c.X, c.Y)));
+            var roads3D = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Roads3D_3D Polyline.shp")).Single();
+            Assert.Equal(road.Select(p => (p.X, p.Y, p.Z)), roads3D.Geometry.Coordinates.Select(c => (c.X, c.Y, c.Z)));
         }
 
         [Fact]
@@ -149,15 +162,16 @@ namespace Tests
             File.WriteAllText(InFolder("c3d.json"), json.ToString());
             Db = Host.Open(InFolder("c3d.json")).Database;
 
-            var output = Run("LP_C3DEXPORT", "click LocationSelectionBTN", Folder, "FileNameTB=Site", "AlignCGB=CL", "NtCGB=Storm Network", "PtGroupCGB=Trees",
+            // The location shown, the drawing's folder, is accepted.
+            var output = Run("LP_C3DEXPORT", "FileNameTB=Site", "AlignCGB=CL", "NtCGB=Storm Network", "PtGroupCGB=Trees",
                 "XOffsetTB=100", "IntervalTB=25", "click ProcessBTN", "OK");
             Assert.Contains("The files have been successfully generated.", output);
             var align = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Alignment - CL.shp")).Single();
             Assert.Equal(new[] { (100.0, 100.0), (125, 102), (150, 104), (175, 103), (200, 102) }, align.Geometry.Coordinates.Select(c => (c.X, c.Z)));
             Assert.Equal(("CL", "100"), (align.Attributes["Street Nam"].ToString(), align.Attributes["Length"].ToString()));
             var pipes = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Storm Network Pipe.shp"));
-            Assert.Equal(new[] { ("P1", "MH1", "MH2", "98"), ("P2", "MH2", "MH3", "97.4") }, pipes.Select(f => (f.Attributes["PipeName"].ToString(),
-                f.Attributes["From MH"].ToString(), f.Attributes["To MH"].ToString(), f.Attributes["StartInver"].ToString())));
+            Assert.Equal(new[] { ("P1", "MH1", "MH2", "98", 0.01), ("P2", "MH2", "MH3", "97.4", 0.01) }, pipes.Select(f => (f.Attributes["PipeName"].ToString(),
+                f.Attributes["From MH"].ToString(), f.Attributes["To MH"].ToString(), f.Attributes["StartInver"].ToString(), Math.Round(double.Parse(f.Attributes["Slope"].ToString()), 9))));
             var structures = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site Storm Network Structure.shp"));
             Assert.Equal(new[] { ("MH1", 100.0), ("MH2", 150), ("MH3", 150) }, structures.Select(f => (f.Attributes["Str Name"].ToString(), f.Geometry.Coordinate.X)));
             var trees = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("Site - CogoPoint - Trees.shp"));
