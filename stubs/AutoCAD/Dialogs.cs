@@ -156,8 +156,16 @@ namespace StandIn
                 if (control == null) return;
                 Later(form, () =>
                 {
-                    if (control is Button b) b.PerformClick();
-                    else typeof(Control).GetMethod("OnClick", Private).Invoke(control, new object[] { EventArgs.Empty });
+                    try
+                    {
+                        if (control is Button b) b.PerformClick();
+                        else typeof(Control).GetMethod("OnClick", Private).Invoke(control, new object[] { EventArgs.Empty });
+                    }
+                    catch (System.Exception e)
+                    {
+                        if (e is TargetInvocationException t) e = t.InnerException;
+                        Host.Print("\n; error: " + e.GetType().Name + ": " + e.Message + "\n");
+                    }
                 });
                 return;
             }
