@@ -81,7 +81,7 @@ namespace VELNODEX.MySoftware.Forms
                         cmb.Items.AddRange(layerNameList);
                         // A layer that is not in the drawing's list is left unset. A row left with
                         // no layer gets its generated layer name at Process time.
-                        if (cmb.Items.Contains(col[2])) cmb.Value = col[2];
+                        if (col.Length > 2 && cmb.Items.Contains(col[2])) cmb.Value = col[2];
                     }
                 }
             }
