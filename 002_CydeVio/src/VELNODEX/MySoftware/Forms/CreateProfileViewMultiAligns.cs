@@ -174,6 +174,8 @@ namespace VELNODEX.MySoftware.Forms
 
                 ObjectId pViewId = ProfileView.Create(alignment.ObjectId, insPoint);
                 ProfileView profileView = pViewId.GetObject(OpenMode.ForWrite) as ProfileView;
+                profileView.Name = pvname;
+                profileView.Layer = layerName;
                 profileView.StyleName = pvstyle;
                 profileView.ElevationRangeMode = ElevationRangeType.UserSpecified;
                 // The mode must be UserSpecified before the minimum and maximum are assigned, or
