@@ -108,6 +108,10 @@ namespace Tests
             var grid = (System.Windows.Forms.DataGridView)form.Controls.Find("ResultsGrid", true).Single();
             var rows = grid.Rows.Cast<System.Windows.Forms.DataGridViewRow>().Select(r => string.Join(" ", r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Select(c => c.Value)));
             Assert.Equal("10.000 10.500 1.04 1.04|10.500 11.000 7.29 8.33|11.000 11.500 19.79 28.13|11.500 12.000 38.54 66.67", string.Join("|", rows));
+            // a click on the third row's volume takes its From elevation as the split elevation
+            typeof(System.Windows.Forms.DataGridView).GetMethod("OnCellContentClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(grid, new object[] { new System.Windows.Forms.DataGridViewCellEventArgs(2, 2) });
+            Assert.Equal("11.000", form.Controls.Find("SplitElevTB", true).Single().Text);
             Assert.Contains("No Selected Point", output);
             Assert.Equal(new[] { "From\tTo\tVolume\tAcc. Volume\t", "10.000\t10.500\t1.04\t1.04\t" }, File.ReadAllLines(InFolder("pond.asc")).Take(2));
             var table = All<Table>().Single();

@@ -122,9 +122,9 @@ namespace VELNODEX.MySoftware.Forms
 
         private void ResultsGrid_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            // The From elevation of the first selected row is copied into SplitElevTB.
-            if (ResultsGrid.Rows.Count > 0)
-                SplitElevTB.Text = (string)ResultsGrid.SelectedRows[0].Cells[0].Value;
+            // The From elevation of the clicked row is copied into SplitElevTB.
+            if (e.RowIndex >= 0)
+                SplitElevTB.Text = (string)ResultsGrid.Rows[e.RowIndex].Cells[0].Value;
         }
 
         private void CalculateVolumesBtn_Click(object sender, EventArgs e)
