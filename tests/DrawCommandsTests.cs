@@ -1,5 +1,6 @@
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using Xunit;
 
 namespace Tests
@@ -34,12 +35,14 @@ namespace Tests
         [Fact]
         public void AddLineAndAddCircle()
         {
-            Run("AddLine", "0,0", "3,4", "*Cancel*", "*Cancel*", "AddCircle", "2.5", "7,8");
-            var line = ModelSpace().OfType<Line>().First();
+            // Esc at either pick, or at the radius, stops the command without adding anything.
+            Run("AddLine", "0,0", "3,4", "1,1", "*Cancel*", "AddLine", "*Cancel*",
+                "AddCircle", "2.5", "7,8", "15,5,1", "*Cancel*", "AddCircle", "*Cancel*");
+            var line = ModelSpace().OfType<Line>().Single();
             Assert.Equal(5, line.Length, 9);
-            var circle = ModelSpace().OfType<Circle>().First();
-            Assert.Equal(2.5, circle.Radius);
-            Assert.Equal(7, circle.Center.X);
+            var circles = ModelSpace().OfType<Circle>().ToArray();
+            Assert.Equal(new[] { 2.5, 2.5 }, circles.Select(c => c.Radius));
+            Assert.Equal(new[] { new Point3d(7, 8, 0), new Point3d(15, 5, 1) }, circles.Select(c => c.Center));
         }
     }
 }

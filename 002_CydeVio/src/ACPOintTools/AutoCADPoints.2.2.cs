@@ -612,8 +612,7 @@ namespace ACPOintTools
             Editor ed = doc.Editor;
             PromptDoubleOptions pdo = new PromptDoubleOptions("\nRadius: ");
             PromptDoubleResult pdr = ed.GetDouble(pdo);
-            // The returned value is used even when the prompt was cancelled, so the radius may not
-            // be one the user entered.
+            if (pdr.Status != PromptStatus.OK) return;
             double radius = pdr.Value;
             PromptPointResult ppr;
             do
@@ -621,9 +620,8 @@ namespace ACPOintTools
                 // Ask the user to input a point
                 PromptPointOptions ppo = new PromptPointOptions("\n Select a centerpoint: ");
                 ppr = ed.GetPoint(ppo);
-                // A cancelled pick still adds one circle at the unset value before the loop exits.
                 Point3d ucs = ppr.Value;
-                AddCircle(radius, ucs);
+                if (ppr.Status == PromptStatus.OK) AddCircle(radius, ucs);
 
             } while (ppr.Status == PromptStatus.OK);
         }
@@ -687,10 +685,12 @@ namespace ACPOintTools
 
                 PromptPointOptions ppo = new PromptPointOptions("\nPick a startpoint: ");
                 ppr = ed.GetPoint(ppo);
+                if (ppr.Status != PromptStatus.OK) break;
                 Point3d stUCS = ppr.Value;
 
                 PromptPointOptions ppo2 = new PromptPointOptions("\nPick an endpoint: ");
                 PromptPointResult ppr2 = ed.GetPoint(ppo2);
+                if (ppr2.Status != PromptStatus.OK) break;
                 Point3d endUCS = ppr2.Value;
                 AddLine(stUCS, endUCS);
 
