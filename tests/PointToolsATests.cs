@@ -73,11 +73,14 @@ namespace Tests
         public void PointSelectionExportsInsertionPoints()
         {
             var a = Point("1.5,2,3", "9");
-            Point("4,5", "9");
+            var b = Point("4,5", "9");
             Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.SetImpliedSelection(new[] { Blocks()[0].ObjectId });
             var output = Run("PointSelection", a, InFolder("pts.csv"));
             Assert.Contains("Pickfirst selection: 1", output);
             Assert.Equal(new[] { "X,Y,ELEV", "1.5,2,3" }, File.ReadAllLines(InFolder("pts.csv")));
+            // Saving to the same file replaces it.
+            Run("PointSelection", b, InFolder("pts.csv"));
+            Assert.Equal(new[] { "X,Y,ELEV", "4,5,0" }, File.ReadAllLines(InFolder("pts.csv")));
         }
 
         [Fact]
@@ -88,6 +91,8 @@ namespace Tests
             Point("8,9", "12", "C");
             Run("SelectObjectsByWindow", "0,0", "10,10", InFolder("w.csv"));
             Assert.Equal(new[] { "PTNUM,X,Y,ELEV,DESC", "1,1,1,10,A", "3,8,9,12,C" }, File.ReadAllLines(InFolder("w.csv")));
+            Run("SelectObjectsByWindow", "0,0", "2,2", InFolder("w.csv"));
+            Assert.Equal(new[] { "PTNUM,X,Y,ELEV,DESC", "1,1,1,10,A" }, File.ReadAllLines(InFolder("w.csv")));
         }
 
         [Fact]

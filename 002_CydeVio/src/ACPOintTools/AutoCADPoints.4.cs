@@ -77,6 +77,7 @@ namespace ACPOintTools
                         {
                             string HeW = "X,Y,ELEV"; //Header Name
                             string path = saveFileDialog1.FileName;
+                            System.IO.File.Delete(path);
                             addRecord(HeW, path);
 
                             // Step through the objects

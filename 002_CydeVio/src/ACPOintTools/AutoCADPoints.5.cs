@@ -64,6 +64,7 @@ namespace ACPOintTools
                         string HeW = "PTNUM,X,Y,ELEV,DESC";
                         string path = saveFileDialog1.FileName;
                         //CSV: PTNUM, X, Y, ELEV, DESC
+                        System.IO.File.Delete(path);
                         addRecord(HeW, path);
                         // Step through the objects
                         foreach (ObjectId oId in sset.GetObjectIds())
