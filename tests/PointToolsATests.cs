@@ -56,6 +56,9 @@ namespace Tests
             var b = Blocks().Last();
             Assert.Equal(new Point3d(30, 5, 0), b.Position);
             Assert.Equal(new[] { "2", "50.6", "EP" }, Attrs(b));
+            // Esc at the distance places nothing.
+            Run("AddPtDistGradePoly2D", pl, bas, "", "*Cancel*");
+            Assert.Equal(2, Blocks().Length);
         }
 
         [Fact]

@@ -541,6 +541,8 @@ namespace ACPOintTools
                             pdo_base_polyline.Message = "\n Distance of new point from basepoint: ";
                             Ed.PromptDoubleResult pdr_base_polyline;
                             pdr_base_polyline = ed.GetDouble(pdo_base_polyline);
+                            if (pdr_base_polyline.Status != Ed.PromptStatus.OK)
+                                return;
                             // The distance is taken from the prompt result for a single point. It
                             // is signed, so a negative value goes back toward the start.
                             double distPoint = pdr_base_polyline.Value;
