@@ -137,12 +137,12 @@ namespace ACPOintTools
 								// location, and any other point at its projection.
 								if (distFromAlign == 0)
 								{
-									double closestStation = curAlign.GetDistAtPoint(cPointLocation);
+									double closestStation = curAlign.StartingStation + curAlign.GetDistAtPoint(cPointLocation);
 									addRecord(pNum.ToString(), closestStation, elevZ.ToString(), distFromAlign, eastingX, northingY, sfdFile);
 								}
 								else
 								{
-									double closestStation = curAlign.GetDistAtPoint(closestPoint);
+									double closestStation = curAlign.StartingStation + curAlign.GetDistAtPoint(closestPoint);
 									addRecord(pNum.ToString(), closestStation, elevZ.ToString(), distFromAlign, eastingX, northingY, sfdFile);
 								}
 							}
