@@ -37,6 +37,11 @@ namespace Tests
             Assert.Equal(new[] { "0.00", "7.5" }, blocks.Select(b => Attribute(b, "ELEV")));
             Assert.Equal(new[] { "TOP", "BOT" }, blocks.Select(b => Attribute(b, "DESC")));
             Assert.Equal(System.Math.PI / 2, blocks[0].Rotation, 9);
+            // A drawing without the POINT block takes it from Support\POINT.dwg beside CydeVio.dll.
+            OpenExample("alignment.json");
+            Run("AddPt", "4,5", "9", "", "", "*Cancel*");
+            var br = ModelSpace().OfType<BlockReference>().Single();
+            Assert.Equal(new[] { "1", "9", "TOP" }, new[] { "PTNUM", "ELEV", "DESC" }.Select(t => Attribute(br, t)));
         }
 
         [Fact]

@@ -92,7 +92,7 @@ namespace ACPOintTools
         /// <summary>
         ///     Imports an Autocad WBLOCK File for use in the Active Document
         /// </summary>
-        /// <param name="fileName">File Name and Path</param>
+        /// <param name="fileName">File Name, read from the Support folder beside this assembly</param>
         /// <param name="blockName">Block Name used in Autocad</param>
         public static void ImportWBlock(string fileName, string blockName)
         {
@@ -113,6 +113,7 @@ namespace ACPOintTools
                     {
                         try
                         {
+                            fileName = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "Support", Path.GetFileName(fileName.Replace('\\', '/')));
                             blockDb.ReadDwgFile(fileName, Autodesk.AutoCAD.DatabaseServices.FileOpenMode.OpenForReadAndAllShare, true, "");
                             // Insert with preserveSourceDatabase false brings the whole drawing in
                             // as a block definition named blockName.

@@ -27,7 +27,7 @@ namespace ACPOintTools
         [CommandMethod("AddPtAtVertex2DPolyline")]
         public static void AddPtAtVertex2DPolyline()
         {
-            // Brings in the POINT block from a fixed drawing path before any prompt, so the symbol
+            // Brings in the POINT block from Support\POINT.dwg before any prompt, so the symbol
             // is available when AddBlock is called.
             ImportWBlock("C:\\Users\\Sam\\OneDrive\\Development\\Fennetia Add-Ons\\Velnodex\\Symbols\\POINT.dwg", "POINT");
 
@@ -127,7 +127,7 @@ namespace ACPOintTools
         [CommandMethod("AddPtAtVertex3DPolyline")]
         public static void AddPtAtVertex3DPolyine()
         {
-            // Loads the POINT block definition from a fixed drawing path before any prompt.
+            // Loads the POINT block definition from Support\POINT.dwg before any prompt.
             ImportWBlock("C:\\Users\\Robin\\OneDrive\\Development\\Fennetia Add-Ons\\Velnodex\\Symbols\\POINT.dwg", "POINT");
 
             Document acDoc = Application.DocumentManager.MdiActiveDocument;
