@@ -92,7 +92,7 @@ namespace ACPOintTools
         /// <summary>
         ///     Imports an Autocad WBLOCK File for use in the Active Document
         /// </summary>
-        /// <param name="fileName">File Name and Path</param>
+        /// <param name="fileName">File Name, read from the Support folder beside this assembly</param>
         /// <param name="blockName">Block Name used in Autocad</param>
         public static void ImportWBlock(string fileName, string blockName)
         {
@@ -113,6 +113,7 @@ namespace ACPOintTools
                     {
                         try
                         {
+                            fileName = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "Support", Path.GetFileName(fileName.Replace('\\', '/')));
                             blockDb.ReadDwgFile(fileName, Autodesk.AutoCAD.DatabaseServices.FileOpenMode.OpenForReadAndAllShare, true, "");
                             // Insert with preserveSourceDatabase false brings the whole drawing in
                             // as a block definition named blockName.
@@ -612,8 +613,7 @@ namespace ACPOintTools
             Editor ed = doc.Editor;
             PromptDoubleOptions pdo = new PromptDoubleOptions("\nRadius: ");
             PromptDoubleResult pdr = ed.GetDouble(pdo);
-            // The returned value is used even when the prompt was cancelled, so the radius may not
-            // be one the user entered.
+            if (pdr.Status != PromptStatus.OK) return;
             double radius = pdr.Value;
             PromptPointResult ppr;
             do
@@ -621,9 +621,8 @@ namespace ACPOintTools
                 // Ask the user to input a point
                 PromptPointOptions ppo = new PromptPointOptions("\n Select a centerpoint: ");
                 ppr = ed.GetPoint(ppo);
-                // A cancelled pick still adds one circle at the unset value before the loop exits.
                 Point3d ucs = ppr.Value;
-                AddCircle(radius, ucs);
+                if (ppr.Status == PromptStatus.OK) AddCircle(radius, ucs);
 
             } while (ppr.Status == PromptStatus.OK);
         }
@@ -687,10 +686,12 @@ namespace ACPOintTools
 
                 PromptPointOptions ppo = new PromptPointOptions("\nPick a startpoint: ");
                 ppr = ed.GetPoint(ppo);
+                if (ppr.Status != PromptStatus.OK) break;
                 Point3d stUCS = ppr.Value;
 
                 PromptPointOptions ppo2 = new PromptPointOptions("\nPick an endpoint: ");
                 PromptPointResult ppr2 = ed.GetPoint(ppo2);
+                if (ppr2.Status != PromptStatus.OK) break;
                 Point3d endUCS = ppr2.Value;
                 AddLine(stUCS, endUCS);
 
