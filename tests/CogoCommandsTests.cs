@@ -26,6 +26,18 @@ namespace Tests
             ModelSpace().OfType<CogoPoint>().Where(p => p.PointNumber > 2)
                 .Select(p => FormattableString.Invariant($"{Math.Round(p.Easting, 3)},{Math.Round(p.Northing, 3)},{p.Elevation},{p.RawDescription}")).ToArray();
 
+        /// <summary>Moves C1 to (100,100) at 10 and C2 to (140,130) at 15: a 10 % grade over 50 in plan.</summary>
+        private void SlopeC1AndC2()
+        {
+            using (var tr = Db.TransactionManager.StartTransaction())
+            {
+                var c = ModelSpace().OfType<CogoPoint>().Select(p => (CogoPoint)tr.GetObject(p.ObjectId, OpenMode.ForWrite)).ToArray();
+                c[0].Easting = 100; c[0].Northing = 100; c[0].Elevation = 10;
+                c[1].Easting = 140; c[1].Northing = 130; c[1].Elevation = 15;
+                tr.Commit();
+            }
+        }
+
         [Fact]
         public void AddCOGOPtNumbersPointsAndKeepsTheLastAnswers()
         {
@@ -83,6 +95,9 @@ namespace Tests
             var output = Run("InfoBetween2COGOPts", "C1", "C2", "InfoBetween2COGOPtsAlignment", "C1", "C2", "A0");
             Assert.Contains("[Info] Pt1 ELEV = 100\n Pt2 ELEV = 101\n delta = 1\n distance = 50.01\n grade = 2\n", output);
             Assert.Contains("[Info] Pt1 ELEV 100\n Pt2 ELEV = 101\n delta = 1\n distance between points on polyline = 50\n grade = 2\n", output);
+            // The grade is over the plan distance; the distance shown stays the 3D one.
+            SlopeC1AndC2();
+            Assert.Contains("[Info] Pt1 ELEV = 10\n Pt2 ELEV = 15\n delta = 5\n distance = 50.249\n grade = 10\n", Run("InfoBetween2COGOPts", "C1", "C2"));
         }
 
         [Fact]
@@ -97,6 +112,9 @@ namespace Tests
         {
             Run("InterpolateCOGOPtBetween2COGOPts", "C1", "C2", "35,0", "MID", "*Cancel*");
             Assert.Equal(new[] { "35,0,100.5,MID" }, NewPoints());
+            SlopeC1AndC2();
+            Run("InterpolateCOGOPtBetween2COGOPts", "C1", "C2", "140,130", "END", "120,115", "MID", "*Cancel*");
+            Assert.Equal(new[] { "140,130,15,END", "120,115,12.5,MID" }, NewPoints().Skip(1));
         }
 
         [Fact]
@@ -111,6 +129,9 @@ namespace Tests
         {
             Run("SetOffsetCOGOPt", "C1", "C2", "35,0", "CL", "4", "0.5", "EDGE", "*Cancel*");
             Assert.Equal(new[] { "35,0,100.5,CL", "35,4,101,EDGE" }, NewPoints());
+            SlopeC1AndC2();
+            Run("SetOffsetCOGOPt", "C1", "C2", "120,115", "CL", "4", "0.25", "EDGE", "140,130", "", "", "", "", "*Cancel*");
+            Assert.Equal(new[] { "120,115,12.5,CL", "117.6,118.2,12.75,EDGE", "140,130,15,CL", "137.6,133.2,15.25,EDGE" }, NewPoints().Skip(2));
         }
 
         [Fact]
@@ -172,6 +193,9 @@ namespace Tests
             Run("AddStatCOGOPts", "C1", "C2", "20", "S1", "",
                 "AddStatCOGOPtsAlignment", "A0", "C1", "C2", "20", "T1", "");
             Assert.Equal(new[] { "30,0,100.4,S1", "50,0,100.8,S1", "30,0,100.4,T1", "50,0,100.8,T1" }, NewPoints());
+            SlopeC1AndC2();
+            Run("AddStatCOGOPts", "C1", "C2", "10", "S2", "", "", "", "");
+            Assert.Equal(new[] { "108,106,11,S2", "116,112,12,S2", "124,118,13,S2", "132,124,14,S2", "140,130,15,S2" }, NewPoints().Skip(4));
         }
 
         [Fact]
@@ -193,7 +217,11 @@ namespace Tests
         public void AddCOGOPtHLLineFindsWhereTheGradesMeet()
         {
             Run("AddCOGOPtHLLine", "C1", "C2", "4", "2", "HP");
-            Assert.Equal(new[] { "43.337,0,101.33,HP" }, NewPoints());
+            Assert.Equal(new[] { "43.333,0,101.33,HP" }, NewPoints());
+            // 10 + 12% s = 15 + 2% (50 - s) gives s = 42.857 along the plan line.
+            SlopeC1AndC2();
+            Run("AddCOGOPtHLLine", "C1", "C2", "12", "2", "HP");
+            Assert.Equal(new[] { "134.286,125.714,15.14,HP" }, NewPoints().Skip(1));
         }
 
         [Fact]

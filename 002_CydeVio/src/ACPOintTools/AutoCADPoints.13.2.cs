@@ -367,7 +367,7 @@ namespace ACPOintTools
                 Point3d pointLoc2 = cogoPoint2.Location;
                 double pt2Elev = cogoPoint2.Elevation;
 
-                double distance = pointLoc1.DistanceTo(pointLoc2);
+                double distance = new Point2d(pointLoc1.X, pointLoc1.Y).GetDistanceTo(new Point2d(pointLoc2.X, pointLoc2.Y));
                 // This is a plain ratio, not a percentage. Example: 100.00 and 101.00 at 50.0
                 // apart gives 0.02, so a point 20.0 from the first point gets 100.40.
                 double grade = (pt2Elev - pt1Elev) / distance;

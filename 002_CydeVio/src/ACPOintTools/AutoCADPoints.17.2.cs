@@ -815,7 +815,7 @@ namespace ACPOintTools
 
 						double EndPntElevation = EndPoint.Elevation;
 
-						double d = StartPntLoc.DistanceTo(EndPntLoc);
+						double d = new Point2d(StartPntLoc.X, StartPntLoc.Y).GetDistanceTo(new Point2d(EndPntLoc.X, EndPntLoc.Y));
 
 						double e = (EndPntElevation - StartPntElevation) / d;
 

@@ -844,7 +844,7 @@ namespace ACPOintTools
                         // = 2. Picking the same point twice gives distance 0. The double division
                         // then yields NaN, or Infinity if the elevations differ, rather than
                         // throwing.
-                        double slope = elevDiff / distCalc * 100;
+                        double slope = elevDiff / new Point2d(pos1.X, pos1.Y).GetDistanceTo(new Point2d(pos2.X, pos2.Y)) * 100;
                         double slope1 = Math.Round(slope, 3);
 
 

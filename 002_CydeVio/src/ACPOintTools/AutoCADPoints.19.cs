@@ -81,9 +81,7 @@ namespace ACPOintTools
                         Point3d EndPt = EndCOGOPt.Location;
                         double EndPtE = EndCOGOPt.Elevation;
 
-                        // Point3d.DistanceTo measures in three dimensions, so any Z difference
-                        // between the two locations adds to the run used for the gradient.
-                        double FullSDist = StartPt.DistanceTo(EndPt);
+                        double FullSDist = new Point2d(StartPt.X, StartPt.Y).GetDistanceTo(new Point2d(EndPt.X, EndPt.Y));
                         double E1DiffE = (EndPtE - StartPtE);
                         // Gradient is rise per unit of that distance. For example, a start at
                         // 100.00 and an end 50 units away at 102.00 give E1DiffE = 2 and Gradient

@@ -542,9 +542,7 @@ namespace ACPOintTools
                         Point3d end = cogoEnd.Location;
                         double endX = end.X;
                         double endY = end.Y;
-                        // Point3d.DistanceTo measures in 3D, so any difference between the Z
-                        // values of the two Locations adds to the second point's station.
-                        double endS = start.DistanceTo(end);
+                        double endS = new Point2d(startX, startY).GetDistanceTo(new Point2d(endX, endY));
                         double endE = cogoEnd.Elevation;
 
                         // The plan bearing from the first point to the second, measured
