@@ -61,6 +61,17 @@ namespace Tests
             return e.Handle.ToString();
         }
 
+        /// <summary>
+        /// Imports POINT blocks #21 (0,50) ELEV 50 and #22 (30,90) ELEV 55 with ImportStaElevCSV, which inserts
+        /// them at Z = ELEV (a 10 % grade over 50 in plan), and returns their handles.
+        /// </summary>
+        protected string[] RaisedPair()
+        {
+            File.WriteAllLines(InFolder("raised.csv"), new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "21,0,50,0,0,50", "22,50,55,0,30,90" });
+            Run("ImportStaElevCSV", InFolder("raised.csv"), "", "", "", "");
+            return ModelSpace().OfType<BlockReference>().Skip(ModelSpace().OfType<BlockReference>().Count() - 2).Select(b => b.Handle.ToString()).ToArray();
+        }
+
         protected static string Attribute(BlockReference br, string tag) =>
             br.AttributeCollection.Cast<ObjectId>().Select(id => (AttributeReference)id.GetObject(OpenMode.ForRead)).First(a => a.Tag == tag).TextString;
 

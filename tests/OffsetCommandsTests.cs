@@ -28,6 +28,9 @@ namespace Tests
         {
             Run("SetCLPt", a, b, "5,3", "G", "2", "EP", "", "", "", "*Cancel*");
             Assert.Equal(new[] { ("3", 5.0, 3.0, "10.56", "EP"), ("4", 5.0, 0.0, "10.5", "CL") }, NewPoints());
+            var raised = RaisedPair();
+            Run("SetCLPt", raised[0], raised[1], "19,67", "G", "2", "EP", "", "", "", "*Cancel*");
+            Assert.Equal(new[] { (19.0, 67.0, "52.6"), (15.0, 70.0, "52.5") }, NewPoints().Skip(4).Select(p => (p.x, p.y, p.elev)));
         }
 
         [Fact]
@@ -49,6 +52,10 @@ namespace Tests
         {
             Run("SetOffsetPt", a, b, "5,0", "EP", "", "2", "0.5", "TC", "", "*Cancel*");
             Assert.Equal(new[] { ("3", 5.0, 0.0, "10.5", "EP"), ("4", 5.0, 2.0, "11", "TC") }, NewPoints());
+            var raised = RaisedPair();
+            Run("SetOffsetPt", raised[0], raised[1], "15,70", "EP", "", "4", "0.25", "TC", "", "*Cancel*");
+            Assert.Equal(new[] { (15.0, 70.0, "52.5"), (11.8, 72.4, "52.75") },
+                NewPoints().Skip(4).Select(p => (System.Math.Round(p.x, 6), System.Math.Round(p.y, 6), p.elev)));
         }
 
         [Fact]

@@ -50,6 +50,10 @@ namespace Tests
             Run("ExportStaElevCSV", string.Join(" ", pts), pl, InFolder("out.csv"));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "1,25,101.5,3,25,3", "2,5,100,0,5,0" }, File.ReadAllLines(InFolder("out.csv")));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "2, 5,100,0,5,0", "1, 25,101.5,3,25,3" }, File.ReadAllLines(InFolder("out-Sorted.csv")));
+            // Blocks at Z = ELEV on the polyline in plan have offset 0.
+            var raised = RaisedPair();
+            Run("ExportStaElevCSV", string.Join(" ", raised), Pline(0, 0, 50, 30, 90), InFolder("raised-out.csv"));
+            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "21,0,50,0,0,50", "22,50,55,0,30,90" }, File.ReadAllLines(InFolder("raised-out.csv")));
         }
 
         [Fact]
@@ -62,6 +66,10 @@ namespace Tests
             Assert.Equal(12, b.Position.X, 9);
             Assert.Equal(16, b.Position.Y, 9);
             Assert.Contains("Elevation was not between points.", output);
+            var raised = RaisedPair();
+            Run("InterpElevPt", raised[0], raised[1], "52.5", "", "", "*Cancel*");
+            Assert.Equal(15, Blocks().Last().Position.X, 9);
+            Assert.Equal(70, Blocks().Last().Position.Y, 9);
         }
 
         [Fact]
@@ -73,6 +81,9 @@ namespace Tests
             var b = Blocks()[2];
             Assert.Equal(new[] { "3", "104", "CL" }, new[] { "PTNUM", "ELEV", "DESC" }.Select(t => Attribute(b, t)));
             Assert.Equal(new Point3d(12, 0, 0), b.Position);
+            var raised = RaisedPair();
+            Run("InterpElevPolyPt", raised[0], raised[1], Pline(0, 0, 50, 30, 90), "52.5", "", "", "*Cancel*");
+            Assert.Equal(new Point3d(15, 70, 0), Blocks().Last().Position);
         }
 
         [Fact]
@@ -84,6 +95,9 @@ namespace Tests
             Assert.Equal(new[] { "100", "110", "104", "108" }, Attr("ELEV"));
             Assert.Equal(new[] { "A", "B" }, Attr("DESC").Skip(2));
             Assert.Equal(new Point3d(24, 32, 0), Blocks()[3].Position);
+            var raised = RaisedPair();
+            Run("AddStatPts", raised[0], raised[1], "10", "C", "", "", "", "", "", "", "", "", "");
+            Assert.Equal(new[] { "51", "52", "53", "54", "55" }, Attr("ELEV").Skip(6));
         }
 
         [Fact]
@@ -123,6 +137,9 @@ namespace Tests
             var b = Blocks()[2];
             Assert.Equal(new[] { "3", "102", "TOP" }, new[] { "PTNUM", "ELEV", "DESC" }.Select(t => Attribute(b, t)));
             Assert.Equal(new Point3d(6, 8, 0), b.Position);
+            var raised = RaisedPair();
+            Run("InterpolatePtBetween2Pts", raised[0], raised[1], "15,70", "", "", "*Cancel*");
+            Assert.Equal("52.5", Attribute(Blocks().Last(), "ELEV"));
         }
 
         [Fact]

@@ -72,6 +72,12 @@ namespace Tests
             Assert.Equal("PNTS", b.Layer);
             Assert.Contains("No intersection found using these two points", output);
             Assert.Equal(3, Blocks().Length);
+            // 50 + 12% x = 55 + 2% (50 - x) gives x = 42.857 along the plan line.
+            var raised = RaisedPair();
+            Run("AddPtHLLine", raised[0], raised[1], "12", "2", "", "");
+            Assert.Equal("55.14", Attribute(Blocks().Last(), "ELEV"));
+            Assert.Equal(25.7143, Blocks().Last().Position.X, 4);
+            Assert.Equal(84.2857, Blocks().Last().Position.Y, 4);
         }
 
         [Fact]
@@ -89,6 +95,12 @@ namespace Tests
             Assert.Equal(new[] { "3", "100.68", "TOP" }, new[] { "PTNUM", "ELEV", "DESC" }.Select(t => Attribute(b, t)));
             Assert.Equal(20, b.Position.X, 9);
             Assert.Equal(24, b.Position.Y, 9);
+            var raised = RaisedPair();
+            Run("AddPolyLine", "0,50", "30,90", "60,90", "");
+            Run("AddPtHLLinePoly", ModelSpace().OfType<Polyline>().Last().Handle.ToString(), raised[0], raised[1], "12", "2", "", "");
+            Assert.Equal("55.14", Attribute(Blocks().Last(), "ELEV"));
+            Assert.Equal(25.7143, Blocks().Last().Position.X, 4);
+            Assert.Equal(84.2857, Blocks().Last().Position.Y, 4);
         }
 
         [Fact]

@@ -32,6 +32,12 @@ namespace Tests
             Assert.Equal(new[] { 8.0, 16.0 }, added.Select(br => br.Position.X));
             Assert.Equal(new[] { "10.8", "11.6" }, added.Select(br => Attribute(br, "ELEV")));
             Assert.Equal(new[] { "3", "4" }, added.Select(br => Attribute(br, "PTNUM")));
+            var raised = RaisedPair();
+            Run("AddPolyLine", "0,50", "30,90", "");
+            Run("AddStatPtsPoly", ModelSpace().OfType<Polyline>().Last().Handle.ToString(), raised[0], raised[1], "25", "S2", "", "", "");
+            added = ModelSpace().OfType<BlockReference>().Skip(6).ToArray();
+            Assert.Equal(new[] { new Point3d(15, 70, 0), new Point3d(30, 90, 0) }, added.Select(br => br.Position));
+            Assert.Equal(new[] { "52.5", "55" }, added.Select(br => Attribute(br, "ELEV")));
         }
 
         [Fact]
@@ -55,6 +61,14 @@ namespace Tests
 
             Run("Create3DPolyFromCSV");
             Assert.Equal(v, Vertices(ModelSpace().OfType<Polyline3d>().Last()));
+
+            var raised = RaisedPair();
+            Run("AddPolyLine", "0,50", "30,90", "");
+            Run("Create3DPolyFromCL", ModelSpace().OfType<Polyline>().Last().Handle.ToString(), raised[0], raised[1], "25");
+            v = Vertices(ModelSpace().OfType<Polyline3d>().Last());
+            Assert.Equal(new Point3d(0, 50, 50), v.First());
+            Assert.Equal(new Point3d(30, 90, 55), v.Last());
+            Assert.Contains(new Point3d(15, 70, 52.5), v);
         }
 
         [Fact]

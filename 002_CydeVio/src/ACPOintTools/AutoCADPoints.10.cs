@@ -1,6 +1,6 @@
 /*
  * Places numbered elevation point blocks by linear interpolation between two reference blocks
- * whose ELEV attribute holds a number. SetOffsetPt takes its slope from the straight 3D distance
+ * whose ELEV attribute holds a number. SetOffsetPt takes its slope from the straight plan distance
  * between the two blocks. SetOffsetPtPoly takes it from the signed distance between them measured
  * along a chosen polyline. Both then loop: each picked point gets an elevation rounded to two
  * decimals and a block, then a second block moved sideways by a remembered offset and raised by a
@@ -72,8 +72,7 @@ namespace ACPOintTools
                 PromptEntityResult per = ed.GetEntity(peo);
                 if (per.Status == PromptStatus.OK)
                 {
-                    // The cast assumes the picked entity is a block reference. Its Position
-                    // includes Z, which takes part in the 3D distance below.
+                    // The cast assumes the picked entity is a block reference.
                     BlockReference br = (BlockReference)tr.GetObject(per.ObjectId, OpenMode.ForRead);
                     Point3d pt = br.Position;
 
@@ -98,7 +97,7 @@ namespace ACPOintTools
                         double elevation2 = Convert.ToDouble(attElev2);
 
                         // calculate the distance between point 1 and point2
-                        var disBtw2pts = pt.DistanceTo(pt2);
+                        var disBtw2pts = new Point2d(pt.X, pt.Y).GetDistanceTo(new Point2d(pt2.X, pt2.Y));
 
                         // calculate rise/run
                         var rise = elevation2 - elevation;
@@ -126,7 +125,7 @@ namespace ACPOintTools
                             Point3d newPt = ppr.Value;
 
                             // calculate the distance between the new point and pt
-                            var disBtwNewPtnPt = pt.DistanceTo(newPt);
+                            var disBtwNewPtnPt = new Point2d(pt.X, pt.Y).GetDistanceTo(new Point2d(newPt.X, newPt.Y));
                             // The distance is unsigned and measured straight from the first
                             // reference, not projected onto the pt→pt2 line. A pick behind pt or
                             // off to the side therefore gets the value it would have that far

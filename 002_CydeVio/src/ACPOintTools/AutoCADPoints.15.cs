@@ -388,10 +388,9 @@ namespace ACPOintTools
                         string strbelev2 = (GetAttribute(tr, blkref2, "ELEV"));
 
 
-                        // DistanceTo is the 3D distance between insertion points, so any Z
-                        // difference between them adds to it. It becomes the profile x of the
+                        // The plan distance between insertion points becomes the profile x of the
                         // second block.
-                        double distbp = bpcoor.DistanceTo(bpcoor2);
+                        double distbp = new Point2d(ax, ay).GetDistanceTo(new Point2d(gx, gy));
                         double desiredy = System.Convert.ToDouble(strbelev2);
 
                         //Find the angle between startpoint and end point
@@ -656,8 +655,8 @@ namespace ACPOintTools
 
                         Point3d bpcoor = blkref.Position;
                         // GetDistAtPoint gives the station along the polyline, so the block's
-                        // insertion point must lie on the polyline for this call to succeed.
-                        double ax = polyGet.GetDistAtPoint(bpcoor);
+                        // insertion point must lie on the polyline in plan for this call to succeed.
+                        double ax = polyGet.GetDistAtPoint(new Point3d(bpcoor.X, bpcoor.Y, 0));
 
                         string strbelev1 = GetAttribute(tr, blkref, "ELEV");
                         // Here originalx1 holds the first block's elevation and originaly1 holds
@@ -678,7 +677,7 @@ namespace ACPOintTools
                             Point3d bpcoor2 = blkref2.Position;
                             // The second block must also sit on the polyline; its station is taken
                             // the same way as the first.
-                            double gx = polyGet.GetDistAtPoint(bpcoor2);
+                            double gx = polyGet.GetDistAtPoint(new Point3d(bpcoor2.X, bpcoor2.Y, 0));
 
                             string strbelev2 = (GetAttribute(tr, blkref2, "ELEV"));
 

@@ -86,10 +86,7 @@ namespace ACPOintTools
                         string E1 = GetAttribute(tr, br1, "ELEV");
                         double dElev1 = Convert.ToDouble(E1);
 
-                        // DistanceTo is the full 3D distance between the two block positions. That
-                        // includes any Z difference in the insertion points, not just the plan
-                        // distance.
-                        double dist = position0.DistanceTo(position1);
+                        double dist = new Point2d(position0.X, position0.Y).GetDistanceTo(new Point2d(position1.X, position1.Y));
                         // Grade along the line as a rise-over-run ratio, not a percent. Example:
                         // elevations 100.00 and 101.00 that are 50 units apart give 0.02. If both
                         // picks are the same block, or two blocks at one position, dist is 0 and

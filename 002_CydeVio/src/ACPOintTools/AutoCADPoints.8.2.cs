@@ -168,13 +168,13 @@ namespace ACPOintTools
                                 Point3d closestPt = Pt.GetClosestPointTo(selBrefPt, true);
                                 // The offset is a plain distance, so it is never negative and does
                                 // not say which side of the baseline the point lies on.
-                                double dist = closestPt.DistanceTo(selBrefPt);
+                                double dist = new Point2d(closestPt.X, closestPt.Y).GetDistanceTo(new Point2d(PointEast, PointNorth));
 
                                 // A zero offset means the block sits exactly on the polyline, so
                                 // its own position is used to get the station.
                                 if (dist == 0.0)
                                 {
-                                    double distEnd = Pt.GetDistAtPoint(selBrefPt);
+                                    double distEnd = Pt.GetDistAtPoint(new Point3d(PointEast, PointNorth, 0));
                                     addRecord(AttStr2, distEnd, AttStr, dist, PointEast, PointNorth, filename);
                                 }
                                 else
@@ -258,7 +258,7 @@ namespace ACPOintTools
                         string AttStrL = GetAttribute(trans, brefLast, "ELEV");
                         double doubleValueL = System.Convert.ToDouble(AttStrL);
 
-                        double dist = selBrefPt.DistanceTo(selBrefPt2L);
+                        double dist = new Point2d(selBrefPt.X, selBrefPt.Y).GetDistanceTo(new Point2d(selBrefPt2L.X, selBrefPt2L.Y));
                         // This is the elevation change per unit of horizontal distance between the
                         // two picked points. For example, ELEV 100 and 110 fifty units apart give
                         // 0.2.
@@ -429,8 +429,8 @@ namespace ACPOintTools
 
                             // Both blocks are located by their distance along the polyline, so
                             // their positions need to lie on it for these values to be meaningful.
-                            double distFirst = Pt.GetDistAtPoint(selBrefPt);
-                            double distLast = Pt.GetDistAtPoint(selBrefPt2L);
+                            double distFirst = Pt.GetDistAtPoint(new Point3d(selBrefPt.X, selBrefPt.Y, 0));
+                            double distLast = Pt.GetDistAtPoint(new Point3d(selBrefPt2L.X, selBrefPt2L.Y, 0));
 
                             // Here the first point lies before the second along the polyline. If
                             // both distances are equal, neither branch runs and nothing is
@@ -643,7 +643,7 @@ namespace ACPOintTools
                         string AttStrL = GetAttribute(trans, brefLast, "ELEV");
                         double doubleValueL = System.Convert.ToDouble(AttStrL);
 
-                        double dist = selBrefPt.DistanceTo(selBrefPt2L);
+                        double dist = new Point2d(selBrefPt.X, selBrefPt.Y).GetDistanceTo(new Point2d(selBrefPt2L.X, selBrefPt2L.Y));
 
                         // The slope is measured along the straight line between the two points in
                         // plan. The new elevations follow that line.

@@ -256,7 +256,7 @@ namespace ACPOintTools
                         string elevationAtPt2 = GetAttribute(transaction, refPt2, "ELEV");
                         double elevation2 = Convert.ToDouble(elevationAtPt2);
                         // Calculate distance
-                        double distanceBetweenpt1andpt2 = center1.DistanceTo(center2);
+                        double distanceBetweenpt1andpt2 = new Point2d(center1.X, center1.Y).GetDistanceTo(new Point2d(center2.X, center2.Y));
                         // Grade per unit of distance. For example, elevations 100.00 and 102.00
                         // with positions 40 units apart give Advance = 2 / 40 = 0.05.
                         double Advance = (elevation2 - elevation1) / distanceBetweenpt1andpt2;
@@ -282,7 +282,7 @@ namespace ACPOintTools
                                     Point3d targetLocation = ptRes.Value;
 
                                     // Get distance between first point and target
-                                    double distanceToTargetPoint = targetLocation.DistanceTo(center1);
+                                    double distanceToTargetPoint = new Point2d(targetLocation.X, targetLocation.Y).GetDistanceTo(new Point2d(center1.X, center1.Y));
                                     // The elevation is rounded to two decimals. Continuing the
                                     // example, a target 10 units from the first point gets 100.00
                                     // + 10 × 0.05 = 100.50.
