@@ -123,10 +123,6 @@ namespace Tests
         [Fact]
         public void ImportProfFlagsPoints_FlagsThePVIsAndLabelsTheGrades()
         {
-            var dir = Path.GetDirectoryName(typeof(ImportProfFlagsPoints).Assembly.Location);
-            var flags = new[] { "FLAGUP", "FLAGDN", "FLAGHP", "FLAGLP" }.Select(n => Path.Combine(dir, n + ".DWG")).Where(f => !File.Exists(f)).ToList();
-            foreach (var f in flags)
-                File.WriteAllText(f, @"{ ""objects"": [ { ""type"": ""BlockTable"", ""children"": [ { ""type"": ""BlockTableRecord"", ""Name"": ""*Model_Space"", ""children"": [ { ""type"": ""Line"", ""StartPoint"": [0, 0, 0], ""EndPoint"": [0, 1, 0] } ] } ] } ] }");
             // The form keeps a row per alignment in PlanFlags.ini (in Settings, which it creates):
             // both are put back as they were.
             var settings = Path.Combine(Common.GlobalVariables.FennetiaQuavirenDirectory, "Settings");
@@ -140,7 +136,6 @@ namespace Tests
             }
             finally
             {
-                foreach (var f in flags) File.Delete(f);
                 if (savedIni != null) File.WriteAllText(ini, savedIni); else File.Delete(ini);
                 foreach (var d in made) if (!Directory.EnumerateFileSystemEntries(d).Any()) Directory.Delete(d);
             }

@@ -76,8 +76,8 @@ namespace CydeVio.Forms
         /// </summary>
         private string prevLay = "";
         /// <summary>
-        /// Folder of this assembly's DLL. Flag symbols are loaded from appPath\&lt;block
-        /// name&gt;.DWG, and an empty value stops both loading and importing.
+        /// The Support folder beside this assembly's DLL. Flag symbols are loaded from
+        /// appPath\&lt;block name&gt;.DWG, and an empty value stops both loading and importing.
         /// </summary>
         private string appPath = string.Empty;
 
