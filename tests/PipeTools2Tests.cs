@@ -60,14 +60,16 @@ namespace Tests
         }
 
         [Fact]
-        public void SumpFillScreen_TakesOnlyAProfileView()
+        public void SumpFillScreen_TakesOnlyAProfileViewAndFillsItsSumps()
         {
             Host.Feed("click ProcessBtn", "211", "300", "click ProcessBtn", "*Cancel*");
             Host.ShowDialog(new CydeVio.Forms.SumpFill());
             var output = Host.Output;
             Assert.Contains("Only Profile Views are allowed.", output);
             Assert.Contains("Select a ProfileView: 300", output);
-            Assert.Empty(ModelSpace().OfType<Hatch>());
+            // The same two sumps as lp-SumpFill's; the cancelled second pick adds nothing.
+            Assert.Equal(2, ModelSpace().OfType<Polyline>().Count());
+            Assert.Equal(new[] { 4.725, 5.775 }, ModelSpace().OfType<Hatch>().Select(h => Math.Round(h.Area, 6)).OrderBy(a => a));
         }
 
         [Fact]

@@ -1,8 +1,6 @@
 /*
- * Prompts the user to pick a Civil 3D profile view in the drawing, then opens each pipe listed in
- * its pipe overrides inside one transaction. The document, database and editor are captured when
- * the form is constructed, so the button works on whichever drawing was active at that moment.
- * Nothing is opened for write.
+ * The Process button has SumpFillManager ask for a Civil 3D profile view and outline and hatch the
+ * sump of each structure shown in it, as lp-SumpFill does, in the drawing active at the click.
  */
 using System;
 using System.ComponentModel;
@@ -24,13 +22,6 @@ namespace CydeVio.Forms
     public class SumpFill : System.Windows.Forms.Form
     {
         private System.Windows.Forms.Button ProcessBtn;
-        /// <summary>
-        /// These are set once, when the form is created, so switching to another drawing later does
-        /// not change which document is used.
-        /// </summary>
-        Document doc = Application.DocumentManager.MdiActiveDocument;
-        Database db = Application.DocumentManager.MdiActiveDocument.Database;
-        Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
         private System.ComponentModel.IContainer components = null;
         public SumpFill()
         {
@@ -38,32 +29,7 @@ namespace CydeVio.Forms
         }
         private void ProcessBtn_Click(object sender, EventArgs e)
         {
-            using (Transaction transaction = doc.TransactionManager.StartTransaction())
-            {
-                PromptEntityOptions options = new PromptEntityOptions("\nSelect a ProfileView: ");
-                options.SetRejectMessage("\nOnly Profile Views are allowed.");
-                // True requests an exact class match, so only ProfileView entities are accepted,
-                // not classes derived from it.
-                options.AddAllowedClass(typeof(ProfileView), true);
-                PromptEntityResult result = ed.GetEntity(options);
-                // Only go on when the user picked a profile view
-                if (result.Status == PromptStatus.OK)
-                {
-                    var prof = (transaction.GetObject(result.ObjectId, OpenMode.ForRead) as ProfileView);
-                    if(prof != null)
-                    {
-                        // Each PipeOverrides entry carries a PipeId, and each one is opened
-                        // read-only as a plain entity.
-                        for (int i = 0; i < prof.PipeOverrides.Count; i++)
-                        {
-                            var pipe = (transaction.GetObject(prof.PipeOverrides[i].PipeId, OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Entity);
-                        }
-                    }
-                }
-                // Commit runs even when the prompt is cancelled; with nothing opened for write, it
-                // only ends the transaction.
-                transaction.Commit();
-            }
+            new CydeVio.Services.SumpFillManager().GetProfileViewParts();
         }
 
         private void SumpFill_Load(object sender, EventArgs e)
