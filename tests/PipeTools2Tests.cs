@@ -60,14 +60,16 @@ namespace Tests
         }
 
         [Fact]
-        public void SumpFillScreen_TakesOnlyAProfileView()
+        public void SumpFillScreen_TakesOnlyAProfileViewAndFillsItsSumps()
         {
             Host.Feed("click ProcessBtn", "211", "300", "click ProcessBtn", "*Cancel*");
             Host.ShowDialog(new CydeVio.Forms.SumpFill());
             var output = Host.Output;
             Assert.Contains("Only Profile Views are allowed.", output);
             Assert.Contains("Select a ProfileView: 300", output);
-            Assert.Empty(ModelSpace().OfType<Hatch>());
+            // The same two sumps as lp-SumpFill's; the cancelled second pick adds nothing.
+            Assert.Equal(2, ModelSpace().OfType<Polyline>().Count());
+            Assert.Equal(new[] { 4.725, 5.775 }, ModelSpace().OfType<Hatch>().Select(h => Math.Round(h.Area, 6)).OrderBy(a => a));
         }
 
         [Fact]
@@ -123,10 +125,6 @@ namespace Tests
         [Fact]
         public void ImportProfFlagsPoints_FlagsThePVIsAndLabelsTheGrades()
         {
-            var dir = Path.GetDirectoryName(typeof(ImportProfFlagsPoints).Assembly.Location);
-            var flags = new[] { "FLAGUP", "FLAGDN", "FLAGHP", "FLAGLP" }.Select(n => Path.Combine(dir, n + ".DWG")).Where(f => !File.Exists(f)).ToList();
-            foreach (var f in flags)
-                File.WriteAllText(f, @"{ ""objects"": [ { ""type"": ""BlockTable"", ""children"": [ { ""type"": ""BlockTableRecord"", ""Name"": ""*Model_Space"", ""children"": [ { ""type"": ""Line"", ""StartPoint"": [0, 0, 0], ""EndPoint"": [0, 1, 0] } ] } ] } ] }");
             // The form keeps a row per alignment in PlanFlags.ini (in Settings, which it creates):
             // both are put back as they were.
             var settings = Path.Combine(Common.GlobalVariables.FennetiaQuavirenDirectory, "Settings");
@@ -140,7 +138,6 @@ namespace Tests
             }
             finally
             {
-                foreach (var f in flags) File.Delete(f);
                 if (savedIni != null) File.WriteAllText(ini, savedIni); else File.Delete(ini);
                 foreach (var d in made) if (!Directory.EnumerateFileSystemEntries(d).Any()) Directory.Delete(d);
             }
