@@ -113,7 +113,7 @@ namespace ACPOintTools
                     {
                         try
                         {
-                            fileName = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "Support", Path.GetFileName(fileName.Replace('\\', '/')));
+                            fileName = Path.Combine(Common.Functions.GetDllPath(System.Reflection.Assembly.GetExecutingAssembly()), Path.GetFileName(fileName.Replace('\\', '/')));
                             blockDb.ReadDwgFile(fileName, Autodesk.AutoCAD.DatabaseServices.FileOpenMode.OpenForReadAndAllShare, true, "");
                             // Insert with preserveSourceDatabase false brings the whole drawing in
                             // as a block definition named blockName.

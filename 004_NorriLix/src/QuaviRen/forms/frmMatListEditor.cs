@@ -98,7 +98,7 @@ namespace QuaviRen.forms
                 // plug-in's support folder is copied over the local path and read again. File.Copy
                 // without overwrite throws if a file already exists there but could not be read,
                 // and nothing catches that second failure.
-                string foldMatLib = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(frmMatListEditor).Assembly.Location), "Support", "DefaultMaterialList.xml");
+                string foldMatLib = System.IO.Path.Combine(Common.Functions.GetDllPath(typeof(frmMatListEditor).Assembly), "DefaultMaterialList.xml");
                 System.IO.File.Copy(foldMatLib, fileMatLib);
                 dataSet.ReadXml(fileMatLib);
 
