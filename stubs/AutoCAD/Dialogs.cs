@@ -163,8 +163,7 @@ namespace StandIn
                     }
                     catch (System.Exception e)
                     {
-                        if (e is TargetInvocationException t) e = t.InnerException;
-                        Host.Print("\n; error: " + e.GetType().Name + ": " + e.Message + "\n");
+                        Host.PrintError(e is TargetInvocationException t ? t.InnerException : e);
                     }
                 });
                 return;
