@@ -52,7 +52,8 @@ namespace Tests
         public void ImportThenExportSurveyCOGOPointsRoundTrips()
         {
             File.WriteAllLines(InFolder("in.csv"), new[] { "P,E,N,Z,D", "# skipped", "7,100.5,200.25,12.5,EP", "8,110,210,13,\"MH, top\"" });
-            Run("ImportSurveyCOGOPoints", InFolder("in.csv"), "ExportSurveyCOGOPoints", InFolder("out.csv"));
+            // The second export to the same file replaces it.
+            Run("ImportSurveyCOGOPoints", InFolder("in.csv"), "ExportSurveyCOGOPoints", InFolder("out.csv"), "ExportSurveyCOGOPoints", InFolder("out.csv"));
             Assert.Equal(new[] { "PTNUM,EASTING,NORTHING,ELEV,DESC", "1,10,0,100,EP", "2,60,0,101,EP", "7,100.5,200.25,12.5,EP", "8,110,210,13,MH, top" },
                 File.ReadAllLines(InFolder("out.csv")));
         }
@@ -170,6 +171,10 @@ namespace Tests
             Run("ExportStaElevCOGOCSV", "C2 C1", "A0", InFolder("sta.csv"));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "2,60,101,0,60,0", "1,10,100,0,10,0" }, File.ReadAllLines(InFolder("sta.csv")));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "1, 10,100,0,10,0", "2, 60,101,0,60,0" }, File.ReadAllLines(InFolder("sta-Sorted.csv")));
+            // Exporting again to the same file replaces it and its sorted copy.
+            Run("ExportStaElevCOGOCSV", "C1", "A0", InFolder("sta.csv"));
+            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "1,10,100,0,10,0" }, File.ReadAllLines(InFolder("sta.csv")));
+            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "1, 10,100,0,10,0" }, File.ReadAllLines(InFolder("sta-Sorted.csv")));
             // From a starting station of 1000, with C3 5 off the alignment at 110 along it.
             File.WriteAllText(InFolder("a1000.json"), File.ReadAllText(ExampleFile("alignment.json")).Replace("\"StartingStation\": 0", "\"StartingStation\": 1000")
                 .Replace("{ \"type\": \"DBText\"", "{ \"type\": \"CogoPoint\", \"handle\": \"C3\", \"PointNumber\": 3, \"Easting\": 105, \"Northing\": 10, \"Elevation\": 102 },\n{ \"type\": \"DBText\""));

@@ -50,6 +50,10 @@ namespace Tests
             Run("ExportStaElevCSV", string.Join(" ", pts), pl, InFolder("out.csv"));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "1,25,101.5,3,25,3", "2,5,100,0,5,0" }, File.ReadAllLines(InFolder("out.csv")));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "2, 5,100,0,5,0", "1, 25,101.5,3,25,3" }, File.ReadAllLines(InFolder("out-Sorted.csv")));
+            // Exporting again to the same file replaces it and its sorted copy.
+            Run("ExportStaElevCSV", pts[1], pl, InFolder("out.csv"));
+            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "2,5,100,0,5,0" }, File.ReadAllLines(InFolder("out.csv")));
+            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "2, 5,100,0,5,0" }, File.ReadAllLines(InFolder("out-Sorted.csv")));
             // Blocks at Z = ELEV on the polyline in plan have offset 0.
             var raised = RaisedPair();
             Run("ExportStaElevCSV", string.Join(" ", raised), Pline(0, 0, 50, 30, 90), InFolder("raised-out.csv"));

@@ -370,6 +370,7 @@ namespace ACPOintTools
 
                 // addRecord is called first with the header and then once per point, always with
                 // the same path, so the header comes before the point rows.
+                System.IO.File.Delete(filepath);
                 addRecord(header, filepath);
 
                 foreach (ObjectId objid in colcpoints)

@@ -112,6 +112,7 @@ namespace ACPOintTools
 							string sfdFile = sfd.FileName;
 							// The header is written before any point rows, so it is always the
 							// first line of the unsorted file.
+							System.IO.File.Delete(sfdFile);
 							addRecord(headerLine, sfdFile);
 
 							foreach (ObjectId selectedObjId in ss.GetObjectIds())

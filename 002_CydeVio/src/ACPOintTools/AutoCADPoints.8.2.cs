@@ -147,6 +147,7 @@ namespace ACPOintTools
                             //add Headers to CSV file
                             string Header = "PTNUM,STATION,ELEV,OFFSET,X,Y";
                             string filename = saveFileDialog1.FileName;
+                            System.IO.File.Delete(filename);
                             addRecord(Header, filename);
 
                             foreach (ObjectId objid in ss.GetObjectIds())
