@@ -482,6 +482,7 @@ namespace NorriLix.PipeCrossing
 						txtStyleRecord.FileName = "simplex.shx";
 						txtStyleRecord.TextSize = 1.0;
 						textStyleTable.Add(txtStyleRecord);
+						tr.AddNewlyCreatedDBObject(txtStyleRecord, true);
 					}
 					var txtStyleId = textStyleTable["L80"];
 
