@@ -80,6 +80,18 @@ namespace Tests
             Assert.Equal("P2", Rows(saved, 0).Single().Name.Value);
             Assert.Equal("300 mm Concrete Pipe", Part<Pipe>("P2").PartSizeName);
             Assert.Equal(97.525, Part<Pipe>("P2").StartPoint.Z, 6);
+
+            var p1 = Part<Pipe>("P1");
+            (p1.StartPoint, p1.EndPoint, p1.StartStructureId, p1.EndStructureId) = (p1.EndPoint, p1.StartPoint, p1.EndStructureId, ObjectId.Null);
+            Host.Feed("211", "");
+            read.Items.Single().IsSelected = true;
+            read.CreateNewGroup();
+            var inlet = (GroupViewModel)read.Items.Single().Items.Last();
+            inlet.IsSelected = true;
+            read.AddObjects();
+            Rows(inlet, 0).Single().EndInvert.Value = 97.4;
+            read.SaveGroup();
+            Assert.False(Rows(inlet, 0).Single().EndInvert.Modified);
         }
 
         [Fact]

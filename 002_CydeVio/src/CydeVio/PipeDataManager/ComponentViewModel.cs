@@ -266,8 +266,10 @@ namespace CydeVio.PipeDataManager
                 Pipe p = component as Pipe;
                 // Cleared first so that an end with no structure attached keeps an empty saved
                 // name rather than a stale one.
-                StartMh.SavedValue = "";
-                EndMh.SavedValue = "";
+                if (StartMh != null)
+                    StartMh.SavedValue = "";
+                if (EndMh != null)
+                    EndMh.SavedValue = "";
                 // Start and end follow the flow direction. With flow from end to start, the
                 // structure at the pipe's own start point is saved as EndMh, and the reverse for
                 // the other end.
@@ -291,12 +293,12 @@ namespace CydeVio.PipeDataManager
                     if (!p.StartStructureId.IsNull)
                     {
                         EndMh.SavedValue = (Model.OpenObject(p.StartStructureId, OpenMode.ForRead) as Structure).Name;
-                        EndInvert.SavedValue = p.EndPoint.Z - (p.InnerHeight * 0.5);
+                        EndInvert.SavedValue = p.StartPoint.Z - (p.InnerHeight * 0.5);
                     }
                     if (!p.EndStructureId.IsNull)
                     {
                         StartMh.SavedValue = (Model.OpenObject(p.EndStructureId, OpenMode.ForRead) as Structure).Name;
-                        StartInvert.SavedValue = p.StartPoint.Z - (p.InnerHeight * 0.5);
+                        StartInvert.SavedValue = p.EndPoint.Z - (p.InnerHeight * 0.5);
                     }
                 }
 
