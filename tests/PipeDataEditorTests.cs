@@ -32,6 +32,7 @@ namespace Tests
             Host.Feed("211", "212", "");
             var vm = new Editor.MainViewModel(new Editor.Model());
             var network = vm.Items.Single();
+            vm.RemoveGroup();
             Assert.Equal("Trunk", network.Items.Single().Name);
             network.IsSelected = true;
             vm.CreateNewGroup();
@@ -44,6 +45,8 @@ namespace Tests
             Rows(group, 0)[1].EndInvert.Value = 96.9;
             group.Name = "Outfall";
             vm.SaveGroup();
+            Rows(group, 1)[2].Rim.Value = 98.8;
+            Assert.True(group.SaveNeeded);
             Db.SaveAs(InFolder("saved.json"), DwgVersion.Current);
             Host.Reset();
             Db = Host.Open(InFolder("saved.json")).Database;

@@ -136,7 +136,7 @@ namespace NorriLix.PipeDataEditor
             }
         }
         /// <summary>
-        /// Has no can-execute predicate and acts on whatever SelectedGroup holds.
+        /// Has no can-execute predicate; RemoveGroup does nothing when no group is selected.
         /// </summary>
         public RelayCommand RemoveGroupCommand
         {
@@ -425,12 +425,20 @@ namespace NorriLix.PipeDataEditor
             for (int i = beginStr - 1; i >= 0; i--)
             {
                 if (pipesAndStructures[i] is Structure)
-                    strGroup.Components.Insert(0, ComponentViewModel.Create(pipesAndStructures[i], _model, strGroup));
+                {
+                    var c = ComponentViewModel.Create(pipesAndStructures[i], _model, strGroup);
+                    c.PropertyChanged += strGroup.NotifyComponentPropertyChanged;
+                    strGroup.Components.Insert(0, c);
+                }
             }
             for (int i = endStr + 1; i < pipesAndStructures.Count; i++)
             {
                 if (pipesAndStructures[i] is Structure)
-                    strGroup.Components.Add(ComponentViewModel.Create(pipesAndStructures[i], _model, strGroup));
+                {
+                    var c = ComponentViewModel.Create(pipesAndStructures[i], _model, strGroup);
+                    c.PropertyChanged += strGroup.NotifyComponentPropertyChanged;
+                    strGroup.Components.Add(c);
+                }
             }
             // Recomputes node drops over the whole merged pipe list. Each pipe's drop is its own
             // end invert minus the next pipe's start invert, and the last pipe has no drop.
@@ -584,6 +592,7 @@ namespace NorriLix.PipeDataEditor
         /// </summary>
         public void RemoveGroup()
         {
+            if (SelectedGroup == null) return;
             _model.RemoveGroup(SelectedGroup.Network,SelectedGroup.Name);
             //Remove from TreeView
             foreach (var tree in Items)
