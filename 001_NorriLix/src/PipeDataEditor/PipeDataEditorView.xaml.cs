@@ -197,8 +197,8 @@ namespace NorriLix.PipeDataEditor
                             rowObj.Sizes.Value = new ObservableCollection<double>(heights);
                         } else
                         {
-                            rowObj.Size.SavedValue = newPipe.InnerHeight;
-                            rowObj.Size.SavedValue = newPipe.InnerDiameterOrWidth;
+                            rowObj.Size.SavedValue = newPipe.InnerHeight * 1000;
+                            rowObj.Diameter.SavedValue = newPipe.InnerDiameterOrWidth * 1000;
                         }
                             
                         // Refresh re-reads all rows so the changed size cell is redrawn.
