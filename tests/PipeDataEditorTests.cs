@@ -132,6 +132,11 @@ namespace Tests
             Host.ShowDialog(form);
             Assert.True(form.IsProcessSuccessful);
             Assert.Equal(("450 mm Concrete Pipe", 0.45), (Part<Pipe>("P1").PartSizeName, Part<Pipe>("P1").InnerHeight));
+
+            var p2 = new Editor.PipeSizes { SelectedPipe = Part<Pipe>("P2") };
+            Host.Feed("click ProcessBTN");
+            Host.ShowDialog(p2);
+            Assert.Equal("450 mm Concrete Pipe", Part<Pipe>("P2").PartSizeName);
         }
     }
 }

@@ -54,7 +54,7 @@ namespace NorriLix.PipeDataEditor
                 // PartSize object itself.
                 PartSizeCB.DataSource = sizes;
                 PartSizeCB.DisplayMember = "Name";
-                PartSizeCB.Text = SelectedPipe.Name;
+                PartSizeCB.Text = SelectedPipe.PartSizeName;
                 PartSizeCB.SelectedText = SelectedPipe.PartSizeName;
             }
         }
@@ -89,6 +89,7 @@ namespace NorriLix.PipeDataEditor
             {
                 try
                 {
+                    using (doc.LockDocument())
                     using (Transaction tr = db.TransactionManager.StartTransaction())
                     {
                         Pipe pipe = tr.GetObject(SelectedPipe.ObjectId, OpenMode.ForWrite) as Pipe;
