@@ -212,6 +212,7 @@ namespace ACPOintTools
                 PromptStringOptions descpso = new PromptStringOptions($"\nDESC<{desc}>: ");
                 descpso.AllowSpaces = true;
                 PromptResult descres = ed.GetString(descpso);
+                if (descres.Status != PromptStatus.OK) return;
 
                 // Empty input keeps the previous description. The elevation prompt follows in both
                 // branches.
@@ -431,7 +432,7 @@ namespace ACPOintTools
 
                         MText mtext = new MText();
 
-                        mtext.Contents = string.Format("{0}m @ {1}%", dest, grade);
+                        mtext.Contents = string.Format("{0}m @ {1}°", dest, grade);
 
                         //Can use this is not using UCS
                         mtext.Rotation = ln.Angle;
