@@ -60,10 +60,12 @@ namespace ACPOintTools
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 #region SetCLPt
-                // Any entity can be picked here, but the cast below expects a block reference. The
+                // Only block references can be picked here, as the cast below expects. The
                 // first pick's position and elevation become the base values for every later
                 // elevation.
                 PromptEntityOptions peo1 = new PromptEntityOptions("\nSelect a point: ");
+                peo1.SetRejectMessage("\nSelect a block reference.");
+                peo1.AddAllowedClass(typeof(BlockReference), true);
                 PromptEntityResult per1 = ed.GetEntity(peo1);
                 // If this prompt is cancelled, nothing else runs and the transaction is committed
                 // straight away.
@@ -88,6 +90,8 @@ namespace ACPOintTools
 
                     //Get Position of pt2
                     PromptEntityOptions peoCL2 = new PromptEntityOptions("\nSelect next point: ");
+                    peoCL2.SetRejectMessage("\nSelect a block reference.");
+                    peoCL2.AddAllowedClass(typeof(BlockReference), true);
                     PromptEntityResult perCL2 = ed.GetEntity(peoCL2);
                     // Cancelling the second pick skips the loop, so no points are placed.
                     if (perCL2.Status == PromptStatus.OK)
@@ -128,7 +132,7 @@ namespace ACPOintTools
                         PromptPointResult pPtRes;
                         // Each pass handles one offset pick and places two points. The loop ends
                         // when the point prompt returns any status but OK, such as after Escape or
-                        // an empty Enter.
+                        // an empty Enter, or when a later prompt on the pass is cancelled.
                         do
                         {
                             PromptPointOptions ppr = new PromptPointOptions("\nPick an offset point location: ");
@@ -144,23 +148,24 @@ namespace ACPOintTools
                                 // beyond either end therefore projects onto the nearer end vertex,
                                 // not onto the line's continuation.
                                 Point3d pt3dOnCurve = pline.GetClosestPointTo(pPtRes.Value, false);
-                                // This is the distance from the pick to its projected point on the
-                                // segment; for a pick beside the segment it is the perpendicular
-                                // offset.
-                                double distBtnPicksOffset = ptCLOffset.DistanceTo(pt3dOnCurve);
+                                // This is the distance along the segment from the first pick to
+                                // the projected point.
+                                double distBtnPicksOffset = pline.GetDistAtPoint(pt3dOnCurve);
                                 // The projected point's elevation is the first block's elevation
-                                // plus this offset distance times the slope, rounded to two
-                                // decimals. With elevation 100.00, slope 0.02 and a pick 10 units
-                                // off the segment, it is 100 + 10 * 0.02 = 100.20. This value is
+                                // plus this distance times the slope, rounded to two
+                                // decimals. With elevation 100.00, slope 0.02 and a pick projecting
+                                // 10 units along the segment, it is 100 + 10 * 0.02 = 100.20. This value is
                                 // the elevation of the segment point placed for this pick and the
                                 // base for the offset point's elevation.
                                 double elevFromClOffset = Math.Round(elevCLVal1 + (distBtnPicksOffset * slope), 2);
 
                                 //now determine if elev is calculated by delta or grade
                                 PromptStringOptions pStringOpts = new PromptStringOptions("\n Select D to calculate pick pt elev by delta or G to calculate by grade<" + methodCL + ">: ");
-                                // Only the returned text is tested below. Empty text means the
-                                // bracketed default is kept.
+                                // A cancelled prompt ends the loop; otherwise only the returned
+                                // text is tested below. Empty text means the bracketed default is
+                                // kept.
                                 PromptResult gradeOrDelta = ed.GetString(pStringOpts);
+                                if (gradeOrDelta.Status != PromptStatus.OK) break;
                                 if (gradeOrDelta.StringResult != "")
                                 {
                                     // The raw entry is stored and only its upper-case copy is
@@ -178,19 +183,20 @@ namespace ACPOintTools
                                         //get grade from user
                                         PromptStringOptions pse1 = new PromptStringOptions("\nGrade from CL to offset point<" + gradeToCenterline + "%>: ");
                                         PromptResult gradeRes = ed.GetString(pse1);
+                                        if (gradeRes.Status != PromptStatus.OK) break;
                                         if (gradeRes.StringResult != "")
                                         {
                                             // Stored before parsing, so the typed grade becomes
                                             // the default for later picks.
                                             gradeToCenterline = gradeRes.StringResult;
                                             double gradeToPtDouble = Convert.ToDouble(gradeToCenterline);
-                                            // Same pick-to-segment distance as computed above,
-                                            // measured again.
+                                            // Distance from the pick to its projected point on
+                                            // the segment.
                                             double distBetPtandCL = pt3dOnCurve.DistanceTo(pPtRes.Value);
                                             // Grade is a percentage, hence the 0.01 factor.
-                                            // Continuing the example, a 2 percent grade gives
-                                            // 100.20 + 10 * (2 * 0.01) = 100.40, and -2 gives
-                                            // 100.00.
+                                            // Continuing the example, a pick 10 units off the
+                                            // segment at a 2 percent grade gives 100.20 + 10 *
+                                            // (2 * 0.01) = 100.40, and at -2 gives 100.00.
                                             double calcdElev = Math.Round(elevFromClOffset + (distBetPtandCL * (gradeToPtDouble * 0.01)), 2);
 
                                             // The offset point takes the first of this pick's two
@@ -202,6 +208,7 @@ namespace ACPOintTools
                                             // Enter finishes it.
                                             pso1Desc1.AllowSpaces = true;
                                             PromptResult getsBlockDesc = doc.Editor.GetString(pso1Desc1);
+                                            if (getsBlockDesc.Status != PromptStatus.OK) break;
 
                                             // A typed description replaces the default for later
                                             // offset points. The branch below this one places the
@@ -227,6 +234,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -259,6 +267,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -292,6 +301,7 @@ namespace ACPOintTools
                                             PromptStringOptions pso1Desc1 = new PromptStringOptions("\n Enter DESC<" + descCLOffset + ">: ");
                                             pso1Desc1.AllowSpaces = true;
                                             PromptResult getsBlockDesc = doc.Editor.GetString(pso1Desc1);
+                                            if (getsBlockDesc.Status != PromptStatus.OK) break;
 
                                             if (getsBlockDesc.StringResult != "")
                                             {
@@ -305,6 +315,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -330,6 +341,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -355,6 +367,7 @@ namespace ACPOintTools
                                         // point's elevation plus a fixed height difference,
                                         // whatever the offset distance.
                                         PromptResult zDeltaRes = ed.GetString(pseDelta);
+                                        if (zDeltaRes.Status != PromptStatus.OK) break;
                                         if (zDeltaRes.StringResult != "")
                                         {
                                             // The typed delta is kept as text, so it becomes the
@@ -374,6 +387,7 @@ namespace ACPOintTools
                                             PromptStringOptions pso1Desc1 = new PromptStringOptions("\n Enter DESC<" + descCLOffset + ">: ");
                                             pso1Desc1.AllowSpaces = true;
                                             PromptResult getsBlockDesc = doc.Editor.GetString(pso1Desc1);
+                                            if (getsBlockDesc.Status != PromptStatus.OK) break;
 
                                             if (getsBlockDesc.StringResult != "")
                                             {
@@ -388,6 +402,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -413,6 +428,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -441,6 +457,7 @@ namespace ACPOintTools
                                             PromptStringOptions pso1Desc1 = new PromptStringOptions("\n Enter DESC<" + descCLOffset + ">: ");
                                             pso1Desc1.AllowSpaces = true;
                                             PromptResult getsBlockDesc = doc.Editor.GetString(pso1Desc1);
+                                            if (getsBlockDesc.Status != PromptStatus.OK) break;
 
                                             if (getsBlockDesc.StringResult != "")
                                             {
@@ -454,6 +471,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -480,6 +498,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -511,6 +530,7 @@ namespace ACPOintTools
                                         // Same grade prompt as in the first half, worded slightly
                                         // differently but feeding the same calculation.
                                         PromptResult gradeRes = ed.GetString(pse1);
+                                        if (gradeRes.Status != PromptStatus.OK) break;
                                         if (gradeRes.StringResult != "")
                                         {
                                             // A typed grade is stored as the new default, exactly
@@ -529,6 +549,7 @@ namespace ACPOintTools
                                             PromptStringOptions pso1Desc1 = new PromptStringOptions("\n Enter DESC<" + descCLOffset + ">: ");
                                             pso1Desc1.AllowSpaces = true;
                                             PromptResult getsBlockDesc = doc.Editor.GetString(pso1Desc1);
+                                            if (getsBlockDesc.Status != PromptStatus.OK) break;
 
                                             if (getsBlockDesc.StringResult != "")
                                             {
@@ -542,6 +563,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -567,6 +589,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -598,6 +621,7 @@ namespace ACPOintTools
                                             PromptStringOptions pso1Desc1 = new PromptStringOptions("\n Enter DESC<" + descCLOffset + ">: ");
                                             pso1Desc1.AllowSpaces = true;
                                             PromptResult getsBlockDesc = doc.Editor.GetString(pso1Desc1);
+                                            if (getsBlockDesc.Status != PromptStatus.OK) break;
 
                                             if (getsBlockDesc.StringResult != "")
                                             {
@@ -611,6 +635,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -635,6 +660,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -659,6 +685,7 @@ namespace ACPOintTools
                                         // D path when the method was kept; the prompt shows the
                                         // held delta.
                                         PromptResult zDeltaRes = ed.GetString(pseDelta);
+                                        if (zDeltaRes.Status != PromptStatus.OK) break;
                                         if (zDeltaRes.StringResult != "")
                                         {
                                             // A typed delta becomes the new default for later
@@ -672,6 +699,7 @@ namespace ACPOintTools
                                             PromptStringOptions pso1Desc1 = new PromptStringOptions("\n Enter DESC<" + descCLOffset + ">: ");
                                             pso1Desc1.AllowSpaces = true;
                                             PromptResult getsBlockDesc = doc.Editor.GetString(pso1Desc1);
+                                            if (getsBlockDesc.Status != PromptStatus.OK) break;
 
                                             if (getsBlockDesc.StringResult != "")
                                             {
@@ -684,6 +712,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -708,6 +737,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -734,6 +764,7 @@ namespace ACPOintTools
                                             PromptStringOptions pso1Desc1 = new PromptStringOptions("\n Enter DESC<" + descCLOffset + ">: ");
                                             pso1Desc1.AllowSpaces = true;
                                             PromptResult getsBlockDesc = doc.Editor.GetString(pso1Desc1);
+                                            if (getsBlockDesc.Status != PromptStatus.OK) break;
 
                                             if (getsBlockDesc.StringResult != "")
                                             {
@@ -746,6 +777,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -770,6 +802,7 @@ namespace ACPOintTools
                                                 PromptStringOptions pso1DescCL = new PromptStringOptions("\n Enter DESC of CL point<" + descCL + ">: ");
                                                 pso1DescCL.AllowSpaces = true;
                                                 PromptResult getsBlockDescCL = doc.Editor.GetString(pso1DescCL);
+                                                if (getsBlockDescCL.Status != PromptStatus.OK) break;
                                                 if (getsBlockDescCL.StringResult != "")
                                                 {
                                                     descCL = getsBlockDescCL.StringResult;
@@ -790,6 +823,7 @@ namespace ACPOintTools
                             }
                         }
                         while (pPtRes.Status == PromptStatus.OK);
+                        pline.Dispose();
 
 
 
