@@ -73,12 +73,13 @@ namespace ACPOintTools
 
                                     PromptPointOptions PPo = new PromptPointOptions("") { Message = "\nSelect the center point of new COGO point:" };
                                     PromptPointResult PPr = acDocEditor.GetPoint(PPo);
+                                    if (PPr.Status != PromptStatus.OK) continue;
 
                                     Point3d PPrPt = PPr.Value;
 
-                                    // DistanceTo is the 3D distance between the stored point
-                                    // location and the picked point, both taken as they are.
-                                    double dist = origPtLc.DistanceTo(PPrPt);
+                                    // GetDistanceTo is the plan distance between the stored point
+                                    // location and the picked point, with elevation left out.
+                                    double dist = originPt.GetDistanceTo(new Point2d(PPrPt.X, PPrPt.Y));
 
                                     // The grade is a percent of the distance, so 2 % over 25 m
                                     // from 100.00 gives 100.00 + 2 × 0.01 × 25 = 100.50. A
@@ -91,6 +92,7 @@ namespace ACPOintTools
 
                                     PromptStringOptions strDO = new PromptStringOptions("\nDESC<" + pointComment + ">: ");
                                     PromptResult DR = acDocEditor.GetString(strDO);
+                                    if (DR.Status != PromptStatus.OK) continue;
 
                                     // An empty description keeps the default in pointComment. Both
                                     // branches then add the point, the line and the label.
@@ -178,16 +180,18 @@ namespace ACPOintTools
 
                                     PromptPointOptions PPo = new PromptPointOptions("") { Message = "\nSelect the center point of new COGO point:" };
                                     PromptPointResult PPr = acDocEditor.GetPoint(PPo);
+                                    if (PPr.Status != PromptStatus.OK) continue;
 
                                     Point3d PPrPt = PPr.Value;
 
-                                    double dist = origPtLc.DistanceTo(PPrPt);
+                                    double dist = originPt.GetDistanceTo(new Point2d(PPrPt.X, PPrPt.Y));
 
                                     double NewElevation = originPtEl + (Grade * .01 * dist);
                                     double NewElevationRound = Math.Round(NewElevation, 2);
 
                                     PromptStringOptions strDO = new PromptStringOptions("\nDESC<" + pointComment + ">: ");
                                     PromptResult DR = acDocEditor.GetString(strDO);
+                                    if (DR.Status != PromptStatus.OK) continue;
 
                                     if (DR.StringResult != string.Empty)
                                     {
@@ -282,10 +286,12 @@ namespace ACPOintTools
             string strGrade = pointSettings[2];
          
 
-            // There is no try block in this command, so a failed cast or number conversion throws
-            // out of it, and the transaction is disposed without a commit.
+            // A failed cast or number conversion is caught and reported below, and the
+            // transaction is disposed without a commit.
             using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
             {
+                try
+                {
                 PromptEntityOptions peo = new PromptEntityOptions("Pick an Alignment: ");
                 PromptEntityResult per = acDocEditor.GetEntity(peo);
 
@@ -322,7 +328,7 @@ namespace ACPOintTools
                             // Both positions are projected with Z set to 0, so only plan position
                             // sets the station. GetDistAtPoint returns the distance along the
                             // alignment from its start.
-                            double cogoDist = Align.GetDistAtPoint(new Point3d(originPtX, originPtY, 0)); //station of origin cogopt
+                            double cogoDist = Align.GetDistAtPoint(Align.GetClosestPointTo(new Point3d(originPtX, originPtY, 0), false)); //station of origin cogopt
 
                             double pickDist = Align.GetDistAtPoint(new Point3d(pickPointX, pickPointY, 0)); //station of pickpoint
 
@@ -336,6 +342,7 @@ namespace ACPOintTools
                                 PromptStringOptions strGO = new PromptStringOptions("") { Message = "\nGrade<" + strGrade + "%>: " };
                                 PromptResult strGR = acDocEditor.GetString(strGO);
                                 
+                                if (strGR.Status != PromptStatus.OK) return;
                                 if (strGR.StringResult != string.Empty)
                                 {
                                     strGrade = (string)strGR.StringResult;
@@ -348,6 +355,7 @@ namespace ACPOintTools
                                     double roundedElevation = Math.Round(nElevation, 2);
                                     PromptStringOptions DO = new PromptStringOptions("\n Enter DESC<" + pointComment + ">: ") { AllowSpaces = true };
                                     PromptResult DR = acDoc.Editor.GetString(DO);
+                                    if (DR.Status != PromptStatus.OK) return;
                                     if (DR.StringResult != string.Empty)
                                     {
                                         pointComment = (string)DR.StringResult;
@@ -369,6 +377,7 @@ namespace ACPOintTools
                                     double roundedElevation = Math.Round(nElevation, 2);
                                     PromptStringOptions DO = new PromptStringOptions("\n Enter DESC<" + pointComment + ">: ") { AllowSpaces = true };
                                     PromptResult DR = acDoc.Editor.GetString(DO);
+                                    if (DR.Status != PromptStatus.OK) return;
                                     if (DR.StringResult != string.Empty)
                                     {
                                         pointComment = (string)DR.StringResult;
@@ -386,6 +395,7 @@ namespace ACPOintTools
 
                                 PromptStringOptions strGO = new PromptStringOptions("") { Message = "\nGrade<" + strGrade + "%>: " };
                                 PromptResult strGR = acDocEditor.GetString(strGO);
+                                if (strGR.Status != PromptStatus.OK) return;
                                 
                                 if (strGR.StringResult != string.Empty)
                                 {
@@ -400,6 +410,7 @@ namespace ACPOintTools
                                     double roundedElevation = Math.Round(nElevation, 2);
                                     PromptStringOptions DO = new PromptStringOptions("\n Enter DESC<" + pointComment + ">: ") { AllowSpaces = true };
                                     PromptResult DR = acDoc.Editor.GetString(DO);
+                                    if (DR.Status != PromptStatus.OK) return;
                                     if (DR.StringResult != string.Empty)
                                     {
                                         pointComment = (string)DR.StringResult;
@@ -419,6 +430,7 @@ namespace ACPOintTools
                                     double roundedElevation = Math.Round(nElevation, 2);
                                     PromptStringOptions DO = new PromptStringOptions("\n Enter DESC<" + pointComment + ">: ") { AllowSpaces = true };
                                     PromptResult DR = acDoc.Editor.GetString(DO);
+                                    if (DR.Status != PromptStatus.OK) return;
                                     if (DR.StringResult != string.Empty)
                                     {
                                         pointComment = (string)DR.StringResult;
@@ -446,7 +458,7 @@ namespace ACPOintTools
 
                                 double originDist = System.Convert.ToDouble(stringDist);
 
-                                double cogoDist = Align.GetDistAtPoint(new Point3d(originPtX, originPtY, 0)); //station of origin cogopt
+                                double cogoDist = Align.GetDistAtPoint(Align.GetClosestPointTo(new Point3d(originPtX, originPtY, 0), false)); //station of origin cogopt
 
                                 // The new station is the origin station plus the offset, so a
                                 // negative entry places the point back along the alignment.
@@ -461,6 +473,7 @@ namespace ACPOintTools
 
                                 PromptStringOptions strGO = new PromptStringOptions("") { Message = "\nGrade<" + strGrade + "%>: " };
                                 PromptResult strGR = acDocEditor.GetString(strGO);
+                                if (strGR.Status != PromptStatus.OK) return;
 
                                 if (strGR.StringResult != string.Empty)
                                 {
@@ -475,6 +488,7 @@ namespace ACPOintTools
                                     double roundedElevation = Math.Round(nElevation, 2);
                                     PromptStringOptions DO = new PromptStringOptions("\n Enter DESC<" + pointComment + ">: ") { AllowSpaces = true };
                                     PromptResult DR = acDoc.Editor.GetString(DO);
+                                    if (DR.Status != PromptStatus.OK) return;
                                     if (DR.StringResult != string.Empty)
                                     {
                                         pointComment = (string)DR.StringResult;
@@ -495,6 +509,7 @@ namespace ACPOintTools
                                     double roundedElevation = Math.Round(nElevation, 2);
                                     PromptStringOptions DO = new PromptStringOptions("\n Enter DESC<" + pointComment + ">: ") { AllowSpaces = true };
                                     PromptResult DR = acDoc.Editor.GetString(DO);
+                                    if (DR.Status != PromptStatus.OK) return;
                                     if (DR.StringResult != string.Empty)
                                     {
                                         pointComment = (string)DR.StringResult;
@@ -510,7 +525,7 @@ namespace ACPOintTools
                             {
                                 double originDist = System.Convert.ToDouble(stringDist);
 
-                                double cogoDist = Align.GetDistAtPoint(new Point3d(originPtX, originPtY, 0)); //station of origin cogopt
+                                double cogoDist = Align.GetDistAtPoint(Align.GetClosestPointTo(new Point3d(originPtX, originPtY, 0), false)); //station of origin cogopt
 
                                 double pickDist2 = cogoDist + originDist;
 
@@ -521,6 +536,7 @@ namespace ACPOintTools
 
                                 PromptStringOptions strGO = new PromptStringOptions("") { Message = "\nGrade<" + strGrade + "%>: " };
                                 PromptResult strGR = acDocEditor.GetString(strGO);
+                                if (strGR.Status != PromptStatus.OK) return;
 
                                 if (strGR.StringResult != string.Empty)
                                 {
@@ -533,6 +549,7 @@ namespace ACPOintTools
                                     double roundedElevation = Math.Round(nElevation, 2);
                                     PromptStringOptions DO = new PromptStringOptions("\n Enter DESC<" + pointComment + ">: ") { AllowSpaces = true };
                                     PromptResult DR = acDoc.Editor.GetString(DO);
+                                    if (DR.Status != PromptStatus.OK) return;
                                     if (DR.StringResult != string.Empty)
                                     {
                                         pointComment = (string)DR.StringResult;
@@ -553,6 +570,7 @@ namespace ACPOintTools
                                     double roundedElevation = Math.Round(nElevation, 2);
                                     PromptStringOptions DO = new PromptStringOptions("\n Enter DESC<" + pointComment + ">: ") { AllowSpaces = true };
                                     PromptResult DR = acDoc.Editor.GetString(DO);
+                                    if (DR.Status != PromptStatus.OK) return;
                                     if (DR.StringResult != string.Empty)
                                     {
                                         pointComment = (string)DR.StringResult;
@@ -570,6 +588,11 @@ namespace ACPOintTools
                 // Commits even when an early prompt was cancelled. Nothing has been changed in
                 // this transaction by then.
                 acTrans.Commit();
+                }
+                catch (System.Exception e)
+                {
+                    acDocEditor.WriteMessage(e.ToString());
+                }
             }
         }
 
