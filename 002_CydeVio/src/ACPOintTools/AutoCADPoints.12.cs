@@ -142,7 +142,7 @@ namespace ACPOintTools
                                 // Each pass handles one pick and places two blocks. The test at
                                 // the bottom repeats the loop while GetPoint returns OK, so Enter
                                 // or Esc at the pick prompt ends the session and leads to the
-                                // commit.
+                                // commit. Esc at a later prompt of a pass ends only that pass.
                                 do
                                 {
                                     pointOptions = new PromptPointOptions("\nPick an offset point location: ");
@@ -185,6 +185,7 @@ namespace ACPOintTools
                                         // it.
                                         PromptStringOptions psodeltag = new PromptStringOptions("\n Select D to calculate pick pt elev by delta or G to calculate by grade<" + PointType + ">: ");
                                         PromptResult psrtypgd = ed.GetString(psodeltag);
+                                        if (psrtypgd.Status != PromptStatus.OK) continue;
                                         // Typed text is stored as entered, so the default later
                                         // echoes it in the same case. The comparisons below use an
                                         // upper-cased copy, so g and d also work. Text other than
@@ -204,9 +205,11 @@ namespace ACPOintTools
                                                 // picks.
                                                 PromptStringOptions psop = new PromptStringOptions("\nGrade from polyline to offset point<" + CrossSlope + "%>: ");
                                                 PromptResult psr = ed.GetString(psop);
+                                                if (psr.Status != PromptStatus.OK) continue;
 
                                                 if (psr.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(psr.StringResult, out _)) continue;
                                                     // The typed slope is stored before use, so the next
                                                     // prompt in this loop shows it as the default.
                                                     CrossSlope = psr.StringResult;
@@ -235,6 +238,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sl = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sl.AllowSpaces = true;
                                                     PromptResult psros_sl = doc.Editor.GetString(psoos_sl);
+                                                    if (psros_sl.Status != PromptStatus.OK) continue;
 
                                                     // A typed description replaces the offset default
                                                     // for later picks. An empty reply goes to the branch
@@ -258,6 +262,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         // A typed centreline description becomes the default
                                                         // for every later centreline point in this session.
@@ -297,6 +302,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -337,6 +343,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sl = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sl.AllowSpaces = true;
                                                     PromptResult psros_sl = doc.Editor.GetString(psoos_sl);
+                                                    if (psros_sl.Status != PromptStatus.OK) continue;
 
                                                     // From here the description handling for the offset
                                                     // and centreline blocks matches the typed-slope path
@@ -355,6 +362,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -383,6 +391,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -410,11 +419,13 @@ namespace ACPOintTools
                                                 // height difference entered as text.
                                                 PromptStringOptions psop = new PromptStringOptions("\nZ delta<" + OffsetHT + ">: ");
                                                 PromptResult psr = ed.GetString(psop);
+                                                if (psr.Status != PromptStatus.OK) continue;
 
                                                 // A typed delta replaces the stored one. An empty
                                                 // reply goes to the branch that reuses it.
                                                 if (psr.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(psr.StringResult, out _)) continue;
                                                     OffsetHT = psr.StringResult;
                                                     double offsetd = Convert.ToDouble(OffsetHT);
                                                     double pointdstd = ClosestPoint.DistanceTo(pointResult.Value);
@@ -432,6 +443,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sd = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sd.AllowSpaces = true;
                                                     PromptResult psros_sd = doc.Editor.GetString(psoos_sd);
+                                                    if (psros_sd.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sd.StringResult != string.Empty)
                                                     {
@@ -447,6 +459,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -478,6 +491,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -513,6 +527,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sd = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sd.AllowSpaces = true;
                                                     PromptResult psros_sd = doc.Editor.GetString(psoos_sd);
+                                                    if (psros_sd.Status != PromptStatus.OK) continue;
 
                                                     // A typed offset description replaces the stored
                                                     // default.
@@ -529,6 +544,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -556,6 +572,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -590,9 +607,11 @@ namespace ACPOintTools
                                                 // it behaves like the one on the typed-mode path.
                                                 PromptStringOptions psop = new PromptStringOptions("\nGrade from polyline to pickpoint<" + CrossSlope + "%>: ");
                                                 PromptResult psr = ed.GetString(psop);
+                                                if (psr.Status != PromptStatus.OK) continue;
 
                                                 if (psr.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(psr.StringResult, out _)) continue;
                                                     // A typed slope becomes the stored default for later
                                                     // picks.
                                                     CrossSlope = psr.StringResult;
@@ -609,6 +628,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sl = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sl.AllowSpaces = true;
                                                     PromptResult psros_sl = doc.Editor.GetString(psoos_sl);
+                                                    if (psros_sl.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sl.StringResult != string.Empty)
                                                     {
@@ -623,6 +643,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -651,6 +672,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -687,6 +709,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sl = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sl.AllowSpaces = true;
                                                     PromptResult psros_sl = doc.Editor.GetString(psoos_sl);
+                                                    if (psros_sl.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sl.StringResult != string.Empty)
                                                     {
@@ -701,6 +724,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -730,6 +754,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -753,9 +778,11 @@ namespace ACPOintTools
                                                 // Delta prompt reached when Enter kept delta mode.
                                                 PromptStringOptions psop = new PromptStringOptions("\nZ delta<" + OffsetHT + ">: ");
                                                 PromptResult psr = ed.GetString(psop);
+                                                if (psr.Status != PromptStatus.OK) continue;
 
                                                 if (psr.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(psr.StringResult, out _)) continue;
                                                     // A typed delta is stored for later picks, then
                                                     // parsed.
                                                     OffsetHT = psr.StringResult;
@@ -770,6 +797,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sd = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sd.AllowSpaces = true;
                                                     PromptResult psros_sd = doc.Editor.GetString(psoos_sd);
+                                                    if (psros_sd.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sd.StringResult != string.Empty)
                                                     {
@@ -784,6 +812,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -811,6 +840,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -842,6 +872,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sd = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sd.AllowSpaces = true;
                                                     PromptResult psros_sd = doc.Editor.GetString(psoos_sd);
+                                                    if (psros_sd.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sd.StringResult != string.Empty)
                                                     {
@@ -855,6 +886,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -881,6 +913,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -952,6 +985,7 @@ namespace ACPOintTools
                                         // as in the other branch.
                                         PromptStringOptions psodeltag = new PromptStringOptions("\n Select D to calculate pick pt elev by delta or G to calculate by grade<" + PointType + ">: ");
                                         PromptResult psrtypgd = ed.GetString(psodeltag);
+                                        if (psrtypgd.Status != PromptStatus.OK) continue;
                                         // Typed text is stored as entered and compared
                                         // upper-cased. Text other than G or D places nothing and
                                         // stays the default.
@@ -964,9 +998,11 @@ namespace ACPOintTools
                                             {
                                                 PromptStringOptions psop = new PromptStringOptions("\nGrade from polyline to offset point<" + CrossSlope + "%>: ");
                                                 PromptResult psr = ed.GetString(psop);
+                                                if (psr.Status != PromptStatus.OK) continue;
 
                                                 if (psr.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(psr.StringResult, out _)) continue;
                                                     // A typed slope is stored as the new default.
                                                     CrossSlope = psr.StringResult;
                                                     double slppct = Convert.ToDouble(CrossSlope);
@@ -982,6 +1018,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sl = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sl.AllowSpaces = true;
                                                     PromptResult psros_sl = doc.Editor.GetString(psoos_sl);
+                                                    if (psros_sl.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sl.StringResult != string.Empty)
                                                     {
@@ -996,6 +1033,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -1023,6 +1061,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -1053,6 +1092,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sl = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sl.AllowSpaces = true;
                                                     PromptResult psros_sl = doc.Editor.GetString(psoos_sl);
+                                                    if (psros_sl.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sl.StringResult != string.Empty)
                                                     {
@@ -1067,6 +1107,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -1093,6 +1134,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -1117,11 +1159,13 @@ namespace ACPOintTools
                                                 // branch.
                                                 PromptStringOptions psop = new PromptStringOptions("\nZ delta<" + OffsetHT + ">: ");
                                                 PromptResult psr = ed.GetString(psop);
+                                                if (psr.Status != PromptStatus.OK) continue;
 
                                                 if (psr.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(psr.StringResult, out _)) continue;
                                                     // A typed delta is stored and then parsed;
-                                                    // non-numeric text throws FormatException.
+                                                    // non-numeric text ends this pick just above.
                                                     OffsetHT = psr.StringResult;
                                                     double offsetd = Convert.ToDouble(OffsetHT);
                                                     double pointdstd = ClosestPoint.DistanceTo(pointResult.Value);
@@ -1134,6 +1178,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sd = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sd.AllowSpaces = true;
                                                     PromptResult psros_sd = doc.Editor.GetString(psoos_sd);
+                                                    if (psros_sd.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sd.StringResult != string.Empty)
                                                     {
@@ -1147,6 +1192,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -1174,6 +1220,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -1203,6 +1250,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sd = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sd.AllowSpaces = true;
                                                     PromptResult psros_sd = doc.Editor.GetString(psoos_sd);
+                                                    if (psros_sd.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sd.StringResult != string.Empty)
                                                     {
@@ -1216,6 +1264,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -1242,6 +1291,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -1272,9 +1322,11 @@ namespace ACPOintTools
                                                 // branch.
                                                 PromptStringOptions psop = new PromptStringOptions("\nGrade from polyline to  offset point<" + CrossSlope + "%>: ");
                                                 PromptResult psr = ed.GetString(psop);
+                                                if (psr.Status != PromptStatus.OK) continue;
 
                                                 if (psr.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(psr.StringResult, out _)) continue;
                                                     // A typed slope becomes the stored default.
                                                     CrossSlope = psr.StringResult;
                                                     double slppct = Convert.ToDouble(CrossSlope);
@@ -1288,6 +1340,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sl = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sl.AllowSpaces = true;
                                                     PromptResult psros_sl = doc.Editor.GetString(psoos_sl);
+                                                    if (psros_sl.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sl.StringResult != string.Empty)
                                                     {
@@ -1301,6 +1354,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -1328,6 +1382,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -1358,6 +1413,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sl = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sl.AllowSpaces = true;
                                                     PromptResult psros_sl = doc.Editor.GetString(psoos_sl);
+                                                    if (psros_sl.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sl.StringResult != string.Empty)
                                                     {
@@ -1374,6 +1430,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -1401,6 +1458,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -1425,9 +1483,11 @@ namespace ACPOintTools
                                                 // branch.
                                                 PromptStringOptions psop = new PromptStringOptions("\nZ delta<" + OffsetHT + ">: ");
                                                 PromptResult psr = ed.GetString(psop);
+                                                if (psr.Status != PromptStatus.OK) continue;
 
                                                 if (psr.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(psr.StringResult, out _)) continue;
                                                     // A typed delta is stored, then parsed.
                                                     OffsetHT = psr.StringResult;
                                                     double offsetd = Convert.ToDouble(OffsetHT);
@@ -1440,6 +1500,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sd = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sd.AllowSpaces = true;
                                                     PromptResult psros_sd = doc.Editor.GetString(psoos_sd);
+                                                    if (psros_sd.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sd.StringResult != string.Empty)
                                                     {
@@ -1454,6 +1515,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -1481,6 +1543,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
@@ -1511,6 +1574,7 @@ namespace ACPOintTools
                                                     PromptStringOptions psoos_sd = new PromptStringOptions("\n Enter DESC<" + DescOS + ">: ");
                                                     psoos_sd.AllowSpaces = true;
                                                     PromptResult psros_sd = doc.Editor.GetString(psoos_sd);
+                                                    if (psros_sd.Status != PromptStatus.OK) continue;
 
                                                     if (psros_sd.StringResult != string.Empty)
                                                     {
@@ -1524,6 +1588,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sl = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sl.AllowSpaces = true;
                                                         PromptResult psrcl_sl = doc.Editor.GetString(psocl_sl);
+                                                        if (psrcl_sl.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sl.StringResult != string.Empty)
                                                         {
@@ -1553,6 +1618,7 @@ namespace ACPOintTools
                                                         PromptStringOptions psocl_sll = new PromptStringOptions("\n Enter DESC of CL point<" + DescCL + ">: ");
                                                         psocl_sll.AllowSpaces = true;
                                                         PromptResult psrcl_sll = doc.Editor.GetString(psocl_sll);
+                                                        if (psrcl_sll.Status != PromptStatus.OK) continue;
 
                                                         if (psrcl_sll.StringResult != string.Empty)
                                                         {
