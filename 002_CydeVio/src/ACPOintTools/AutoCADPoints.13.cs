@@ -158,9 +158,9 @@ namespace ACPOintTools
                                 string ptnum = GetAttribute(transaction, br, "PTNUM");
                                 Point3d p = br.Position;
                                 Point3d closestPoint = new Point3d();
-                                // Passing true lets the closest point be found on the polyline's
-                                // extension as well as on the polyline itself.
-                                closestPoint = newpl.GetClosestPointTo(p, true);
+                                // Passing false keeps the closest point on the polyline itself,
+                                // never on its extension.
+                                closestPoint = newpl.GetClosestPointTo(p, false);
                                 // The offset is the plain distance from the block to its closest
                                 // point, so it is never negative and carries no left or right
                                 // side; a block at (10,3) against a polyline along the X axis from
@@ -424,7 +424,7 @@ namespace ACPOintTools
                                                     AddBlock(point, interPoint, ptnum, interElev, desc);
                                                 }
                                             }
-                                            else if (e1 > e2 && interElev > e2 && e1 > interElev)
+                                            else if (e1 > e2 && interElev >= e2 && e1 >= interElev)
                                             {
                                                 double interDist = (interElev - e1) / delta;
                                                 double newDist = interDist + p_Dist;
@@ -492,7 +492,7 @@ namespace ACPOintTools
                                                     AddBlock(point, interPoint, ptnum, interElev, desc);
                                                 }
                                             }
-                                            else if (e1 > e2 && interElev > e2 && e1 > interElev)
+                                            else if (e1 > e2 && interElev >= e2 && e1 >= interElev)
                                             {
                                                 double interDist = (interElev - e1) / delta;
                                                 double newDist = p_Dist - interDist;
@@ -624,7 +624,7 @@ namespace ACPOintTools
                             {
                                 double inc = System.Convert.ToDouble(station);
                                 double qty = TotalDist / inc;
-                                for (int i = 1; i <= qty; i++)
+                                for (int i = 1; inc > 0 && i <= qty; i++)
                                 {
                                     double currentDist = inc * i;
                                     Point3d currentPoint = newpl.GetPointAtDist(currentDist);
