@@ -47,6 +47,8 @@ namespace ACPOintTools
             {
                 //Get Input
                 PromptEntityOptions peo = new PromptEntityOptions("\nSelect a COGO point: ");
+                peo.SetRejectMessage("\nObject must be a COGO point.");
+                peo.AddAllowedClass(typeof(CogoPoint), true);
 
 
                 PromptEntityResult per = ed.GetEntity(peo);
@@ -64,6 +66,8 @@ namespace ACPOintTools
 
 
                     PromptEntityOptions peo2 = new PromptEntityOptions("\nSelect a COGO point: ");
+                    peo2.SetRejectMessage("\nObject must be a COGO point.");
+                    peo2.AddAllowedClass(typeof(CogoPoint), true);
 
 
                     PromptEntityResult per2 = ed.GetEntity(peo2);
@@ -75,12 +79,16 @@ namespace ACPOintTools
                         Point3d sP2 = myCPoint2.Location;
                         double sZ2 = myCPoint2.Elevation;
 
-                        double direct = sP.DistanceTo(sP2);
+                        double direct = new Point2d(sP.X, sP.Y).GetDistanceTo(new Point2d(sP2.X, sP2.Y));
                         // Grade between the two picked points as rise over horizontal run. Worked
                         // example: elevations 100.00 and 102.00 at 50.0 apart give 2.00 / 50.0 =
                         // 0.04.
                         double slope = (sZ2 - sZ) / direct;
 
+                        // An offset or ZDelta that is not a number ends the loop here instead of
+                        // leaving the using block, so the points already added are committed.
+                        try
+                        {
                         PromptPointResult pPtRes;
 
                         // Each pass places one point on the grade plus one offset point; the loop
@@ -105,10 +113,10 @@ namespace ACPOintTools
 
                             Point3d basepoint = pPtRes.Value;
 
-                            // DistanceTo gives a length that is never negative, so a pick on the
-                            // far side of the first point from the second rises by the same grade
-                            // as one toward it.
-                            double baseDist = sP.DistanceTo(basepoint);
+                            // The pick is measured in plan along the line from the first point
+                            // toward the second, so a pick on the far side of the first point
+                            // extrapolates the grade backwards.
+                            double baseDist = new Vector3d(basepoint.X - sP.X, basepoint.Y - sP.Y, 0).DotProduct(new Vector3d(sP2.X - sP.X, sP2.Y - sP.Y, 0).GetNormal());
                             // Worked example: with a grade of 0.04, a pick 20.0 from the first
                             // point gets 100.00 + 20.0 * 0.04 = 100.80, rounded to two decimals.
                             double newZ = Math.Round(sZ + (baseDist * slope), 2);
@@ -120,6 +128,11 @@ namespace ACPOintTools
 
 
                             PromptResult pStrResDesc = doc.Editor.GetString(pStrOptsDesc);
+
+                            if (pStrResDesc.Status != PromptStatus.OK)
+                            {
+                                break;
+                            }
 
                             // An empty answer keeps the previous description, so pressing Enter
                             // reuses the code shown in the prompt.
@@ -135,6 +148,8 @@ namespace ACPOintTools
 
                                 PromptStringOptions pStrOptsOffset = new PromptStringOptions("\nOffset<" + offset + ">: ");
                                 PromptResult pStrResOffset = doc.Editor.GetString(pStrOptsOffset);
+                                if (pStrResOffset.Status != PromptStatus.OK)
+                                    break;
 
                                 // An empty answer reuses the last offset, which stays in effect
                                 // for later passes.
@@ -145,6 +160,8 @@ namespace ACPOintTools
 
                                     PromptStringOptions pStrOptsDeltaZ = new PromptStringOptions("\nZDelta<" + deltaZ + ">: ");
                                     PromptResult pStrResDeltaZ = doc.Editor.GetString(pStrOptsDeltaZ);
+                                    if (pStrResDeltaZ.Status != PromptStatus.OK)
+                                        break;
 
                                     // An empty answer reuses the last ZDelta, which is parsed
                                     // again from its stored text.
@@ -178,6 +195,8 @@ namespace ACPOintTools
 
 
                                         PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                        if (pStrResDesc1.Status != PromptStatus.OK)
+                                            break;
 
                                         // An empty answer keeps the remembered offset description;
                                         // in either case the offset point is added.
@@ -215,6 +234,8 @@ namespace ACPOintTools
 
 
                                         PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                        if (pStrResDesc1.Status != PromptStatus.OK)
+                                            break;
 
                                         if (pStrResDesc1.StringResult != string.Empty)
                                         {
@@ -241,6 +262,8 @@ namespace ACPOintTools
 
                                     PromptStringOptions pStrOptsDeltaZ = new PromptStringOptions("\nZDelta<" + deltaZ + ">: ");
                                     PromptResult pStrResDeltaZ = doc.Editor.GetString(pStrOptsDeltaZ);
+                                    if (pStrResDeltaZ.Status != PromptStatus.OK)
+                                        break;
 
                                     if (pStrResDeltaZ.StringResult != string.Empty)
                                     {
@@ -261,6 +284,8 @@ namespace ACPOintTools
 
 
                                         PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                        if (pStrResDesc1.Status != PromptStatus.OK)
+                                            break;
 
                                         if (pStrResDesc1.StringResult != string.Empty)
                                         {
@@ -296,6 +321,8 @@ namespace ACPOintTools
 
 
                                         PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                        if (pStrResDesc1.Status != PromptStatus.OK)
+                                            break;
 
                                         if (pStrResDesc1.StringResult != string.Empty)
                                         {
@@ -325,6 +352,8 @@ namespace ACPOintTools
 
                                 PromptStringOptions pStrOptsOffset = new PromptStringOptions("\nOffset<" + offset + ">: ");
                                 PromptResult pStrResOffset = doc.Editor.GetString(pStrOptsOffset);
+                                if (pStrResOffset.Status != PromptStatus.OK)
+                                    break;
 
                                 if (pStrResOffset.StringResult != string.Empty)
                                 {
@@ -333,6 +362,8 @@ namespace ACPOintTools
 
                                     PromptStringOptions pStrOptsDeltaZ = new PromptStringOptions("\nZDelta<" + deltaZ + ">: ");
                                     PromptResult pStrResDeltaZ = doc.Editor.GetString(pStrOptsDeltaZ);
+                                    if (pStrResDeltaZ.Status != PromptStatus.OK)
+                                        break;
 
                                     if (pStrResDeltaZ.StringResult != string.Empty)
                                     {
@@ -353,6 +384,8 @@ namespace ACPOintTools
 
 
                                         PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                        if (pStrResDesc1.Status != PromptStatus.OK)
+                                            break;
 
                                         if (pStrResDesc1.StringResult != string.Empty)
                                         {
@@ -388,6 +421,8 @@ namespace ACPOintTools
 
 
                                         PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                        if (pStrResDesc1.Status != PromptStatus.OK)
+                                            break;
 
                                         if (pStrResDesc1.StringResult != string.Empty)
                                         {
@@ -412,6 +447,8 @@ namespace ACPOintTools
 
                                     PromptStringOptions pStrOptsDeltaZ = new PromptStringOptions("\nZDelta<" + deltaZ + ">: ");
                                     PromptResult pStrResDeltaZ = doc.Editor.GetString(pStrOptsDeltaZ);
+                                    if (pStrResDeltaZ.Status != PromptStatus.OK)
+                                        break;
 
                                     if (pStrResDeltaZ.StringResult != string.Empty)
                                     {
@@ -432,6 +469,8 @@ namespace ACPOintTools
 
 
                                         PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                        if (pStrResDesc1.Status != PromptStatus.OK)
+                                            break;
 
                                         if (pStrResDesc1.StringResult != string.Empty)
                                         {
@@ -467,6 +506,8 @@ namespace ACPOintTools
 
 
                                         PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                        if (pStrResDesc1.Status != PromptStatus.OK)
+                                            break;
 
                                         if (pStrResDesc1.StringResult != string.Empty)
                                         {
@@ -489,6 +530,11 @@ namespace ACPOintTools
                             }
 
                         } while (pPtRes.Status == PromptStatus.OK);
+                        }
+                        catch (System.FormatException)
+                        {
+                            ed.WriteMessage("\nValue is not a number.");
+                        }
                     }
                 }
 
@@ -533,6 +579,8 @@ namespace ACPOintTools
                     Alignment myAlign = (Alignment)tr.GetObject(per.ObjectId, OpenMode.ForRead);
 
                     PromptEntityOptions peo2 = new PromptEntityOptions("\nSelect a COGO point on alignment: ");
+                    peo2.SetRejectMessage("\nObject must be a COGO point.");
+                    peo2.AddAllowedClass(typeof(CogoPoint), true);
 
 
                     PromptEntityResult per2 = ed.GetEntity(peo2);
@@ -548,6 +596,8 @@ namespace ACPOintTools
                         double sZ = myCPoint.Elevation;
 
                         PromptEntityOptions peo3 = new PromptEntityOptions("\nSelect a COGO point on alignment: ");
+                        peo3.SetRejectMessage("\nObject must be a COGO point.");
+                        peo3.AddAllowedClass(typeof(CogoPoint), true);
 
 
                         PromptEntityResult per3 = ed.GetEntity(peo3);
@@ -600,7 +650,7 @@ namespace ACPOintTools
 
                                     // The picked point's station drives its elevation, so its
                                     // distance off the alignment does not change the result.
-                                    double cP = myAlign.GetDistAtPoint(basepoint);
+                                    double cP = myAlign.GetDistAtPoint(myAlign.GetClosestPointTo(basepoint, false));
 
                                     // This offset is signed, so a pick at a station before the
                                     // first point extrapolates the grade backwards instead of
@@ -617,6 +667,8 @@ namespace ACPOintTools
 
 
                                     PromptResult pStrResDesc = doc.Editor.GetString(pStrOptsDesc);
+                                    if (pStrResDesc.Status != PromptStatus.OK)
+                                        break;
 
                                     // An empty answer keeps the previous description, so pressing
                                     // Enter reuses the code shown in the prompt.
@@ -634,18 +686,21 @@ namespace ACPOintTools
                                         // direction at the picked station, so on curves the offset
                                         // follows the alignment's direction at that station rather
                                         // than the chord between the two reference points.
-                                        double newP = cP + 0.1;
-                                        // Near the end of the alignment the station plus 0.1 can
-                                        // fall past its length; any exception thrown here ends the
-                                        // loop and is written by the catch below.
+                                        double newP = Math.Min(cP + 0.1, myAlign.GetDistanceAtParameter(myAlign.EndParam));
+                                        // Near the end of the alignment the step stops at its
+                                        // length. The direction runs between the alignment points
+                                        // 0.1 apart that end there, also for a pick off the
+                                        // alignment or at its very end.
                                         Point3d myNewpoint = myAlign.GetPointAtDist(newP);
 
-                                        double angle = GetAngle(basepoint, myNewpoint);
+                                        double angle = GetAngle(myAlign.GetPointAtDist(newP - 0.1), myNewpoint);
 
                                         double real_rot = D2R(angle);
 
                                         PromptStringOptions pStrOptsOffset = new PromptStringOptions("\nOffset<" + offset + ">: ");
                                         PromptResult pStrResOffset = doc.Editor.GetString(pStrOptsOffset);
+                                        if (pStrResOffset.Status != PromptStatus.OK)
+                                            break;
 
                                         // An empty answer reuses the last offset, which stays in
                                         // effect for later passes.
@@ -656,6 +711,8 @@ namespace ACPOintTools
 
                                             PromptStringOptions pStrOptsDeltaZ = new PromptStringOptions("\nZDelta<" + deltaZ + ">: ");
                                             PromptResult pStrResDeltaZ = doc.Editor.GetString(pStrOptsDeltaZ);
+                                            if (pStrResDeltaZ.Status != PromptStatus.OK)
+                                                break;
 
                                             // An empty answer reuses the last ZDelta, which is
                                             // parsed again from its stored text.
@@ -685,6 +742,8 @@ namespace ACPOintTools
 
 
                                                 PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                                if (pStrResDesc1.Status != PromptStatus.OK)
+                                                    break;
 
                                                 // An empty answer keeps the remembered offset
                                                 // description; in either case the offset point is
@@ -721,6 +780,8 @@ namespace ACPOintTools
 
 
                                                 PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                                if (pStrResDesc1.Status != PromptStatus.OK)
+                                                    break;
 
                                                 if (pStrResDesc1.StringResult != string.Empty)
                                                 {
@@ -747,6 +808,8 @@ namespace ACPOintTools
 
                                             PromptStringOptions pStrOptsDeltaZ = new PromptStringOptions("\nZDelta<" + deltaZ + ">: ");
                                             PromptResult pStrResDeltaZ = doc.Editor.GetString(pStrOptsDeltaZ);
+                                            if (pStrResDeltaZ.Status != PromptStatus.OK)
+                                                break;
 
                                             if (pStrResDeltaZ.StringResult != string.Empty)
                                             {
@@ -765,6 +828,8 @@ namespace ACPOintTools
 
 
                                                 PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                                if (pStrResDesc1.Status != PromptStatus.OK)
+                                                    break;
 
                                                 if (pStrResDesc1.StringResult != string.Empty)
                                                 {
@@ -798,6 +863,8 @@ namespace ACPOintTools
 
 
                                                 PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                                if (pStrResDesc1.Status != PromptStatus.OK)
+                                                    break;
 
                                                 if (pStrResDesc1.StringResult != string.Empty)
                                                 {
@@ -828,15 +895,17 @@ namespace ACPOintTools
                                         // Same local direction as in the other branch: a point 0.1
                                         // further along the alignment defines the line the offset
                                         // turns from.
-                                        double newP = cP + 0.1;
+                                        double newP = Math.Min(cP + 0.1, myAlign.GetDistanceAtParameter(myAlign.EndParam));
                                         Point3d myNewpoint = myAlign.GetPointAtDist(newP);
 
-                                        double angle = GetAngle(basepoint, myNewpoint);
+                                        double angle = GetAngle(myAlign.GetPointAtDist(newP - 0.1), myNewpoint);
 
                                         double real_rot = D2R(angle);
 
                                         PromptStringOptions pStrOptsOffset = new PromptStringOptions("\nOffset<" + offset + ">: ");
                                         PromptResult pStrResOffset = doc.Editor.GetString(pStrOptsOffset);
+                                        if (pStrResOffset.Status != PromptStatus.OK)
+                                            break;
 
                                         if (pStrResOffset.StringResult != string.Empty)
                                         {
@@ -845,6 +914,8 @@ namespace ACPOintTools
 
                                             PromptStringOptions pStrOptsDeltaZ = new PromptStringOptions("\nZDelta<" + deltaZ + ">: ");
                                             PromptResult pStrResDeltaZ = doc.Editor.GetString(pStrOptsDeltaZ);
+                                            if (pStrResDeltaZ.Status != PromptStatus.OK)
+                                                break;
 
                                             if (pStrResDeltaZ.StringResult != string.Empty)
                                             {
@@ -863,6 +934,8 @@ namespace ACPOintTools
 
 
                                                 PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                                if (pStrResDesc1.Status != PromptStatus.OK)
+                                                    break;
 
                                                 if (pStrResDesc1.StringResult != string.Empty)
                                                 {
@@ -896,6 +969,8 @@ namespace ACPOintTools
 
 
                                                 PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                                if (pStrResDesc1.Status != PromptStatus.OK)
+                                                    break;
 
                                                 if (pStrResDesc1.StringResult != string.Empty)
                                                 {
@@ -920,6 +995,8 @@ namespace ACPOintTools
 
                                             PromptStringOptions pStrOptsDeltaZ = new PromptStringOptions("\nZDelta<" + deltaZ + ">: ");
                                             PromptResult pStrResDeltaZ = doc.Editor.GetString(pStrOptsDeltaZ);
+                                            if (pStrResDeltaZ.Status != PromptStatus.OK)
+                                                break;
 
                                             if (pStrResDeltaZ.StringResult != string.Empty)
                                             {
@@ -938,6 +1015,8 @@ namespace ACPOintTools
 
 
                                                 PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                                if (pStrResDesc1.Status != PromptStatus.OK)
+                                                    break;
 
                                                 if (pStrResDesc1.StringResult != string.Empty)
                                                 {
@@ -971,6 +1050,8 @@ namespace ACPOintTools
 
 
                                                 PromptResult pStrResDesc1 = doc.Editor.GetString(pStrOptsDesc1);
+                                                if (pStrResDesc1.Status != PromptStatus.OK)
+                                                    break;
 
                                                 if (pStrResDesc1.StringResult != string.Empty)
                                                 {
