@@ -46,12 +46,14 @@ namespace ACPOintTools
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 PromptEntityOptions eO = new PromptEntityOptions("\nSelect a COGO point: ");
+                eO.SetRejectMessage("\nSelected object is not a COGO point.");
+                eO.AddAllowedClass(typeof(CogoPoint), true);
                 PromptEntityResult eR = ed.GetEntity(eO);
                 // Leaving here disposes the transaction without committing, so nothing is written
                 // to the drawing.
                 if (eR.Status != PromptStatus.OK)
                     return;
-                // The cast throws InvalidCastException if the selected entity is not a CogoPoint.
+                // The prompt accepts only COGO points, so the cast always succeeds.
                 CogoPoint cPt = (CogoPoint)tr.GetObject(eR.ObjectId, OpenMode.ForRead);
                 double X1 = cPt.Location.X;
                 double Y1 = cPt.Location.Y;
@@ -60,6 +62,8 @@ namespace ACPOintTools
 
 
                 PromptEntityOptions eO1 = new PromptEntityOptions("\nSelect a COGO point: ");
+                eO1.SetRejectMessage("\nSelected object is not a COGO point.");
+                eO1.AddAllowedClass(typeof(CogoPoint), true);
                 PromptEntityResult eR1 = ed.GetEntity(eO1);
                 if (eR1.Status != PromptStatus.OK)
                     return;
@@ -109,6 +113,7 @@ namespace ACPOintTools
                         PromptStringOptions pPtStrOpts = new PromptStringOptions("\n Enter DESC<" + cogoDesc + ">: ");
                         pPtStrOpts.AllowSpaces = true;
                         PromptResult strText = acDoc.Editor.GetString(pPtStrOpts);
+                        if (strText.Status != PromptStatus.OK) goto endPicks;
                         // An empty reply keeps the previous description. In both branches the line
                         // point is created before the method prompt, so it exists even if no
                         // offset point follows.
@@ -125,6 +130,7 @@ namespace ACPOintTools
                             // An empty reply reuses the previous method, which starts as "d".
                             PromptStringOptions pPtcalcTyOpts = new PromptStringOptions("\n Select d to calculate pick pt elev by delta or g to calculate by grade<" + calcType + ">: ");
                             var calcType2 = ed.GetString(pPtcalcTyOpts);
+                            if (calcType2.Status != PromptStatus.OK) goto endPicks;
                             if (calcType2.StringResult != string.Empty)
 
                             {
@@ -138,8 +144,11 @@ namespace ACPOintTools
                                         PromptStringOptions strGrdTextOpt = new PromptStringOptions("\nGrade to pickpoint<" + strGrade + "%>: ");
 
                                         var strGrdText = ed.GetString(strGrdTextOpt);
+                                        if (strGrdText.Status != PromptStatus.OK) goto endPicks;
                                         if (strGrdText.StringResult != string.Empty)
                                         {
+                                            double newGrade;
+                                            if (!double.TryParse(strGrdText.StringResult, out newGrade)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strGrade = strGrdText.StringResult;
 
                                             double allGrade = System.Convert.ToDouble(strGrade);
@@ -155,6 +164,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             { strCDesc = pPtDscRes.StringResult;
                                                 // The offset point keeps the raw pick's X and Y,
@@ -179,6 +189,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             { strCDesc = pPtDscRes.StringResult;
                                                 AddCOGOPt(new Point3d(allPXoff, allPYoff, iCUZ), strCDesc, iCUZ, pickDesc);
@@ -196,8 +207,11 @@ namespace ACPOintTools
                                         PromptStringOptions strZrTextOpt = new PromptStringOptions("\nZ delta<" + strZrise + ">: ");
 
                                         var strZrText = ed.GetString(strZrTextOpt);
+                                        if (strZrText.Status != PromptStatus.OK) goto endPicks;
                                         if (strZrText.StringResult != string.Empty)
                                         {
+                                            double newZrise;
+                                            if (!double.TryParse(strZrText.StringResult, out newZrise)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strZrise = strZrText.StringResult;
 
                                             // In delta mode the entered value is added directly to
@@ -211,6 +225,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             { strCDesc = pPtDscRes.StringResult;
                                                 AddCOGOPt(new Point3d(allPXoff, allPYoff, iCUZ), strCDesc, iCUZ, pickDesc);
@@ -232,6 +247,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -256,8 +272,11 @@ namespace ACPOintTools
                                         PromptStringOptions strGrdTextOpt = new PromptStringOptions("\nGrade to pickpoint<" + strGrade + "%>: ");
 
                                         var strGrdText = ed.GetString(strGrdTextOpt);
+                                        if (strGrdText.Status != PromptStatus.OK) goto endPicks;
                                         if (strGrdText.StringResult != string.Empty)
                                         {
+                                            double newGrade;
+                                            if (!double.TryParse(strGrdText.StringResult, out newGrade)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strGrade = strGrdText.StringResult;
 
                                             double allGrade = System.Convert.ToDouble(strGrade);
@@ -266,6 +285,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -285,6 +305,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -302,8 +323,11 @@ namespace ACPOintTools
                                         PromptStringOptions strZrTextOpt = new PromptStringOptions("\nZ delta<" + strZrise + ">: ");
 
                                         var strZrText = ed.GetString(strZrTextOpt);
+                                        if (strZrText.Status != PromptStatus.OK) goto endPicks;
                                         if (strZrText.StringResult != string.Empty)
                                         {
+                                            double newZrise;
+                                            if (!double.TryParse(strZrText.StringResult, out newZrise)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strZrise = strZrText.StringResult;
 
                                             double zRise = System.Convert.ToDouble(strZrise);
@@ -312,6 +336,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -331,6 +356,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -353,6 +379,7 @@ namespace ACPOintTools
 
                             PromptStringOptions pPtcalcTyOpts = new PromptStringOptions("\n Select d to calculate pick pt elev by delta or g to calculate by grade<" + calcType + ">: ");
                             var calcType2 = ed.GetString(pPtcalcTyOpts);
+                            if (calcType2.Status != PromptStatus.OK) goto endPicks;
                             // A typed method replaces the stored one for later picks.
                             if (calcType2.StringResult != string.Empty)
 
@@ -365,8 +392,11 @@ namespace ACPOintTools
                                         PromptStringOptions strGrdTextOpt = new PromptStringOptions("\nGrade to pickpoint<" + strGrade + "%>: ");
 
                                         var strGrdText = ed.GetString(strGrdTextOpt);
+                                        if (strGrdText.Status != PromptStatus.OK) goto endPicks;
                                         if (strGrdText.StringResult != string.Empty)
                                         {
+                                            double newGrade;
+                                            if (!double.TryParse(strGrdText.StringResult, out newGrade)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strGrade = strGrdText.StringResult;
 
                                             double allGrade = System.Convert.ToDouble(strGrade);
@@ -375,6 +405,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -394,6 +425,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -411,8 +443,11 @@ namespace ACPOintTools
                                         PromptStringOptions strZrTextOpt = new PromptStringOptions("\nZ delta<" + strZrise + ">: ");
 
                                         var strZrText = ed.GetString(strZrTextOpt);
+                                        if (strZrText.Status != PromptStatus.OK) goto endPicks;
                                         if (strZrText.StringResult != string.Empty)
                                         {
+                                            double newZrise;
+                                            if (!double.TryParse(strZrText.StringResult, out newZrise)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strZrise = strZrText.StringResult;
 
                                             double zRise = System.Convert.ToDouble(strZrise);
@@ -421,6 +456,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -440,6 +476,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                     {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -465,8 +502,11 @@ namespace ACPOintTools
                                         PromptStringOptions strGrdTextOpt = new PromptStringOptions("\nGrade to pickpoint<" + strGrade + "%>: ");
 
                                         var strGrdText = ed.GetString(strGrdTextOpt);
+                                        if (strGrdText.Status != PromptStatus.OK) goto endPicks;
                                         if (strGrdText.StringResult != string.Empty)
                                         {
+                                            double newGrade;
+                                            if (!double.TryParse(strGrdText.StringResult, out newGrade)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strGrade = strGrdText.StringResult;
 
                                             double allGrade = System.Convert.ToDouble(strGrade);
@@ -475,6 +515,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -494,6 +535,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -511,8 +553,11 @@ namespace ACPOintTools
                                         PromptStringOptions strZrTextOpt = new PromptStringOptions("\nZ delta<" + strZrise + ">: ");
 
                                         var strZrText = ed.GetString(strZrTextOpt);
+                                        if (strZrText.Status != PromptStatus.OK) goto endPicks;
                                         if (strZrText.StringResult != string.Empty)
                                         {
+                                            double newZrise;
+                                            if (!double.TryParse(strZrText.StringResult, out newZrise)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strZrise = strZrText.StringResult;
 
                                             double zRise = System.Convert.ToDouble(strZrise);
@@ -521,6 +566,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -540,6 +586,7 @@ namespace ACPOintTools
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
                                             PromptResult pPtDscRes = acDoc.Editor.GetString(pPtDscOpt);
+                                            if (pPtDscRes.Status != PromptStatus.OK) goto endPicks;
                                             if (pPtDscRes.StringResult != string.Empty)
                                             {
                                                 strCDesc = pPtDscRes.StringResult;
@@ -560,9 +607,12 @@ namespace ACPOintTools
                     }
                 }
                 while (pPtRes.Status == PromptStatus.OK);
+            endPicks:
+                acPoly.Dispose();
 
-            // Committing once at the end means that a failure before this line, such as a parse
-            // error, discards every point created in this run of the command.
+            // Committing once at the end means that an exception before this line discards every
+            // point created in this run of the command; Escape or a grade or Z delta that is not a
+            // number ends the picking and still reaches it.
             tr.Commit();
             }
         }
