@@ -47,6 +47,8 @@ namespace ACPOintTools
             // the commit at the end.
             using (Transaction tr = database.TransactionManager.StartTransaction())
             {
+                try
+                {
                 PromptEntityOptions alignmentselect = new PromptEntityOptions("\nSelect an alignment: ");
                 PromptEntityResult alignmentobj = editor.GetEntity(alignmentselect);
 
@@ -1363,9 +1365,14 @@ namespace ACPOintTools
                     }
 
                 }
-                // Reached on every path that does not throw, including cancelled selections and
-                // equal stations. The transaction is therefore committed rather than discarded
-                // whenever the command ends normally.
+                }
+                catch (System.FormatException)
+                {
+                    editor.WriteMessage("\nValue is not a number.");
+                }
+                // Reached on every path, including cancelled selections, equal stations and a grade
+                // or offset that is not a number. The transaction is therefore committed rather
+                // than discarded, keeping the points already placed.
                 tr.Commit();
 
             }
