@@ -41,7 +41,8 @@ namespace Tests
         [Fact]
         public void AddCOGOPtNumbersPointsAndKeepsTheLastAnswers()
         {
-            Run("AddCOGOPt", "5,6", "TOP OF BANK", "12.5", "7,8", "", "", "*Cancel*");
+            // Escape at a later DESC prompt ends the command without a point.
+            Run("AddCOGOPt", "5,6", "TOP OF BANK", "12.5", "7,8", "", "", "9,9", "*Cancel*");
             Assert.Equal(new[] { "5,6,12.5,TOP OF BANK", "7,8,12.5,TOP OF BANK" }, NewPoints());
             var pts = ModelSpace().OfType<CogoPoint>().Skip(2).ToArray();
             Assert.Equal(new uint[] { 3, 4 }, pts.Select(p => p.PointNumber));
@@ -70,7 +71,7 @@ namespace Tests
         {
             Run("GetDistanceBetweenCOGOPts", "C1", "C2");
             var m = ModelSpace().OfType<MText>().Single();
-            Assert.Equal("50.01m @ 0%", m.Contents);
+            Assert.Equal("50.01m @ 0\u00B0", m.Contents);
             Assert.Equal(new Autodesk.AutoCAD.Geometry.Point3d(35, 0, 100.5), m.Location);
         }
 

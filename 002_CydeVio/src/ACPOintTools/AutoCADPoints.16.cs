@@ -245,6 +245,8 @@ namespace ACPOintTools
                 descopt.AllowSpaces = true;
 
                 PromptResult descresult = ed.GetString(descopt);
+                if (descresult.Status != PromptStatus.OK)
+                    return;
                 // An empty string means the user pressed Enter, and the previous description is
                 // kept. For example, after entering TREE and 12.5 for one point, pressing Enter
                 // twice at the next point creates another TREE at 12.5.
@@ -253,6 +255,8 @@ namespace ACPOintTools
                     desc = descresult.StringResult;
                     PromptStringOptions elevopt = new PromptStringOptions("\nELEV<" + elev + ">: ");
                     PromptResult elevresult = ed.GetString(elevopt);
+                    if (elevresult.Status != PromptStatus.OK)
+                        return;
                     if (elevresult.StringResult != string.Empty)
                     {
                         elev = elevresult.StringResult;
@@ -269,6 +273,8 @@ namespace ACPOintTools
                 {
                     PromptStringOptions elevopt = new PromptStringOptions("\nELEV<" + elev + ">: ");
                     PromptResult elevresult = ed.GetString(elevopt);
+                    if (elevresult.Status != PromptStatus.OK)
+                        return;
                     if (elevresult.StringResult != string.Empty)
                     {
                         elev = elevresult.StringResult;
@@ -444,11 +450,12 @@ namespace ACPOintTools
                         // rotation and midpoint.
                         Line line = new Line(cgo_loc, cgo2_loc);
                         MText mtext = new MText();
-                        mtext.Contents = string.Format(@"{0}m @ {1}%", roundedgo2, degangle);
+                        mtext.Contents = string.Format("{0}m @ {1}\u00B0", roundedgo2, degangle);
                         mtext.Rotation = line.Angle;
                         // Half the line length gives the midpoint, so the label is placed at the
                         // centre of the span, turned to the line's angle in the XY plane.
                         Point3d midpoint = line.GetPointAtDist(line.Length / 2);
+                        line.Dispose();
                         mtext.Location = midpoint;
                         btr.AppendEntity(mtext);
                         tr.AddNewlyCreatedDBObject(mtext, true);
