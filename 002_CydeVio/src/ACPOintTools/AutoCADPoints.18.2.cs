@@ -77,6 +77,7 @@ namespace ACPOintTools
 
                             //select stations
                             PromptDoubleOptions stationOpts = new PromptDoubleOptions("\nStation increment:");
+                            stationOpts.AllowZero = false;
                             PromptDoubleResult stationResult;
                             stationResult = ed.GetDouble(stationOpts);
 
@@ -262,9 +263,13 @@ namespace ACPOintTools
 
                         string elev = currenttxt.TextString;
                         // The whole text string has to parse as a number in the current culture;
-                        // text such as "EL 12.5" throws a FormatException, which leaves the loop
-                        // and skips Commit.
-                        double elevD = Convert.ToDouble(elev);
+                        // text such as "EL 12.5" is reported and skipped.
+                        double elevD;
+                        if (!double.TryParse(elev, out elevD))
+                        {
+                            ed.WriteMessage("\nText is not a number: " + elev);
+                            continue;
+                        }
 
                         PromptStringOptions pStrOptsD = new PromptStringOptions(
                             "\nSelect I to insert point at insertion point or A to insert point at attachment point<" + strDefDescP + ">:");
@@ -314,7 +319,7 @@ namespace ACPOintTools
 
                                     //write text value to COGO Point in current layer with block
 
-                                    Point3d txtInsPnt = currenttxt.AlignmentPoint;
+                                    Point3d txtInsPnt = currenttxt.IsDefaultAlignment ? currenttxt.Position : currenttxt.AlignmentPoint;
 
                                     double x = txtInsPnt.X;
                                     double y = txtInsPnt.Y;
@@ -382,7 +387,7 @@ namespace ACPOintTools
                                 {
                                     //write text value to COGO Point in current layer with block
 
-                                    Point3d txtInsPnt = currenttxt.AlignmentPoint;
+                                    Point3d txtInsPnt = currenttxt.IsDefaultAlignment ? currenttxt.Position : currenttxt.AlignmentPoint;
 
                                     double x = txtInsPnt.X;
                                     double y = txtInsPnt.Y;
@@ -480,6 +485,9 @@ namespace ACPOintTools
                         PromptStringOptions pStrOptsD1 = new PromptStringOptions("\nDESC<" + strDeftblP + ">:");
                         PromptResult pStrResD1 = ed.GetString(pStrOptsD1);
 
+                        if (pStrResD1.Status != PromptStatus.OK)
+                            break;
+
                         // Unlike the other commands, no graphics flush is queued here, so new
                         // points may show only after the command ends.
                         if (pStrResD1.StringResult != string.Empty)
@@ -559,9 +567,8 @@ namespace ACPOintTools
                         Point3d endPointLoc = endPoint.Location;
                         double endPointX = endPointLoc.X;
                         double endPointY = endPointLoc.Y;
-                        // Plan distance taken from full 3D locations; both Z values would need to
-                        // match for this to equal the horizontal distance.
-                        double endPointStation = startPointLoc.DistanceTo(endPointLoc);
+                        // Plan distance between the two points, ignoring their Z values.
+                        double endPointStation = new Point2d(startPointX, startPointY).GetDistanceTo(new Point2d(endPointX, endPointY));
                         double endPointElev = endPoint.Elevation;
 
                         // Plan bearing from the first to the second point, used later to turn the
