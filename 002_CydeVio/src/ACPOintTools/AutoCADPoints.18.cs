@@ -53,7 +53,7 @@ namespace ACPOintTools
                 {
                     // The prompt does not filter entity types, so picking anything other than a
                     // COGO point makes this cast throw InvalidCastException.
-                    CogoPoint pt = (CogoPoint)tr.GetObject(per.ObjectId, OpenMode.ForWrite);
+                    CogoPoint pt = (CogoPoint)tr.GetObject(per.ObjectId, OpenMode.ForRead);
                     double pTElev = pt.Elevation;
                     // Rounded to three decimals only for the message; the unrounded elevation is
                     // kept for the difference and the grade so rounding is not compounded.
@@ -68,7 +68,7 @@ namespace ACPOintTools
 
                     if (per2.Status == PromptStatus.OK)
                     {
-                        CogoPoint pt2 = (CogoPoint)tr.GetObject(per2.ObjectId, OpenMode.ForWrite);
+                        CogoPoint pt2 = (CogoPoint)tr.GetObject(per2.ObjectId, OpenMode.ForRead);
                         double pt2Elev = pt2.Elevation;
                         double pt2Elevv = Math.Round(pt2Elev, 3);
                         double roundPts2 = (pt2.Location.X);
@@ -104,7 +104,7 @@ namespace ACPOintTools
                             // same distance, length is 0 and the double division gives infinity or
                             // NaN rather than throwing.
                             double grade1 = (pt2Elev - pTElev) / length;
-                            double grade2 = (grade1 * .01);
+                            double grade2 = (grade1 * 100);
                             double grade3 = Math.Round(grade2, 3);
 
                             // Shows the rounded values in a modal box captioned Info; the command
@@ -138,7 +138,8 @@ namespace ACPOintTools
             string desc = pointSettings[1];
 
             // These are the defaults shown in the elevation prompts, and each is replaced by the
-            // last non-empty answer. Start-point and end-point elevations keep separate defaults.
+            // last answer that is a number. Start-point and end-point elevations keep separate
+            // defaults.
             string startElev = "0.00";
             string endElev = "0.00";
 
@@ -169,19 +170,31 @@ namespace ACPOintTools
                                 Point2d startPt = aSubEnt.StartPoint;
                                 PromptStringOptions pr1 = new PromptStringOptions("\nELEV<" + startElev + ">:");
                                 PromptResult pr2 = ed.GetString(pr1);
-                                // A non-empty reply becomes the new default. An empty reply goes
+                                if (pr2.Status != PromptStatus.OK)
+                                {
+                                    tr.Commit();
+                                    return;
+                                }
+                                // A non-empty reply becomes the new default; text that is not a
+                                // number ends the command as Esc does. An empty reply goes
                                 // to the else branch further down, which parses the stored default
                                 // instead. All four combinations of empty and non-empty elevation
                                 // and description run the same placement and end-point steps.
                                 if (pr2.StringResult != string.Empty)
                                 {
+                                    double startElv;
+                                    if (!double.TryParse(pr2.StringResult, out startElv)) { tr.Commit(); return; }
                                     startElev = pr2.StringResult;
-                                    double startElv = Convert.ToDouble(startElev);
                                     // The description prompt also defaults to the last answer.
                                     // AllowSpaces is not set here, so pressing space ends the
                                     // entry.
                                     PromptStringOptions pr3 = new PromptStringOptions("\nDESC<" + desc + ">");
                                     PromptResult pr4 = ed.GetString(pr3);
+                                    if (pr4.Status != PromptStatus.OK)
+                                    {
+                                        tr.Commit();
+                                        return;
+                                    }
                                     if (pr4.StringResult != string.Empty)
                                     {
                                         desc = pr4.StringResult;
@@ -200,12 +213,15 @@ namespace ACPOintTools
                                             // endElev, not the start elevation just entered.
                                             PromptStringOptions pr5 = new PromptStringOptions("\nELEV<" + endElev + ">:");
                                             PromptResult pr6 = ed.GetString(pr5);
+                                            if (pr6.Status != PromptStatus.OK) { tr.Commit(); return; }
                                             if (pr6.StringResult != string.Empty)
                                             {
+                                                double endElevation;
+                                                if (!double.TryParse(pr6.StringResult, out endElevation)) { tr.Commit(); return; }
                                                 endElev = pr6.StringResult;
-                                                double endElevation = Convert.ToDouble(endElev);
                                                 PromptStringOptions pr7 = new PromptStringOptions("\nDESC<" + desc + ">");
                                                 PromptResult pr8 = ed.GetString(pr7);
+                                                if (pr8.Status != PromptStatus.OK) { tr.Commit(); return; }
                                                 if (pr8.StringResult != string.Empty)
                                                 {
                                                     desc = pr8.StringResult;
@@ -226,6 +242,7 @@ namespace ACPOintTools
                                                 double endElevation = Convert.ToDouble(endElev);
                                                 PromptStringOptions pr7 = new PromptStringOptions("\nDESC<" + desc + ">");
                                                 PromptResult pr8 = ed.GetString(pr7);
+                                                if (pr8.Status != PromptStatus.OK) { tr.Commit(); return; }
                                                 if (pr8.StringResult != string.Empty)
                                                 {
                                                     desc = pr8.StringResult;
@@ -249,12 +266,15 @@ namespace ACPOintTools
                                             Point2d endPt = aSubEnt.EndPoint;
                                             PromptStringOptions pr5 = new PromptStringOptions("\nELEV<" + endElev + ">:");
                                             PromptResult pr6 = ed.GetString(pr5);
+                                            if (pr6.Status != PromptStatus.OK) { tr.Commit(); return; }
                                             if (pr6.StringResult != string.Empty)
                                             {
+                                                double endElevation;
+                                                if (!double.TryParse(pr6.StringResult, out endElevation)) { tr.Commit(); return; }
                                                 endElev = pr6.StringResult;
-                                                double endElevation = Convert.ToDouble(endElev);
                                                 PromptStringOptions pr7 = new PromptStringOptions("\nDESC<" + desc + ">");
                                                 PromptResult pr8 = ed.GetString(pr7);
+                                                if (pr8.Status != PromptStatus.OK) { tr.Commit(); return; }
                                                 if (pr8.StringResult != string.Empty)
                                                 {
                                                     desc = pr8.StringResult;
@@ -270,6 +290,7 @@ namespace ACPOintTools
                                                 double endElevation = Convert.ToDouble(endElev);
                                                 PromptStringOptions pr7 = new PromptStringOptions("\nDESC<" + desc + ">");
                                                 PromptResult pr8 = ed.GetString(pr7);
+                                                if (pr8.Status != PromptStatus.OK) { tr.Commit(); return; }
                                                 if (pr8.StringResult != string.Empty)
                                                 {
                                                     desc = pr8.StringResult;
@@ -292,6 +313,11 @@ namespace ACPOintTools
                                     double startElv = Convert.ToDouble(startElev);
                                     PromptStringOptions pr3 = new PromptStringOptions("\nDESC<" + desc + ">");  
                                     PromptResult pr4 = ed.GetString(pr3);
+                                    if (pr4.Status != PromptStatus.OK)
+                                    {
+                                        tr.Commit();
+                                        return;
+                                    }
                                     if (pr4.StringResult != string.Empty)
                                     {
                                         desc = pr4.StringResult;
@@ -301,12 +327,15 @@ namespace ACPOintTools
                                             Point2d endPt = aSubEnt.EndPoint;
                                             PromptStringOptions pr5 = new PromptStringOptions("\nELEV<" + endElev + ">:");
                                             PromptResult pr6 = ed.GetString(pr5);
+                                            if (pr6.Status != PromptStatus.OK) { tr.Commit(); return; }
                                             if (pr6.StringResult != string.Empty)
                                             {
+                                                double endElevation;
+                                                if (!double.TryParse(pr6.StringResult, out endElevation)) { tr.Commit(); return; }
                                                 endElev = pr6.StringResult;
-                                                double endElevation = Convert.ToDouble(endElev);
                                                 PromptStringOptions pr7 = new PromptStringOptions("\nDESC<" + desc + ">");
                                                 PromptResult pr8 = ed.GetString(pr7);
+                                                if (pr8.Status != PromptStatus.OK) { tr.Commit(); return; }
                                                 if (pr8.StringResult != string.Empty)
                                                 {
                                                     desc = pr8.StringResult;
@@ -322,6 +351,7 @@ namespace ACPOintTools
                                                 double endElevation = Convert.ToDouble(endElev);
                                                 PromptStringOptions pr7 = new PromptStringOptions("\nDESC<" + desc + ">");
                                                 PromptResult pr8 = ed.GetString(pr7);
+                                                if (pr8.Status != PromptStatus.OK) { tr.Commit(); return; }
                                                 if (pr8.StringResult != string.Empty)
                                                 {
                                                     desc = pr8.StringResult;
@@ -345,12 +375,15 @@ namespace ACPOintTools
                                             Point2d endPt = aSubEnt.EndPoint;
                                             PromptStringOptions pr5 = new PromptStringOptions("\nELEV<" + endElev + ">:");
                                             PromptResult pr6 = ed.GetString(pr5);
+                                            if (pr6.Status != PromptStatus.OK) { tr.Commit(); return; }
                                             if (pr6.StringResult != string.Empty)
                                             {
+                                                double endElevation;
+                                                if (!double.TryParse(pr6.StringResult, out endElevation)) { tr.Commit(); return; }
                                                 endElev = pr6.StringResult;
-                                                double endElevation = Convert.ToDouble(endElev);
                                                 PromptStringOptions pr7 = new PromptStringOptions("\nDESC<" + desc + ">");
                                                 PromptResult pr8 = ed.GetString(pr7);
+                                                if (pr8.Status != PromptStatus.OK) { tr.Commit(); return; }
                                                 if (pr8.StringResult != string.Empty)
                                                 {
                                                     desc = pr8.StringResult;
@@ -366,6 +399,7 @@ namespace ACPOintTools
                                                 double endElevation = Convert.ToDouble(endElev);
                                                 PromptStringOptions pr7 = new PromptStringOptions("\nDESC<" + desc + ">");
                                                 PromptResult pr8 = ed.GetString(pr7);
+                                                if (pr8.Status != PromptStatus.OK) { tr.Commit(); return; }
                                                 if (pr8.StringResult != string.Empty)
                                                 {
                                                     desc = pr8.StringResult;
@@ -382,7 +416,8 @@ namespace ACPOintTools
                             } 
                         }
                     }
-                    // Committed once after all entities, whether or not any point was placed.
+                    // Committed once after all entities, or at a cancelled prompt, whether or not any
+                    // point was placed.
                     tr.Commit();
                 }
             }
@@ -423,17 +458,17 @@ namespace ACPOintTools
                         CogoPoint pt2 = (CogoPoint)ts.GetObject(per2.ObjectId, OpenMode.ForRead);
                         Point3d offsetPt2 = pt2.Location;
                         double pt2Elev = pt2.Elevation;
-                        // DistanceTo is the straight distance between the two point locations, and
+                        // GetDistanceTo is the straight plan distance between the two point locations, and
                         // elevIncr is the elevation change per unit of that distance. Elevations
                         // 100 and 104 lying 40 apart give 4 / 40 = 0.1. Coincident points make the
                         // distance 0, and the rate becomes infinity or NaN.
-                        double dst = offsetPt.DistanceTo(offsetPt2);
+                        double dst = new Point2d(offsetPt.X, offsetPt.Y).GetDistanceTo(new Point2d(offsetPt2.X, offsetPt2.Y));
                         double deltaElev = pt2Elev - pt1Elev;
                         double elevIncr = deltaElev / (dst);
 
                         PromptPointResult ppr;
-                        // The loop places one point per pick until a pick is not OK, and the
-                        // description default carries over between iterations.
+                        // The loop places one point per pick until a pick or a description is not
+                        // OK, and the description default carries over between iterations.
                         do
                         {
                             // Each point gets its own transaction that is committed right after
@@ -455,7 +490,7 @@ namespace ACPOintTools
                                 // direction. At the example rate of 0.1, a pick 10 units away
                                 // gives 100 + 10 * 0.1 = 101.00, whether it lies toward the second
                                 // point or away from it.
-                                double dist2 = offsetPt.DistanceTo(pt3);
+                                double dist2 = new Point2d(offsetPt.X, offsetPt.Y).GetDistanceTo(new Point2d(pt3.X, pt3.Y));
                                 double elevations = pt1Elev + dist2 * elevIncr;
                                 // Stored elevations are rounded to two decimals, unlike the
                                 // three-decimal display in the report command.
@@ -467,6 +502,8 @@ namespace ACPOintTools
                                 // the current description.
                                 pr1.AllowSpaces = true;
                                 PromptResult pr2 = doc.Editor.GetString(pr1);
+                                if (pr2.Status != PromptStatus.OK)
+                                    break;
                                 if (pr2.StringResult != string.Empty)
                                 {
                                     desc = pr2.StringResult;
@@ -575,6 +612,8 @@ namespace ACPOintTools
                                             PromptStringOptions pr1 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
                                             pr1.AllowSpaces = true;
                                             PromptResult pr2 = doc.Editor.GetString(pr1);
+                                            if (pr2.Status != PromptStatus.OK)
+                                                break;
                                             if (pr2.StringResult != string.Empty)
                                             {
                                                 desc = pr2.StringResult;
@@ -638,6 +677,8 @@ namespace ACPOintTools
                                             PromptStringOptions pr1 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
                                             pr1.AllowSpaces = true;
                                             PromptResult pr2 = doc.Editor.GetString(pr1);
+                                            if (pr2.Status != PromptStatus.OK)
+                                                break;
                                             if (pr2.StringResult != string.Empty)
                                             {
                                                 desc = pr2.StringResult;
