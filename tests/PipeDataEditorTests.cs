@@ -77,6 +77,8 @@ namespace Tests
             p2.Size.Value = 300;
             group.Name = "Branch";
             vm.SaveGroup();
+            Rows(group, 1)[1].Rim.Value = 98.8;
+            Assert.True(group.SaveNeeded);
 
             var read = new MainViewModel(new Model());
             var saved = (GroupViewModel)read.Items.Single().Items.Single(g => g.Name == "Branch");

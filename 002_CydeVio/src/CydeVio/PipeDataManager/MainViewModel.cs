@@ -394,12 +394,20 @@ namespace CydeVio.PipeDataManager
             // Add Structures
             for (int i = structureStartIndex - 1; i >= 0; i--)
                 if (selectedObjects[i] is Structure)
-                    structureGroup.Components.Insert(0, ComponentViewModel.Create(selectedObjects[i], _model, structureGroup));
+                {
+                    ComponentViewModel component = ComponentViewModel.Create(selectedObjects[i], _model, structureGroup);
+                    component.PropertyChanged += new PropertyChangedEventHandler(structureGroup.NotifyComponentPropertyChanged);
+                    structureGroup.Components.Insert(0, component);
+                }
             // Structures use the same before and after split, based on the current first and last
             // structure positions.
             for (int i = structureEndIndex + 1; i < selectedObjects.Count; i++)
                 if (selectedObjects[i] is Structure)
-                    structureGroup.Components.Add(ComponentViewModel.Create(selectedObjects[i], _model, structureGroup));
+                {
+                    ComponentViewModel component = ComponentViewModel.Create(selectedObjects[i], _model, structureGroup);
+                    component.PropertyChanged += new PropertyChangedEventHandler(structureGroup.NotifyComponentPropertyChanged);
+                    structureGroup.Components.Add(component);
+                }
 
             // The drop at each node is the upstream pipe's end invert minus the next pipe's start
             // invert, e.g. 101.20 - 101.05 = 0.15; the last pipe has no following pipe, so its
