@@ -357,6 +357,7 @@ namespace NorriLix.PipeCrossing
                         textStyleTableRecord.TextSize = 1;
 
                         textStyleTable.Add(textStyleTableRecord);
+                        tran.AddNewlyCreatedDBObject(textStyleTableRecord, true);
                     }
 
                     ObjectId textStyleId = textStyleTable["L80"];
