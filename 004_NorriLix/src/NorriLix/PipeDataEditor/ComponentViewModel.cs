@@ -343,8 +343,10 @@ namespace NorriLix.PipeDataEditor
                 Pipe tempPipe = tempPart as Pipe;
                 // Cleared first so a pipe that has lost a structure shows no manhole name instead
                 // of the old one.
-                StartMh.SavedValue = "";
-                EndMh.SavedValue = "";
+                if (StartMh != null)
+                    StartMh.SavedValue = "";
+                if (EndMh != null)
+                    EndMh.SavedValue = "";
 
 // ReSharper disable once InvertIf
                 if (tempPipe.FlowDirection == FlowDirectionType.StartToEnd)
@@ -366,20 +368,18 @@ namespace NorriLix.PipeDataEditor
                 }
                 else
                 {
-                    // For end-to-start flow the names change places but the inverts are still read
-                    // from the geometric points, which differs from how Create fills StartInvert
-                    // and EndInvert.
+                    // For end-to-start flow the names and inverts change places, as in Create.
                     if (!tempPipe.StartStructureId.IsNull)
                     {
                         var structure = this.Model.OpenObject(tempPipe.StartStructureId, OpenMode.ForRead) as Structure;
                         EndMh.SavedValue = structure.Name;
-                        EndInvert.SavedValue = tempPipe.EndPoint.Z - tempPipe.InnerDiameterOrWidth * 0.5;
+                        EndInvert.SavedValue = tempPipe.StartPoint.Z - tempPipe.InnerDiameterOrWidth * 0.5;
                     }
                     if (!tempPipe.EndStructureId.IsNull)
                     {
                         var structure = this.Model.OpenObject(tempPipe.EndStructureId, OpenMode.ForRead) as Structure;
                         StartMh.SavedValue = structure.Name;
-                        StartInvert.SavedValue = tempPipe.StartPoint.Z - tempPipe.InnerDiameterOrWidth * 0.5;
+                        StartInvert.SavedValue = tempPipe.EndPoint.Z - tempPipe.InnerDiameterOrWidth * 0.5;
                     }
                 }
                 // The drawing stores the inner diameter in metres; the editor shows millimetres,
