@@ -371,12 +371,21 @@ namespace NorriLix.PipeDataEditor
                     pipes.Components.Add(pipeModel);
                 }
             }
-            // Unlike pipes, structures added here get no PropertyChanged hookup.
             for (int i = structsBeforeStart - 1; i >= 0; --i)
-                if (dbObjects[i] is Structure) structures.Components.Insert(0, ComponentViewModel.Create(dbObjects[i], _model, structures));
+                if (dbObjects[i] is Structure)
+                {
+                    ComponentViewModel structureModel = ComponentViewModel.Create(dbObjects[i], _model, structures);
+                    structureModel.PropertyChanged += new PropertyChangedEventHandler(structures.NotifyComponentPropertyChanged);
+                    structures.Components.Insert(0, structureModel);
+                }
 
             for (int i = structsBeforeEnd + 1; i < dbObjects.Count; ++i)
-                if (dbObjects[i] is Structure) structures.Components.Add(ComponentViewModel.Create(dbObjects[i], _model, structures));
+                if (dbObjects[i] is Structure)
+                {
+                    ComponentViewModel structureModel = ComponentViewModel.Create(dbObjects[i], _model, structures);
+                    structureModel.PropertyChanged += new PropertyChangedEventHandler(structures.NotifyComponentPropertyChanged);
+                    structures.Components.Add(structureModel);
+                }
 
             // Node drop is a pipe's end invert minus the next pipe's start invert. For example,
             // 10.50 and 10.20 give 0.30. The last pipe has no successor, so its drop is null.
@@ -537,6 +546,7 @@ namespace NorriLix.PipeDataEditor
         /// </summary>
         public void RemoveGroup()
         {
+            if (SelectedGroup == null) return;
             // The group is deleted from the drawing first, and then its tree node is removed.
             _model.RemoveGroup(SelectedGroup.Network, SelectedGroup.Name);
 
