@@ -107,11 +107,17 @@ namespace Tests
         {
             Run("AddCOGOPtAtVertexAlignment", "A0", "50", "V1", "51", "V2", "52", "", "", "V4");
             Assert.Equal(new[] { "0,0,50,V1", "100,0,51,V2", "100,0,52,V2", "100,50,51,V4" }, NewPoints());
+            // Text that is not a number ends the command and keeps the points placed.
+            Run("AddCOGOPtAtVertexAlignment", "A0", "53", "V5", "5O");
+            Assert.Equal(new[] { "0,0,53,V5" }, NewPoints().Skip(4));
         }
 
         [Fact]
         public void InterpolateCOGOPtBetween2COGOPtsFollowsTheGrade()
         {
+            Run("InterpolateCOGOPtBetween2COGOPts", "C1", "C2", "35,0", "*Cancel*",
+                "InterpolateCOGOPtBetween2PtsAlignment", "A0", "C1", "C2", "35,0", "*Cancel*");
+            Assert.Empty(NewPoints());
             Run("InterpolateCOGOPtBetween2COGOPts", "C1", "C2", "35,0", "MID", "*Cancel*");
             Assert.Equal(new[] { "35,0,100.5,MID" }, NewPoints());
             SlopeC1AndC2();

@@ -35,7 +35,7 @@ namespace ACPOintTools
                 if (per1.Status != PromptStatus.OK) return;
 
                 // get the first COGO point
-                CogoPoint cogoPoint1 = (CogoPoint)tx.GetObject(per1.ObjectId, OpenMode.ForWrite);
+                CogoPoint cogoPoint1 = (CogoPoint)tx.GetObject(per1.ObjectId, OpenMode.ForRead);
                 double pt1Elev = cogoPoint1.Elevation;
                 double pt1ElevR = Round(pt1Elev, 3);
                 double pt1X = cogoPoint1.Location.X;
@@ -47,7 +47,7 @@ namespace ACPOintTools
                 if (per2.Status != PromptStatus.OK) return;
 
                 // get the second COGO point
-                CogoPoint cogoPoint2 = (CogoPoint)tx.GetObject(per2.ObjectId, OpenMode.ForWrite);
+                CogoPoint cogoPoint2 = (CogoPoint)tx.GetObject(per2.ObjectId, OpenMode.ForRead);
                 double pt2Elev = cogoPoint2.Elevation;
                 double pt2ElevR = Round(pt2Elev, 3);
 
@@ -131,15 +131,19 @@ namespace ACPOintTools
                                 Point2d startPt = subEnt.StartPoint;
                                 PromptStringOptions pSOpts = new PromptStringOptions("\nELEV<" + elev1 + ">:");
                                 PromptResult pRSpointElev1 = ed.GetString(pSOpts);
-                                // An empty answer keeps the previous elevation text. elev1 is
-                                // declared outside the loops, so the last typed value becomes the
-                                // default for the next vertex, starting from "0.00".
+                                if (pRSpointElev1.Status != PromptStatus.OK) { trans.Commit(); return; }
+                                // An empty answer keeps the previous elevation text, and text that
+                                // is not a number ends the command as Esc does. elev1 is declared
+                                // outside the loops, so the last typed value becomes the default for
+                                // the next vertex, starting from "0.00".
                                 if (pRSpointElev1.StringResult != string.Empty)
                                 {
+                                    double pt1E;
+                                    if (!double.TryParse(pRSpointElev1.StringResult, out pt1E)) { trans.Commit(); return; }
                                     elev1 = pRSpointElev1.StringResult;
-                                    double pt1E = Convert.ToDouble(elev1);
                                     PromptStringOptions pSOptsDesc = new PromptStringOptions("\nDESC<" + pointDesc + ">");
                                     PromptResult pRSpointDesc1 = ed.GetString(pSOptsDesc);
+                                    if (pRSpointDesc1.Status != PromptStatus.OK) { trans.Commit(); return; }
                                     // The description works the same way as the elevation. A
                                     // non-empty answer replaces pointDesc and stays the default
                                     // for every later prompt, and an empty answer reuses it.
@@ -156,15 +160,18 @@ namespace ACPOintTools
                                             Point2d endPt = subEnt.EndPoint;
                                             PromptStringOptions pSOpts2 = new PromptStringOptions("\nELEV<" + elev2 + ">:");
                                             PromptResult pRSpointElev2 = ed.GetString(pSOpts2);
+                                            if (pRSpointElev2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                             // elev2 is separate from elev1, so end-vertex
                                             // elevations keep their own running default between
                                             // entities.
                                             if (pRSpointElev2.StringResult != string.Empty)
                                             {
+                                                double pt2E;
+                                                if (!double.TryParse(pRSpointElev2.StringResult, out pt2E)) { trans.Commit(); return; }
                                                 elev2 = pRSpointElev2.StringResult;
-                                                double pt2E = Convert.ToDouble(elev2);
                                                 PromptStringOptions pSOptsDesc2 = new PromptStringOptions("\nDESC<" + pointDesc + ">");
                                                 PromptResult pRSpointDesc2 = ed.GetString(pSOptsDesc2);
+                                                if (pRSpointDesc2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                                 if (pRSpointDesc2.StringResult != string.Empty)
                                                 {
                                                     pointDesc = pRSpointDesc2.StringResult;
@@ -180,6 +187,7 @@ namespace ACPOintTools
                                                 double pt2E = Convert.ToDouble(elev2);
                                                 PromptStringOptions pSOptsDesc2 = new PromptStringOptions("\nDESC<" + pointDesc + ">");
                                                 PromptResult pRSpointDesc2 = ed.GetString(pSOptsDesc2);
+                                                if (pRSpointDesc2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                                 if (pRSpointDesc2.StringResult != string.Empty)
                                                 {
                                                     pointDesc = pRSpointDesc2.StringResult;
@@ -200,12 +208,15 @@ namespace ACPOintTools
                                             Point2d endPt = subEnt.EndPoint;
                                             PromptStringOptions pSOpts2 = new PromptStringOptions("\nELEV<" + elev2 + ">:");
                                             PromptResult pRSpointElev2 = ed.GetString(pSOpts2);
+                                            if (pRSpointElev2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                             if (pRSpointElev2.StringResult != string.Empty)
                                             {
+                                                double pt2E;
+                                                if (!double.TryParse(pRSpointElev2.StringResult, out pt2E)) { trans.Commit(); return; }
                                                 elev2 = pRSpointElev2.StringResult;
-                                                double pt2E = Convert.ToDouble(elev2);
                                                 PromptStringOptions pSOptsDesc2 = new PromptStringOptions("\nDESC<" + pointDesc + ">");
                                                 PromptResult pRSpointDesc2 = ed.GetString(pSOptsDesc2);
+                                                if (pRSpointDesc2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                                 if (pRSpointDesc2.StringResult != string.Empty)
                                                 {
                                                     pointDesc = pRSpointDesc2.StringResult;
@@ -220,6 +231,7 @@ namespace ACPOintTools
                                                 double pt2E = Convert.ToDouble(elev2);
                                                 PromptStringOptions pSOptsDesc2 = new PromptStringOptions("\nDESC<" + pointDesc + ">");
                                                 PromptResult pRSpointDesc2 = ed.GetString(pSOptsDesc2);
+                                                if (pRSpointDesc2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                                 if (pRSpointDesc2.StringResult != string.Empty)
                                                 {
                                                     pointDesc = pRSpointDesc2.StringResult;
@@ -237,6 +249,7 @@ namespace ACPOintTools
                                     double pt1E = Convert.ToDouble(elev1);
                                     PromptStringOptions pSOptsDesc = new PromptStringOptions("\nDESC<" + pointDesc + ">");
                                     PromptResult pRSpointDesc1 = ed.GetString(pSOptsDesc);
+                                    if (pRSpointDesc1.Status != PromptStatus.OK) { trans.Commit(); return; }
                                     if (pRSpointDesc1.StringResult != string.Empty)
                                     {
                                         pointDesc = pRSpointDesc1.StringResult;
@@ -246,12 +259,15 @@ namespace ACPOintTools
                                             Point2d endPt = subEnt.EndPoint;
                                             PromptStringOptions pSOpts2 = new PromptStringOptions("\nELEV<" + elev2 + ">:");
                                             PromptResult pRSpointElev2 = ed.GetString(pSOpts2);
+                                            if (pRSpointElev2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                             if (pRSpointElev2.StringResult != string.Empty)
                                             {
+                                                double pt2E;
+                                                if (!double.TryParse(pRSpointElev2.StringResult, out pt2E)) { trans.Commit(); return; }
                                                 elev2 = pRSpointElev2.StringResult;
-                                                double pt2E = Convert.ToDouble(elev2);
                                                 PromptStringOptions pSOptsDesc2 = new PromptStringOptions("\nDESC<" + pointDesc + ">");
                                                 PromptResult pRSpointDesc2 = ed.GetString(pSOptsDesc2);
+                                                if (pRSpointDesc2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                                 if (pRSpointDesc2.StringResult != string.Empty)
                                                 {
                                                     pointDesc = pRSpointDesc2.StringResult;
@@ -267,6 +283,7 @@ namespace ACPOintTools
                                                 double pt2E = Convert.ToDouble(elev2);
                                                 PromptStringOptions pSOptsDesc2 = new PromptStringOptions("\nDESC<" + pointDesc + ">");
                                                 PromptResult pRSpointDesc2 = ed.GetString(pSOptsDesc2);
+                                                if (pRSpointDesc2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                                 if (pRSpointDesc2.StringResult != string.Empty)
                                                 {
                                                     pointDesc = pRSpointDesc2.StringResult;
@@ -287,12 +304,15 @@ namespace ACPOintTools
                                             Point2d endPt = subEnt.EndPoint;
                                             PromptStringOptions pSOpts2 = new PromptStringOptions("\nELEV<" + elev2 + ">:");
                                             PromptResult pRSpointElev2 = ed.GetString(pSOpts2);
+                                            if (pRSpointElev2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                             if (pRSpointElev2.StringResult != string.Empty)
                                             {
+                                                double pt2E;
+                                                if (!double.TryParse(pRSpointElev2.StringResult, out pt2E)) { trans.Commit(); return; }
                                                 elev2 = pRSpointElev2.StringResult;
-                                                double pt2E = Convert.ToDouble(elev2);
                                                 PromptStringOptions pSOptsDesc2 = new PromptStringOptions("\nDESC<" + pointDesc + ">");
                                                 PromptResult pRSpointDesc2 = ed.GetString(pSOptsDesc2);
+                                                if (pRSpointDesc2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                                 if (pRSpointDesc2.StringResult != string.Empty)
                                                 {
                                                     pointDesc = pRSpointDesc2.StringResult;
@@ -307,6 +327,7 @@ namespace ACPOintTools
                                                 double pt2E = Convert.ToDouble(elev2);
                                                 PromptStringOptions pSOptsDesc2 = new PromptStringOptions("\nDESC<" + pointDesc + ">");
                                                 PromptResult pRSpointDesc2 = ed.GetString(pSOptsDesc2);
+                                                if (pRSpointDesc2.Status != PromptStatus.OK) { trans.Commit(); return; }
                                                 if (pRSpointDesc2.StringResult != string.Empty)
                                                 {
                                                     pointDesc = pRSpointDesc2.StringResult;
@@ -384,8 +405,8 @@ namespace ACPOintTools
                             Message = "\nSelect the center point of COGO point:"
                         };
                         ppr = acApp.DocumentManager.MdiActiveDocument.Editor.GetPoint(ppo);
-                        // Cancelling or pressing Enter at the point prompt is the only way out of
-                        // the loop. The outer transaction then commits.
+                        // Cancelling or pressing Enter at the point prompt, or cancelling the
+                        // description, ends the loop. The outer transaction then commits.
                         if (ppr.Status != PromptStatus.OK) break;
                         Point3d selectedPoint = ppr.Value;
                         // The plan distance is measured from the first point in any direction, with no
@@ -401,6 +422,7 @@ namespace ACPOintTools
                                 AllowSpaces = true
                                 };
                             PromptResult rPSresult = acApp.DocumentManager.MdiActiveDocument.Editor.GetString(pSOpts);
+                            if (rPSresult.Status != PromptStatus.OK) break;
                         // An empty description reuses the current default, and a typed one becomes
                         // the default for the following points.
                         if (rPSresult.StringResult != string.Empty)
@@ -508,6 +530,7 @@ namespace ACPOintTools
                                     AllowSpaces = true
                                 };
                                 PromptResult rPSresult = acApp.DocumentManager.MdiActiveDocument.Editor.GetString(pSOpts);
+                                if (rPSresult.Status != PromptStatus.OK) break;
                                 if (rPSresult.StringResult != string.Empty)
                                 {
                                     pointDesc = rPSresult.StringResult;
@@ -575,6 +598,7 @@ namespace ACPOintTools
                                     AllowSpaces = true
                                 };
                                 PromptResult rPSresult = acApp.DocumentManager.MdiActiveDocument.Editor.GetString(pSOpts);
+                                if (rPSresult.Status != PromptStatus.OK) break;
                                 if (rPSresult.StringResult != string.Empty)
                                 {
                                     pointDesc = rPSresult.StringResult;
