@@ -210,7 +210,7 @@ namespace Tests
         public void AddStatCOGOPtsStepsBetweenTheTwoPoints()
         {
             Run("AddStatCOGOPts", "C1", "C2", "20", "S1", "",
-                "AddStatCOGOPtsAlignment", "A0", "C1", "C2", "20", "T1", "");
+                "AddStatCOGOPtsAlignment", "A0", "C1", "C2", "0", "20", "T1", "");
             Assert.Equal(new[] { "30,0,100.4,S1", "50,0,100.8,S1", "30,0,100.4,T1", "50,0,100.8,T1" }, NewPoints());
             SlopeC1AndC2();
             Run("AddStatCOGOPts", "C1", "C2", "10", "S2", "", "", "", "");
@@ -223,11 +223,16 @@ namespace Tests
             Run("Text2COGOPoint", "D1", "I", "SPOT");
             Assert.Equal(new[] { "20,5,12.5,SPOT" }, NewPoints());
             Assert.Equal("0-Block", ModelSpace().OfType<CogoPoint>().Last().Layer);
+            // Text that is not a number is skipped; left-baseline text has no alignment point.
+            Run("Text2COGOPoint", Add(new DBText { Position = new Autodesk.AutoCAD.Geometry.Point3d(40, 5, 0), TextString = "EL" }) + " D1", "A", "SPOT");
+            Assert.Equal(new[] { "20,5,12.5,SPOT", "20,5,12.5,SPOT" }, NewPoints());
         }
 
         [Fact]
         public void Node2COGOPointTakesTheNodesElevation()
         {
+            Run("Node2COGOPoint", "ALL", "*Cancel*");
+            Assert.Empty(NewPoints());
             Run("Node2COGOPoint", "ALL", "NODE");
             Assert.Equal(new[] { "30,5,7.25,NODE" }, NewPoints());
         }
@@ -235,6 +240,8 @@ namespace Tests
         [Fact]
         public void AddCOGOPtHLLineFindsWhereTheGradesMeet()
         {
+            Run("AddCOGOPtHLLine", "C1", "C2", "4", "2", "*Cancel*");
+            Assert.Empty(NewPoints());
             Run("AddCOGOPtHLLine", "C1", "C2", "4", "2", "HP");
             Assert.Equal(new[] { "43.333,0,101.33,HP" }, NewPoints());
             // 10 + 12% s = 15 + 2% (50 - s) gives s = 42.857 along the plan line.

@@ -96,6 +96,7 @@ namespace ACPOintTools
                             double distAtP2 = alignment.GetDistAtPoint(p2);
 
                             PromptDoubleOptions pdInc = new PromptDoubleOptions("\nStation increment:");
+                            pdInc.AllowZero = false;
                             PromptDoubleResult pdInc2 = editor.GetDouble(pdInc);
                             if (pdInc2.Status == PromptStatus.OK)
                             {
@@ -142,6 +143,7 @@ namespace ACPOintTools
                                         // current default between angle brackets.
                                         PromptStringOptions psoDesc = new PromptStringOptions("\nDESC<" + defaultDesc + ">: ");
                                         PromptResult prDesc = editor.GetString(psoDesc);
+                                        if (prDesc.Status != PromptStatus.OK) break;
                                         // A non-empty reply labels this point and becomes the
                                         // default shown at the next station's prompt. An empty
                                         // reply reuses the current default.
@@ -185,6 +187,7 @@ namespace ACPOintTools
 
                                         PromptStringOptions psoDesc = new PromptStringOptions("\nDESC<" + defaultDesc + ">: ");
                                         PromptResult prDesc = editor.GetString(psoDesc);
+                                        if (prDesc.Status != PromptStatus.OK) break;
                                         if (prDesc.StringResult != string.Empty)
                                         {
                                             // As in the forward branch, a typed description
@@ -263,11 +266,16 @@ namespace ACPOintTools
                         CreateLayer(blockLayer);
 
                         string text1 = dBText.TextString;
-                        double eleve = Convert.ToDouble(text1);
+                        double eleve;
+                        if (!double.TryParse(text1, out eleve))
+                        {
+                            editor.WriteMessage("\nText is not a number: " + text1);
+                            continue;
+                        }
 
                         PromptStringOptions psoDesc = new PromptStringOptions($"\nSelect I to insert point at insertion point or A to insert point at attachment point<{defaultInsOrAtch}>:");
-                        // If this choice prompt is cancelled, the text is skipped and the loop
-                        // continues with the next selected text.
+                        // If this choice prompt or a DESC prompt is cancelled, the text is skipped
+                        // and the loop continues with the next selected text.
                         PromptResult prDesc = editor.GetString(psoDesc);
 
                         //Prompts
@@ -291,6 +299,7 @@ namespace ACPOintTools
 
                                     PromptStringOptions psoDesc2 = new PromptStringOptions($"\nDESC<{defaultDesc}>:");
                                     PromptResult prDesc2 = editor.GetString(psoDesc2);
+                                    if (prDesc2.Status != PromptStatus.OK) continue;
 
                                     // A typed description replaces the default and an empty reply
                                     // keeps it, the same as in the other commands.
@@ -313,13 +322,15 @@ namespace ACPOintTools
                                 {
                                     // AlignmentPoint is the point the text is justified about, so
                                     // the COGO point sits where the text is anchored rather than
-                                    // at its insertion point.
-                                    Point3d attpt = dBText.AlignmentPoint;
+                                    // at its insertion point. Left-baseline text is anchored at its
+                                    // insertion point and has no alignment point of its own.
+                                    Point3d attpt = dBText.HorizontalMode == TextHorizontalMode.TextLeft && dBText.VerticalMode == TextVerticalMode.TextBase ? dBText.Position : dBText.AlignmentPoint;
                                     double AttptX = attpt.X;
                                     double AttptZ = attpt.Y;
 
                                     PromptStringOptions psoDesc2 = new PromptStringOptions($"\nDESC<{defaultDesc}>:");
                                     PromptResult prDesc2 = editor.GetString(psoDesc2);
+                                    if (prDesc2.Status != PromptStatus.OK) continue;
 
                                     if (prDesc2.StringResult != string.Empty)
                                     {
@@ -357,6 +368,7 @@ namespace ACPOintTools
 
                                     PromptStringOptions psoDesc2 = new PromptStringOptions($"\nDESC<{defaultDesc}>:");
                                     PromptResult prDesc2 = editor.GetString(psoDesc2);
+                                    if (prDesc2.Status != PromptStatus.OK) continue;
 
                                     if (prDesc2.StringResult != string.Empty)
                                     {
@@ -376,12 +388,13 @@ namespace ACPOintTools
                                 {
                                     // Uses the alignment point when the stored choice is A, with
                                     // the same description handling as the typed path.
-                                    Point3d attpt = dBText.AlignmentPoint;
+                                    Point3d attpt = dBText.HorizontalMode == TextHorizontalMode.TextLeft && dBText.VerticalMode == TextVerticalMode.TextBase ? dBText.Position : dBText.AlignmentPoint;
                                     double AttptX = attpt.X;
                                     double AttptZ = attpt.Y;
 
                                     PromptStringOptions psoDesc2 = new PromptStringOptions($"\nDESC<{defaultDesc}>:");
                                     PromptResult prDesc2 = editor.GetString(psoDesc2);
+                                    if (prDesc2.Status != PromptStatus.OK) continue;
 
                                     if (prDesc2.StringResult != string.Empty)
                                     {
@@ -474,6 +487,7 @@ namespace ACPOintTools
                         // The description is asked for each node, and a typed value becomes the
                         // default for the nodes that follow.
                         PromptResult prDesc = editor.GetString(psoDesc);
+                        if (prDesc.Status != PromptStatus.OK) break;
 
                         if (prDesc.StringResult != string.Empty)
                         {
@@ -604,6 +618,7 @@ namespace ACPOintTools
                                             // The description is asked only after an intersection
                                             // is found, so no prompt appears when there is none.
                                             PromptResult prDesc = ed.GetString(psoDesc);
+                                            if (prDesc.Status != PromptStatus.OK) { acTrans.Commit(); return; }
 
                                             if (prDesc.StringResult != string.Empty)
                                             {
@@ -648,6 +663,7 @@ namespace ACPOintTools
                                             //Draw dome point
                                             PromptStringOptions psoDesc = new PromptStringOptions("\nDESC<" + defaultDesc + ">:");
                                             PromptResult prDesc = ed.GetString(psoDesc);
+                                            if (prDesc.Status != PromptStatus.OK) { acTrans.Commit(); return; }
 
                                             if (prDesc.StringResult != string.Empty)
                                             {
@@ -704,6 +720,7 @@ namespace ACPOintTools
                                             //Draw dome point
                                             PromptStringOptions psoDesc = new PromptStringOptions("\nDESC<" + defaultDesc + ">:");
                                             PromptResult prDesc = ed.GetString(psoDesc);
+                                            if (prDesc.Status != PromptStatus.OK) { acTrans.Commit(); return; }
 
                                             if (prDesc.StringResult != string.Empty)
                                             {
@@ -743,6 +760,7 @@ namespace ACPOintTools
                                             //Draw dome point
                                             PromptStringOptions psoDesc = new PromptStringOptions("\nDESC<" + defaultDesc + ">:");
                                             PromptResult prDesc = ed.GetString(psoDesc);
+                                            if (prDesc.Status != PromptStatus.OK) { acTrans.Commit(); return; }
 
                                             if (prDesc.StringResult != string.Empty)
                                             {
