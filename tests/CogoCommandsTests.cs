@@ -82,6 +82,9 @@ namespace Tests
             Assert.Equal(new[] { "30,0,100.4,TOE" }, NewPoints());
             Assert.Equal("Dist = 20m \nGrade = 2%", ModelSpace().OfType<MText>().Single().Contents);
             Assert.Single(ModelSpace().OfType<Line>());
+            // Escape at the point prompt adds nothing at the origin.
+            Run("AddCOGOPtDistGrade", "C1", "", "*Cancel*", "*Cancel*");
+            Assert.Single(NewPoints());
         }
 
         [Fact]
@@ -89,6 +92,14 @@ namespace Tests
         {
             Run("AddCOGOPtDistGradeAlignment", "A0", "C1", "100,20", "5", "EOA");
             Assert.Equal(new[] { "100,20,105.5,EOA" }, NewPoints());
+            // A base point beside the alignment takes the station square to it: C2 moved to (60,5).
+            using (var tr = Db.TransactionManager.StartTransaction())
+            {
+                ((CogoPoint)tr.GetObject(ModelSpace().OfType<CogoPoint>().ElementAt(1).ObjectId, OpenMode.ForWrite)).Northing = 5;
+                tr.Commit();
+            }
+            Run("AddCOGOPtDistGradeAlignment", "A0", "C2", "100,20", "", "");
+            Assert.Equal("100,20,102.2,EP", NewPoints()[1]);
         }
 
         [Fact]

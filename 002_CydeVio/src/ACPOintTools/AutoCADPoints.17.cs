@@ -122,6 +122,7 @@ namespace ACPOintTools
                                     // The picked point becomes both the new COGO point's location
                                     // and the end of the labelled line.
                                     dirPt = editor.GetPoint(dirPtOpt);
+                                    if (dirPt.Status != PromptStatus.OK) continue;
 
                                     Point3d cnbIncrement = dirPt.Value;
                                     // The run is the plan distance from the base point to the pick.
@@ -144,6 +145,7 @@ namespace ACPOintTools
                                     // description becomes the default for later rounds, because
                                     // PointDescription also sits outside the loop.
                                     PromptResult descriResult = editor.GetString(descrIn);
+                                    if (descriResult.Status != PromptStatus.OK) continue;
 
                                     // Both description branches call AddCOGOPt and draw the same
                                     // line and label. They differ only in whether PointDescription
@@ -249,6 +251,7 @@ namespace ACPOintTools
                                         Message = "\nSelect the center point of new COGO point:"
                                     };
                                     dirPt = editor.GetPoint(dirPtOpt);
+                                    if (dirPt.Status != PromptStatus.OK) continue;
 
                                     Point3d cnbIncrement = dirPt.Value;
                                     double distHypot = cnbLocation.GetDistanceTo(new Point2d(cnbIncrement.X, cnbIncrement.Y));
@@ -261,6 +264,7 @@ namespace ACPOintTools
                                     PromptStringOptions descrIn = new PromptStringOptions("\nDESC<" + PointDescription + ">: ");
 
                                     PromptResult descriResult = editor.GetString(descrIn);
+                                    if (descriResult.Status != PromptStatus.OK) continue;
 
                                     // An empty answer keeps the stored description. A non-empty
                                     // one replaces it for this and later rounds.
@@ -355,8 +359,8 @@ namespace ACPOintTools
         [CommandMethod("AddCOGOPtDistGradeAlignment")]
         public static void AddCOGOPtDistGradeAlignment()
         {
-            // This command has no try/catch. A failed cast or parse ends the command with the
-            // exception, and the using block disposes the transaction uncommitted.
+            // A failed cast or parse is caught and written to the command line, and the using
+            // block disposes the transaction uncommitted.
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Autodesk.AutoCAD.DatabaseServices.Database dwg = doc.Database;
             Editor editor = doc.Editor;
@@ -373,6 +377,8 @@ namespace ACPOintTools
             // Create a Transaction to work with the DWG
             using (Transaction tr = dwg.TransactionManager.StartTransaction())
             {
+                try
+                {
                 //select alignment
                 PromptEntityOptions enOpt = new PromptEntityOptions("Pick an Alignment: ");
 
@@ -383,7 +389,7 @@ namespace ACPOintTools
                 if (enSel.Status == PromptStatus.OK)
                 {
                     // The cast to Alignment throws InvalidCastException if another entity type is
-                    // picked. Nothing here catches it.
+                    // picked. The catch below reports it.
                     Alignment selAlignment = (Alignment)tr.GetObject(enSel.ObjectId, OpenMode.ForRead);
                     //select point1 and get elevation
                     PromptEntityOptions enOp1 = new PromptEntityOptions("Pick a BASE point COGO point: ");
@@ -420,7 +426,7 @@ namespace ACPOintTools
 
                             //get current alignment stationing of start cogo point,see if higher or lower than target stationing, if so go the opposite direction dist th target 
                             //ends up being a different precise station so as to calc the value if above or below the starting point
-                            double distAlongThis = selAlignment.GetDistAtPoint(new Point3d(cnbX, cnbY, 0));
+                            double distAlongThis = selAlignment.GetDistAtPoint(selAlignment.GetClosestPointTo(new Point3d(cnbX, cnbY, 0), false));
                             double distAlongTemp = selAlignment.GetDistAtPoint(new Point3d(pkX, pkY, 0));
 
                             // A target further along than the base gets base + grade × run. A
@@ -440,6 +446,7 @@ namespace ACPOintTools
                                     Message = "\nGrade<" + PointGrade + "%>: "
                                 };
                                 PromptResult grade1Result = editor.GetString(grade1);
+                                if (grade1Result.Status != PromptStatus.OK) return;
 
                                 // An empty answer keeps the settings grade. Any other text
                                 // replaces it and must parse as a number.
@@ -448,7 +455,7 @@ namespace ACPOintTools
                                     PointGrade = grade1Result.StringResult;
 
                                     // Text that is not a number throws FormatException here, which
-                                    // ends the command.
+                                    // the catch below reports, ending the command.
                                     double gradeInDou = Convert.ToDouble(PointGrade);
                                     double cnbElev = cogoPoint.Elevation;
                                     // hypotDist holds the new elevation computed from the run
@@ -464,6 +471,7 @@ namespace ACPOintTools
                                     desir1.AllowSpaces = true;
 
                                     PromptResult desirResult = doc.Editor.GetString(desir1);
+                                    if (desirResult.Status != PromptStatus.OK) return;
 
                                     if (desirResult.StringResult != string.Empty)
                                     {
@@ -497,6 +505,7 @@ namespace ACPOintTools
                                     desir1.AllowSpaces = true;
 
                                     PromptResult desirResult = doc.Editor.GetString(desir1);
+                                    if (desirResult.Status != PromptStatus.OK) return;
 
                                     if (desirResult.StringResult != string.Empty)
                                     {
@@ -526,6 +535,7 @@ namespace ACPOintTools
                                     Message = "\nGrade<" + PointGrade + "%>: "
                                 };
                                 PromptResult grade2Result = editor.GetString(grade2);
+                                if (grade2Result.Status != PromptStatus.OK) return;
 
                                 if (grade2Result.StringResult != string.Empty)
                                 {
@@ -543,6 +553,7 @@ namespace ACPOintTools
                                     desir1.AllowSpaces = true;
 
                                     PromptResult desirResult = doc.Editor.GetString(desir1);
+                                    if (desirResult.Status != PromptStatus.OK) return;
 
                                     if (desirResult.StringResult != string.Empty)
                                     {
@@ -570,6 +581,7 @@ namespace ACPOintTools
                                     PromptStringOptions desir1 = new PromptStringOptions("\n Enter DESC<" + PointDescription + ">: ");
                                     desir1.AllowSpaces = true;
                                     PromptResult desirResult = doc.Editor.GetString(desir1);
+                                    if (desirResult.Status != PromptStatus.OK) return;
                                     // The description is only replaced when text was given.
                                     // AddCOGOPt runs in either case.
                                     if (desirResult.StringResult != string.Empty)
@@ -599,7 +611,7 @@ namespace ACPOintTools
                                 // the alignment start, and the elevation below uses the same
                                 // signed value, so a positive grade then falls.
                                 double userDistance = Convert.ToDouble(distance);
-                                double distAlongThis = selAlignment.GetDistAtPoint(new Point3d(cnbX, cnbY, 0));
+                                double distAlongThis = selAlignment.GetDistAtPoint(selAlignment.GetClosestPointTo(new Point3d(cnbX, cnbY, 0), false));
                                 // Example: a base at 120.0 along with distance 5.0 targets 125.0.
                                 // GetPointAtDist then returns that position on the alignment.
                                 // Unlike the picked mode, the new point lies on the alignment
@@ -620,6 +632,7 @@ namespace ACPOintTools
 
 
                                 PromptResult grade1Result = editor.GetString(grade1);
+                                if (grade1Result.Status != PromptStatus.OK) return;
 
                                 // An empty grade answer keeps the settings grade. Otherwise the
                                 // typed text is parsed.
@@ -641,6 +654,7 @@ namespace ACPOintTools
                                     desir1.AllowSpaces = true;
 
                                     PromptResult desirResult = doc.Editor.GetString(desir1);
+                                    if (desirResult.Status != PromptStatus.OK) return;
 
                                     if (desirResult.StringResult != string.Empty)
                                     {
@@ -673,6 +687,7 @@ namespace ACPOintTools
                                     desir1.AllowSpaces = true;
 
                                     PromptResult desirResult = doc.Editor.GetString(desir1);
+                                    if (desirResult.Status != PromptStatus.OK) return;
 
                                     if (desirResult.StringResult != string.Empty)
                                     {
@@ -693,7 +708,7 @@ namespace ACPOintTools
                                 // Enter at the distance prompt parses the 5.0 fallback. The rest
                                 // repeats the typed-distance branch.
                                 double userDistance = Convert.ToDouble(distance);
-                                double distAlongThis = selAlignment.GetDistAtPoint(new Point3d(cnbX, cnbY, 0));
+                                double distAlongThis = selAlignment.GetDistAtPoint(selAlignment.GetClosestPointTo(new Point3d(cnbX, cnbY, 0), false));
                                 // Example: a base at 120.0 along gives a target at 125.0 with the
                                 // fallback distance.
                                 double distAlongTarget = distAlongThis + userDistance;
@@ -710,6 +725,7 @@ namespace ACPOintTools
                                     Message = "\nGrade<" + PointGrade + "%>: "
                                 };
                                 PromptResult grade1Result = editor.GetString(grade1);
+                                if (grade1Result.Status != PromptStatus.OK) return;
 
                                 if (grade1Result.StringResult != string.Empty)
                                 {
@@ -728,6 +744,7 @@ namespace ACPOintTools
                                     desir1.AllowSpaces = true;
 
                                     PromptResult desirResult = doc.Editor.GetString(desir1);
+                                    if (desirResult.Status != PromptStatus.OK) return;
 
                                     if (desirResult.StringResult != string.Empty)
                                     {
@@ -760,6 +777,7 @@ namespace ACPOintTools
                                     desir1.AllowSpaces = true;
 
                                     PromptResult desirResult = doc.Editor.GetString(desir1);
+                                    if (desirResult.Status != PromptStatus.OK) return;
 
                                     if (desirResult.StringResult != string.Empty)
                                     {
@@ -782,6 +800,11 @@ namespace ACPOintTools
                 }
                 //commit changes
                 tr.Commit();
+                }
+                catch (System.Exception ex)
+                {
+                    editor.WriteMessage(ex.ToString());
+                }
             }
 
 
