@@ -54,6 +54,9 @@ namespace Tests
             Run("ExportStaElevCSV", pts[1], pl, InFolder("out.csv"));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "2,5,100,0,5,0" }, File.ReadAllLines(InFolder("out.csv")));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "2, 5,100,0,5,0" }, File.ReadAllLines(InFolder("out-Sorted.csv")));
+            // A block beyond the end is measured to that end.
+            Run("ExportStaElevCSV", string.Join(" ", pts), Pline(0, 0, 0, 21, 0), InFolder("end.csv"));
+            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "1,21,101.5,5,25,3", "2,5,100,0,5,0" }, File.ReadAllLines(InFolder("end.csv")));
             // Blocks at Z = ELEV on the polyline in plan have offset 0.
             var raised = RaisedPair();
             Run("ExportStaElevCSV", string.Join(" ", raised), Pline(0, 0, 50, 30, 90), InFolder("raised-out.csv"));

@@ -163,10 +163,9 @@ namespace ACPOintTools
                                 string AttStr2 = GetAttribute(trans, bref, "PTNUM");
                                 Point3d selBrefPt = bref.Position;
 
-                                // Passing true extends the polyline past its ends. A point beyond
-                                // either end is therefore projected onto the extension, and its
-                                // offset is measured to that line.
-                                Point3d closestPt = Pt.GetClosestPointTo(selBrefPt, true);
+                                // Passing false keeps the closest point on the polyline itself, so
+                                // a point beyond either end is measured to that end.
+                                Point3d closestPt = Pt.GetClosestPointTo(selBrefPt, false);
                                 // The offset is a plain distance, so it is never negative and does
                                 // not say which side of the baseline the point lies on.
                                 double dist = new Point2d(closestPt.X, closestPt.Y).GetDistanceTo(new Point2d(PointEast, PointNorth));
@@ -478,7 +477,7 @@ namespace ACPOintTools
                                                 }
 
                                             }
-                                            else if (doubleValueF > doubleValueL && InterpElev > doubleValueL && doubleValueF > InterpElev)
+                                            else if (doubleValueF > doubleValueL && InterpElev >= doubleValueL && doubleValueF >= InterpElev)
                                             {
                                                 double interpelev = (InterpElev - doubleValueF) / elevpergrade;
                                                 double InterpDist = interpelev + distFirst;
@@ -556,7 +555,7 @@ namespace ACPOintTools
                                                 }
 
                                             }
-                                            else if (doubleValueF > doubleValueL && InterpElev > doubleValueL && doubleValueF > InterpElev)
+                                            else if (doubleValueF > doubleValueL && InterpElev >= doubleValueL && doubleValueF >= InterpElev)
                                             {
                                                 // For example, F is 110 at distance 80 and L is 100
                                                 // at distance 30, giving dist 50 and slope 0.2.
