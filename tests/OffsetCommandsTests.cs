@@ -45,6 +45,8 @@ namespace Tests
         {
             Run("SetCLPt", a, "*Cancel*");
             Assert.Empty(NewPoints());
+            Run("SetCLPt", a, b, "5,3", "G", "*Cancel*");
+            Assert.Empty(NewPoints());
         }
 
         [Fact]

@@ -61,12 +61,13 @@ namespace ACPOintTools
             using (aftool.DatabaseServices.Transaction tr = db.TransactionManager.StartTransaction())
             {
                 PromptEntityOptions peo = new PromptEntityOptions("\nSelect a point: ");
+                peo.SetRejectMessage("\nSelect a block reference.");
+                peo.AddAllowedClass(typeof(BlockReference), true);
                 PromptEntityResult per = ed.GetEntity(peo);
                 
                 if (per.Status == PromptStatus.OK)
                 {
-                    // The direct cast throws InvalidCastException if the picked entity is not a
-                    // block reference. The options set no entity-type filter.
+                    // Both picks accept block references only, so the direct cast holds.
                     BlockReference br = (BlockReference)tr.GetObject(per.ObjectId, OpenMode.ForRead);
                     Double x0 = br.Position.X;
                     Double y0 = br.Position.Y;
@@ -75,6 +76,8 @@ namespace ACPOintTools
                     double dElev0 = Convert.ToDouble(E0);
 
                     PromptEntityOptions peo1 = new PromptEntityOptions("\nSelect next point: ");
+                    peo1.SetRejectMessage("\nSelect a block reference.");
+                    peo1.AddAllowedClass(typeof(BlockReference), true);
                     PromptEntityResult per1 = ed.GetEntity(peo1);
 
                     if (per1.Status == PromptStatus.OK)
@@ -129,9 +132,11 @@ namespace ACPOintTools
                                     // An empty reply keeps the mode shown in brackets. Any text
                                     // other than G or D (in any case) matches no case in the
                                     // switch, so nothing is placed for that pick and the loop asks
-                                    // for the next location.
+                                    // for the next location. Esc at this or any later prompt of the
+                                    // pick also ends the pick there, placing nothing more.
                                     PromptStringOptions optionRes = new PromptStringOptions("\n Select D to calculate pick pt elev by delta or G to calculate by grade" + "<" + altCode + ">" + ": ");
                                     PromptResult prs = ed.GetString(optionRes);
+                                    if (prs.Status != PromptStatus.OK) continue;
                                     
                                     if (prs.StringResult != string.Empty)
                                     {
@@ -155,6 +160,7 @@ namespace ACPOintTools
                                                 // below the CL.
                                                 PromptStringOptions optionRes2 = new PromptStringOptions("\nGrade from CL to offset point" + "<" + grade + "%>: ");
                                                 PromptResult prs2 = ed.GetString(optionRes2);
+                                                if (prs2.Status != PromptStatus.OK) continue;
                                                 //collecting data
                                                  if (prs2.StringResult != string.Empty)
                                                 {
@@ -174,6 +180,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -191,6 +198,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         // Both branches place the CL block. The only
                                                         // difference is whether the typed text first
                                                         // replaces the remembered CL description.
@@ -217,6 +225,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -244,6 +253,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -255,6 +265,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -278,6 +289,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -302,6 +314,7 @@ namespace ACPOintTools
                                                 // delta -0.15 gives 100.10.
                                                 PromptStringOptions optionRes1 = new PromptStringOptions("\nZ delta" + "<" + cDelta + ">: ");
                                                 PromptResult prs1 = ed.GetString(optionRes1);
+                                                if (prs1.Status != PromptStatus.OK) continue;
                                                 //collecting data
                                                 if (prs1.StringResult != string.Empty)
                                                 {
@@ -319,6 +332,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -330,6 +344,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -353,6 +368,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -380,6 +396,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -391,6 +408,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -414,6 +432,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -451,6 +470,7 @@ namespace ACPOintTools
                                                 // typed, but the math is the same.
                                                 PromptStringOptions optionsGrade = new PromptStringOptions("\nGrade to offset point" + "<" + grade + "%>: ");
                                                 PromptResult prsGrade = ed.GetString(optionsGrade);
+                                                if (prsGrade.Status != PromptStatus.OK) continue;
                                                 //collecting data
                                                 if (prsGrade.StringResult != string.Empty)
                                                 {
@@ -464,6 +484,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -475,6 +496,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -498,6 +520,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -528,6 +551,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + desc + ": ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -539,6 +563,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -562,6 +587,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -583,6 +609,7 @@ namespace ACPOintTools
 
                                                 PromptStringOptions optionRes11 = new PromptStringOptions("\nZ delta" + "<" + cDelta + ">: ");
                                                 PromptResult prs11 = ed.GetString(optionRes11);
+                                                if (prs11.Status != PromptStatus.OK) continue;
                                                 //collecting data
                                                 if (prs11.StringResult != string.Empty)
                                                 {
@@ -596,6 +623,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -607,6 +635,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -630,6 +659,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -657,6 +687,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -668,6 +699,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -691,6 +723,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -716,6 +749,7 @@ namespace ACPOintTools
 
 
                             } while (ppr.Status == PromptStatus.OK);
+                            pLine.Dispose();
                         
                     }
 
