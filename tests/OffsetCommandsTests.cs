@@ -38,6 +38,8 @@ namespace Tests
         {
             Run("SetCLPtPoly", pline, a, b, "2.5,-4", "D", "0.25", "BC", "", "MID", "", "*Cancel*");
             Assert.Equal(new[] { ("3", 2.5, -4.0, "10.5", "BC"), ("4", 2.5, 0.0, "10.25", "MID") }, NewPoints());
+            Run("SetCLPtPoly", pline, a, b, "5,3", "", "", "", "", "", "", "8,3", "G", "x", "*Cancel*");
+            Assert.Equal(new[] { "5", "6" }, NewPoints().Skip(2).Select(p => p.num));
         }
 
         [Fact]

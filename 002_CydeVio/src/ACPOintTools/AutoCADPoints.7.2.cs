@@ -132,7 +132,8 @@ namespace ACPOintTools
                                     ppr = ed.GetPoint(ppo);
                                     // Each pass handles one pick and places two points. The loop
                                     // ends as soon as a pick returns anything other than OK, such
-                                    // as Esc. The method, grade, rise and both descriptions
+                                    // as Esc; Esc at a later prompt ends only that pass, placing
+                                    // nothing more. The method, grade, rise and both descriptions
                                     // entered during a pass become the defaults for the next pass.
                                     // They are locals, so each new run of the command starts again
                                     // from the settings.
@@ -163,6 +164,7 @@ namespace ACPOintTools
                                         PromptStringOptions pso2 = new PromptStringOptions("\n Select D to calculate pick pt elev by delta or G to calculate by grade<" + srchdir + ">: ");
 
                                         PromptResult pr = ed.GetString(pso2);
+                                        if (pr.Status != PromptStatus.OK) continue;
 
                                         // An empty reply keeps the previous method, so the choice
                                         // carries over between picks. It starts as D on each run
@@ -189,14 +191,16 @@ namespace ACPOintTools
                                                     PromptStringOptions pso3 = new PromptStringOptions(grade_prompt + grade + "%>: ");
 
                                                     PromptResult pr2 = ed.GetString(pso3);
+                                                    if (pr2.Status != PromptStatus.OK) continue;
 
                                                     if (pr2.StringResult != string.Empty)
                                                     {
 
+                                                        if (!double.TryParse(pr2.StringResult, out _)) continue;
                                                         grade = pr2.StringResult;
                                                         // A typed grade becomes the default for later picks.
-                                                        // It is parsed with the current culture, so text
-                                                        // that is not a number throws FormatException.
+                                                        // It is parsed with the current culture; text that is
+                                                        // not a number ends this pick just above.
                                                         double pt_grade = Convert.ToDouble(grade);
 
 
@@ -218,6 +222,7 @@ namespace ACPOintTools
                                                         pso.AllowSpaces = true;
 
                                                         PromptResult pr41 = doc.Editor.GetString(pso);
+                                                        if (pr41.Status != PromptStatus.OK) continue;
 
                                                         // Enter with no text keeps the previous description,
                                                         // which starts as settings index 1. Either way the
@@ -242,6 +247,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             // Both outcomes place the CL point at the closest
                                                             // point on the polyline with the interpolated CL
@@ -272,6 +278,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -306,6 +313,7 @@ namespace ACPOintTools
                                                         pso.AllowSpaces = true;
 
                                                         PromptResult pr41 = doc.Editor.GetString(pso);
+                                                        if (pr41.Status != PromptStatus.OK) continue;
 
                                                         if (pr41.StringResult != string.Empty)
                                                         {
@@ -319,6 +327,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -344,6 +353,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -369,17 +379,18 @@ namespace ACPOintTools
                                                     PromptStringOptions pso4 = new PromptStringOptions("\nZ delta<" + rise_fall_z + ">: ");
 
                                                     PromptResult pr3 = ed.GetString(pso4);
+                                                    if (pr3.Status != PromptStatus.OK) continue;
 
                                                     if (pr3.StringResult != string.Empty)
                                                     {
 
+                                                        if (!double.TryParse(pr3.StringResult, out _)) continue;
                                                         //set rise_fall to new value
                                                         rise_fall_z = pr3.StringResult;
                                                         // A typed rise becomes the default for later picks.
                                                         // Positive values put the offset point above the CL
                                                         // point and negative values below it. Text that is
-                                                        // not a number throws FormatException and ends the
-                                                        // command.
+                                                        // not a number ends this pick just above.
                                                         double delta_z = Convert.ToDouble(rise_fall_z);
 
                                                         // The rise is added as entered and the sum is not
@@ -394,6 +405,7 @@ namespace ACPOintTools
                                                         pso.AllowSpaces = true;
 
                                                         PromptResult pr41 = doc.Editor.GetString(pso);
+                                                        if (pr41.Status != PromptStatus.OK) continue;
 
                                                         if (pr41.StringResult != string.Empty)
                                                         {
@@ -407,6 +419,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -431,6 +444,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -463,6 +477,7 @@ namespace ACPOintTools
                                                         pso.AllowSpaces = true;
 
                                                         PromptResult pr41 = doc.Editor.GetString(pso);
+                                                        if (pr41.Status != PromptStatus.OK) continue;
 
                                                         if (pr41.StringResult != string.Empty)
                                                         {
@@ -476,6 +491,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -500,6 +516,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -573,6 +590,7 @@ namespace ACPOintTools
                                         PromptStringOptions pso2 = new PromptStringOptions("\n Select D to calculate pick pt elev by delta or G to calculate by grade<" + srchdir + ">: ");
 
                                         PromptResult pr = ed.GetString(pso2);
+                                        if (pr.Status != PromptStatus.OK) continue;
 
                                         if (pr.StringResult != string.Empty)
                                         {
@@ -591,10 +609,12 @@ namespace ACPOintTools
                                                     // offset point wording, whatever was typed at the
                                                     // method prompt.
                                                     PromptResult pr2 = ed.GetString(pso3);
+                                                    if (pr2.Status != PromptStatus.OK) continue;
 
                                                     if (pr2.StringResult != string.Empty)
                                                     {
 
+                                                        if (!double.TryParse(pr2.StringResult, out _)) continue;
                                                         grade = pr2.StringResult;
                                                         double pt_grade = Convert.ToDouble(grade);
 
@@ -608,6 +628,7 @@ namespace ACPOintTools
                                                         pso.AllowSpaces = true;
 
                                                         PromptResult pr41 = doc.Editor.GetString(pso);
+                                                        if (pr41.Status != PromptStatus.OK) continue;
 
                                                         if (pr41.StringResult != string.Empty)
                                                         {
@@ -621,6 +642,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -645,6 +667,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -678,6 +701,7 @@ namespace ACPOintTools
                                                         pso.AllowSpaces = true;
 
                                                         PromptResult pr41 = doc.Editor.GetString(pso);
+                                                        if (pr41.Status != PromptStatus.OK) continue;
 
                                                         if (pr41.StringResult != string.Empty)
                                                         {
@@ -691,6 +715,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -715,6 +740,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -737,10 +763,12 @@ namespace ACPOintTools
                                                     PromptStringOptions pso4 = new PromptStringOptions("\nZ delta<" + rise_fall_z + ">: ");
 
                                                     PromptResult pr3 = ed.GetString(pso4);
+                                                    if (pr3.Status != PromptStatus.OK) continue;
 
                                                     if (pr3.StringResult != string.Empty)
                                                     {
 
+                                                        if (!double.TryParse(pr3.StringResult, out _)) continue;
                                                         //set rise_fall to new value
                                                         rise_fall_z = pr3.StringResult;
                                                         double delta_z = Convert.ToDouble(rise_fall_z);
@@ -753,6 +781,7 @@ namespace ACPOintTools
                                                         pso.AllowSpaces = true;
 
                                                         PromptResult pr41 = doc.Editor.GetString(pso);
+                                                        if (pr41.Status != PromptStatus.OK) continue;
 
                                                         if (pr41.StringResult != string.Empty)
                                                         {
@@ -766,6 +795,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -790,6 +820,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -819,6 +850,7 @@ namespace ACPOintTools
                                                         pso.AllowSpaces = true;
 
                                                         PromptResult pr41 = doc.Editor.GetString(pso);
+                                                        if (pr41.Status != PromptStatus.OK) continue;
 
                                                         if (pr41.StringResult != string.Empty)
                                                         {
@@ -832,6 +864,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
@@ -856,6 +889,7 @@ namespace ACPOintTools
                                                             pso1.AllowSpaces = true;
 
                                                             PromptResult pr6 = doc.Editor.GetString(pso1);
+                                                            if (pr6.Status != PromptStatus.OK) continue;
 
                                                             if (pr6.StringResult != string.Empty)
                                                             {
