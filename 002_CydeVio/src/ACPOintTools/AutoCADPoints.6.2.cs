@@ -164,9 +164,10 @@ namespace ACPOintTools
                                                 //collecting data
                                                  if (prs2.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(prs2.StringResult, out _)) continue;
                                                     grade = prs2.StringResult;
-                                                    // A reply that is not numeric throws here. By that
-                                                    // point grade already holds the bad text.
+                                                    // A reply that is not numeric ends this pick just
+                                                    // above and does not become the default.
                                                     double convertGrade = Convert.ToDouble(grade);
                                                     double dist2cl = clPoint.DistanceTo(ppr.Value);
                                                     // The offset elevation is the CL elevation plus the
@@ -318,6 +319,7 @@ namespace ACPOintTools
                                                 //collecting data
                                                 if (prs1.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(prs1.StringResult, out _)) continue;
                                                     cDelta = prs1.StringResult;
                                                     double convertDelta = Convert.ToDouble(cDelta);
                                                     // This distance is computed but not used in delta
@@ -474,6 +476,7 @@ namespace ACPOintTools
                                                 //collecting data
                                                 if (prsGrade.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(prsGrade.StringResult, out _)) continue;
                                                     grade = prsGrade.StringResult;
                                                     double convertGrade = Convert.ToDouble(grade);
                                                     double dist2cl = clPoint.DistanceTo(ppr.Value);
@@ -613,6 +616,7 @@ namespace ACPOintTools
                                                 //collecting data
                                                 if (prs11.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(prs11.StringResult, out _)) continue;
                                                     cDelta = prs11.StringResult;
                                                     double convertDelta = Convert.ToDouble(cDelta);
                                                     double dist2cl1 = clPoint.DistanceTo(ppr.Value);
