@@ -64,6 +64,8 @@ namespace ACPOintTools
                     // get known point on polyline
 
                     PromptEntityOptions peo2 = new PromptEntityOptions("\nSelect a point on polyline: ");
+                    peo2.SetRejectMessage("\nSelect a block reference.");
+                    peo2.AddAllowedClass(typeof(BlockReference), true);
 
                     PromptEntityResult per2 = ed.GetEntity(peo2);
 
@@ -89,6 +91,8 @@ namespace ACPOintTools
 
                         // get second selection for second elev
                         PromptEntityOptions peo3 = new PromptEntityOptions("\nSelect next point on polyline: ");
+                        peo3.SetRejectMessage("\nSelect a block reference.");
+                        peo3.AddAllowedClass(typeof(BlockReference), true);
 
                         PromptEntityResult per3 = ed.GetEntity(peo3);
 
