@@ -193,13 +193,13 @@ namespace Tests
             Run("ExportStaElevCOGOCSV", "C1", "A0", InFolder("sta.csv"));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "1,10,100,0,10,0" }, File.ReadAllLines(InFolder("sta.csv")));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "1, 10,100,0,10,0" }, File.ReadAllLines(InFolder("sta-Sorted.csv")));
-            // From a starting station of 1000, with C3 5 off the alignment at 110 along it.
+            // From a starting station of 1000, with C3 5 off the alignment at 110 along it and C4 5 before its start.
             File.WriteAllText(InFolder("a1000.json"), File.ReadAllText(ExampleFile("alignment.json")).Replace("\"StartingStation\": 0", "\"StartingStation\": 1000")
-                .Replace("{ \"type\": \"DBText\"", "{ \"type\": \"CogoPoint\", \"handle\": \"C3\", \"PointNumber\": 3, \"Easting\": 105, \"Northing\": 10, \"Elevation\": 102 },\n{ \"type\": \"DBText\""));
+                .Replace("{ \"type\": \"DBText\"", "{ \"type\": \"CogoPoint\", \"handle\": \"C3\", \"PointNumber\": 3, \"Easting\": 105, \"Northing\": 10, \"Elevation\": 102 },\n{ \"type\": \"CogoPoint\", \"handle\": \"C4\", \"PointNumber\": 4, \"Easting\": -4, \"Northing\": 3, \"Elevation\": 99 },\n{ \"type\": \"DBText\""));
             Host.Reset();
             Db = Host.Open(InFolder("a1000.json")).Database;
-            Run("ExportStaElevCOGOCSV", "C3 C2 C1", "A0", InFolder("sta1000.csv"));
-            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "3,1110,102,5,105,10", "2,1060,101,0,60,0", "1,1010,100,0,10,0" }, File.ReadAllLines(InFolder("sta1000.csv")));
+            Run("ExportStaElevCOGOCSV", "C4 C3 C2 C1", "A0", InFolder("sta1000.csv"));
+            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "4,1000,99,5,-4,3", "3,1110,102,5,105,10", "2,1060,101,0,60,0", "1,1010,100,0,10,0" }, File.ReadAllLines(InFolder("sta1000.csv")));
         }
 
         [Fact]

@@ -129,9 +129,9 @@ namespace ACPOintTools
 								Point3d cPointLocation = cPoint.Location;
 
 
-								// Passing true extends the alignment, so points beyond its ends
-								// still get a closest point.
-								Point3d closestPoint = curAlign.GetClosestPointTo(cPointLocation, true);
+								// Passing false keeps the closest point on the alignment itself, so
+								// a point beyond either end is measured to that end.
+								Point3d closestPoint = curAlign.GetClosestPointTo(cPointLocation, false);
 
 								double distFromAlign = closestPoint.DistanceTo(new Point3d(eastingX, northingY, closestPoint.Z));
 								// A point lying exactly on the alignment is measured at its own
