@@ -55,15 +55,15 @@ namespace ACPOintTools
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 Autodesk.AutoCAD.EditorInput.PromptEntityOptions StartPtOpion = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a COGO point: ");
+                StartPtOpion.SetRejectMessage("\nObject must be a COGO point.");
+                StartPtOpion.AddAllowedClass(typeof(CogoPoint), true);
                 // Any status other than OK, such as Esc or an empty pick, skips everything below
                 // and goes straight to the commit, so nothing is placed.
                 Autodesk.AutoCAD.EditorInput.PromptEntityResult StartPtResult = ed.GetEntity(StartPtOpion);
 
                 if (StartPtResult.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                 {
-                    // The as cast gives null when the picked entity is not a CogoPoint. Reading
-                    // Location on the next line then throws a NullReferenceException, and no try
-                    // block in this method catches it.
+                    // The prompt accepts only COGO points, so the as cast always succeeds.
                     CogoPoint StartCOGOPt = tr.GetObject(StartPtResult.ObjectId, OpenMode.ForRead) as CogoPoint;
                     Point3d StartPt = StartCOGOPt.Location;
                     // Elevation is the only height the interpolation uses. Location is kept as a
@@ -71,6 +71,8 @@ namespace ACPOintTools
                     double StartPtE = StartCOGOPt.Elevation;
 
                     Autodesk.AutoCAD.EditorInput.PromptEntityOptions EndPtOpion = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a COGO point: ");
+                    EndPtOpion.SetRejectMessage("\nObject must be a COGO point.");
+                    EndPtOpion.AddAllowedClass(typeof(CogoPoint), true);
                     Autodesk.AutoCAD.EditorInput.PromptEntityResult EndPtResult = ed.GetEntity(EndPtOpion);
 
                     if (EndPtResult.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
@@ -621,6 +623,8 @@ namespace ACPOintTools
 
                     // Get First COGO Point along the alignment
                     Autodesk.AutoCAD.EditorInput.PromptEntityOptions StartPtOpion = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a COGO point on alignment: ");
+                    StartPtOpion.SetRejectMessage("\nObject must be a COGO point.");
+                    StartPtOpion.AddAllowedClass(typeof(CogoPoint), true);
                     Autodesk.AutoCAD.EditorInput.PromptEntityResult StartPtResult = ed.GetEntity(StartPtOpion);
 
                     // Cancelling either COGO point selection skips the loop and ends the command.
@@ -636,6 +640,8 @@ namespace ACPOintTools
                         // Get Second COGO Point along the alignment
 
                         Autodesk.AutoCAD.EditorInput.PromptEntityOptions EndPtOpion = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a COGO point on alignment: ");
+                        EndPtOpion.SetRejectMessage("\nObject must be a COGO point.");
+                        EndPtOpion.AddAllowedClass(typeof(CogoPoint), true);
                         Autodesk.AutoCAD.EditorInput.PromptEntityResult EndPtResult = ed.GetEntity(EndPtOpion);
 
                         if (EndPtResult.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
