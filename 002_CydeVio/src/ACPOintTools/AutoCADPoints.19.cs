@@ -5,8 +5,8 @@
  * point settings once and opens one transaction, then loops: pick a location, compute its
  * elevation from a fixed gradient, add a main point, then add a companion point a chosen offset
  * square to the line with its own Z delta and description. Answers typed in one pass become the
- * bracketed defaults for the next, and the loop ends when a point pick returns any status other
- * than OK.
+ * bracketed defaults for the next, and the loop ends when a point pick or any other prompt
+ * returns a status other than OK.
  */
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -102,8 +102,8 @@ namespace ACPOintTools
                             Autodesk.AutoCAD.EditorInput.PromptPointOptions PtOn = new Autodesk.AutoCAD.EditorInput.PromptPointOptions("");
                             PtOn.Message = "\nSelect the center point of COGO point:";
                             OnPt = doc.Editor.GetPoint(PtOn);
-                            // Leaving on any non-OK status, such as Esc or Enter with no point, is
-                            // what ends the command. The while condition at the bottom therefore
+                            // Leaving on any non-OK status, such as Esc or Enter with no point,
+                            // ends the command, as does Esc at any later prompt. The while condition at the bottom therefore
                             // only ever sees OK.
                             if (OnPt.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                 break;
@@ -130,7 +130,10 @@ namespace ACPOintTools
                             Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc + ">: ");
                             pDescO3Ins.AllowSpaces = true;
                             Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res = doc.Editor.GetString(pDescO3Ins);
-                            // Only StringResult is tested, not Status, so an empty answer keeps
+                            if (pDescO3Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                break;
+                            // Escape here or at any later prompt ends the command; points
+                            // already added are committed. An empty answer keeps
                             // the remembered description. Both branches then add the point with
                             // identical arguments; the non-empty branch first stores the new text
                             // so later passes offer it.
@@ -151,6 +154,8 @@ namespace ACPOintTools
                                 // AllowSpaces is not set on the offset prompt, so a space ends the
                                 // input the same way Enter does.
                                 Autodesk.AutoCAD.EditorInput.PromptResult pDistRes = ed.GetString(pDist1);
+                                if (pDistRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                    break;
 
                                 // A typed offset replaces the default for this pass and all later
                                 // passes. An empty answer falls through to the else branch, which
@@ -167,6 +172,8 @@ namespace ACPOintTools
                                     // follows the same grade, shifted up or down by a constant
                                     // amount.
                                     Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                    if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                        break;
 
                                     if (pDist1Res.StringResult != string.Empty)
                                     {
@@ -202,6 +209,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         // As for the main point, both branches add the companion
                                         // with identical arguments. The first branch only
                                         // remembers the new description for later passes.
@@ -248,6 +257,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -281,6 +292,8 @@ namespace ACPOintTools
                                     // Offset Z
                                     Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                     Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                    if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                        break;
 
                                     if (pDist1Res.StringResult != string.Empty)
                                     {
@@ -303,6 +316,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -345,6 +360,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -387,6 +404,8 @@ namespace ACPOintTools
                                 // typed-description branch. Only the main description was
                                 // defaulted.
                                 Autodesk.AutoCAD.EditorInput.PromptResult pDistRes = ed.GetString(pDist1);
+                                if (pDistRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                    break;
 
                                 if (pDistRes.StringResult != string.Empty)
                                 {
@@ -399,6 +418,8 @@ namespace ACPOintTools
                                     // Offset Z
                                     Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                     Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                    if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                        break;
 
                                     if (pDist1Res.StringResult != string.Empty)
                                     {
@@ -420,6 +441,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -456,6 +479,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -488,6 +513,8 @@ namespace ACPOintTools
                                     // Offset Z
                                     Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                     Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                    if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                        break;
 
                                     if (pDist1Res.StringResult != string.Empty)
                                     {
@@ -505,6 +532,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -543,6 +572,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -709,8 +740,11 @@ namespace ACPOintTools
                                     Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc + ">: ");
                                     AlignPtDesc.AllowSpaces = true;
                                     Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes = doc.Editor.GetString(AlignPtDesc);
+                                    if (AlignPtRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                        break;
 
-                                    // Only StringResult is checked, so an empty answer keeps the
+                                    // Escape here or at any later prompt ends the loop; points
+                                    // already added are committed. An empty answer keeps the
                                     // default. Both branches place the main point identically, and
                                     // the non-empty one first stores the new text for later
                                     // passes.
@@ -748,6 +782,8 @@ namespace ACPOintTools
                                         // The offset prompt does not allow spaces, so a space ends
                                         // the input like Enter.
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDistRes = ed.GetString(pDist1);
+                                        if (pDistRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
 
                                         // A typed offset replaces the default; an empty answer
                                         // falls to the else branch, which parses the remembered
@@ -765,6 +801,8 @@ namespace ACPOintTools
                                             // The Z delta shifts only the companion's elevation
                                             // relative to the interpolated main elevation.
                                             Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                            if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                break;
 
                                             if (pDist1Res.StringResult != string.Empty)
                                             {
@@ -790,6 +828,8 @@ namespace ACPOintTools
                                                 // Companion description prompt; only a non-empty
                                                 // answer replaces its remembered default.
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -830,6 +870,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -866,6 +908,8 @@ namespace ACPOintTools
                                             // Offset Z                                           
                                             Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                             Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                            if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                break;
 
                                             if (pDist1Res.StringResult != string.Empty)
                                             {
@@ -883,6 +927,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -920,6 +966,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -972,6 +1020,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nOffset<" + sPointOffset + ">: ");
                                         // Same offset prompt and default rules as above.
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDistRes = ed.GetString(pDist1);
+                                        if (pDistRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
 
                                         if (pDistRes.StringResult != string.Empty)
                                         {
@@ -983,6 +1033,8 @@ namespace ACPOintTools
                                             // Offset Z                                           
                                             Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                             Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                            if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                break;
 
                                             if (pDist1Res.StringResult != string.Empty)
                                             {
@@ -1000,6 +1052,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -1036,6 +1090,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -1072,6 +1128,8 @@ namespace ACPOintTools
                                             // Offset Z                                           
                                             Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                             Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                            if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                break;
 
                                             if (pDist1Res.StringResult != string.Empty)
                                             {
@@ -1087,6 +1145,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -1124,6 +1184,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
