@@ -1,7 +1,7 @@
 /*
  * Two interactive commands place COGO points at elevations interpolated, or extrapolated, from two
- * picked COGO points. The first command measures straight three-dimensional distance from the
- * first point. The second measures station distance along a picked alignment. Each command reads
+ * picked COGO points. The first command measures plan distance from the first point along the
+ * line toward the second. The second measures station distance along a picked alignment. Each command reads
  * point settings once and opens one transaction, then loops: pick a location, compute its
  * elevation from a fixed gradient, add a main point, then add a companion point a chosen offset
  * square to the line with its own Z delta and description. Answers typed in one pass become the
@@ -108,14 +108,13 @@ namespace ACPOintTools
                             if (OnPt.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                 break;
                             // The picked location is both the main point's position and the base
-                            // for the companion. Its distance from the first COGO point is
-                            // straight, not projected onto the start-to-end line. A pick beside
-                            // the line counts its sideways distance, and a pick behind the start
-                            // still gives a positive distance.
+                            // for the companion. Its distance is measured in plan along the line
+                            // from the first COGO point toward the second, so a pick behind the
+                            // start gives a negative distance and extrapolates the grade backwards.
                             Point3d OffsetPt = OnPt.Value;
 
                             // Get the elevation to add
-                            double SDist = new Point2d(StartPt.X, StartPt.Y).GetDistanceTo(new Point2d(OffsetPt.X, OffsetPt.Y));
+                            double SDist = new Vector3d(OffsetPt.X - StartPt.X, OffsetPt.Y - StartPt.Y, 0).DotProduct(new Vector3d(EndPt.X - StartPt.X, EndPt.Y - StartPt.Y, 0).GetNormal());
                             // Elevation is the start elevation plus distance times gradient,
                             // rounded to two decimals with Math.Round's default midpoint-to-even
                             // rule. With the example above, a pick 20 units from the start gives
