@@ -151,6 +151,9 @@ namespace Tests
             SlopeC1AndC2();
             Run("SetOffsetCOGOPt", "C1", "C2", "120,115", "CL", "4", "0.25", "EDGE", "140,130", "", "", "", "", "*Cancel*");
             Assert.Equal(new[] { "120,115,12.5,CL", "117.6,118.2,12.75,EDGE", "140,130,15,CL", "137.6,133.2,15.25,EDGE" }, NewPoints().Skip(2));
+            // A pick behind the first point extrapolates backwards; an offset that is not a number keeps the points.
+            Run("SetOffsetCOGOPt", "C1", "C2", "92,94", "BK", "", "", "", "140,130", "TOP", "x");
+            Assert.Equal(new[] { "92,94,9,BK", "92,94,9,EP", "140,130,15,TOP" }, NewPoints().Skip(6));
         }
 
         [Fact]

@@ -50,8 +50,8 @@ namespace ACPOintTools
 
             // One transaction spans the whole command, including the picking loop, and here it
             // only opens the two picked points for reading. It is committed at the end whether the
-            // loop finished or a selection was cancelled. If an exception escapes, the using block
-            // disposes the transaction without committing it.
+            // loop finished, a selection was cancelled or a typed value was not a number. If any
+            // other exception escapes, the using block disposes the transaction without committing it.
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 Autodesk.AutoCAD.EditorInput.PromptEntityOptions StartPtOpion = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a COGO point: ");
@@ -94,6 +94,11 @@ namespace ACPOintTools
 
                         // Declared outside the loop because the do-while condition reads it after
                         // each pass.
+                        // A typed offset or Z delta that is not a number ends the loop here
+                        // instead of leaving the using block, so the points already added are
+                        // still committed.
+                        try
+                        {
                         Autodesk.AutoCAD.EditorInput.PromptPointResult OnPt;
                         // Each pass adds one main point and one companion point. The two selected
                         // COGO points and the gradient stay the same for every pass.
@@ -409,9 +414,8 @@ namespace ACPOintTools
                                 if (pDistRes.StringResult != string.Empty)
                                 {
                                     sPointOffset = pDistRes.StringResult;
-                                    // A typed offset is stored before parsing, so a value that
-                                    // fails to parse also replaces the default shown at the next
-                                    // prompt, although the exception ends the command first.
+                                    // A typed offset is stored before parsing; a value that
+                                    // fails to parse ends the command.
                                     double PointOffset = Convert.ToDouble(sPointOffset);
 
                                     // Offset Z
@@ -601,6 +605,11 @@ namespace ACPOintTools
 
                             }
                         } while (OnPt.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK);
+                        }
+                        catch (System.FormatException)
+                        {
+                            ed.WriteMessage("\nValue is not a number.");
+                        }
                     }
                 }
 
