@@ -161,6 +161,9 @@ namespace Tests
         {
             Run("SetOffsetCOGOPtAlignment", "A0", "C1", "C2", "100,20", "CL", "4", "0.5", "EDGE", "*Cancel*");
             Assert.Equal(new[] { "100,20,102.2,CL", "96,20,102.7,EDGE" }, NewPoints());
+            // A pick off the alignment takes the station of its closest point; one at the very end gets its offset point too.
+            Run("SetOffsetCOGOPtAlignment", "A0", "C1", "C2", "104,30", "OFF", "4", "0", "", "100,50", "END", "", "", "", "*Cancel*");
+            Assert.Equal(new[] { "104,30,102.4,OFF", "100,30,102.4,EP", "100,50,102.8,END", "96,50,102.8,EP" }, NewPoints().Skip(2));
         }
 
         [Fact]

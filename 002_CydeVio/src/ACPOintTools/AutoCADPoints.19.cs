@@ -727,11 +727,12 @@ namespace ACPOintTools
                                     if (PtOnRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                         break;
                                     // The picked location is used as-is for the main point's
-                                    // position, even if it does not lie exactly on the alignment.
+                                    // position, even if it does not lie exactly on the alignment;
+                                    // its station is that of the closest point on the alignment.
                                     Point3d OnPt = PtOnRes.Value;
 
                                     // Get Station Distance
-                                    double StationDist = Align.GetDistAtPoint(OnPt);
+                                    double StationDist = Align.GetDistAtPoint(Align.GetClosestPointTo(OnPt, false));
 
                                     // Station offset from the first COGO point, signed. With the
                                     // example stations, a pick at station 170 gives 50 and an
@@ -771,17 +772,14 @@ namespace ACPOintTools
                                         // to get a direction. This happens once per pass, before
                                         // the offset prompts, so every branch below uses the same
                                         // angle.
-                                        double SPlus10 = StationDist + 0.1;
-                                        // A station beyond the alignment's end can make this call
-                                        // fail, and the exception is then caught below and ends
-                                        // the loop.
+                                        // Near the alignment's end the step stops at its length.
+                                        double SPlus10 = Math.Min(StationDist + 0.1, Align.GetDistanceAtParameter(Align.EndParam));
                                         Point3d Dir_Pt = Align.GetPointAtDist(SPlus10);
-                                        // The angle runs from the picked location to the alignment
-                                        // point 0.1 ahead. For a pick on the alignment this
-                                        // approximates the direction of travel at that station; a
-                                        // pick off the alignment tilts the angle toward the
-                                        // alignment.
-                                        double PointAngle = GetAngle(OnPt, Dir_Pt);
+                                        // The angle runs between the alignment points 0.1 apart
+                                        // that end there, which approximates the direction of
+                                        // travel at the picked station, also for a pick off the
+                                        // alignment or at its very end.
+                                        double PointAngle = GetAngle(Align.GetPointAtDist(SPlus10 - 0.1), Dir_Pt);
                                         // The result is treated as radians, since a quarter turn
                                         // of Math.PI / 2 is added to it below.
                                         double RAng = D2R(PointAngle);
@@ -1020,9 +1018,9 @@ namespace ACPOintTools
 
                                         // The direction is sampled the same way as in the
                                         // typed-description branch: 0.1 beyond the picked station.
-                                        double SPlus10 = StationDist + 0.1;
+                                        double SPlus10 = Math.Min(StationDist + 0.1, Align.GetDistanceAtParameter(Align.EndParam));
                                         Point3d Dir_Pt = Align.GetPointAtDist(SPlus10);
-                                        double PointAngle = GetAngle(OnPt, Dir_Pt);
+                                        double PointAngle = GetAngle(Align.GetPointAtDist(SPlus10 - 0.1), Dir_Pt);
                                         double RAng = D2R(PointAngle);
 
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nOffset<" + sPointOffset + ">: ");
