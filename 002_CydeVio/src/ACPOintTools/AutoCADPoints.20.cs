@@ -71,15 +71,15 @@ namespace ACPOintTools
             {
                 // Prompt for the COGO pt selection
                 PromptEntityOptions ACPOint1EntOptions = new PromptEntityOptions("\nSelect a COGO point: ");
+                ACPOint1EntOptions.SetRejectMessage("\nObject must be a COGO point.");
+                ACPOint1EntOptions.AddAllowedClass(typeof(Autodesk.Civil.DatabaseServices.CogoPoint), true);
                 // If the first selection does not return OK, for example after Escape, nothing
                 // else inside the using block runs except Commit, which still executes with
                 // nothing changed by the code shown here.
                 PromptEntityResult ACPOint1EntResult = editor.GetEntity(ACPOint1EntOptions);
                 if (ACPOint1EntResult.Status == PromptStatus.OK)
                 {
-                    // The direct cast means that picking any entity other than a CogoPoint throws
-                    // InvalidCastException. That exception leaves the using block without reaching
-                    // Commit.
+                    // The prompt accepts only COGO points, so the direct cast always succeeds.
                     Autodesk.Civil.DatabaseServices.CogoPoint ACPOint1 = (Autodesk.Civil.DatabaseServices.CogoPoint)acTrans.GetObject(ACPOint1EntResult.ObjectId, OpenMode.ForRead);
                     // Only X, Y and Elevation are copied out. The point is opened for read and is
                     // not changed by this command.
@@ -89,6 +89,8 @@ namespace ACPOintTools
 
                     // Prompt for the second COGO pt selection
                     PromptEntityOptions ACPOint2EntOptions = new PromptEntityOptions("\nSelect a COGO point: ");
+                    ACPOint2EntOptions.SetRejectMessage("\nObject must be a COGO point.");
+                    ACPOint2EntOptions.AddAllowedClass(typeof(Autodesk.Civil.DatabaseServices.CogoPoint), true);
                     // Nothing stops the same point from being picked twice. The zero distance that
                     // results is traced at the slope calculation below.
                     PromptEntityResult ACPOint2EntResult = editor.GetEntity(ACPOint2EntOptions);
