@@ -136,8 +136,8 @@ namespace ACPOintTools
                         {
                             PromptPointOptions PickPointOptions = new PromptPointOptions("\nPick an offset COGO point location: ");
                             // Each pass starts with a new pick. Any status other than OK skips the
-                            // whole body and then fails the loop condition, so declining a pick is
-                            // how the user leaves the command.
+                            // whole body and then fails the loop condition, so declining a pick, or
+                            // Escape at any later prompt, is how the user leaves the command.
                             PickPointResult = editor.GetPoint(PickPointOptions);
                             if (PickPointResult.Status == PromptStatus.OK)
                             {
@@ -175,9 +175,12 @@ namespace ACPOintTools
                                 PromptStringOptions DescBoxOptions = new PromptStringOptions("\n Enter DESC<" + PointDesc + ">: ");
                                 DescBoxOptions.AllowSpaces = true;
                                 PromptResult UserDesc = mdiActiveDocument.Editor.GetString(DescBoxOptions);
+                                if (UserDesc.Status != PromptStatus.OK)
+                                    break;
                                 // A typed description replaces PointDesc for this pick and for
                                 // later ones, while pressing Enter gives an empty string and keeps
-                                // the existing one. The two outer branches then follow the same
+                                // the existing one; Escape here or at any later prompt ends the
+                                // command. The two outer branches then follow the same
                                 // method, grade and delta prompts.
                                 if (UserDesc.StringResult != String.Empty)
                                 {
@@ -193,6 +196,8 @@ namespace ACPOintTools
                                     // The prompt shows LastCalcMethod exactly as it was last
                                     // typed, so the default may appear in lower case.
                                     PromptResult UserGridDelta = editor.GetString(CalcGridDeltaOptions);
+                                    if (UserGridDelta.Status != PromptStatus.OK)
+                                        break;
                                     if (UserGridDelta.StringResult != String.Empty)
                                     {
                                         // The answer is stored as typed and compared upper-cased,
@@ -215,6 +220,8 @@ namespace ACPOintTools
                                             // locals live for one run only, so the next run starts
                                             // again from GetPointSettings.
                                             PromptResult UserGrid = editor.GetString(GridOptions);
+                                            if (UserGrid.Status != PromptStatus.OK)
+                                                break;
                                             if (UserGrid.StringResult != String.Empty)
                                             {
                                                 Grade = UserGrid.StringResult;
@@ -236,6 +243,8 @@ namespace ACPOintTools
                                                 // so raised points keep a separate remembered
                                                 // description from points on the line.
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -270,6 +279,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -292,6 +303,8 @@ namespace ACPOintTools
                                             // line point's elevation, and the distance from the
                                             // line to the pick plays no part in the result.
                                             PromptResult UserZdelta = editor.GetString(ZdeltaOptions);
+                                            if (UserZdelta.Status != PromptStatus.OK)
+                                                break;
                                             if (UserZdelta.StringResult != String.Empty)
                                             {
                                                 Zdelta= UserZdelta.StringResult;
@@ -310,6 +323,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -335,6 +350,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -363,6 +380,8 @@ namespace ACPOintTools
                                             // Prompt for the Grade
                                             PromptStringOptions GridOptions = new PromptStringOptions("\nGrade to pickpoint<" + Grade + "%>: ");
                                             PromptResult UserGrid = editor.GetString(GridOptions);
+                                            if (UserGrid.Status != PromptStatus.OK)
+                                                break;
                                             if (UserGrid.StringResult != String.Empty)
                                             {
                                                 // Grade is shared by every branch. A value typed in
@@ -380,6 +399,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -406,6 +427,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -425,6 +448,8 @@ namespace ACPOintTools
                                             // Prompt for the Z delta value from the first COGO pt
                                             PromptStringOptions ZdeltaOptions = new PromptStringOptions("\nZ delta<" + Zdelta + ">: ");
                                             PromptResult UserZdelta = editor.GetString(ZdeltaOptions);
+                                            if (UserZdelta.Status != PromptStatus.OK)
+                                                break;
                                             if (UserZdelta.StringResult != String.Empty)
                                             {
                                                 // Zdelta is shared across all branches in the same
@@ -441,6 +466,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -467,6 +494,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -499,6 +528,8 @@ namespace ACPOintTools
                                     // last answer as the default, so the user can switch between
                                     // grade and delta from one pick to the next.
                                     PromptResult UserGridDelta = editor.GetString(CalcGridDeltaOptions);
+                                    if (UserGridDelta.Status != PromptStatus.OK)
+                                        break;
                                     if (UserGridDelta.StringResult != String.Empty)
                                     {
                                         LastCalcMethod = UserGridDelta.StringResult;
@@ -509,6 +540,8 @@ namespace ACPOintTools
                                             // Prompt for the Grade
                                             PromptStringOptions GridOptions = new PromptStringOptions("\nGrade to pickpoint<" + Grade + "%>: ");
                                             PromptResult UserGrid = editor.GetString(GridOptions);
+                                            if (UserGrid.Status != PromptStatus.OK)
+                                                break;
                                             if (UserGrid.StringResult != String.Empty)
                                             {
                                                 // A typed grade is kept only for this run. If it
@@ -527,6 +560,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -553,6 +588,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -572,6 +609,8 @@ namespace ACPOintTools
                                             // Prompt for the Z delta value from the first COGO pt
                                             PromptStringOptions ZdeltaOptions = new PromptStringOptions("\nZ delta<" + Zdelta + ">: ");
                                             PromptResult UserZdelta = editor.GetString(ZdeltaOptions);
+                                            if (UserZdelta.Status != PromptStatus.OK)
+                                                break;
                                             if (UserZdelta.StringResult != String.Empty)
                                             {
                                                 Zdelta= UserZdelta.StringResult;
@@ -586,6 +625,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -609,6 +650,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -637,6 +680,8 @@ namespace ACPOintTools
                                             // Prompt for the Grade
                                             PromptStringOptions GridOptions = new PromptStringOptions("\nGrade to pickpoint<" + Grade + "%>: ");
                                             PromptResult UserGrid = editor.GetString(GridOptions);
+                                            if (UserGrid.Status != PromptStatus.OK)
+                                                break;
                                             if (UserGrid.StringResult != String.Empty)
                                             {
                                                 Grade = UserGrid.StringResult;
@@ -652,6 +697,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -679,6 +726,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -698,6 +747,8 @@ namespace ACPOintTools
                                             // Prompt for the Z delta value from the first COGO pt
                                             PromptStringOptions ZdeltaOptions = new PromptStringOptions("\nZ delta<" + Zdelta + ">: ");
                                             PromptResult UserZdelta = editor.GetString(ZdeltaOptions);
+                                            if (UserZdelta.Status != PromptStatus.OK)
+                                                break;
                                             if (UserZdelta.StringResult != String.Empty)
                                             {
                                                 Zdelta= UserZdelta.StringResult;
@@ -713,6 +764,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -739,6 +792,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
