@@ -171,6 +171,9 @@ namespace Tests
         {
             Run("SetCLCOGOPt", "C1", "C2", "35,4", "CL", "g", "2", "EDGE", "*Cancel*");
             Assert.Equal(new[] { "35,0,100.5,CL", "35,4,100.58,EDGE" }, NewPoints());
+            // A grade that is not a number ends the command but keeps the point already placed.
+            Run("SetCLCOGOPt", "C1", "C2", "35,4", "MID", "g", "x");
+            Assert.Equal(new[] { "35,0,100.5,MID" }, NewPoints().Skip(2));
         }
 
         [Fact]

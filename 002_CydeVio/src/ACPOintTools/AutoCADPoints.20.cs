@@ -132,6 +132,10 @@ namespace ACPOintTools
                         // The result is declared outside the loop so the while condition at the
                         // bottom can read the status of the most recent pick.
                         PromptPointResult PickPointResult;                        
+                        // A grade or Z delta that is not a number ends the loop here instead of
+                        // leaving the using block, so the points already added are committed.
+                        try
+                        {
                         do 
                         {
                             PromptPointOptions PickPointOptions = new PromptPointOptions("\nPick an offset COGO point location: ");
@@ -817,12 +821,17 @@ namespace ACPOintTools
                         }
                         // Prompt the user to add another offset pt or not while staying inside of the function
                         while (PickPointResult.Status == PromptStatus.OK);
+                        }
+                        catch (System.FormatException)
+                        {
+                            editor.WriteMessage("\nValue is not a number.");
+                        }
 
                     }
                 }                
                 // Commit runs after the pick loop ends or after either point selection is
-                // declined. An exception anywhere above skips it, and disposing the uncommitted
-                // transaction at the end of the using block aborts it.
+                // declined. Any other exception than a value that is not a number skips it, and
+                // disposing the uncommitted transaction at the end of the using block aborts it.
                 acTrans.Commit();
             }            
         }
