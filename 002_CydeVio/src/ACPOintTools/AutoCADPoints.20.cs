@@ -125,8 +125,8 @@ namespace ACPOintTools
                         Polyline line2d = new Polyline(2);
                         // The two-vertex polyline exists only in memory, as a helper for
                         // projecting picks onto the segment, and it is never added to the
-                        // database. The three trailing zeros are the bulge and the start and end
-                        // widths, so the segment is straight.
+                        // database, so it is disposed after the loop. The three trailing zeros
+                        // are the bulge and the start and end widths, so the segment is straight.
                         line2d.AddVertexAt(0, new Autodesk.AutoCAD.Geometry.Point2d(ACPOint1Dbl, ACPOint1dblY), 0.0, 0.0, 0.0);
                         line2d.AddVertexAt(1, new Autodesk.AutoCAD.Geometry.Point2d(ACPOint2Dbl, ACPOint2dblY), 0.0, 0.0, 0.0);
                         // The result is declared outside the loop so the while condition at the
@@ -826,6 +826,7 @@ namespace ACPOintTools
                         {
                             editor.WriteMessage("\nValue is not a number.");
                         }
+                        line2d.Dispose();
 
                     }
                 }                
