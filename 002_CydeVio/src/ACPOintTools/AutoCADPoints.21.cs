@@ -56,10 +56,13 @@ namespace ACPOintTools
 
             // One transaction spans the selection and the whole picking loop, so the alignment and
             // both COGO points opened through it stay readable for every click. A cancelled prompt
-            // only skips ahead to the commit. Only an exception leaves the using block without
-            // committing, and the transaction is then disposed.
+            // only skips ahead to the commit. Only an exception other than a value that is not a
+            // number leaves the using block without committing, and the transaction is then
+            // disposed.
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
+                try
+                {
                 PromptEntityOptions peo = new PromptEntityOptions("\nSelect an alignment: ");
                 // The prompt has no type filter, so any entity can be picked here. The type is
                 // checked only by the cast that follows.
@@ -732,7 +735,7 @@ namespace ACPOintTools
                                                     {
                                                         zdelta2 = pResult4.StringResult;
                                                         // An unreadable delta throws here, and the command
-                                                        // ends before the commit.
+                                                        // ends; the points already placed are committed.
                                                         double delta_get = Convert.ToDouble(zdelta2);
                                                         double distance2cogopt1 = pick_pt.DistanceTo(pprPnt.Value);
                                                         // For example, elevation_pick 50.00 with a delta of
@@ -1761,9 +1764,15 @@ namespace ACPOintTools
                         }
                     }
                 }
+                }
+                catch (System.FormatException)
+                {
+                    ed.WriteMessage("\nValue is not a number.");
+                }
                 // This method opens objects through this transaction only for reading. The commit
                 // ends it on every path that did not throw, including an early cancellation where
-                // nothing was created.
+                // nothing was created, and after a value that is not a number, keeping the points
+                // already placed.
                 trans.Commit();
             }
         }
