@@ -41,7 +41,8 @@ namespace Tests
         [Fact]
         public void AddCOGOPtNumbersPointsAndKeepsTheLastAnswers()
         {
-            Run("AddCOGOPt", "5,6", "TOP OF BANK", "12.5", "7,8", "", "", "*Cancel*");
+            // Escape at a later DESC prompt ends the command without a point.
+            Run("AddCOGOPt", "5,6", "TOP OF BANK", "12.5", "7,8", "", "", "9,9", "*Cancel*");
             Assert.Equal(new[] { "5,6,12.5,TOP OF BANK", "7,8,12.5,TOP OF BANK" }, NewPoints());
             var pts = ModelSpace().OfType<CogoPoint>().Skip(2).ToArray();
             Assert.Equal(new uint[] { 3, 4 }, pts.Select(p => p.PointNumber));
@@ -70,7 +71,7 @@ namespace Tests
         {
             Run("GetDistanceBetweenCOGOPts", "C1", "C2");
             var m = ModelSpace().OfType<MText>().Single();
-            Assert.Equal("50.01m @ 0%", m.Contents);
+            Assert.Equal("50.01m @ 0\u00B0", m.Contents);
             Assert.Equal(new Autodesk.AutoCAD.Geometry.Point3d(35, 0, 100.5), m.Location);
         }
 
@@ -81,6 +82,9 @@ namespace Tests
             Assert.Equal(new[] { "30,0,100.4,TOE" }, NewPoints());
             Assert.Equal("Dist = 20m \nGrade = 2%", ModelSpace().OfType<MText>().Single().Contents);
             Assert.Single(ModelSpace().OfType<Line>());
+            // Escape at the point prompt adds nothing at the origin.
+            Run("AddCOGOPtDistGrade", "C1", "", "*Cancel*", "*Cancel*");
+            Assert.Single(NewPoints());
         }
 
         [Fact]
@@ -88,6 +92,14 @@ namespace Tests
         {
             Run("AddCOGOPtDistGradeAlignment", "A0", "C1", "100,20", "5", "EOA");
             Assert.Equal(new[] { "100,20,105.5,EOA" }, NewPoints());
+            // A base point beside the alignment takes the station square to it: C2 moved to (60,5).
+            using (var tr = Db.TransactionManager.StartTransaction())
+            {
+                ((CogoPoint)tr.GetObject(ModelSpace().OfType<CogoPoint>().ElementAt(1).ObjectId, OpenMode.ForWrite)).Northing = 5;
+                tr.Commit();
+            }
+            Run("AddCOGOPtDistGradeAlignment", "A0", "C2", "100,20", "", "");
+            Assert.Equal("100,20,102.2,EP", NewPoints()[1]);
         }
 
         [Fact]
@@ -106,11 +118,17 @@ namespace Tests
         {
             Run("AddCOGOPtAtVertexAlignment", "A0", "50", "V1", "51", "V2", "52", "", "", "V4");
             Assert.Equal(new[] { "0,0,50,V1", "100,0,51,V2", "100,0,52,V2", "100,50,51,V4" }, NewPoints());
+            // Text that is not a number ends the command and keeps the points placed.
+            Run("AddCOGOPtAtVertexAlignment", "A0", "53", "V5", "5O");
+            Assert.Equal(new[] { "0,0,53,V5" }, NewPoints().Skip(4));
         }
 
         [Fact]
         public void InterpolateCOGOPtBetween2COGOPtsFollowsTheGrade()
         {
+            Run("InterpolateCOGOPtBetween2COGOPts", "C1", "C2", "35,0", "*Cancel*",
+                "InterpolateCOGOPtBetween2PtsAlignment", "A0", "C1", "C2", "35,0", "*Cancel*");
+            Assert.Empty(NewPoints());
             Run("InterpolateCOGOPtBetween2COGOPts", "C1", "C2", "35,0", "MID", "*Cancel*");
             Assert.Equal(new[] { "35,0,100.5,MID" }, NewPoints());
             SlopeC1AndC2();
@@ -133,6 +151,9 @@ namespace Tests
             SlopeC1AndC2();
             Run("SetOffsetCOGOPt", "C1", "C2", "120,115", "CL", "4", "0.25", "EDGE", "140,130", "", "", "", "", "*Cancel*");
             Assert.Equal(new[] { "120,115,12.5,CL", "117.6,118.2,12.75,EDGE", "140,130,15,CL", "137.6,133.2,15.25,EDGE" }, NewPoints().Skip(2));
+            // A pick behind the first point extrapolates backwards; an offset that is not a number keeps the points.
+            Run("SetOffsetCOGOPt", "C1", "C2", "92,94", "BK", "", "", "", "140,130", "TOP", "x");
+            Assert.Equal(new[] { "92,94,9,BK", "92,94,9,EP", "140,130,15,TOP" }, NewPoints().Skip(6));
         }
 
         [Fact]
@@ -140,6 +161,9 @@ namespace Tests
         {
             Run("SetOffsetCOGOPtAlignment", "A0", "C1", "C2", "100,20", "CL", "4", "0.5", "EDGE", "*Cancel*");
             Assert.Equal(new[] { "100,20,102.2,CL", "96,20,102.7,EDGE" }, NewPoints());
+            // A pick off the alignment takes the station of its closest point; one at the very end gets its offset point too.
+            Run("SetOffsetCOGOPtAlignment", "A0", "C1", "C2", "104,30", "OFF", "4", "0", "", "100,50", "END", "", "", "", "*Cancel*");
+            Assert.Equal(new[] { "104,30,102.4,OFF", "100,30,102.4,EP", "100,50,102.8,END", "96,50,102.8,EP" }, NewPoints().Skip(2));
         }
 
         [Fact]
@@ -147,6 +171,9 @@ namespace Tests
         {
             Run("SetCLCOGOPt", "C1", "C2", "35,4", "CL", "g", "2", "EDGE", "*Cancel*");
             Assert.Equal(new[] { "35,0,100.5,CL", "35,4,100.58,EDGE" }, NewPoints());
+            // A grade that is not a number ends the command but keeps the point already placed.
+            Run("SetCLCOGOPt", "C1", "C2", "35,4", "MID", "g", "x");
+            Assert.Equal(new[] { "35,0,100.5,MID" }, NewPoints().Skip(2));
         }
 
         [Fact]
@@ -154,6 +181,9 @@ namespace Tests
         {
             Run("SetCLCOGOPtAlignment", "A0", "C1", "C2", "104,20", "CL", "d", "0.25", "EDGE", "*Cancel*");
             Assert.Equal(new[] { "100,20,102.2,CL", "104,20,102.45,EDGE" }, NewPoints());
+            // A delta that is not a number ends the command but keeps the point already placed.
+            Run("SetCLCOGOPtAlignment", "A0", "C1", "C2", "104,30", "MID", "d", "x");
+            Assert.Equal(new[] { "100,30,102.4,MID" }, NewPoints().Skip(2));
         }
 
         [Fact]
@@ -175,13 +205,13 @@ namespace Tests
             Run("ExportStaElevCOGOCSV", "C1", "A0", InFolder("sta.csv"));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "1,10,100,0,10,0" }, File.ReadAllLines(InFolder("sta.csv")));
             Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "1, 10,100,0,10,0" }, File.ReadAllLines(InFolder("sta-Sorted.csv")));
-            // From a starting station of 1000, with C3 5 off the alignment at 110 along it.
+            // From a starting station of 1000, with C3 5 off the alignment at 110 along it and C4 5 before its start.
             File.WriteAllText(InFolder("a1000.json"), File.ReadAllText(ExampleFile("alignment.json")).Replace("\"StartingStation\": 0", "\"StartingStation\": 1000")
-                .Replace("{ \"type\": \"DBText\"", "{ \"type\": \"CogoPoint\", \"handle\": \"C3\", \"PointNumber\": 3, \"Easting\": 105, \"Northing\": 10, \"Elevation\": 102 },\n{ \"type\": \"DBText\""));
+                .Replace("{ \"type\": \"DBText\"", "{ \"type\": \"CogoPoint\", \"handle\": \"C3\", \"PointNumber\": 3, \"Easting\": 105, \"Northing\": 10, \"Elevation\": 102 },\n{ \"type\": \"CogoPoint\", \"handle\": \"C4\", \"PointNumber\": 4, \"Easting\": -4, \"Northing\": 3, \"Elevation\": 99 },\n{ \"type\": \"DBText\""));
             Host.Reset();
             Db = Host.Open(InFolder("a1000.json")).Database;
-            Run("ExportStaElevCOGOCSV", "C3 C2 C1", "A0", InFolder("sta1000.csv"));
-            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "3,1110,102,5,105,10", "2,1060,101,0,60,0", "1,1010,100,0,10,0" }, File.ReadAllLines(InFolder("sta1000.csv")));
+            Run("ExportStaElevCOGOCSV", "C4 C3 C2 C1", "A0", InFolder("sta1000.csv"));
+            Assert.Equal(new[] { "PTNUM,STATION,ELEV,OFFSET,X,Y", "4,1000,99,5,-4,3", "3,1110,102,5,105,10", "2,1060,101,0,60,0", "1,1010,100,0,10,0" }, File.ReadAllLines(InFolder("sta1000.csv")));
         }
 
         [Fact]
@@ -203,7 +233,7 @@ namespace Tests
         public void AddStatCOGOPtsStepsBetweenTheTwoPoints()
         {
             Run("AddStatCOGOPts", "C1", "C2", "20", "S1", "",
-                "AddStatCOGOPtsAlignment", "A0", "C1", "C2", "20", "T1", "");
+                "AddStatCOGOPtsAlignment", "A0", "C1", "C2", "0", "20", "T1", "");
             Assert.Equal(new[] { "30,0,100.4,S1", "50,0,100.8,S1", "30,0,100.4,T1", "50,0,100.8,T1" }, NewPoints());
             SlopeC1AndC2();
             Run("AddStatCOGOPts", "C1", "C2", "10", "S2", "", "", "", "");
@@ -216,11 +246,16 @@ namespace Tests
             Run("Text2COGOPoint", "D1", "I", "SPOT");
             Assert.Equal(new[] { "20,5,12.5,SPOT" }, NewPoints());
             Assert.Equal("0-Block", ModelSpace().OfType<CogoPoint>().Last().Layer);
+            // Text that is not a number is skipped; left-baseline text has no alignment point.
+            Run("Text2COGOPoint", Add(new DBText { Position = new Autodesk.AutoCAD.Geometry.Point3d(40, 5, 0), TextString = "EL" }) + " D1", "A", "SPOT");
+            Assert.Equal(new[] { "20,5,12.5,SPOT", "20,5,12.5,SPOT" }, NewPoints());
         }
 
         [Fact]
         public void Node2COGOPointTakesTheNodesElevation()
         {
+            Run("Node2COGOPoint", "ALL", "*Cancel*");
+            Assert.Empty(NewPoints());
             Run("Node2COGOPoint", "ALL", "NODE");
             Assert.Equal(new[] { "30,5,7.25,NODE" }, NewPoints());
         }
@@ -228,6 +263,8 @@ namespace Tests
         [Fact]
         public void AddCOGOPtHLLineFindsWhereTheGradesMeet()
         {
+            Run("AddCOGOPtHLLine", "C1", "C2", "4", "2", "*Cancel*");
+            Assert.Empty(NewPoints());
             Run("AddCOGOPtHLLine", "C1", "C2", "4", "2", "HP");
             Assert.Equal(new[] { "43.333,0,101.33,HP" }, NewPoints());
             // 10 + 12% s = 15 + 2% (50 - s) gives s = 42.857 along the plan line.

@@ -32,6 +32,7 @@ namespace Tests
             Host.Feed("211", "212", "");
             var vm = new Editor.MainViewModel(new Editor.Model());
             var network = vm.Items.Single();
+            vm.RemoveGroup();
             Assert.Equal("Trunk", network.Items.Single().Name);
             network.IsSelected = true;
             vm.CreateNewGroup();
@@ -44,6 +45,8 @@ namespace Tests
             Rows(group, 0)[1].EndInvert.Value = 96.9;
             group.Name = "Outfall";
             vm.SaveGroup();
+            Rows(group, 1)[2].Rim.Value = 98.8;
+            Assert.True(group.SaveNeeded);
             Db.SaveAs(InFolder("saved.json"), DwgVersion.Current);
             Host.Reset();
             Db = Host.Open(InFolder("saved.json")).Database;
@@ -74,12 +77,26 @@ namespace Tests
             p2.Size.Value = 300;
             group.Name = "Branch";
             vm.SaveGroup();
+            Rows(group, 1)[1].Rim.Value = 98.8;
+            Assert.True(group.SaveNeeded);
 
             var read = new MainViewModel(new Model());
             var saved = (GroupViewModel)read.Items.Single().Items.Single(g => g.Name == "Branch");
             Assert.Equal("P2", Rows(saved, 0).Single().Name.Value);
             Assert.Equal("300 mm Concrete Pipe", Part<Pipe>("P2").PartSizeName);
             Assert.Equal(97.525, Part<Pipe>("P2").StartPoint.Z, 6);
+
+            var p1 = Part<Pipe>("P1");
+            (p1.StartPoint, p1.EndPoint, p1.StartStructureId, p1.EndStructureId) = (p1.EndPoint, p1.StartPoint, p1.EndStructureId, ObjectId.Null);
+            Host.Feed("211", "");
+            read.Items.Single().IsSelected = true;
+            read.CreateNewGroup();
+            var inlet = (GroupViewModel)read.Items.Single().Items.Last();
+            inlet.IsSelected = true;
+            read.AddObjects();
+            Rows(inlet, 0).Single().EndInvert.Value = 97.4;
+            read.SaveGroup();
+            Assert.False(Rows(inlet, 0).Single().EndInvert.Modified);
         }
 
         [Fact]
@@ -117,6 +134,11 @@ namespace Tests
             Host.ShowDialog(form);
             Assert.True(form.IsProcessSuccessful);
             Assert.Equal(("450 mm Concrete Pipe", 0.45), (Part<Pipe>("P1").PartSizeName, Part<Pipe>("P1").InnerHeight));
+
+            var p2 = new Editor.PipeSizes { SelectedPipe = Part<Pipe>("P2") };
+            Host.Feed("click ProcessBTN");
+            Host.ShowDialog(p2);
+            Assert.Equal("450 mm Concrete Pipe", Part<Pipe>("P2").PartSizeName);
         }
     }
 }

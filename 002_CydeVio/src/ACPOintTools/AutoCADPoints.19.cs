@@ -1,12 +1,12 @@
 /*
  * Two interactive commands place COGO points at elevations interpolated, or extrapolated, from two
- * picked COGO points. The first command measures straight three-dimensional distance from the
- * first point. The second measures station distance along a picked alignment. Each command reads
+ * picked COGO points. The first command measures plan distance from the first point along the
+ * line toward the second. The second measures station distance along a picked alignment. Each command reads
  * point settings once and opens one transaction, then loops: pick a location, compute its
  * elevation from a fixed gradient, add a main point, then add a companion point a chosen offset
  * square to the line with its own Z delta and description. Answers typed in one pass become the
- * bracketed defaults for the next, and the loop ends when a point pick returns any status other
- * than OK.
+ * bracketed defaults for the next, and the loop ends when a point pick or any other prompt
+ * returns a status other than OK.
  */
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -50,20 +50,20 @@ namespace ACPOintTools
 
             // One transaction spans the whole command, including the picking loop, and here it
             // only opens the two picked points for reading. It is committed at the end whether the
-            // loop finished or a selection was cancelled. If an exception escapes, the using block
-            // disposes the transaction without committing it.
+            // loop finished, a selection was cancelled or a typed value was not a number. If any
+            // other exception escapes, the using block disposes the transaction without committing it.
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 Autodesk.AutoCAD.EditorInput.PromptEntityOptions StartPtOpion = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a COGO point: ");
+                StartPtOpion.SetRejectMessage("\nObject must be a COGO point.");
+                StartPtOpion.AddAllowedClass(typeof(CogoPoint), true);
                 // Any status other than OK, such as Esc or an empty pick, skips everything below
                 // and goes straight to the commit, so nothing is placed.
                 Autodesk.AutoCAD.EditorInput.PromptEntityResult StartPtResult = ed.GetEntity(StartPtOpion);
 
                 if (StartPtResult.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                 {
-                    // The as cast gives null when the picked entity is not a CogoPoint. Reading
-                    // Location on the next line then throws a NullReferenceException, and no try
-                    // block in this method catches it.
+                    // The prompt accepts only COGO points, so the as cast always succeeds.
                     CogoPoint StartCOGOPt = tr.GetObject(StartPtResult.ObjectId, OpenMode.ForRead) as CogoPoint;
                     Point3d StartPt = StartCOGOPt.Location;
                     // Elevation is the only height the interpolation uses. Location is kept as a
@@ -71,6 +71,8 @@ namespace ACPOintTools
                     double StartPtE = StartCOGOPt.Elevation;
 
                     Autodesk.AutoCAD.EditorInput.PromptEntityOptions EndPtOpion = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a COGO point: ");
+                    EndPtOpion.SetRejectMessage("\nObject must be a COGO point.");
+                    EndPtOpion.AddAllowedClass(typeof(CogoPoint), true);
                     Autodesk.AutoCAD.EditorInput.PromptEntityResult EndPtResult = ed.GetEntity(EndPtOpion);
 
                     if (EndPtResult.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
@@ -92,6 +94,11 @@ namespace ACPOintTools
 
                         // Declared outside the loop because the do-while condition reads it after
                         // each pass.
+                        // A typed offset or Z delta that is not a number ends the loop here
+                        // instead of leaving the using block, so the points already added are
+                        // still committed.
+                        try
+                        {
                         Autodesk.AutoCAD.EditorInput.PromptPointResult OnPt;
                         // Each pass adds one main point and one companion point. The two selected
                         // COGO points and the gradient stay the same for every pass.
@@ -100,20 +107,19 @@ namespace ACPOintTools
                             Autodesk.AutoCAD.EditorInput.PromptPointOptions PtOn = new Autodesk.AutoCAD.EditorInput.PromptPointOptions("");
                             PtOn.Message = "\nSelect the center point of COGO point:";
                             OnPt = doc.Editor.GetPoint(PtOn);
-                            // Leaving on any non-OK status, such as Esc or Enter with no point, is
-                            // what ends the command. The while condition at the bottom therefore
+                            // Leaving on any non-OK status, such as Esc or Enter with no point,
+                            // ends the command, as does Esc at any later prompt. The while condition at the bottom therefore
                             // only ever sees OK.
                             if (OnPt.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                 break;
                             // The picked location is both the main point's position and the base
-                            // for the companion. Its distance from the first COGO point is
-                            // straight, not projected onto the start-to-end line. A pick beside
-                            // the line counts its sideways distance, and a pick behind the start
-                            // still gives a positive distance.
+                            // for the companion. Its distance is measured in plan along the line
+                            // from the first COGO point toward the second, so a pick behind the
+                            // start gives a negative distance and extrapolates the grade backwards.
                             Point3d OffsetPt = OnPt.Value;
 
                             // Get the elevation to add
-                            double SDist = new Point2d(StartPt.X, StartPt.Y).GetDistanceTo(new Point2d(OffsetPt.X, OffsetPt.Y));
+                            double SDist = new Vector3d(OffsetPt.X - StartPt.X, OffsetPt.Y - StartPt.Y, 0).DotProduct(new Vector3d(EndPt.X - StartPt.X, EndPt.Y - StartPt.Y, 0).GetNormal());
                             // Elevation is the start elevation plus distance times gradient,
                             // rounded to two decimals with Math.Round's default midpoint-to-even
                             // rule. With the example above, a pick 20 units from the start gives
@@ -128,7 +134,10 @@ namespace ACPOintTools
                             Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc + ">: ");
                             pDescO3Ins.AllowSpaces = true;
                             Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res = doc.Editor.GetString(pDescO3Ins);
-                            // Only StringResult is tested, not Status, so an empty answer keeps
+                            if (pDescO3Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                break;
+                            // Escape here or at any later prompt ends the command; points
+                            // already added are committed. An empty answer keeps
                             // the remembered description. Both branches then add the point with
                             // identical arguments; the non-empty branch first stores the new text
                             // so later passes offer it.
@@ -149,6 +158,8 @@ namespace ACPOintTools
                                 // AllowSpaces is not set on the offset prompt, so a space ends the
                                 // input the same way Enter does.
                                 Autodesk.AutoCAD.EditorInput.PromptResult pDistRes = ed.GetString(pDist1);
+                                if (pDistRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                    break;
 
                                 // A typed offset replaces the default for this pass and all later
                                 // passes. An empty answer falls through to the else branch, which
@@ -165,6 +176,8 @@ namespace ACPOintTools
                                     // follows the same grade, shifted up or down by a constant
                                     // amount.
                                     Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                    if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                        break;
 
                                     if (pDist1Res.StringResult != string.Empty)
                                     {
@@ -200,6 +213,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         // As for the main point, both branches add the companion
                                         // with identical arguments. The first branch only
                                         // remembers the new description for later passes.
@@ -246,6 +261,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -279,6 +296,8 @@ namespace ACPOintTools
                                     // Offset Z
                                     Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                     Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                    if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                        break;
 
                                     if (pDist1Res.StringResult != string.Empty)
                                     {
@@ -301,6 +320,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -343,6 +364,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -385,18 +408,21 @@ namespace ACPOintTools
                                 // typed-description branch. Only the main description was
                                 // defaulted.
                                 Autodesk.AutoCAD.EditorInput.PromptResult pDistRes = ed.GetString(pDist1);
+                                if (pDistRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                    break;
 
                                 if (pDistRes.StringResult != string.Empty)
                                 {
                                     sPointOffset = pDistRes.StringResult;
-                                    // A typed offset is stored before parsing, so a value that
-                                    // fails to parse also replaces the default shown at the next
-                                    // prompt, although the exception ends the command first.
+                                    // A typed offset is stored before parsing; a value that
+                                    // fails to parse ends the command.
                                     double PointOffset = Convert.ToDouble(sPointOffset);
 
                                     // Offset Z
                                     Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                     Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                    if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                        break;
 
                                     if (pDist1Res.StringResult != string.Empty)
                                     {
@@ -418,6 +444,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -454,6 +482,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -486,6 +516,8 @@ namespace ACPOintTools
                                     // Offset Z
                                     Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                     Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                    if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                        break;
 
                                     if (pDist1Res.StringResult != string.Empty)
                                     {
@@ -503,6 +535,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -541,6 +575,8 @@ namespace ACPOintTools
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDescO3Ins1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                         pDescO3Ins1.AllowSpaces = true;
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDescO3Res1 = doc.Editor.GetString(pDescO3Ins1);
+                                        if (pDescO3Res1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
                                         if (pDescO3Res1.StringResult != string.Empty)
                                         {
                                             sPointDesc2 = pDescO3Res1.StringResult;
@@ -569,6 +605,11 @@ namespace ACPOintTools
 
                             }
                         } while (OnPt.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK);
+                        }
+                        catch (System.FormatException)
+                        {
+                            ed.WriteMessage("\nValue is not a number.");
+                        }
                     }
                 }
 
@@ -621,6 +662,8 @@ namespace ACPOintTools
 
                     // Get First COGO Point along the alignment
                     Autodesk.AutoCAD.EditorInput.PromptEntityOptions StartPtOpion = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a COGO point on alignment: ");
+                    StartPtOpion.SetRejectMessage("\nObject must be a COGO point.");
+                    StartPtOpion.AddAllowedClass(typeof(CogoPoint), true);
                     Autodesk.AutoCAD.EditorInput.PromptEntityResult StartPtResult = ed.GetEntity(StartPtOpion);
 
                     // Cancelling either COGO point selection skips the loop and ends the command.
@@ -636,6 +679,8 @@ namespace ACPOintTools
                         // Get Second COGO Point along the alignment
 
                         Autodesk.AutoCAD.EditorInput.PromptEntityOptions EndPtOpion = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a COGO point on alignment: ");
+                        EndPtOpion.SetRejectMessage("\nObject must be a COGO point.");
+                        EndPtOpion.AddAllowedClass(typeof(CogoPoint), true);
                         Autodesk.AutoCAD.EditorInput.PromptEntityResult EndPtResult = ed.GetEntity(EndPtOpion);
 
                         if (EndPtResult.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
@@ -682,11 +727,12 @@ namespace ACPOintTools
                                     if (PtOnRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                         break;
                                     // The picked location is used as-is for the main point's
-                                    // position, even if it does not lie exactly on the alignment.
+                                    // position, even if it does not lie exactly on the alignment;
+                                    // its station is that of the closest point on the alignment.
                                     Point3d OnPt = PtOnRes.Value;
 
                                     // Get Station Distance
-                                    double StationDist = Align.GetDistAtPoint(OnPt);
+                                    double StationDist = Align.GetDistAtPoint(Align.GetClosestPointTo(OnPt, false));
 
                                     // Station offset from the first COGO point, signed. With the
                                     // example stations, a pick at station 170 gives 50 and an
@@ -703,8 +749,11 @@ namespace ACPOintTools
                                     Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc + ">: ");
                                     AlignPtDesc.AllowSpaces = true;
                                     Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes = doc.Editor.GetString(AlignPtDesc);
+                                    if (AlignPtRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                        break;
 
-                                    // Only StringResult is checked, so an empty answer keeps the
+                                    // Escape here or at any later prompt ends the loop; points
+                                    // already added are committed. An empty answer keeps the
                                     // default. Both branches place the main point identically, and
                                     // the non-empty one first stores the new text for later
                                     // passes.
@@ -723,17 +772,14 @@ namespace ACPOintTools
                                         // to get a direction. This happens once per pass, before
                                         // the offset prompts, so every branch below uses the same
                                         // angle.
-                                        double SPlus10 = StationDist + 0.1;
-                                        // A station beyond the alignment's end can make this call
-                                        // fail, and the exception is then caught below and ends
-                                        // the loop.
+                                        // Near the alignment's end the step stops at its length.
+                                        double SPlus10 = Math.Min(StationDist + 0.1, Align.GetDistanceAtParameter(Align.EndParam));
                                         Point3d Dir_Pt = Align.GetPointAtDist(SPlus10);
-                                        // The angle runs from the picked location to the alignment
-                                        // point 0.1 ahead. For a pick on the alignment this
-                                        // approximates the direction of travel at that station; a
-                                        // pick off the alignment tilts the angle toward the
-                                        // alignment.
-                                        double PointAngle = GetAngle(OnPt, Dir_Pt);
+                                        // The angle runs between the alignment points 0.1 apart
+                                        // that end there, which approximates the direction of
+                                        // travel at the picked station, also for a pick off the
+                                        // alignment or at its very end.
+                                        double PointAngle = GetAngle(Align.GetPointAtDist(SPlus10 - 0.1), Dir_Pt);
                                         // The result is treated as radians, since a quarter turn
                                         // of Math.PI / 2 is added to it below.
                                         double RAng = D2R(PointAngle);
@@ -742,6 +788,8 @@ namespace ACPOintTools
                                         // The offset prompt does not allow spaces, so a space ends
                                         // the input like Enter.
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDistRes = ed.GetString(pDist1);
+                                        if (pDistRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
 
                                         // A typed offset replaces the default; an empty answer
                                         // falls to the else branch, which parses the remembered
@@ -759,6 +807,8 @@ namespace ACPOintTools
                                             // The Z delta shifts only the companion's elevation
                                             // relative to the interpolated main elevation.
                                             Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                            if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                break;
 
                                             if (pDist1Res.StringResult != string.Empty)
                                             {
@@ -784,6 +834,8 @@ namespace ACPOintTools
                                                 // Companion description prompt; only a non-empty
                                                 // answer replaces its remembered default.
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -824,6 +876,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -860,6 +914,8 @@ namespace ACPOintTools
                                             // Offset Z                                           
                                             Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                             Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                            if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                break;
 
                                             if (pDist1Res.StringResult != string.Empty)
                                             {
@@ -877,6 +933,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -914,6 +972,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -958,14 +1018,16 @@ namespace ACPOintTools
 
                                         // The direction is sampled the same way as in the
                                         // typed-description branch: 0.1 beyond the picked station.
-                                        double SPlus10 = StationDist + 0.1;
+                                        double SPlus10 = Math.Min(StationDist + 0.1, Align.GetDistanceAtParameter(Align.EndParam));
                                         Point3d Dir_Pt = Align.GetPointAtDist(SPlus10);
-                                        double PointAngle = GetAngle(OnPt, Dir_Pt);
+                                        double PointAngle = GetAngle(Align.GetPointAtDist(SPlus10 - 0.1), Dir_Pt);
                                         double RAng = D2R(PointAngle);
 
                                         Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nOffset<" + sPointOffset + ">: ");
                                         // Same offset prompt and default rules as above.
                                         Autodesk.AutoCAD.EditorInput.PromptResult pDistRes = ed.GetString(pDist1);
+                                        if (pDistRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                            break;
 
                                         if (pDistRes.StringResult != string.Empty)
                                         {
@@ -977,6 +1039,8 @@ namespace ACPOintTools
                                             // Offset Z                                           
                                             Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                             Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                            if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                break;
 
                                             if (pDist1Res.StringResult != string.Empty)
                                             {
@@ -994,6 +1058,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -1030,6 +1096,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -1066,6 +1134,8 @@ namespace ACPOintTools
                                             // Offset Z                                           
                                             Autodesk.AutoCAD.EditorInput.PromptStringOptions pDist2 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nZDelta<" + sPointZOffset + ">: ");
                                             Autodesk.AutoCAD.EditorInput.PromptResult pDist1Res = ed.GetString(pDist2);
+                                            if (pDist1Res.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                break;
 
                                             if (pDist1Res.StringResult != string.Empty)
                                             {
@@ -1081,6 +1151,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)
@@ -1118,6 +1190,8 @@ namespace ACPOintTools
                                                 Autodesk.AutoCAD.EditorInput.PromptStringOptions AlignPtDesc1 = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\n Enter DESC<" + sPointDesc2 + ">: ");
                                                 AlignPtDesc1.AllowSpaces = true;
                                                 Autodesk.AutoCAD.EditorInput.PromptResult AlignPtRes1 = doc.Editor.GetString(AlignPtDesc1);
+                                                if (AlignPtRes1.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                                                    break;
 
                                                 // Create point to the right or left
                                                 if (AlignPtRes1.StringResult != string.Empty)

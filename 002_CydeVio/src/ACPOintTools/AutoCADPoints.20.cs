@@ -71,15 +71,15 @@ namespace ACPOintTools
             {
                 // Prompt for the COGO pt selection
                 PromptEntityOptions ACPOint1EntOptions = new PromptEntityOptions("\nSelect a COGO point: ");
+                ACPOint1EntOptions.SetRejectMessage("\nObject must be a COGO point.");
+                ACPOint1EntOptions.AddAllowedClass(typeof(Autodesk.Civil.DatabaseServices.CogoPoint), true);
                 // If the first selection does not return OK, for example after Escape, nothing
                 // else inside the using block runs except Commit, which still executes with
                 // nothing changed by the code shown here.
                 PromptEntityResult ACPOint1EntResult = editor.GetEntity(ACPOint1EntOptions);
                 if (ACPOint1EntResult.Status == PromptStatus.OK)
                 {
-                    // The direct cast means that picking any entity other than a CogoPoint throws
-                    // InvalidCastException. That exception leaves the using block without reaching
-                    // Commit.
+                    // The prompt accepts only COGO points, so the direct cast always succeeds.
                     Autodesk.Civil.DatabaseServices.CogoPoint ACPOint1 = (Autodesk.Civil.DatabaseServices.CogoPoint)acTrans.GetObject(ACPOint1EntResult.ObjectId, OpenMode.ForRead);
                     // Only X, Y and Elevation are copied out. The point is opened for read and is
                     // not changed by this command.
@@ -89,6 +89,8 @@ namespace ACPOintTools
 
                     // Prompt for the second COGO pt selection
                     PromptEntityOptions ACPOint2EntOptions = new PromptEntityOptions("\nSelect a COGO point: ");
+                    ACPOint2EntOptions.SetRejectMessage("\nObject must be a COGO point.");
+                    ACPOint2EntOptions.AddAllowedClass(typeof(Autodesk.Civil.DatabaseServices.CogoPoint), true);
                     // Nothing stops the same point from being picked twice. The zero distance that
                     // results is traced at the slope calculation below.
                     PromptEntityResult ACPOint2EntResult = editor.GetEntity(ACPOint2EntOptions);
@@ -123,19 +125,23 @@ namespace ACPOintTools
                         Polyline line2d = new Polyline(2);
                         // The two-vertex polyline exists only in memory, as a helper for
                         // projecting picks onto the segment, and it is never added to the
-                        // database. The three trailing zeros are the bulge and the start and end
-                        // widths, so the segment is straight.
+                        // database, so it is disposed after the loop. The three trailing zeros
+                        // are the bulge and the start and end widths, so the segment is straight.
                         line2d.AddVertexAt(0, new Autodesk.AutoCAD.Geometry.Point2d(ACPOint1Dbl, ACPOint1dblY), 0.0, 0.0, 0.0);
                         line2d.AddVertexAt(1, new Autodesk.AutoCAD.Geometry.Point2d(ACPOint2Dbl, ACPOint2dblY), 0.0, 0.0, 0.0);
                         // The result is declared outside the loop so the while condition at the
                         // bottom can read the status of the most recent pick.
                         PromptPointResult PickPointResult;                        
+                        // A grade or Z delta that is not a number ends the loop here instead of
+                        // leaving the using block, so the points already added are committed.
+                        try
+                        {
                         do 
                         {
                             PromptPointOptions PickPointOptions = new PromptPointOptions("\nPick an offset COGO point location: ");
                             // Each pass starts with a new pick. Any status other than OK skips the
-                            // whole body and then fails the loop condition, so declining a pick is
-                            // how the user leaves the command.
+                            // whole body and then fails the loop condition, so declining a pick, or
+                            // Escape at any later prompt, is how the user leaves the command.
                             PickPointResult = editor.GetPoint(PickPointOptions);
                             if (PickPointResult.Status == PromptStatus.OK)
                             {
@@ -173,9 +179,12 @@ namespace ACPOintTools
                                 PromptStringOptions DescBoxOptions = new PromptStringOptions("\n Enter DESC<" + PointDesc + ">: ");
                                 DescBoxOptions.AllowSpaces = true;
                                 PromptResult UserDesc = mdiActiveDocument.Editor.GetString(DescBoxOptions);
+                                if (UserDesc.Status != PromptStatus.OK)
+                                    break;
                                 // A typed description replaces PointDesc for this pick and for
                                 // later ones, while pressing Enter gives an empty string and keeps
-                                // the existing one. The two outer branches then follow the same
+                                // the existing one; Escape here or at any later prompt ends the
+                                // command. The two outer branches then follow the same
                                 // method, grade and delta prompts.
                                 if (UserDesc.StringResult != String.Empty)
                                 {
@@ -191,6 +200,8 @@ namespace ACPOintTools
                                     // The prompt shows LastCalcMethod exactly as it was last
                                     // typed, so the default may appear in lower case.
                                     PromptResult UserGridDelta = editor.GetString(CalcGridDeltaOptions);
+                                    if (UserGridDelta.Status != PromptStatus.OK)
+                                        break;
                                     if (UserGridDelta.StringResult != String.Empty)
                                     {
                                         // The answer is stored as typed and compared upper-cased,
@@ -213,6 +224,8 @@ namespace ACPOintTools
                                             // locals live for one run only, so the next run starts
                                             // again from GetPointSettings.
                                             PromptResult UserGrid = editor.GetString(GridOptions);
+                                            if (UserGrid.Status != PromptStatus.OK)
+                                                break;
                                             if (UserGrid.StringResult != String.Empty)
                                             {
                                                 Grade = UserGrid.StringResult;
@@ -234,6 +247,8 @@ namespace ACPOintTools
                                                 // so raised points keep a separate remembered
                                                 // description from points on the line.
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -268,6 +283,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -290,6 +307,8 @@ namespace ACPOintTools
                                             // line point's elevation, and the distance from the
                                             // line to the pick plays no part in the result.
                                             PromptResult UserZdelta = editor.GetString(ZdeltaOptions);
+                                            if (UserZdelta.Status != PromptStatus.OK)
+                                                break;
                                             if (UserZdelta.StringResult != String.Empty)
                                             {
                                                 Zdelta= UserZdelta.StringResult;
@@ -308,6 +327,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -333,6 +354,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -361,6 +384,8 @@ namespace ACPOintTools
                                             // Prompt for the Grade
                                             PromptStringOptions GridOptions = new PromptStringOptions("\nGrade to pickpoint<" + Grade + "%>: ");
                                             PromptResult UserGrid = editor.GetString(GridOptions);
+                                            if (UserGrid.Status != PromptStatus.OK)
+                                                break;
                                             if (UserGrid.StringResult != String.Empty)
                                             {
                                                 // Grade is shared by every branch. A value typed in
@@ -378,6 +403,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -404,6 +431,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -423,6 +452,8 @@ namespace ACPOintTools
                                             // Prompt for the Z delta value from the first COGO pt
                                             PromptStringOptions ZdeltaOptions = new PromptStringOptions("\nZ delta<" + Zdelta + ">: ");
                                             PromptResult UserZdelta = editor.GetString(ZdeltaOptions);
+                                            if (UserZdelta.Status != PromptStatus.OK)
+                                                break;
                                             if (UserZdelta.StringResult != String.Empty)
                                             {
                                                 // Zdelta is shared across all branches in the same
@@ -439,6 +470,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -465,6 +498,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -497,6 +532,8 @@ namespace ACPOintTools
                                     // last answer as the default, so the user can switch between
                                     // grade and delta from one pick to the next.
                                     PromptResult UserGridDelta = editor.GetString(CalcGridDeltaOptions);
+                                    if (UserGridDelta.Status != PromptStatus.OK)
+                                        break;
                                     if (UserGridDelta.StringResult != String.Empty)
                                     {
                                         LastCalcMethod = UserGridDelta.StringResult;
@@ -507,6 +544,8 @@ namespace ACPOintTools
                                             // Prompt for the Grade
                                             PromptStringOptions GridOptions = new PromptStringOptions("\nGrade to pickpoint<" + Grade + "%>: ");
                                             PromptResult UserGrid = editor.GetString(GridOptions);
+                                            if (UserGrid.Status != PromptStatus.OK)
+                                                break;
                                             if (UserGrid.StringResult != String.Empty)
                                             {
                                                 // A typed grade is kept only for this run. If it
@@ -525,6 +564,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -551,6 +592,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -570,6 +613,8 @@ namespace ACPOintTools
                                             // Prompt for the Z delta value from the first COGO pt
                                             PromptStringOptions ZdeltaOptions = new PromptStringOptions("\nZ delta<" + Zdelta + ">: ");
                                             PromptResult UserZdelta = editor.GetString(ZdeltaOptions);
+                                            if (UserZdelta.Status != PromptStatus.OK)
+                                                break;
                                             if (UserZdelta.StringResult != String.Empty)
                                             {
                                                 Zdelta= UserZdelta.StringResult;
@@ -584,6 +629,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -607,6 +654,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -635,6 +684,8 @@ namespace ACPOintTools
                                             // Prompt for the Grade
                                             PromptStringOptions GridOptions = new PromptStringOptions("\nGrade to pickpoint<" + Grade + "%>: ");
                                             PromptResult UserGrid = editor.GetString(GridOptions);
+                                            if (UserGrid.Status != PromptStatus.OK)
+                                                break;
                                             if (UserGrid.StringResult != String.Empty)
                                             {
                                                 Grade = UserGrid.StringResult;
@@ -650,6 +701,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -677,6 +730,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -696,6 +751,8 @@ namespace ACPOintTools
                                             // Prompt for the Z delta value from the first COGO pt
                                             PromptStringOptions ZdeltaOptions = new PromptStringOptions("\nZ delta<" + Zdelta + ">: ");
                                             PromptResult UserZdelta = editor.GetString(ZdeltaOptions);
+                                            if (UserZdelta.Status != PromptStatus.OK)
+                                                break;
                                             if (UserZdelta.StringResult != String.Empty)
                                             {
                                                 Zdelta= UserZdelta.StringResult;
@@ -711,6 +768,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -737,6 +796,8 @@ namespace ACPOintTools
                                                 PromptStringOptions PickDescBoxOptions = new PromptStringOptions("\n Enter DESC<" + LastDesc + ">: ");
                                                 PickDescBoxOptions.AllowSpaces = true;
                                                 PromptResult UserPickDesc = mdiActiveDocument.Editor.GetString(PickDescBoxOptions);
+                                                if (UserPickDesc.Status != PromptStatus.OK)
+                                                    break;
                                                 if (UserPickDesc.StringResult != String.Empty)
                                                 {
                                                     LastDesc = UserPickDesc.StringResult;
@@ -760,12 +821,18 @@ namespace ACPOintTools
                         }
                         // Prompt the user to add another offset pt or not while staying inside of the function
                         while (PickPointResult.Status == PromptStatus.OK);
+                        }
+                        catch (System.FormatException)
+                        {
+                            editor.WriteMessage("\nValue is not a number.");
+                        }
+                        line2d.Dispose();
 
                     }
                 }                
                 // Commit runs after the pick loop ends or after either point selection is
-                // declined. An exception anywhere above skips it, and disposing the uncommitted
-                // transaction at the end of the using block aborts it.
+                // declined. Any other exception than a value that is not a number skips it, and
+                // disposing the uncommitted transaction at the end of the using block aborts it.
                 acTrans.Commit();
             }            
         }

@@ -61,12 +61,13 @@ namespace ACPOintTools
             using (aftool.DatabaseServices.Transaction tr = db.TransactionManager.StartTransaction())
             {
                 PromptEntityOptions peo = new PromptEntityOptions("\nSelect a point: ");
+                peo.SetRejectMessage("\nSelect a block reference.");
+                peo.AddAllowedClass(typeof(BlockReference), true);
                 PromptEntityResult per = ed.GetEntity(peo);
                 
                 if (per.Status == PromptStatus.OK)
                 {
-                    // The direct cast throws InvalidCastException if the picked entity is not a
-                    // block reference. The options set no entity-type filter.
+                    // Both picks accept block references only, so the direct cast holds.
                     BlockReference br = (BlockReference)tr.GetObject(per.ObjectId, OpenMode.ForRead);
                     Double x0 = br.Position.X;
                     Double y0 = br.Position.Y;
@@ -75,6 +76,8 @@ namespace ACPOintTools
                     double dElev0 = Convert.ToDouble(E0);
 
                     PromptEntityOptions peo1 = new PromptEntityOptions("\nSelect next point: ");
+                    peo1.SetRejectMessage("\nSelect a block reference.");
+                    peo1.AddAllowedClass(typeof(BlockReference), true);
                     PromptEntityResult per1 = ed.GetEntity(peo1);
 
                     if (per1.Status == PromptStatus.OK)
@@ -129,9 +132,11 @@ namespace ACPOintTools
                                     // An empty reply keeps the mode shown in brackets. Any text
                                     // other than G or D (in any case) matches no case in the
                                     // switch, so nothing is placed for that pick and the loop asks
-                                    // for the next location.
+                                    // for the next location. Esc at this or any later prompt of the
+                                    // pick also ends the pick there, placing nothing more.
                                     PromptStringOptions optionRes = new PromptStringOptions("\n Select D to calculate pick pt elev by delta or G to calculate by grade" + "<" + altCode + ">" + ": ");
                                     PromptResult prs = ed.GetString(optionRes);
+                                    if (prs.Status != PromptStatus.OK) continue;
                                     
                                     if (prs.StringResult != string.Empty)
                                     {
@@ -155,12 +160,14 @@ namespace ACPOintTools
                                                 // below the CL.
                                                 PromptStringOptions optionRes2 = new PromptStringOptions("\nGrade from CL to offset point" + "<" + grade + "%>: ");
                                                 PromptResult prs2 = ed.GetString(optionRes2);
+                                                if (prs2.Status != PromptStatus.OK) continue;
                                                 //collecting data
                                                  if (prs2.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(prs2.StringResult, out _)) continue;
                                                     grade = prs2.StringResult;
-                                                    // A reply that is not numeric throws here. By that
-                                                    // point grade already holds the bad text.
+                                                    // A reply that is not numeric ends this pick just
+                                                    // above and does not become the default.
                                                     double convertGrade = Convert.ToDouble(grade);
                                                     double dist2cl = clPoint.DistanceTo(ppr.Value);
                                                     // The offset elevation is the CL elevation plus the
@@ -174,6 +181,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -191,6 +199,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         // Both branches place the CL block. The only
                                                         // difference is whether the typed text first
                                                         // replaces the remembered CL description.
@@ -217,6 +226,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -244,6 +254,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -255,6 +266,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -278,6 +290,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -302,9 +315,11 @@ namespace ACPOintTools
                                                 // delta -0.15 gives 100.10.
                                                 PromptStringOptions optionRes1 = new PromptStringOptions("\nZ delta" + "<" + cDelta + ">: ");
                                                 PromptResult prs1 = ed.GetString(optionRes1);
+                                                if (prs1.Status != PromptStatus.OK) continue;
                                                 //collecting data
                                                 if (prs1.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(prs1.StringResult, out _)) continue;
                                                     cDelta = prs1.StringResult;
                                                     double convertDelta = Convert.ToDouble(cDelta);
                                                     // This distance is computed but not used in delta
@@ -319,6 +334,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -330,6 +346,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -353,6 +370,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -380,6 +398,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -391,6 +410,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -414,6 +434,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -451,9 +472,11 @@ namespace ACPOintTools
                                                 // typed, but the math is the same.
                                                 PromptStringOptions optionsGrade = new PromptStringOptions("\nGrade to offset point" + "<" + grade + "%>: ");
                                                 PromptResult prsGrade = ed.GetString(optionsGrade);
+                                                if (prsGrade.Status != PromptStatus.OK) continue;
                                                 //collecting data
                                                 if (prsGrade.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(prsGrade.StringResult, out _)) continue;
                                                     grade = prsGrade.StringResult;
                                                     double convertGrade = Convert.ToDouble(grade);
                                                     double dist2cl = clPoint.DistanceTo(ppr.Value);
@@ -464,6 +487,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -475,6 +499,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -498,6 +523,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -528,6 +554,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + desc + ": ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -539,6 +566,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -562,6 +590,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -583,9 +612,11 @@ namespace ACPOintTools
 
                                                 PromptStringOptions optionRes11 = new PromptStringOptions("\nZ delta" + "<" + cDelta + ">: ");
                                                 PromptResult prs11 = ed.GetString(optionRes11);
+                                                if (prs11.Status != PromptStatus.OK) continue;
                                                 //collecting data
                                                 if (prs11.StringResult != string.Empty)
                                                 {
+                                                    if (!double.TryParse(prs11.StringResult, out _)) continue;
                                                     cDelta = prs11.StringResult;
                                                     double convertDelta = Convert.ToDouble(cDelta);
                                                     double dist2cl1 = clPoint.DistanceTo(ppr.Value);
@@ -596,6 +627,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -607,6 +639,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -630,6 +663,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -657,6 +691,7 @@ namespace ACPOintTools
                                                     PromptStringOptions optionsDesc = new PromptStringOptions("\n Enter DESC" + "<" + desc + ">: ");
                                                     optionsDesc.AllowSpaces = true;
                                                     PromptResult optionsR = doc.Editor.GetString(optionsDesc);
+                                                    if (optionsR.Status != PromptStatus.OK) continue;
                                                     if (optionsR.StringResult != string.Empty)
 
                                                     {
@@ -668,6 +703,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc2 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc2.AllowSpaces = true;
                                                         PromptResult optionsR2 = doc.Editor.GetString(optionsDesc2);
+                                                        if (optionsR2.Status != PromptStatus.OK) continue;
                                                         if (optionsR2.StringResult != string.Empty)
 
                                                         {
@@ -691,6 +727,7 @@ namespace ACPOintTools
                                                         PromptStringOptions optionsDesc3 = new PromptStringOptions("\n Enter DESC of CL point" + "<" + clPtCode + ">: ");
                                                         optionsDesc3.AllowSpaces = true;
                                                         PromptResult optionsR3 = doc.Editor.GetString(optionsDesc3);
+                                                        if (optionsR3.Status != PromptStatus.OK) continue;
                                                         if (optionsR3.StringResult != string.Empty)
 
                                                         {
@@ -716,6 +753,7 @@ namespace ACPOintTools
 
 
                             } while (ppr.Status == PromptStatus.OK);
+                            pLine.Dispose();
                         
                     }
 
