@@ -1,12 +1,12 @@
 /*
  * Two interactive commands place COGO points at elevations interpolated, or extrapolated, from two
- * picked COGO points. The first command measures plan distance from the first point along the
- * line toward the second. The second measures station distance along a picked alignment. Each command reads
- * point settings once and opens one transaction, then loops: pick a location, compute its
+ * picked COGO points. The first command measures plan distance from the first point along the line
+ * toward the second. The second measures station distance along a picked alignment. Each command
+ * reads point settings once and opens one transaction, then loops: pick a location, compute its
  * elevation from a fixed gradient, add a main point, then add a companion point a chosen offset
  * square to the line with its own Z delta and description. Answers typed in one pass become the
- * bracketed defaults for the next, and the loop ends when a point pick or any other prompt
- * returns a status other than OK.
+ * bracketed defaults for the next, and the loop ends when a point pick or any other prompt returns
+ * a status other than OK.
  */
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -108,8 +108,8 @@ namespace ACPOintTools
                             PtOn.Message = "\nSelect the center point of COGO point:";
                             OnPt = doc.Editor.GetPoint(PtOn);
                             // Leaving on any non-OK status, such as Esc or Enter with no point,
-                            // ends the command, as does Esc at any later prompt. The while condition at the bottom therefore
-                            // only ever sees OK.
+                            // ends the command, as does Esc at any later prompt. The while
+                            // condition at the bottom therefore only ever sees OK.
                             if (OnPt.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                 break;
                             // The picked location is both the main point's position and the base
