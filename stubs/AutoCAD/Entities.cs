@@ -526,6 +526,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId TextStyleId { get; set; }
         public TextHorizontalMode HorizontalMode { get; set; }
         public TextVerticalMode VerticalMode { get; set; }
+        // Left-baseline text is placed by Position alone; AlignmentPoint is not used for it.
+        public bool IsDefaultAlignment => HorizontalMode == TextHorizontalMode.TextLeft && VerticalMode == TextVerticalMode.TextBase;
         public AttachmentPoint Justify { get; set; } = AttachmentPoint.BottomLeft;
         public void AdjustAlignment(Database db) { }
         internal override IEnumerable<Point3d> ExtentPoints =>

@@ -324,7 +324,7 @@ namespace ACPOintTools
                                     // the COGO point sits where the text is anchored rather than
                                     // at its insertion point. Left-baseline text is anchored at its
                                     // insertion point and has no alignment point of its own.
-                                    Point3d attpt = dBText.HorizontalMode == TextHorizontalMode.TextLeft && dBText.VerticalMode == TextVerticalMode.TextBase ? dBText.Position : dBText.AlignmentPoint;
+                                    Point3d attpt = dBText.IsDefaultAlignment ? dBText.Position : dBText.AlignmentPoint;
                                     double AttptX = attpt.X;
                                     double AttptZ = attpt.Y;
 
@@ -388,7 +388,7 @@ namespace ACPOintTools
                                 {
                                     // Uses the alignment point when the stored choice is A, with
                                     // the same description handling as the typed path.
-                                    Point3d attpt = dBText.HorizontalMode == TextHorizontalMode.TextLeft && dBText.VerticalMode == TextVerticalMode.TextBase ? dBText.Position : dBText.AlignmentPoint;
+                                    Point3d attpt = dBText.IsDefaultAlignment ? dBText.Position : dBText.AlignmentPoint;
                                     double AttptX = attpt.X;
                                     double AttptZ = attpt.Y;
 
