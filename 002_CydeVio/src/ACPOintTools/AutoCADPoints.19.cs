@@ -773,7 +773,7 @@ namespace ACPOintTools
                                         // the offset prompts, so every branch below uses the same
                                         // angle.
                                         // Near the alignment's end the step stops at its length.
-                                        double SPlus10 = Math.Min(StationDist + 0.1, Align.GetDistanceAtParameter(Align.EndParam));
+                                        double SPlus10 = Math.Min(StationDist + 0.1, Align.Length);
                                         Point3d Dir_Pt = Align.GetPointAtDist(SPlus10);
                                         // The angle runs between the alignment points 0.1 apart
                                         // that end there, which approximates the direction of
@@ -1018,7 +1018,7 @@ namespace ACPOintTools
 
                                         // The direction is sampled the same way as in the
                                         // typed-description branch: 0.1 beyond the picked station.
-                                        double SPlus10 = Math.Min(StationDist + 0.1, Align.GetDistanceAtParameter(Align.EndParam));
+                                        double SPlus10 = Math.Min(StationDist + 0.1, Align.Length);
                                         Point3d Dir_Pt = Align.GetPointAtDist(SPlus10);
                                         double PointAngle = GetAngle(Align.GetPointAtDist(SPlus10 - 0.1), Dir_Pt);
                                         double RAng = D2R(PointAngle);
