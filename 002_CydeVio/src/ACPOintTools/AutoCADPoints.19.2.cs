@@ -43,6 +43,8 @@ namespace ACPOintTools
             {
                 //select a alignment
                 var opOpt = new PromptEntityOptions("\nSelect alignment: ");
+                opOpt.SetRejectMessage("\nSelect an alignment.");
+                opOpt.AddAllowedClass(typeof(Alignment), true);
                 var per = ed.GetEntity(opOpt);
                 if (per.Status == PromptStatus.OK)
                 {
@@ -51,6 +53,8 @@ namespace ACPOintTools
                     var align = tr.GetObject(per.ObjectId, OpenMode.ForRead) as Alignment;
                     //select COGO point 1
                     var gvaOpt = new PromptEntityOptions("\nSelect 1st COGO point: ");
+                    gvaOpt.SetRejectMessage("\nSelect a COGO point.");
+                    gvaOpt.AddAllowedClass(typeof(CogoPoint), true);
                     var gva = ed.GetEntity(gvaOpt);
                     if (gva.Status == PromptStatus.OK)
                     {
@@ -65,6 +69,8 @@ namespace ACPOintTools
                         double offsetA = 0;
                         //select COGO point 2
                         var gvbOpt = new PromptEntityOptions("\nSelect 2nd COGO point: ");
+                        gvbOpt.SetRejectMessage("\nSelect a COGO point.");
+                        gvbOpt.AddAllowedClass(typeof(CogoPoint), true);
                         var gvb = ed.GetEntity(gvbOpt);
                         if (gvb.Status == PromptStatus.OK)
                         {
@@ -88,7 +94,12 @@ namespace ACPOintTools
                                 if (pStrIn.StringResult != string.Empty)
                                 {
                                     grade_in = pStrIn.StringResult;
-                                    double df = Convert.ToDouble(grade_in);
+                                    double df;
+                                    if (!double.TryParse(grade_in, out df))
+                                    {
+                                        ed.WriteMessage("\nGrade in must be a number.");
+                                        return;
+                                    }
                                     PromptStringOptions strOut = new PromptStringOptions("\nGrade out<" + grade_out + "%>:");
                                     PromptResult pStrOut = ed.GetString(strOut);
                                     if (pStrOut.Status == PromptStatus.OK)
@@ -113,7 +124,7 @@ namespace ACPOintTools
                                             // result is used as a distance.
                                             if (results != -1)
                                             {
-                                                Point3d posC = align.GetPointAtDist(results);
+                                                Point3d posC = align.GetPointAtDist(stationA + results);
                                                 // The elevation comes from line A's grade at the
                                                 // result distance. With the example above, 100 +
                                                 // (-2/100)*50 = 99.
@@ -123,14 +134,14 @@ namespace ACPOintTools
                                                 //add COGO point to document 
                                                 var opt_desc = new PromptStringOptions(
                                                 "\nDESC<" + description + ">:");
-                                                // Only StringResult is checked here, not Status. An
+                                                // A cancelled prompt adds no point. An
                                                 // empty answer keeps the settings description.
                                                 var result_desc = ed.GetString(opt_desc);
-                                                if (result_desc.StringResult != string.Empty)//entered value
+                                                if (result_desc.Status == PromptStatus.OK && result_desc.StringResult != string.Empty)//entered value
                                                 {
                                                     description = result_desc.StringResult;
                                                     AddCOGOPt(posC, description, CElev_r, station);
-                                                } else if (result_desc.StringResult == string.Empty)//default value
+                                                } else if (result_desc.Status == PromptStatus.OK && result_desc.StringResult == string.Empty)//default value
                                                 {
                                                     AddCOGOPt(posC, description, CElev_r, station);
                                                 }
@@ -153,18 +164,18 @@ namespace ACPOintTools
 
                                             if (results != -1)
                                             {
-                                                Point3d posC = align.GetPointAtDist(results);
+                                                Point3d posC = align.GetPointAtDist(stationA + results);
                                                 var CElev = elevationA + (df / 100) * results;
                                                 var CElev_r = Math.Round(CElev, 2);
                                                 //add COGO point to document 
                                                 var opt_desc = new PromptStringOptions(
                                                 "\nDESC<" + description + ">:");
                                                 var result_desc = ed.GetString(opt_desc);
-                                                if (result_desc.StringResult != string.Empty)//entered value
+                                                if (result_desc.Status == PromptStatus.OK && result_desc.StringResult != string.Empty)//entered value
                                                 {
                                                     description = result_desc.StringResult;
                                                     AddCOGOPt(posC, description, CElev_r, station);
-                                                } else if (result_desc.StringResult == string.Empty)//default value
+                                                } else if (result_desc.Status == PromptStatus.OK && result_desc.StringResult == string.Empty)//default value
                                                 {
                                                     AddCOGOPt(posC, description, CElev_r, station);
                                                 }
@@ -197,18 +208,18 @@ namespace ACPOintTools
 
                                             if (results != -1)
                                             {
-                                                Point3d posC = align.GetPointAtDist(results);
+                                                Point3d posC = align.GetPointAtDist(stationA + results);
                                                 var CElev = elevationA + (df / 100) * results;
                                                 var CElev_r = Math.Round(CElev, 2);
                                                 //add COGO point to document 
                                                 var opt_desc = new PromptStringOptions(
                                                 "\nDESC<" + description + ">:");
                                                 var result_desc = ed.GetString(opt_desc);
-                                                if (result_desc.StringResult != string.Empty)//entered value
+                                                if (result_desc.Status == PromptStatus.OK && result_desc.StringResult != string.Empty)//entered value
                                                 {
                                                     description = result_desc.StringResult;
                                                     AddCOGOPt(posC, description, CElev_r, station);
-                                                } else if (result_desc.StringResult == string.Empty)//default value
+                                                } else if (result_desc.Status == PromptStatus.OK && result_desc.StringResult == string.Empty)//default value
                                                 {
                                                     AddCOGOPt(posC, description, CElev_r, station);
                                                 }
@@ -230,18 +241,18 @@ namespace ACPOintTools
 
                                             if (results != -1)
                                             {
-                                                Point3d posC = align.GetPointAtDist(results);
+                                                Point3d posC = align.GetPointAtDist(stationA + results);
                                                 var CElev = elevationA + (df / 100) * results;
                                                 var CElev_r = Math.Round(CElev, 2);
                                                 //add COGO point to document 
                                                 var opt_desc = new PromptStringOptions(
                                                 "\nDESC<" + description + ">:");
                                                 var result_desc = ed.GetString(opt_desc);
-                                                if (result_desc.StringResult != string.Empty)//entered value
+                                                if (result_desc.Status == PromptStatus.OK && result_desc.StringResult != string.Empty)//entered value
                                                 {
                                                     description = result_desc.StringResult;
                                                     AddCOGOPt(posC, description, CElev_r, station);
-                                                } else if (result_desc.StringResult == string.Empty)//default value
+                                                } else if (result_desc.Status == PromptStatus.OK && result_desc.StringResult == string.Empty)//default value
                                                 {
                                                     AddCOGOPt(posC, description, CElev_r, station);
                                                 }
