@@ -126,7 +126,7 @@ namespace ACPOintTools
 
 			// Only Enter builds the polyline. Esc returns Cancel and the picked points are
 			// discarded.
-			if (prRes.Status == PromptStatus.None)
+			if (prRes.Status == PromptStatus.None && ptcoll.Count >= 2)
 			{
 				Matrix3d curUCS = ed.CurrentUserCoordinateSystem;
 
@@ -142,6 +142,7 @@ namespace ACPOintTools
 					new Polyline(ptcoll.Count);
 
 				acPoly.Normal = curUcsXAxisDirection;
+				acPoly.Elevation = curUCS.CoordinateSystem3d.Origin.GetAsVector().DotProduct(curUcsXAxisDirection);
 
 				foreach (Point3d pt in ptcoll)
 				{
