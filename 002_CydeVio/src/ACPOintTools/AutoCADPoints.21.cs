@@ -64,17 +64,18 @@ namespace ACPOintTools
                 try
                 {
                 PromptEntityOptions peo = new PromptEntityOptions("\nSelect an alignment: ");
-                // The prompt has no type filter, so any entity can be picked here. The type is
-                // checked only by the cast that follows.
+                peo.SetRejectMessage("\nEntity must be an alignment.");
+                peo.AddAllowedClass(typeof(Alignment), false);
+                // The prompt is filtered to alignments, so any other entity is rejected and the
+                // prompt repeats.
                 PromptEntityResult per = ed.GetEntity(peo);
                 // Any status other than OK, such as Escape, skips all further prompts and goes
                 // straight to the commit with nothing created.
                 if (per.Status == PromptStatus.OK)
                 {
-                    // The explicit cast requires the picked entity to be an Alignment; any other
-                    // entity throws InvalidCastException before any point is made. Opening it
-                    // ForRead is enough, because the alignment is only asked for stations and
-                    // closest points.
+                    // The filtered prompt only accepts an Alignment, so the explicit cast
+                    // succeeds. Opening it ForRead is enough, because the alignment is only asked
+                    // for stations and closest points.
                     Alignment alignment = (Alignment)trans.GetObject(per.ObjectId, OpenMode.ForRead);
 
                     // Prompt the user to select a COGO point on the alignment
