@@ -350,7 +350,7 @@ namespace ACPOintTools
                                             PromptStringOptions desc = new PromptStringOptions("\nDESC<" + descAppend + ">: ");
                                             PromptResult resultString = ed.GetString(desc);
 
-                                            if (resultString.StringResult != string.Empty)
+                                            if (resultString.Status == PromptStatus.OK && resultString.StringResult != string.Empty)
                                             {
                                                 descAppend = resultString.StringResult;
                                                 // The new point gets the interpolated location, the
@@ -358,7 +358,7 @@ namespace ACPOintTools
                                                 // format from the settings.
                                                 AddCOGOPt(newPt, descAppend, newElevVal, descFormat);
                                             }
-                                            else if (resultString.StringResult == string.Empty)
+                                            else if (resultString.Status == PromptStatus.OK)
                                             {
                                                 AddCOGOPt(newPt, descAppend, newElevVal, descFormat);
                                             }
@@ -543,10 +543,10 @@ namespace ACPOintTools
                             // here catches it.
                             Alignment align = (Alignment)trans.GetObject(entityResult.ObjectId, OpenMode.ForRead);
                             // Stations are distances along the alignment from its start to each
-                            // point's location. Which station is larger decides the direction in
-                            // which new points are placed.
-                            double sta1 = align.GetDistAtPoint(c1);
-                            double sta2 = align.GetDistAtPoint(c2);
+                            // point's closest position on it. Which station is larger decides the
+                            // direction in which new points are placed.
+                            double sta1 = align.GetDistAtPoint(align.GetClosestPointTo(c1, false));
+                            double sta2 = align.GetDistAtPoint(align.GetClosestPointTo(c2, false));
 
                             // First point earlier on the alignment: length is the station
                             // difference, so the grade follows the alignment's curves rather than
@@ -920,6 +920,7 @@ namespace ACPOintTools
 
 
                         PromptDoubleOptions pDoubOptions = new PromptDoubleOptions("\nStation increment:");
+                        pDoubOptions.AllowZero = false;
                         PromptDoubleResult pDoubResult = ed.GetDouble(pDoubOptions);
 
                         if (pDoubResult.Status == PromptStatus.OK)
