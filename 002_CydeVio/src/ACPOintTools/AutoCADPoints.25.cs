@@ -51,6 +51,7 @@ public partial class AutoCADPoints
             var prStrOpts = new PromptStringOptions("\nSelect rotaion option number:\n1.Custom\n2.Pick 2 Points\n3.Align Perpendicular\n4.AlignParralell" + "\n<" + answer + ">");
             var prStrRes = doc.Editor.GetString(prStrOpts);
             
+            if (prStrRes.Status != PromptStatus.OK) return;
             // Any text that is not 1 to 4 matches no branch, so the symbol keeps its initial
             // rotation of 0.
             if(prStrRes.StringResult != string.Empty)
@@ -61,23 +62,28 @@ public partial class AutoCADPoints
                 {
                     var rotationpro = new PromptDoubleOptions("\nRotation(degrees):");
                     var rotation = doc.Editor.GetDouble(rotationpro);
+                    if (rotation.Status != PromptStatus.OK) return;
                     var rotationvalue = rotation.Value;
                     block.Rotation = D2R(rotationvalue);
                 }else if (answer == "2")
                 {
                     var opt0 = new PromptEntityOptions("\nSelect a point:");
+                    opt0.SetRejectMessage("\nSelect a block reference.");
+                    opt0.AddAllowedClass(typeof(BlockReference), true);
 
                     var res0 = doc.Editor.GetEntity(opt0);
 
                     if (res0.Status == PromptStatus.OK)
                     {
                         var id0 = res0.ObjectId;
-                        // Both picked entities must be block references, because this cast throws
-                        // for any other kind of entity.
+                        // Both picks accept only block references, so this cast always applies
+                        // to a block reference.
                         var block0 = (BlockReference)trans.GetObject(id0, OpenMode.ForRead);
                         var pos0 = block0.Position;
 
                         var opt1 = new PromptEntityOptions("\nSelect a point:");
+                        opt1.SetRejectMessage("\nSelect a block reference.");
+                        opt1.AddAllowedClass(typeof(BlockReference), true);
 
                         var res1 = doc.Editor.GetEntity(opt1);
 
@@ -89,7 +95,7 @@ public partial class AutoCADPoints
 
                             // This line is never added to the drawing. It only supplies the angle
                             // from pos0 to pos1.
-                            var segment = new Line
+                            using var segment = new Line
                             {
                                 EndPoint = pos1,
                                 StartPoint = pos0
