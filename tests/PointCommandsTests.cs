@@ -63,6 +63,10 @@ namespace Tests
             var handles = string.Join(" ", blocks.Select(b => b.Handle.ToString()));
             Run("ExportSurveyPoints", handles, InFolder("out.csv"));
             Assert.Equal(new[] { "PTNUM,X,Y,ELEV,DESC", "7,100.5,200.25,12.5,EP", "8,110,210,13,MH, top" }, File.ReadAllLines(InFolder("out.csv")));
+            // A line picked with the blocks is left out of the selection; every block is still written.
+            var line = Add(new Line(new Autodesk.AutoCAD.Geometry.Point3d(0, 0, 0), new Autodesk.AutoCAD.Geometry.Point3d(1, 1, 0)));
+            Run("ExportSurveyPoints", line + " " + handles, InFolder("out.csv"));
+            Assert.Equal(new[] { "PTNUM,X,Y,ELEV,DESC", "7,100.5,200.25,12.5,EP", "8,110,210,13,MH, top" }, File.ReadAllLines(InFolder("out.csv")));
         }
 
         [Fact]

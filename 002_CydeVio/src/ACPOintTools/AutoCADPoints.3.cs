@@ -54,7 +54,7 @@ namespace ACPOintTools
 					ed.SetImpliedSelection(idarrayEmpty);
 
 					// Request for objects to be selected in the drawing area
-					result = ed.GetSelection();
+					result = ed.GetSelection(new SelectionFilter(new[] { new TypedValue((int)DxfCode.Start, "INSERT") }));
 
 					// If the prompt status is OK, objects were selected
 					if (result.Status == PromptStatus.OK)
@@ -74,9 +74,8 @@ namespace ACPOintTools
 							// Step through the objects
 							foreach (ObjectId oId in sset.GetObjectIds())
 							{
-								// Every selected object must be a block reference. Any other
-								// entity throws an InvalidCastException, which is caught below and
-								// stops the export after the rows already written.
+								// The selection filter admits only block references, so the
+								// cast holds for every selected object.
 								BlockReference ent = (BlockReference)Tx.GetObject(oId, OpenMode.ForWrite);
 								var X = ent.Position.X;
 								var Y = (ent.Position.Y);
