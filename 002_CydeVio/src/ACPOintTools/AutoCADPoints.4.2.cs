@@ -62,6 +62,10 @@ namespace ACPOintTools
                             PromptStringOptions getstringOptions = new PromptStringOptions("\n Enter DESC<" + gDesc + ">: ");
                             getstringOptions.AllowSpaces = true;
                             PromptResult getstringPoint = doc.Editor.GetString(getstringOptions);
+                            if (getstringPoint.Status != PromptStatus.OK)
+                            {
+                                break;
+                            }
 
                             if (getstringPoint.StringResult != string.Empty)
                             {
@@ -118,6 +122,10 @@ namespace ACPOintTools
                             PromptStringOptions getstringOptions = new PromptStringOptions("\n Enter DESC<" + gDesc + ">: ");
                             getstringOptions.AllowSpaces = true;
                             PromptResult getstringPoint = doc.Editor.GetString(getstringOptions);
+                            if (getstringPoint.Status != PromptStatus.OK)
+                            {
+                                break;
+                            }
 
                             if (getstringPoint.StringResult != string.Empty)
                             {
@@ -295,11 +303,11 @@ namespace ACPOintTools
                             string _Elev2 = GetAttribute(tr, br2, "ELEV");
                             double Z2 = Convert.ToDouble(_Elev2);
 
-                            // Positions are flattened to Z 0 before measuring. GetDistAtPoint
-                            // gives the distance from the polyline start, and the point must lie
-                            // on the polyline.
-                            double D1 = pLine.GetDistAtPoint(new Point3d(x1Loc, y1Loc, 0));
-                            double D2 = pLine.GetDistAtPoint(new Point3d(x2Loc, y2Loc, 0));
+                            // Positions are set to the polyline's elevation before measuring.
+                            // GetDistAtPoint gives the distance from the polyline start, and the
+                            // point must lie on the polyline.
+                            double D1 = pLine.GetDistAtPoint(new Point3d(x1Loc, y1Loc, pLine.Elevation));
+                            double D2 = pLine.GetDistAtPoint(new Point3d(x2Loc, y2Loc, pLine.Elevation));
 
                             // The grade always runs from the point nearer the polyline start. If
                             // both points sit at the same distance, neither branch runs and no
@@ -341,7 +349,7 @@ namespace ACPOintTools
                                                 // The picked location is measured along the
                                                 // polyline, so it must lie on it. With the numbers
                                                 // above, DL = 50 gives 100 + 20 × 0.1 = 102.00.
-                                                double DL = pLine.GetDistAtPoint(new Point3d(locPt.X, locPt.Y, 0));
+                                                double DL = pLine.GetDistAtPoint(new Point3d(locPt.X, locPt.Y, pLine.Elevation));
                                                 // This can be negative when the pick lies before the
                                                 // first point, which extends the grade backwards. It
                                                 // is not clamped to the span between the two points.
@@ -355,7 +363,7 @@ namespace ACPOintTools
                                             }
                                             else if (getstringPoint.StringResult == string.Empty)
                                             {
-                                                double DL = pLine.GetDistAtPoint(new Point3d(locPt.X, locPt.Y, 0));
+                                                double DL = pLine.GetDistAtPoint(new Point3d(locPt.X, locPt.Y, pLine.Elevation));
                                                 double ctrD = DL - D1;
                                                 double zLoc = Math.Round(Z1 + ctrD * Slope, 2);
                                                 AddBlock(gBlockName, locPt, pNum, zLoc, gDesc);
@@ -403,7 +411,7 @@ namespace ACPOintTools
                                             if (getstringPoint.StringResult != string.Empty)
                                             {
                                                 gDesc = getstringPoint.StringResult;
-                                                double DL4 = pLine.GetDistAtPoint(new Point3d(locPt.X, locPt.Y, 0));
+                                                double DL4 = pLine.GetDistAtPoint(new Point3d(locPt.X, locPt.Y, pLine.Elevation));
                                                 // Measured from the second point here, because it is
                                                 // the one closer to the polyline start.
                                                 double ctrD = DL4 - D2;
@@ -414,7 +422,7 @@ namespace ACPOintTools
                                             }
                                             else if (getstringPoint.StringResult == string.Empty)
                                             {
-                                                double DL4 = pLine.GetDistAtPoint(new Point3d(locPt.X, locPt.Y, 0));
+                                                double DL4 = pLine.GetDistAtPoint(new Point3d(locPt.X, locPt.Y, pLine.Elevation));
                                                 double ctrD = DL4 - D2;
                                                 double zLoc = Math.Round(Z2 + ctrD * slope, 2);
                                                 AddBlock(gBlockName, locPt, pNum, zLoc, gDesc);
