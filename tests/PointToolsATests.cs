@@ -84,6 +84,10 @@ namespace Tests
             // Saving to the same file replaces it.
             Run("PointSelection", b, InFolder("pts.csv"));
             Assert.Equal(new[] { "X,Y,ELEV", "4,5,0" }, File.ReadAllLines(InFolder("pts.csv")));
+            // An entity that is no block is left out.
+            var line = Add(new Line(new Point3d(0, 0, 0), new Point3d(1, 1, 0)));
+            Run("PointSelection", line + " " + a, InFolder("pts.csv"));
+            Assert.Equal(new[] { "X,Y,ELEV", "1.5,2,3" }, File.ReadAllLines(InFolder("pts.csv")));
         }
 
         [Fact]

@@ -83,10 +83,9 @@ namespace ACPOintTools
                             // Step through the objects
                             foreach (ObjectId oId in sset.GetObjectIds())
                             {
-                                // A selected object that is not a block reference throws an
-                                // InvalidCastException, caught below. Rows written before it stay
-                                // in the file.
-                                BlockReference ent = (BlockReference)Tx.GetObject(oId, OpenMode.ForWrite);
+                                // A selected object that is not a block reference is skipped.
+                                BlockReference ent = Tx.GetObject(oId, OpenMode.ForRead) as BlockReference;
+                                if (ent == null) continue;
                                 var X = ent.Position.X;
                                 var Y = (ent.Position.Y);
                                 var Z = ent.Position.Z;
