@@ -80,6 +80,8 @@ namespace ACPOintTools
                         double slope = (elev3 - elev1) / dist;
 
                         PromptPointResult ppr;
+                        try
+                        {
                         // Each pass places one centre point and then one offset point. The loop
                         // ends on the first point prompt that is not answered with a pick.
                         do
@@ -91,10 +93,10 @@ namespace ACPOintTools
                             if (ppr.Status != PromptStatus.OK) break;
                             Point3d cp = ppr.Value;
 
-                            // The distance from the first reference has no sign. A pick 5 units
-                            // behind the first block gets the same level as one 5 units ahead of
-                            // it.
+                            // The distance from the first reference is negative for a pick behind
+                            // the first block, so the grade is extended backwards.
                             double distance = bpt1.DistanceTo(cp);
+                            if ((cp - bpt1).DotProduct(bpt2 - bpt1) < 0) distance = -distance;
                             // Level is rounded to two decimals before placing. With slope 0.1 and
                             // distance 5 from a 10.00 base, the result is 10.50.
                             double inverlevel = Math.Round(elev1 + distance * slope, 2);
@@ -161,7 +163,7 @@ namespace ACPOintTools
 
                                         //Prompt for description
                                         PromptStringOptions pStropts1 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                        pStropts.AllowSpaces = true;
+                                        pStropts1.AllowSpaces = true;
                                         PromptResult pStrRes1 = doc.Editor.GetString(pStropts1);
 
                                         // An empty reply keeps the previous offset description.
@@ -194,7 +196,7 @@ namespace ACPOintTools
 
                                         //Prompt for description
                                         PromptStringOptions pStropts2 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                        pStropts.AllowSpaces = true;
+                                        pStropts2.AllowSpaces = true;
                                         PromptResult pStrRes2 = doc.Editor.GetString(pStropts2);
 
 
@@ -238,7 +240,7 @@ namespace ACPOintTools
 
                                         //Prompt for description
                                         PromptStringOptions pStropts1 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                        pStropts.AllowSpaces = true;
+                                        pStropts1.AllowSpaces = true;
                                         PromptResult pStrRes1 = doc.Editor.GetString(pStropts1);
 
                                         if (pStrRes1.StringResult != String.Empty)
@@ -267,7 +269,7 @@ namespace ACPOintTools
 
                                         //Prompt for description
                                         PromptStringOptions pStropts2 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                        pStropts.AllowSpaces = true;
+                                        pStropts2.AllowSpaces = true;
                                         PromptResult pStrRes2 = doc.Editor.GetString(pStropts2);
 
 
@@ -322,7 +324,7 @@ namespace ACPOintTools
 
                                         //Prompt for description
                                         PromptStringOptions pStropts1 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                        pStropts.AllowSpaces = true;
+                                        pStropts1.AllowSpaces = true;
                                         PromptResult pStrRes1 = doc.Editor.GetString(pStropts1);
 
                                         if (pStrRes1.StringResult != String.Empty)
@@ -351,7 +353,7 @@ namespace ACPOintTools
 
                                         //Prompt for description
                                         PromptStringOptions pStropts2 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                        pStropts.AllowSpaces = true;
+                                        pStropts2.AllowSpaces = true;
                                         PromptResult pStrRes2 = doc.Editor.GetString(pStropts2);
 
 
@@ -393,7 +395,7 @@ namespace ACPOintTools
 
                                         //Prompt for description
                                         PromptStringOptions pStropts1 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                        pStropts.AllowSpaces = true;
+                                        pStropts1.AllowSpaces = true;
                                         PromptResult pStrRes1 = doc.Editor.GetString(pStropts1);
 
                                         if (pStrRes1.StringResult != String.Empty)
@@ -422,7 +424,7 @@ namespace ACPOintTools
 
                                         //Prompt for description
                                         PromptStringOptions pStropts2 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                        pStropts.AllowSpaces = true;
+                                        pStropts2.AllowSpaces = true;
                                         PromptResult pStrRes2 = doc.Editor.GetString(pStropts2);
 
 
@@ -444,6 +446,11 @@ namespace ACPOintTools
 
 
                         } while (ppr.Status == PromptStatus.OK);
+                        }
+                        catch (System.Exception e)
+                        {
+                            ed.WriteMessage(Convert.ToString(e));
+                        }
                     }
                 }
                 // Commit runs after the loop ends, whether it ended by cancel or by pressing Enter
@@ -563,13 +570,13 @@ namespace ACPOintTools
                                         // direction of the polyline at the pick, so offsets stay
                                         // square to curved or bent runs.
                                         double plBear = ds + 0.1;//this will locate a point further on the polyline to determine the bearing
-                                        // Asking for a distance past the polyline's end raises an
-                                        // exception. The catch below reports it and the loop ends.
-                                        Point3d plPt = pl.GetPointAtDist(plBear);//now getting the point 
+                                        // Near the polyline's end a point 0.1 units back is used
+                                        // instead, and the direction is taken from it toward the pick.
+                                        Point3d plPt = plBear <= pl.Length ? pl.GetPointAtDist(plBear) : pl.GetPointAtDist(ds - 0.1);//now getting the point 
 
                                         // Measured from the pick toward the point further along,
                                         // so the direction follows the polyline's drawing order.
-                                        double bering = GetAngle(cp, plPt);
+                                        double bering = plBear <= pl.Length ? GetAngle(cp, plPt) : GetAngle(plPt, cp);
                                         double bering2 = D2R(bering);
 
                                         //point bearing 
@@ -606,7 +613,7 @@ namespace ACPOintTools
 
                                                 //Prompt for description
                                                 PromptStringOptions pStropts1 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                                pStropts.AllowSpaces = true;
+                                                pStropts1.AllowSpaces = true;
                                                 PromptResult pStrRes1 = doc.Editor.GetString(pStropts1);
 
                                                 if (pStrRes1.StringResult != String.Empty)
@@ -636,7 +643,7 @@ namespace ACPOintTools
 
                                                 //Prompt for description
                                                 PromptStringOptions pStropts2 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                                pStropts.AllowSpaces = true;
+                                                pStropts2.AllowSpaces = true;
                                                 PromptResult pStrRes2 = doc.Editor.GetString(pStropts2);
 
 
@@ -678,7 +685,7 @@ namespace ACPOintTools
 
                                                 //Prompt for description
                                                 PromptStringOptions pStropts1 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                                pStropts.AllowSpaces = true;
+                                                pStropts1.AllowSpaces = true;
                                                 PromptResult pStrRes1 = doc.Editor.GetString(pStropts1);
 
                                                 if (pStrRes1.StringResult != String.Empty)
@@ -693,6 +700,29 @@ namespace ACPOintTools
                                                     db.TransactionManager.QueueForGraphicsFlush();
                                                 }
                                             }
+                                            else if (zdeltaResult.StringResult == String.Empty)
+                                            {
+                                                double zdeltatodec1 = System.Convert.ToDouble(zdelta);
+
+                                                double bering4 = bering2 + Math.PI / 2;
+                                                double elevationpoiOffset1 = inverlevel + zdeltatodec1;
+
+                                                Point3d pntOffset1 = PolarPoints(cp, bering4, offsettodec);
+
+                                                ptnum++;
+
+                                                //Prompt for description
+                                                PromptStringOptions pStropts2 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
+                                                pStropts2.AllowSpaces = true;
+                                                PromptResult pStrRes2 = doc.Editor.GetString(pStropts2);
+
+                                                if (pStrRes2.StringResult != String.Empty)
+                                                {
+                                                    desc = pStrRes2.StringResult;
+                                                }
+                                                AddBlock(blkName, pntOffset1, ptnum, elevationpoiOffset1, desc);
+                                                db.TransactionManager.QueueForGraphicsFlush();
+                                            }
                                         }
 
                                     }
@@ -705,9 +735,9 @@ namespace ACPOintTools
                                         // The same local direction step is used as in the
                                         // described branch.
                                         double plBear = ds + 0.1;//this will locate a point further on the polyline to determine the bearing
-                                        Point3d plPt = pl.GetPointAtDist(plBear);//now getting the point 
+                                        Point3d plPt = plBear <= pl.Length ? pl.GetPointAtDist(plBear) : pl.GetPointAtDist(ds - 0.1);//now getting the point 
 
-                                        double bering = GetAngle(cp, plPt);
+                                        double bering = plBear <= pl.Length ? GetAngle(cp, plPt) : GetAngle(plPt, cp);
                                         double bering2 = D2R(bering);
 
                                         //point bearing 
@@ -736,7 +766,7 @@ namespace ACPOintTools
 
                                                 //Prompt for description
                                                 PromptStringOptions pStropts1 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                                pStropts.AllowSpaces = true;
+                                                pStropts1.AllowSpaces = true;
                                                 PromptResult pStrRes1 = doc.Editor.GetString(pStropts1);
 
                                                 if (pStrRes1.StringResult != String.Empty)
@@ -764,7 +794,7 @@ namespace ACPOintTools
 
                                                 //Prompt for description
                                                 PromptStringOptions pStropts2 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                                pStropts.AllowSpaces = true;
+                                                pStropts2.AllowSpaces = true;
                                                 PromptResult pStrRes2 = doc.Editor.GetString(pStropts2);
 
 
@@ -803,7 +833,7 @@ namespace ACPOintTools
 
                                                 //Prompt for description
                                                 PromptStringOptions pStropts1 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
-                                                pStropts.AllowSpaces = true;
+                                                pStropts1.AllowSpaces = true;
                                                 PromptResult pStrRes1 = doc.Editor.GetString(pStropts1);
 
                                                 if (pStrRes1.StringResult != String.Empty)
@@ -817,6 +847,29 @@ namespace ACPOintTools
                                                     AddBlock(blkName, pntOffset, ptnum, elevationpoiOffset, desc);
                                                     db.TransactionManager.QueueForGraphicsFlush();
                                                 }
+                                            }
+                                            else if (zdeltaResult.StringResult == String.Empty)
+                                            {
+                                                double zdeltatodec1 = System.Convert.ToDouble(zdelta);
+
+                                                double bering4 = bering2 + Math.PI / 2;
+                                                double elevationpoiOffset1 = inverlevel + zdeltatodec1;
+
+                                                Point3d pntOffset1 = PolarPoints(cp, bering4, offsettodec);
+
+                                                ptnum++;
+
+                                                //Prompt for description
+                                                PromptStringOptions pStropts2 = new PromptStringOptions("\n Enter DESC<" + desc + ">: ");
+                                                pStropts2.AllowSpaces = true;
+                                                PromptResult pStrRes2 = doc.Editor.GetString(pStropts2);
+
+                                                if (pStrRes2.StringResult != String.Empty)
+                                                {
+                                                    desc = pStrRes2.StringResult;
+                                                }
+                                                AddBlock(blkName, pntOffset1, ptnum, elevationpoiOffset1, desc);
+                                                db.TransactionManager.QueueForGraphicsFlush();
                                             }
                                         }
                                     }
