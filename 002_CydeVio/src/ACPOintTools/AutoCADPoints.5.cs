@@ -33,6 +33,7 @@ namespace ACPOintTools
 				pPtOpts.Message = "\n Select Point: ";
 
 				PromptPointResult pPtRes = ed.GetPoint(pPtOpts);
+				if (pPtRes.Status != PromptStatus.OK) return;
 				Point3d pPtCorner1;
 				pPtCorner1 = new Point3d();
 				pPtCorner1 = pPtRes.Value;
@@ -45,6 +46,7 @@ namespace ACPOintTools
 				// GetCorner shows a rectangle anchored at the first corner while the user moves
 				// the cursor.
 				PromptPointResult pPtRes2 = ed.GetCorner(pPtOpts2.Message, pPtCorner1);
+				if (pPtRes2.Status != PromptStatus.OK) return;
 				Point3d pPtCorner2;
 				pPtCorner2 = new Point3d();
 				pPtCorner2 = pPtRes2.Value;
