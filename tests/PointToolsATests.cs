@@ -115,6 +115,10 @@ namespace Tests
             var m = ModelSpace().OfType<MText>().Single();
             Assert.Equal("50m @ 2%", m.Contents);
             Assert.Equal(new Point3d(15, 20, 0), m.Location);
+            // Blocks at Z = ELEV: the grade is the rise over the plan distance.
+            var raised = RaisedPair();
+            Run("GetDistanceBetweenPts", raised[0], raised[1]);
+            Assert.Equal("50.25m @ 10%", ModelSpace().OfType<MText>().Last().Contents);
         }
 
         [Fact]

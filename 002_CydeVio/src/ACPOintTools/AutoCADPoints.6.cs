@@ -150,6 +150,7 @@ namespace ACPOintTools
                             // ELEV attributes instead.
                             double aDistance = pPoint1.DistanceTo(pPoint2);
                             double rDistance = Math.Round(aDistance, 2);
+                            double aRun = new Point2d(pPoint1.X, pPoint1.Y).GetDistanceTo(new Point2d(pPoint2.X, pPoint2.Y));
 
                             var sELEV1 = GetAttribute(Tx, pBlockRef1, "ELEV");
                             var ELEV1 = Convert.ToDouble(sELEV1);
@@ -159,10 +160,10 @@ namespace ACPOintTools
 
                             var deltaELEV = ELEV2 - ELEV1;
 
-                            // Grade is rise over distance in percent. ELEV 100.00 and 101.00 over
+                            // Grade is rise over horizontal distance in percent. ELEV 100.00 and 101.00 over
                             // 20.00 gives 1 / 20 × 100 = 5. Two blocks at the same position give a
                             // zero distance and an infinite or NaN grade.
-                            var grade = ((deltaELEV / aDistance) * 100);
+                            var grade = ((deltaELEV / aRun) * 100);
                             var rGrade = Math.Round(grade, 2);
 
                             // This line is never added to the drawing. It only supplies the angle
@@ -180,6 +181,7 @@ namespace ACPOintTools
                             mtxt.Rotation = aLine.Angle;
                             Point3d movePT = aLine.GetPointAtDist(aLine.Length / 2);
                             mtxt.Location = movePT;
+                            aLine.Dispose();
                             bTableRecord.AppendEntity(mtxt);
                             Tx.AddNewlyCreatedDBObject(mtxt, true);
 
