@@ -143,6 +143,13 @@ namespace Tests
             Assert.Equal(2.0, ModelSpace().OfType<Circle>().First().Radius);
             Assert.Equal(34, Db.Pdmode);
             Assert.Equal(1.0, Db.Pdsize);
+            // A row without DESC, read on a machine with a decimal comma.
+            File.WriteAllLines(InFolder("q.csv"), new[] { "P,E,N,Z", "3,1.5,2,3" });
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { Run("ImportPickPointsCSV", InFolder("q.csv")); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Equal(new Point3d(1.5, 2, 3), ModelSpace().OfType<DBPoint>().Last().Position);
         }
 
         [Fact]

@@ -6,6 +6,8 @@
  */
 using System;
 
+using System.Globalization;
+
 using Autodesk.AutoCAD.ApplicationServices;
 
 using Autodesk.AutoCAD.DatabaseServices;
@@ -52,19 +54,19 @@ namespace ACPOintTools
                 {
                     // Read current line fields, pointer moves to the next line.
                     string[] fields = tfp.ReadFields();
-                    // Every data row needs at least five fields. A shorter row throws an
+                    // Every data row needs at least four fields. A shorter row throws an
                     // IndexOutOfRangeException that nothing here catches, so the import stops with
                     // the earlier rows already placed.
                     string id = fields[0];
                     string sX = fields[1];
                     string sY = fields[2];
                     string sZ = fields[3];
-                    string sDESC = fields[4];
+                    string sDESC = fields.Length > 4 ? fields[4] : string.Empty;
 
 
-                    double X = Convert.ToDouble(sX);
-                    double Y = Convert.ToDouble(sY);
-                    double Z = Convert.ToDouble(sZ);
+                    double X = Convert.ToDouble(sX, CultureInfo.InvariantCulture);
+                    double Y = Convert.ToDouble(sY, CultureInfo.InvariantCulture);
+                    double Z = Convert.ToDouble(sZ, CultureInfo.InvariantCulture);
 
                     Document doc =
                                 Autodesk.AutoCAD.ApplicationServices.Core.
