@@ -265,6 +265,8 @@ namespace ACPOintTools
                             {
                                 // The loop repeats while the distance prompt returns OK.
                                 delres = ed.GetDouble(deloption);
+                                if (delres.Status != PromptStatus.OK)
+                                    break;
                                 double del = delres.Value;
                                 double bpdist = pl3d.GetDistAtPoint(bpoint);
                                 // The signed entry is added to the base's position along the
@@ -526,6 +528,8 @@ namespace ACPOintTools
                             PromptDoubleOptions deloption = new PromptDoubleOptions("");
                             deloption.Message = "\n Distance of new point from basepoint: ";
                             PromptDoubleResult delres = ed.GetDouble(deloption);
+                            if (delres.Status != PromptStatus.OK)
+                                return;
                             double del = delres.Value;
                             double bpdist = plover.GetDistAtPoint(new Point3d(bX, bY, 0d));
                             // As in the 3D command, the signed entry is added to the base's
