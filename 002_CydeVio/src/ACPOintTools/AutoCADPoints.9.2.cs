@@ -83,7 +83,7 @@ namespace ACPOintTools
                                         double tworodistance = lengthendB - lengthendA;
                                         double elevdist = endpointBelevdb - endpointAelevdb;
                                         double slope = elevdist / tworodistance;
-                                        double how_many = tworodistance / doubleval;
+                                        double how_many = doubleval == 0 ? 0 : tworodistance / doubleval;
                                         // The loop runs once for each whole increment that fits
                                         // between the two stations, so the count is rounded down.
                                         // For example, a gap of 100 with an increment of 25 gives
@@ -98,7 +98,7 @@ namespace ACPOintTools
 
                                             Point3d newpoint = pline.GetPointAtDist(division_of_value);
 
-                                            double slope_mul = slope * division_of_value;
+                                            double slope_mul = slope * multiplication_by_i;
                                             double slope_Add = slope_mul + endpointAelevdb;
                                             // The elevation is rounded to two decimals before it
                                             // is written to the block.
@@ -147,7 +147,7 @@ namespace ACPOintTools
                                         double tworodistance = lengthendA - lengthendB;
                                         double elevdist = endpointBelevdb - endpointAelevdb;
                                         double slope = elevdist / tworodistance;
-                                        double how_many = tworodistance / doubleval;
+                                        double how_many = doubleval == 0 ? 0 : tworodistance / doubleval;
                                         for (int i = 1; i <= how_many; i++)
                                         {
                                             double multiplication_by_i = doubleval * i;
@@ -158,8 +158,8 @@ namespace ACPOintTools
 
                                             Point3d newpoint = pline.GetPointAtDist(division_of_value);
 
-                                            double slope_mul = slope * division_of_value;
-                                            double slope_Add = slope_mul + endpointAelevdb;
+                                            double slope_mul = slope * multiplication_by_i;
+                                            double slope_Add = endpointBelevdb - slope_mul;
                                             initialnumber = initialnumber + 1;
                                             PromptStringOptions DESCOptions =
                                                 new PromptStringOptions($"\nDESC<{label}>: ");
@@ -196,7 +196,7 @@ namespace ACPOintTools
                                         double tworodistance = lengthendB - lengthendA;
                                         double elevdist = endpointBelevdb - endpointAelevdb;
                                         double slope = elevdist / tworodistance;
-                                        double how_many = tworodistance / doubleval;
+                                        double how_many = doubleval == 0 ? 0 : tworodistance / doubleval;
                                         for (int i = 1; i <= how_many; i++)
                                         {
                                             double multiplication_by_i = doubleval * i;
@@ -204,7 +204,7 @@ namespace ACPOintTools
 
                                             Point3d newpoint = pline.GetPointAtDist(division_of_value);
 
-                                            double slope_mul = slope * division_of_value;
+                                            double slope_mul = slope * multiplication_by_i;
                                             double slope_Add = slope_mul + endpointAelevdb;
                                             double slope_Add_Round = Math.Round(slope_Add, 2);
                                             initialnumber = initialnumber + 1;
@@ -237,7 +237,7 @@ namespace ACPOintTools
                                         double tworodistance = lengthendA - lengthendB;
                                         double elevdist = endpointBelevdb - endpointAelevdb;
                                         double slope = elevdist / tworodistance;
-                                        double how_many = tworodistance / doubleval;
+                                        double how_many = doubleval == 0 ? 0 : tworodistance / doubleval;
                                         for (int i = 1; i <= how_many; i++)
                                         {
                                             double multiplication_by_i = doubleval * i;
@@ -245,8 +245,8 @@ namespace ACPOintTools
 
                                             Point3d newpoint = pline.GetPointAtDist(division_of_value);
 
-                                            double slope_mul = slope * division_of_value;
-                                            double slope_Add = slope_mul + endpointAelevdb;
+                                            double slope_mul = slope * multiplication_by_i;
+                                            double slope_Add = endpointBelevdb - slope_mul;
                                             initialnumber = initialnumber + 1;
                                             PromptStringOptions DESCOptions =
                                                 new PromptStringOptions($"\nDESC<{label}>: ");
@@ -291,7 +291,7 @@ namespace ACPOintTools
             // not exist. This clears any earlier run's output so that new records are not appended
             // after old ones.
             File.Delete(
-                @"C:\Users\Melnovel\OneDrive\Development\Fennetia Add - Ons\Velnodex\TEMP - Sorted.csv");
+                @"C:\Users\Melnovel\OneDrive\Development\Fennetia Add-Ons\Velnodex\TEMP-Sorted.csv");
             File.Delete(
                 @"C:\Users\Melnovel\OneDrive\Development\Fennetia Add-Ons\Velnodex\TEMP.csv");
             Document acDoc = Application.DocumentManager.MdiActiveDocument;
@@ -676,12 +676,9 @@ namespace ACPOintTools
                             var pline = new Polyline();
                             pline.SetDatabaseDefaults();
 
-                            foreach (Point2d pt in convertedPts)
+                            for (int i = 0; i < numberofchildren; i++)
                             {
-                                for (int i = 0; i < numberofchildren; i++)
-                                {
-                                    pline.AddVertexAt(i, pt, 0, 0, 0);
-                                }
+                                pline.AddVertexAt(i, convertedPts[i], 0, 0, 0);
                             }
 
                             // The offset side depends on the sign of the value and the polyline's
@@ -703,18 +700,15 @@ namespace ACPOintTools
 
                                     for (int i = 0; i <= vertexnum - 1; i++)
                                     {
-                                        for (int j = 0; j < numberofchildren; j++)
-                                        {
-                                            PolylineVertex3d v3d = trans.GetObject(vertextsp[j], OpenMode.ForRead) as PolylineVertex3d;
-                                            Point3d p3d = v3d.Position;
-                                            Point3d newpoint = polyLine.GetPoint3dAt(i);
-                                            double originalelev = p3d.Z;
-                                            // The new elevation is the original vertex's Z plus
-                                            // the Z delta the user entered.
-                                            Point3d newpoint2 = new Point3d(newpoint.X, newpoint.Y, p3d.Z + z);
+                                        PolylineVertex3d v3d = trans.GetObject(vertextsp[i], OpenMode.ForRead) as PolylineVertex3d;
+                                        Point3d p3d = v3d.Position;
+                                        Point3d newpoint = polyLine.GetPoint3dAt(i);
+                                        double originalelev = p3d.Z;
+                                        // The new elevation is the original vertex's Z plus
+                                        // the Z delta the user entered.
+                                        Point3d newpoint2 = new Point3d(newpoint.X, newpoint.Y, p3d.Z + z);
 
-                                            elevpoints.Add(newpoint2);
-                                        }
+                                        elevpoints.Add(newpoint2);
                                     }
 
                                     // The polyline is appended to the block table record before
