@@ -40,6 +40,9 @@ namespace Tests
             Assert.Equal(new[] { "101.5", "102" }, Attr("ELEV"));
             Assert.Equal(new[] { "EP", "MH" }, Attr("DESC"));
             Assert.Equal(new Point3d(10, 20, 101.5), Blocks()[0].Position);
+            // A description of several words is kept whole.
+            Run("ImportStaElevCSV", InFolder("sta.csv"), "", "EDGE OF PAVEMENT", "", "MH");
+            Assert.Equal(new[] { "EDGE OF PAVEMENT", "MH" }, Attr("DESC").Skip(2));
         }
 
         [Fact]

@@ -120,6 +120,7 @@ namespace ACPOintTools
                                     angline.StartPoint = pt1position;
 
                                     double angcalc = angline.Angle;
+                                    angline.Dispose();
                                     // The angle is already in radians, so unlike the custom option
                                     // it is assigned without D2R.
                                     br.Rotation = angcalc;
@@ -636,11 +637,11 @@ namespace ACPOintTools
                                         {
                                             ar.Position = at.Position.TransformBy(br.BlockTransform);
                                             ar.Layer = br.Layer;
-                                            // PromptStringOptions leaves AllowSpaces false by
-                                            // default, so a space ends the reply the same way
-                                            // Enter does. An empty reply writes an empty
-                                            // description.
+                                            // AllowSpaces is turned on, so the reply may contain
+                                            // spaces and only Enter ends it. An empty reply writes
+                                            // an empty description.
                                             Autodesk.AutoCAD.EditorInput.PromptStringOptions pso = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nDESC:");
+                                            pso.AllowSpaces = true;
                                             Autodesk.AutoCAD.EditorInput.PromptResult descResult = doc.Editor.GetString(pso);
                                             ar.TextString = (descResult.StringResult);
                                             br.AttributeCollection.AppendAttribute(ar);
