@@ -144,11 +144,11 @@ namespace CydeVio.Forms
             domainType = DomainType.Pipe;
             FindFamilyCB.DataSource = findPfList;
             FindFamilyCB.DisplayMember = "Name";
-            FindFamilyCB.Text = findPfList.FirstOrDefault().Name;
+            FindFamilyCB.Text = findPfList.FirstOrDefault()?.Name;
 
             ReplaceFamilyCB.DataSource = replacePfList;
             ReplaceFamilyCB.DisplayMember = "Name";
-            ReplaceFamilyCB.Text = replacePfList.FirstOrDefault().Name;
+            ReplaceFamilyCB.Text = replacePfList.FirstOrDefault()?.Name;
         }
 
         /// <summary>
@@ -164,11 +164,11 @@ namespace CydeVio.Forms
             domainType = DomainType.Structure;
             FindFamilyCB.DataSource = findPfList;
             FindFamilyCB.DisplayMember = "Name";
-            FindFamilyCB.Text = findPfList.FirstOrDefault().Name;
+            FindFamilyCB.Text = findPfList.FirstOrDefault()?.Name;
 
             ReplaceFamilyCB.DataSource = replacePfList;
             ReplaceFamilyCB.DisplayMember = "Name";
-            ReplaceFamilyCB.Text = replacePfList.FirstOrDefault().Name;
+            ReplaceFamilyCB.Text = replacePfList.FirstOrDefault()?.Name;
         }
         /// <summary>
         /// Finds the network by case-insensitive name match on the box text and loads its own parts
@@ -291,7 +291,7 @@ namespace CydeVio.Forms
                                 // equal the find selections exactly, case-sensitively.
                                 if ( pipe.PartFamilyName == findPf.Name && pipe.PartSizeName == findPsize.Name )
                                 {
-                                    Pipe pip = tx.GetObject(pipe.ObjectId, OpenMode.ForWrite) as Pipe;
+                                    Pipe pip = tx.GetObject(pipe.ObjectId, OpenMode.ForRead) as Pipe;
                                     pip.UpgradeOpen();
                                     pip.SwapPartFamilyAndSize(replPf.ObjectId, replPsize.ObjectId);
 
@@ -331,7 +331,7 @@ namespace CydeVio.Forms
                                 // whatever its current size.
                                 if (str.PartFamilyName == findPf.Name)
                                 {
-                                    Structure strc = tx.GetObject(str.ObjectId, OpenMode.ForWrite) as Structure;
+                                    Structure strc = tx.GetObject(str.ObjectId, OpenMode.ForRead) as Structure;
                                     strc.UpgradeOpen();
                                     strc.SwapPartFamilyAndSize(replPf.ObjectId, replPsize.ObjectId);
 
