@@ -43,6 +43,14 @@ namespace Tests
             Assert.Equal(97.8, Part<Structure>("MH1").SumpElevation, 6);
             Assert.Equal(97.3, Part<Structure>("MH2").SumpElevation, 6);
             Assert.Contains("Process is completed.", Host.Output);
+
+            // A checked pipe with no structure at its start is lowered as well.
+            OpenExample("pipes.json");
+            Part<Pipe>("P1").StartStructureId = ObjectId.Null;
+            Host.Feed("NetworkCB=Storm Network", "PipeListCB=P1", "InvertAdjTB=-0.2", "click ProcessBtn", "OK");
+            Host.ShowDialog(new GlobalInvertEdit());
+            Assert.Equal(97.45, Part<Pipe>("P1").EndPoint.Z, 6);
+            Assert.Equal(97.3, Part<Structure>("MH2").SumpElevation, 6);
         }
 
         [Fact]

@@ -215,7 +215,9 @@ namespace CydeVio.Forms
                         Pipe pipe = obj as Pipe;
                         if (pipe != null)
                         {
-                            if (estPipes.Contains(pipe.Name))
+                            // The union holds only checked groups, so a name is dropped only while
+                            // the clicked group is still counted in it; shared pipes stay.
+                            if (estPipes.Contains(pipe.Name) && PipeGroupCB.CheckedItems.Contains(selectedItem))
                             {
                                 estPipes.Remove(pipe.Name);
                             }
@@ -403,7 +405,17 @@ namespace CydeVio.Forms
                                     var handle = MiscUtil.ConvertStringToHandle(typedValue.Value as string);
                                     // Passing false asks for an existing id only, so a handle is
                                     // not turned into a new object id.
-                                    var objId = db.GetObjectId(false, handle, 0);
+                                    ObjectId objId;
+                                    try
+                                    {
+                                        objId = db.GetObjectId(false, handle, 0);
+                                    }
+                                    catch (Autodesk.AutoCAD.Runtime.Exception)
+                                    {
+                                        continue;
+                                    }
+                                    if (objId.IsNull || objId.IsErased)
+                                        continue;
                                     var obj = transaction.GetObject(objId, OpenMode.ForRead);
                                     dBObjectCollection.Add(obj);
                                 }
@@ -457,13 +469,13 @@ namespace CydeVio.Forms
                         {
                             // Each pipe adds its start and end structures, skipping ones already
                             // listed, so the list holds every structure touched by the selection.
-                            var strA = transaction.GetObject(modifiablePipe.StartStructureId, OpenMode.ForRead) as Structure;
-                            var strB = transaction.GetObject(modifiablePipe.EndStructureId, OpenMode.ForRead) as Structure;
-                            if (!strList.Contains(strA))
+                            var strA = modifiablePipe.StartStructureId.IsNull ? null : transaction.GetObject(modifiablePipe.StartStructureId, OpenMode.ForRead) as Structure;
+                            var strB = modifiablePipe.EndStructureId.IsNull ? null : transaction.GetObject(modifiablePipe.EndStructureId, OpenMode.ForRead) as Structure;
+                            if (strA != null && !strList.Contains(strA))
                             {
                                 strList.Add(strA);
                             }
-                            if (!strList.Contains(strB))
+                            if (strB != null && !strList.Contains(strB))
                             {
                                 strList.Add(strB);
                             }
@@ -597,13 +609,13 @@ namespace CydeVio.Forms
                                 }
                             }
                         }
+                        transaction.Commit();
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
                         MessageBox.Show("\nError: " + ex.Message);
                         transaction.Abort();
                     }
-                    transaction.Commit();
                 }
             }
             else { MessageBox.Show("No valid pipes selected."); }
