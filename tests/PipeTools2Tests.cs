@@ -21,6 +21,8 @@ namespace Tests
         private const string Extra = @"[
   { ""type"": ""Alignment"", ""handle"": ""A0"", ""Name"": ""CL"", ""StartingStation"": 0, ""vertices"": [[0, 0], [100, 0]] },
   { ""type"": ""Profile"", ""handle"": ""A1"", ""Name"": ""FG"", ""AlignmentId"": ""A0"", ""ProfileType"": ""FG"", ""pvis"": [[0, 100], [50, 104], [100, 102]] },
+  { ""type"": ""Alignment"", ""handle"": ""A2"", ""Name"": ""CL2"", ""StartingStation"": 0, ""vertices"": [[200, 0], [200, 100]] },
+  { ""type"": ""Profile"", ""handle"": ""A3"", ""Name"": ""FG"", ""AlignmentId"": ""A2"", ""ProfileType"": ""FG"", ""pvis"": [[0, 100], [50, 104], [100, 102]] },
   { ""type"": ""ProfileView"", ""handle"": ""300"", ""Name"": ""PV"", ""AlignmentId"": ""A0"", ""Location"": [0, 200, 0], ""StationEnd"": 50, ""ElevationMin"": 95, ""ElevationMax"": 101 },
   { ""type"": ""ProfileViewPart"", ""handle"": ""301"", ""Name"": ""P1"", ""ModelPartId"": ""211"", ""ProfileViewId"": ""300"" },
   { ""type"": ""ProfileViewPart"", ""handle"": ""302"", ""Name"": ""MH1"", ""ModelPartId"": ""201"", ""ProfileViewId"": ""300"" },
@@ -133,7 +135,7 @@ namespace Tests
             var savedIni = File.Exists(ini) ? File.ReadAllText(ini) : null;
             try
             {
-                Host.Feed("AlignmentLB=CL", "LayerCB=FLAGS", "click ImportBtn", "OK", "done");
+                Host.Feed("AlignmentLB=CL|CL2", "LayerCB=FLAGS", "click ImportBtn", "OK", "done");
                 Host.ShowDialog(new ImportProfFlagsPoints());
             }
             finally
@@ -141,8 +143,10 @@ namespace Tests
                 if (savedIni != null) File.WriteAllText(ini, savedIni); else File.Delete(ini);
                 foreach (var d in made) if (!Directory.EnumerateFileSystemEntries(d).Any()) Directory.Delete(d);
             }
-            var blocks = ModelSpace().OfType<BlockReference>().Select(b => (b.Name, b.Position.X, b.Position.Y)).ToList();
-            var texts = ModelSpace().OfType<MText>().Select(t => t.Contents).ToList();
+            var blocks = ModelSpace().OfType<BlockReference>().Where(b => b.Position.X < 150).Select(b => (b.Name, b.Position.X, b.Position.Y)).ToList();
+            var texts = ModelSpace().OfType<MText>().Where(t => t.Location.X < 150).Select(t => t.Contents).ToList();
+            // CL2 runs north: its PVI flags before the end turn a quarter turn anticlockwise.
+            Assert.Equal(new[] { 90.0, 90.0 }, ModelSpace().OfType<BlockReference>().Where(b => b.Position.X > 150 && b.Position.Y < 99).Select(b => Math.Round(b.Rotation * 180 / Math.PI, 6)));
             // PVIs 0/100, 50/104, 100/102: up at the start, a high point, down at the end.
             Assert.Equal(new[] { ("FLAGUP", 0.001), ("FLAGHP", 50.0), ("FLAGDN", 99.999) }, blocks.Select(b => (b.Name, Math.Round(b.X, 6))));
             Assert.Equal(new[] { "50.00m @ 8.00%", "50.00m @ 4.00%" }, texts);

@@ -313,6 +313,7 @@ namespace CydeVio.Forms
             // Every exception is swallowed, so any failure here leaves the layer combo as it was.
             try
             {
+                prevLay = "";
                 // First pass: the first row whose field 0 equals the alignment name wins. Rows
                 // with fewer than two fields, such as an empty trailing row, are skipped.
                 if (fileContent != null && fileContent.Count() > 0)
@@ -329,6 +330,7 @@ namespace CydeVio.Forms
                                 // Removes a stored suffix. For alignment "A1", "FLAGS-A1" becomes
                                 // "FLAGS", and a name without the suffix is used as is.
                                 if (mylayername.EndsWith("-" + align.Name)) { mylayername = mylayername.Substring(0, mylayername.Length - (align.Name.Length + 1)); }
+                                prevLay = mylayername;
                                 setLayerName(mylayername);
                                 return;
                             }
@@ -348,7 +350,7 @@ namespace CydeVio.Forms
                     int nPos = mylayername.LastIndexOf(toSerch, StringComparison.OrdinalIgnoreCase);
                     if (nPos > 0)
                     {
-                        if (mylayername.EndsWith(toSerch)) { mylayername = mylayername.Substring(0, nPos).TrimEnd(); mylayername = mylayername.Substring(0, mylayername.Length - (toSerch.Length)); }
+                        if (mylayername.EndsWith(toSerch)) { mylayername = mylayername.Substring(0, nPos).TrimEnd(); }
                         setLayerName(mylayername);
                         return;
                     }
@@ -426,6 +428,11 @@ namespace CydeVio.Forms
                     MessageBox.Show("The process cannot continue because the required symbol files are missing.", "Quaviren Tool Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
+                if (AlignmentLB.CheckedItems.Count == 0)
+                {
+                    MessageBox.Show("Please select the alignment.");
+                    return;
+                }
 
                 // Deletion needs the box checked and a Yes answer. Even after Yes, an empty
                 // prevLay deletes nothing.
@@ -501,7 +508,7 @@ namespace CydeVio.Forms
                             return;
                         }
                         // save all to file
-                        SaveInFile(AlignmentLB.Text, LayerCB.Text, TextStyleCB.Text, TextHeightTB.Text, DeleteDataBool.Checked);
+                        SaveInFile(myalign.Name, LayerCB.Text, TextStyleCB.Text, TextHeightTB.Text, DeleteDataBool.Checked);
                     }
                 }
                 // Refreshes the Drawing
@@ -515,11 +522,6 @@ namespace CydeVio.Forms
                 // The dialog is hidden, not closed, so it can be shown again with its state
                 // intact.
                 this.Hide();
-                if (AlignmentLB.CheckedItems.Count == 0)
-                {
-                    MessageBox.Show("Please select the alignment.");
-                    return;
-                }
             }
             catch (Exception ex)
             {
@@ -1107,7 +1109,7 @@ namespace CydeVio.Forms
                 }
 
                 AddRoadFlag(rotationName, pnt.X, pnt.Y, align.Name, "FLAG", layername, angle);
-                var arcAngle = angle * (Math.PI / 180.0);
+                var arcAngle = (angle + 90) * (Math.PI / 180.0);
                 Common.Functions.SetAECCPt(db, pnt.X, pnt.Y, elev, mytext, layername, arcAngle);
             }
         }
@@ -1323,8 +1325,8 @@ namespace CydeVio.Forms
 
         /// <summary>
         /// Returns the direction from p1 to p2 in degrees, from 0 up to but not including 360.
-        /// Coincident points and horizontal steps in either direction give 0, and vertical steps in
-        /// either direction give 270.
+        /// Coincident points and eastward steps give 0, westward steps 180, northward steps 90 and
+        /// southward steps 270.
         /// </summary>
         private double FindFlagRotationAngle(Point3d p1, Point3d p2)
         {
@@ -1340,9 +1342,9 @@ namespace CydeVio.Forms
             else if (x1 < x2 && y1 == y2)
                 return 0.0;
             else if (x1 > x2 && y1 == y2)
-                return 0.0;
+                return 180.0;
             else if (x1 == x2 && y1 < y2)
-                return 270;
+                return 90;
             else if (x1 == x2 && y1 > y2)
                 return 270;
             else
