@@ -81,6 +81,12 @@ namespace Tests
             var net = ModelSpace().OfType<Network>().Single();
             Assert.Equal(("NEW-PIPE", "NEW-STR"), (net.PipePlanLayerName, net.StructurePlanLayerName));
             Assert.Contains("Storm Network,NEW-PIPE,NEW-STR", File.ReadAllText(layersIni));
+
+            // In a drawing without pipe networks the dialog still opens.
+            OpenExample("points.json");
+            Host.Feed("done");
+            Host.ShowDialog(new ResetPipeNetworkLayers());
+            Assert.DoesNotContain("error", Host.Output);
         }
     }
 }

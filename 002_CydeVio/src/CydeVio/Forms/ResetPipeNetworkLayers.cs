@@ -219,8 +219,8 @@ namespace CydeVio.Forms
             // The box shows network names, but SelectedItem stays the Network object that
             // button1_Click casts back.
             NetworkCB.DisplayMember = "Name";
-            NetworkCB.SelectedText = networks.FirstOrDefault().Name;
-            NetworkCB.Text = networks.FirstOrDefault().Name;
+            NetworkCB.SelectedText = networks.FirstOrDefault()?.Name;
+            NetworkCB.Text = networks.FirstOrDefault()?.Name;
             // Set the data and filter options for the Pipe combo box
             PipeCB.DataSource = layers.Where(a => !a.Name.Contains("|")).OrderBy(a=>a.Name).ToList();
             // Set the data and filter options for the Structure combo box
@@ -232,7 +232,10 @@ namespace CydeVio.Forms
             PipeCB.DisplayMember = "Name";
             // Matches the network NetworkCB shows by default, so all three boxes agree when the
             // dialog opens.
-            SetPipe_StructureLayers(networks.FirstOrDefault());
+            if (networks.FirstOrDefault() != null)
+            {
+                SetPipe_StructureLayers(networks.FirstOrDefault());
+            }
             // Attached only after every box is filled, so the SelectedIndexChanged raised by
             // binding NetworkCB's data source cannot run the lookup before the layer boxes are
             // bound.
@@ -363,10 +366,10 @@ namespace CydeVio.Forms
                         }
                     }
                     // Set the layer values in Network itself
-                    networkValue.StructurePlanLayerName = strLayer;
+                    networkG.StructurePlanLayerName = strLayer;
                     // The network's plan layer names are updated too, so SetPipe_StructureLayers
                     // falls back to these layers when the file has no row for this network.
-                    networkValue.PipePlanLayerName = pipeLayer;
+                    networkG.PipePlanLayerName = pipeLayer;
                     // The file is written before Commit, so the row is saved even if Commit then
                     // fails.
                     saveInFile(networkValue.Name,pipeLayer,strLayer);
@@ -399,7 +402,7 @@ namespace CydeVio.Forms
             // saving Sewer appends "Sewer,P2,S2".
             bool networkExists = false;
             // Store the value if the network is not already present in the text file
-            if (fileContent.Count() != 0)
+            if (fileContent != null && fileContent.Count() != 0)
             {
                 foreach (string[] data in fileContent)
                 {
