@@ -209,6 +209,8 @@ namespace CydeVio.Map3DTools
                     foreach (var polyEntity in polygons)
                     {
                         Polyline polygon = tr.GetObject(polyEntity.ObjectId, OpenMode.ForWrite) as Polyline;
+                        if (!polygon.Closed)
+                            continue;
 
                         // Every block is tested against every polygon, so the work grows with
                         // polygons times blocks. A block inside two overlapping polygons updates
@@ -237,10 +239,11 @@ namespace CydeVio.Map3DTools
                     return true;
                 }
             }
-            catch
+            catch (System.Exception ex)
             {
                 // Any exception becomes false, which ProcessBtn_Click turns into the generic retry
-                // message.
+                // message. The exception details are written to the command line first.
+                acEd.WriteMessage($"\nEnclosed block processing failed: {ex}");
                 return false;
             }
         }
@@ -255,7 +258,8 @@ namespace CydeVio.Map3DTools
             // and the final edge closes the ring back to vertex 0.
             for (int i = 0, j = vertexCount - 1; i < vertexCount; j = i++)
             {
-                // Only vertices are read, so any arc segment is treated as a straight chord.
+                // Each edge is first tested as its straight chord; an arc segment is corrected
+                // below.
                 Point2d vi = polygon.GetPoint2dAt(i);
                 Point2d vj = polygon.GetPoint2dAt(j);
 
@@ -267,6 +271,19 @@ namespace CydeVio.Map3DTools
                 if (vi.Y > point.Y != vj.Y > point.Y && point.X < (vj.X - vi.X) * (point.Y - vi.Y) / (vj.Y - vi.Y) + vi.X)
                 {
                     inside = !inside;
+                }
+
+                // An arc segment also toggles the result when the point lies between its chord
+                // and the arc, i.e. inside the circle and on the arc's side of the chord.
+                if (polygon.GetSegmentType(j) == SegmentType.Arc)
+                {
+                    double bulge = polygon.GetBulgeAt(j);
+                    double side = (vi.X - vj.X) * (point.Y - vj.Y) - (vi.Y - vj.Y) * (point.X - vj.X);
+                    CircularArc2d arc = polygon.GetArcSegment2dAt(j);
+                    if (side * bulge < 0 && point.GetDistanceTo(arc.Center) < arc.Radius)
+                    {
+                        inside = !inside;
+                    }
                 }
             }
 
@@ -287,7 +304,8 @@ namespace CydeVio.Map3DTools
             {
                 // The polygon's records in the chosen table are opened for write so that one of
                 // them can be removed.
-                Records records = odt.GetObjectTableRecords(0, polygon.ObjectId, Autodesk.Gis.Map.Constants.OpenMode.OpenForWrite, false);
+                using (Records records = odt.GetObjectTableRecords(0, polygon.ObjectId, Autodesk.Gis.Map.Constants.OpenMode.OpenForWrite, false))
+                {
                 FieldDefinitions fieldDefinitions = odt.FieldDefinitions;
 
                 if (records.Count > 0)
@@ -327,6 +345,7 @@ namespace CydeVio.Map3DTools
                             break;
                         }
                     }
+                }
                 }
             }
         }
