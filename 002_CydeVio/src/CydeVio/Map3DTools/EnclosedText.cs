@@ -122,9 +122,9 @@ namespace CydeVio.Map3DTools
 
         /// <summary>
         /// Even-odd ray casting: a horizontal ray is cast from the point toward +X, and the inside
-        /// flag flips at each polygon edge it crosses. Edges are straight segments between
-        /// vertices. Because j starts at the last vertex, the closing edge from last to first is
-        /// tested too.
+        /// flag flips at each polygon edge it crosses. Edges are tested as straight chords between
+        /// vertices, and an arc segment flips it again between its chord and the arc. Because j
+        /// starts at the last vertex, the closing edge from last to first is tested too.
         /// </summary>
         private static bool IsPointInPolygon(Point2d point, Polyline polygon)
         {
@@ -144,6 +144,19 @@ namespace CydeVio.Map3DTools
                     (point.X < ((pj.X - pi.X) * (point.Y - pi.Y) / (pj.Y - pi.Y) + pi.X)))
                 {
                     inside = !inside;
+                }
+
+                // An arc segment also toggles the result when the point lies between its chord
+                // and the arc, i.e. inside the circle and on the arc's side of the chord.
+                if (polygon.GetSegmentType(j) == SegmentType.Arc)
+                {
+                    double bulge = polygon.GetBulgeAt(j);
+                    double side = (pi.X - pj.X) * (point.Y - pj.Y) - (pi.Y - pj.Y) * (point.X - pj.X);
+                    CircularArc2d arc = polygon.GetArcSegment2dAt(j);
+                    if (side * bulge < 0 && point.GetDistanceTo(arc.Center) < arc.Radius)
+                    {
+                        inside = !inside;
+                    }
                 }
             }
 
@@ -213,6 +226,8 @@ namespace CydeVio.Map3DTools
                     foreach (var polygon in polygons)
                     {
                         var poly = trans.GetObject(polygon.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Polyline;
+                        if (!poly.Closed)
+                            continue;
                         foreach (var text in texts)
                         {
                             var txt = text as DBText;
@@ -231,8 +246,9 @@ namespace CydeVio.Map3DTools
                 }
                 return true;
             }
-            catch
+            catch (System.Exception ex)
             {
+                Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage($"\nEnclosed text processing failed: {ex}");
                 return false;
             }
         }
@@ -261,7 +277,8 @@ namespace CydeVio.Map3DTools
         private void UpdateObjectDataTable(Autodesk.Gis.Map.ObjectData.Table table, Polyline polygon, DBText text)
         {
             // Get the ObjectTable records associated with the selected polygon
-            Records records = table.GetObjectTableRecords(0, polygon.ObjectId, OpenMode.OpenForWrite, false);
+            using (Records records = table.GetObjectTableRecords(0, polygon.ObjectId, OpenMode.OpenForWrite, false))
+            {
             FieldDefinitions fieldDefinitions = table.FieldDefinitions;
 
             if (records.Count > 0)
@@ -301,6 +318,7 @@ namespace CydeVio.Map3DTools
 
                     }
                 }
+            }
             }
         }
 
