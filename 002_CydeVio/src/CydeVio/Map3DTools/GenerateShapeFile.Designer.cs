@@ -18,6 +18,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Colors;
 using System.IO;
+using System.Globalization;
 
 namespace CydeVio.Map3DTools
 {
@@ -121,22 +122,22 @@ namespace CydeVio.Map3DTools
                 switch (content[0].TrimEnd())
                 {
                     case "Easting X":
-                        if (double.TryParse(content[1], out double inputEastingX))
+                        if (double.TryParse(content[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double inputEastingX))
                             XOffsetTB.Text = inputEastingX.ToString();
                         else XOffsetTB.Text = "0";
                         break;
                     case "Northing Y":
-                        if (double.TryParse(content[1], out double inputNorthingY))
+                        if (double.TryParse(content[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double inputNorthingY))
                             YOffsetTB.Text = inputNorthingY.ToString();
                         else YOffsetTB.Text = "0";
                         break;
                     case "Scale":
-                        if (double.TryParse(content[1], out double scaleInput))
+                        if (double.TryParse(content[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double scaleInput))
                             ScaleTB.Text = scaleInput.ToString();
                         else ScaleTB.Text = "1";
                         break;
                     case "Curve Interval Distance":
-                        if (double.TryParse(content[1], out double interval))
+                        if (double.TryParse(content[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double interval))
                             IntervalTB.Text = interval.ToString();
                         else IntervalTB.Text = "0.5";
                         break;
@@ -242,7 +243,7 @@ namespace CydeVio.Map3DTools
 
                             try
                             {
-                                mng.ExportToShapeFile(pipesEntities, "Pipe", "", filePath + " Pipe.shp", xOffset, yOffset, scaleFactor, 0.5);
+                                mng.ExportToShapeFile(pipesEntities, "Pipe", "", filePath + " Pipe.shp", xOffset, yOffset, scaleFactor, interval);
                             }
                             catch
                             {
@@ -250,7 +251,7 @@ namespace CydeVio.Map3DTools
                             }
                             try
                             {
-                                mng.ExportToShapeFile(structureEntities, "Structure", "", filePath + " Structure.shp", xOffset, yOffset, scaleFactor, 0.5);
+                                mng.ExportToShapeFile(structureEntities, "Structure", "", filePath + " Structure.shp", xOffset, yOffset, scaleFactor, interval);
                             }
                             catch
                             {
@@ -763,16 +764,16 @@ namespace CydeVio.Map3DTools
                     switch (i)
                     {
                         case 0:
-                            txt += string.Format("Easting X , {0}", xOffset);
+                            txt += string.Format(CultureInfo.InvariantCulture, "Easting X , {0}", xOffset);
                             break;
                         case 1:
-                            txt += string.Format("Northing Y , {0}", yOffset);
+                            txt += string.Format(CultureInfo.InvariantCulture, "Northing Y , {0}", yOffset);
                             break;
                         case 2:
-                            txt += string.Format("Scale , {0}", scaleFactor);
+                            txt += string.Format(CultureInfo.InvariantCulture, "Scale , {0}", scaleFactor);
                             break;
                         case 3:
-                            txt += string.Format("Curve Interval Distance , {0}", interval);
+                            txt += string.Format(CultureInfo.InvariantCulture, "Curve Interval Distance , {0}", interval);
                             break;
                     }
                     content.Add(txt);
