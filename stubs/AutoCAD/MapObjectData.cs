@@ -115,7 +115,13 @@ namespace Autodesk.Gis.Map.ObjectData
         internal readonly ObjectDataTable Data;
         internal Table(ObjectDataTable data) { Data = data; }
         public string Name => Data.TableName;
-        public FieldDefinitions FieldDefinitions => Data.Fields;
+        /// <summary>A copy of the table's fields, as the host hands out: adding to it leaves the table as it is.</summary>
+        public FieldDefinitions FieldDefinitions
+        {
+            get { var copy = new FieldDefinitions(); copy.Items.AddRange(Data.Fields.Items); return copy; }
+        }
+        /// <summary>Adds the field to the table's layout at the index; the table's records get its default value.</summary>
+        public void AddColumn(FieldDefinition field, int index) => Data.Fields.Add(field.Name, field.Description, field.Type, index);
 
         /// <summary>Sizes the record to the table's fields, each holding its type's default.</summary>
         public void InitRecord(Record record)

@@ -35,12 +35,11 @@ namespace CydeVio.Map3DTools
     public class ObjectTableManager
     {
         /// <summary>
-        /// Static initializers run once, when the class is first used, so doc and db stay bound to
-        /// the document that was active at that moment. Most methods read the active document
-        /// again, but the nested transactions in GetTypeRelatedAttrList use this db.
+        /// Looked up again on each use, so they follow the active drawing and loading the class
+        /// needs none. Methods read the active document themselves rather than using these.
         /// </summary>
-        private static Document doc = Application.DocumentManager.MdiActiveDocument;
-        private static Database db = doc.Database;
+        private static Document doc => Application.DocumentManager.MdiActiveDocument;
+        private static Database db => doc.Database;
         private Editor ed = doc.Editor;
         /// <summary>
         /// If the table already exists, fields are merged into it. Each requested field whose name
@@ -51,6 +50,7 @@ namespace CydeVio.Map3DTools
         /// </summary>
         public static void CreateObjectDataTable(string tableName, List<ObjDataTableFieldDTO> fieldDefinitions)
         {
+            Database db = Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction transaction = db.TransactionManager.StartTransaction())
             {
                 try
@@ -77,8 +77,12 @@ namespace CydeVio.Map3DTools
                                 }
                             }
                             if (!fieldExists)
-                                existingFields.Add(field.Name, field.Description, field.Type, existingFields.Count);//Add new field
+                            {
+                                FieldDefinition newField = existingFields.Add(field.Name, field.Description, field.Type, existingFields.Count);//Add new field
+                                odTable.AddColumn(newField, odTable.FieldDefinitions.Count);
+                            }
                         }
+                        transaction.Commit();
                         return; // End the method if the table already exists
                     }
 
@@ -97,8 +101,9 @@ namespace CydeVio.Map3DTools
                     odTables.Add(tableName, fieldDefs, "Pipe/Structure Object Data Table", true);
                     transaction.Commit();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show($"Error: {ex.Message}");
                 }
             }
         }
@@ -237,11 +242,11 @@ namespace CydeVio.Map3DTools
                             // Only the Tag of the attrList entries is read. Their values come from
                             // this entity's own attribute, so the entries can come from any block
                             // instance.
-                            var matchingAttributesInAttrList = attrList.Where(attr => attr.Tag == attrRef.Tag).ToList();
+                            var matchingAttributesInAttrList = attrList.Where(attr => ((AttributeReference)transaction.GetObject(attr.ObjectId, OpenMode.ForRead)).Tag == attrRef.Tag).ToList();
                             foreach (var attr in matchingAttributesInAttrList)
                             {
                                 string value = attrRef.TextString;
-                                matchingAttrList.Add(new AssetAttribute(attr.Tag, value, "string",""));
+                                matchingAttrList.Add(new AssetAttribute(attrRef.Tag, value, "string",""));
                             }
                         }
                     }
@@ -272,7 +277,7 @@ namespace CydeVio.Map3DTools
         /// <summary>
         /// Builds a new, detached record of the table's layout. Fields missing from the dictionary
         /// keep their defaults from InitRecord. Each entry is placed by looking up its field name's
-        /// column and assigning the text value there. The caller must still store the record
+        /// column and assigning the value there, converted to the field's type when it reads as one. The caller must still store the record
         /// against an object.
         /// </summary>
         public static Record CreateUpdatedRecord(Table table, Dictionary<string, string> odValueDict)
@@ -284,7 +289,13 @@ namespace CydeVio.Map3DTools
                 // Keys must be field Names, not Descriptions. Rows from ReadDataTable are keyed by
                 // Description, so they cannot be used here directly.
                 int columnIndex = table.FieldDefinitions.GetColumnIndex(pair.Key);
-                updatedRecord[columnIndex].Assign(pair.Value);
+                DataType fieldType = table.FieldDefinitions[columnIndex].Type;
+                if (fieldType == DataType.Integer && int.TryParse(pair.Value, out int intValue))
+                    updatedRecord[columnIndex].Assign(intValue);
+                else if (fieldType == DataType.Real && double.TryParse(pair.Value, out double realValue))
+                    updatedRecord[columnIndex].Assign(realValue);
+                else
+                    updatedRecord[columnIndex].Assign(pair.Value);
             }
             return updatedRecord;
         }
@@ -308,7 +319,7 @@ namespace CydeVio.Map3DTools
             {
                 foreach (Entity entity in entityList)
                 {
-                    BlockReference blockRef = entity as BlockReference;
+                    BlockReference blockRef = transaction.GetObject(entity.ObjectId, OpenMode.ForRead) as BlockReference;
 
                     if (blockRef != null)
                     {
@@ -403,12 +414,13 @@ namespace CydeVio.Map3DTools
         /// the two disagree, the cast fails and the list stays empty. For example, type Polygon
         /// with an open polyline also returns nothing. Numbers are formatted with ToString in the
         /// current culture. Pipe, Structure, Alignment and CogoPoint open nested transactions on
-        /// the static db, and their optional properties fall back to defaults when reading them
+        /// the active document's database, and their optional properties fall back to defaults when reading them
         /// throws.
         /// </summary>
         public static List<AssetAttribute> GetTypeRelatedAttrList(string type, Entity entity)
         {
             List<AssetAttribute> assetAttributes = new List<AssetAttribute>();
+            Database db = Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction transaction = Application.DocumentManager.MdiActiveDocument.TransactionManager.StartTransaction())
             {
                 switch (type)
