@@ -4,9 +4,8 @@
  * GetAllAttributes, which reads the requested keys from object data tables and then from block
  * attributes. AssignGenericObjAttribute then drops duplicate keys, and WriteShapefile strips
  * ObjectId values, splits geometry collections into their parts and writes the header and the
- * records. The active document and its database are held in static fields. They are set once, when
- * the type is initialized, so every later export works on that document even if another drawing
- * has since become active.
+ * records. The active document and its database are looked up each time they are used, so every
+ * export works on the drawing that is active at that moment.
  */
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
@@ -27,11 +26,10 @@ namespace CydeVio.Map3DTools
     public class ShapeFileManager
     {
         /// <summary>
-        /// Captured once at type initialization and shared by all instances, not looked up again on
-        /// each call.
+        /// Looked up again on each use, so the currently active drawing is used.
         /// </summary>
-        static Autodesk.AutoCAD.ApplicationServices.Document doc = Application.DocumentManager.MdiActiveDocument;
-        static Database db = doc.Database;
+        static Autodesk.AutoCAD.ApplicationServices.Document doc => Application.DocumentManager.MdiActiveDocument;
+        static Database db => doc.Database;
 
         // Editor instance for operations within the AutoCAD environment
         Editor ed = doc.Editor;
@@ -201,9 +199,9 @@ namespace CydeVio.Map3DTools
             // 3. Create a HashSet to track unique keys
             var existingKeys = new HashSet<string>(rawAttributes.Select(a => a.Key));
             // 4. Check if all attributes are already processed
-            if (existingKeys.Count == attrList.Count)
+            if (attrList.All(existingKeys.Contains))
             {
-                // If the set is same as list then skip processing
+                // If every requested key is already present then skip processing
                 return rawAttributes;
             }
             // 5. Convert type to AutoCADType for further lookup
