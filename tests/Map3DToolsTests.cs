@@ -59,6 +59,13 @@ namespace Tests
         {
             var output = Run("LP_UpdateBlockUsingOData", "click PickPolygonBtn", "A3", "OK");
             Assert.Contains("The selected polyline is not closed. Please select a closed polyline.", output);
+
+            // An open outline on the layer gives C1 nothing; C2, moved into A2's arc bulge, takes A2's record.
+            ((Polyline)Id("A1").GetObject(OpenMode.ForWrite)).Closed = false;
+            ((Polyline)Id("A2").GetObject(OpenMode.ForWrite)).SetBulgeAt(1, 1);
+            ((BlockReference)Id("C2").GetObject(OpenMode.ForWrite)).Position = new Point3d(33, 5, 0);
+            Run("LP_UpdateBlockUsingOData", "click PickPolygonBtn", "A2", "click PickBLockBtn", "C1", "OdtListCB=Parcels", "click ProcessBtn", "OK");
+            Assert.Equal(("North lot", "P-2"), (Attr("C1", "NAME"), Attr("C2", "NAME")));
         }
 
         [Fact]

@@ -202,6 +202,8 @@ namespace CydeVio.Map3DTools
                     foreach (Autodesk.AutoCAD.DatabaseServices.Entity entity in polygons)
                     {
                         Polyline polygon = tr.GetObject(entity.ObjectId, OpenMode.ForWrite) as Polyline;
+                        if (!polygon.Closed)
+                            continue;
 
                         foreach (Autodesk.AutoCAD.DatabaseServices.Entity blockRef in blocks)
                         {
@@ -220,7 +222,11 @@ namespace CydeVio.Map3DTools
                     return true;
                 }
             }
-            catch { return false; }
+            catch (System.Exception ex)
+            {
+                acEd.WriteMessage($"\nBlock update processing failed: {ex}");
+                return false;
+            }
         }
 
         /// <summary>
@@ -248,6 +254,19 @@ namespace CydeVio.Map3DTools
                 {
                     isInside = !isInside;
                 }
+
+                // An arc segment also toggles the result when the point lies between its chord
+                // and the arc, i.e. inside the circle and on the arc's side of the chord.
+                if (polygon.GetSegmentType(j) == SegmentType.Arc)
+                {
+                    double bulge = polygon.GetBulgeAt(j);
+                    double side = (vertexI.X - vertexJ.X) * (point.Y - vertexJ.Y) - (vertexI.Y - vertexJ.Y) * (point.X - vertexJ.X);
+                    CircularArc2d arc = polygon.GetArcSegment2dAt(j);
+                    if (side * bulge < 0 && point.GetDistanceTo(arc.Center) < arc.Radius)
+                    {
+                        isInside = !isInside;
+                    }
+                }
             }
 
             return isInside;
@@ -268,15 +287,17 @@ namespace CydeVio.Map3DTools
                 var odTable = odTableList.FirstOrDefault(table => table.Name == selectedTableName);
                 if (odTable != null)
                 {
-                    var odrecords = odTable.GetObjectTableRecords(0, polygon.ObjectId, Autodesk.Gis.Map.Constants.OpenMode.OpenForWrite, false);
-                    var fDefns = odTable.FieldDefinitions;
-                    if (odrecords.Count > 0)
+                    using (var odrecords = odTable.GetObjectTableRecords(0, polygon.ObjectId, Autodesk.Gis.Map.Constants.OpenMode.OpenForWrite, false))
                     {
-                        foreach (Autodesk.Gis.Map.ObjectData.Record rec in odrecords)
+                        var fDefns = odTable.FieldDefinitions;
+                        if (odrecords.Count > 0)
                         {
-                            var odDict = ObjectTableManager.GetRecordValues(rec, fDefns);
+                            foreach (Autodesk.Gis.Map.ObjectData.Record rec in odrecords)
+                            {
+                                var odDict = ObjectTableManager.GetRecordValues(rec, fDefns);
 
-                            SetBlockAttribute(blockRef, odDict);
+                                SetBlockAttribute(blockRef, odDict);
+                            }
                         }
                     }
                 }
