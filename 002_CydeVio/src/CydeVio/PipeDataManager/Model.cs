@@ -1219,7 +1219,7 @@ namespace CydeVio.PipeDataManager
                             if (String.IsNullOrEmpty(groupName))
                             {
                                 bool add = true;
-                                if (ret.Count != 0)
+                                if (ret.Count != 0 && GetTerminatingPipes(ret)[0] != null)
                                 {
                                     if (ret.Contains(pipe))
                                     {
