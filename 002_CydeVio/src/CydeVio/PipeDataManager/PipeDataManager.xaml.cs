@@ -240,7 +240,10 @@ namespace CydeVio.PipeDataManager
                         var valueBinding = new Binding(e.PropertyName.Remove(e.PropertyName.Length - 1) + ".Value");
 
                         var valueElementFactory = new FrameworkElementFactory(typeof(TextBlock));
-                        valueElementFactory.SetBinding(TextBlock.TextProperty, valueBinding);
+                        var displayBinding = new Binding(e.PropertyName.Remove(e.PropertyName.Length - 1) + ".Value");
+                        if (property.IsNumeric)
+                            displayBinding.StringFormat = "N3";
+                        valueElementFactory.SetBinding(TextBlock.TextProperty, displayBinding);
                         trigger.Binding =
                             new Binding(e.PropertyName.Remove(e.PropertyName.Length - 1) + ".Modified");
                         valueElementFactory.SetValue(TextBlock.StyleProperty, dataGridStyle);
