@@ -33,9 +33,12 @@ namespace CydeVio.PipeDataManager
         {
             PartFamily partFamily = GetPipePartFamily(pipe);
             int i = 0;
+            int sizeCount = 0;
             using (Transaction tran = db.TransactionManager.StartTransaction())
             {
-                for (; i < partFamily.PartSizeCount; i++)
+                partFamily = tran.GetObject(partFamily.Id, OpenMode.ForRead) as PartFamily;
+                sizeCount = partFamily.PartSizeCount;
+                for (; i < sizeCount; i++)
                 {
                     PartSize partSize = tran.GetObject(partFamily[i], OpenMode.ForRead) as PartSize;
                     PartDataField pipeData;
@@ -74,7 +77,7 @@ namespace CydeVio.PipeDataManager
                 tran.Commit();
             }
 
-            if (i == partFamily.PartSizeCount)
+            if (i == sizeCount)
             {
                 return false;
             }
@@ -106,6 +109,7 @@ namespace CydeVio.PipeDataManager
 
                 using (var tran = db.TransactionManager.StartTransaction())
                 {
+                    partFamily = tran.GetObject(partFamily.Id, OpenMode.ForRead) as PartFamily;
                     for (var i = 0; i < partFamily.PartSizeCount; i++)
                     {
                         // Reopens the family in this transaction on each pass, so the indexer
