@@ -113,7 +113,7 @@ namespace Tests
         [Fact]
         public void PipeGroupFeatureLine_RunsThroughTheGroupsInvertsRaisedByTheOffset()
         {
-            Host.Feed("NetworkCB=Storm Network", "GroupCB=Trunk", "OffsetTB=0.1", "click CreateBtn", "OK", "done");
+            Host.Feed("NetworkCB=Storm Network", "GroupCB=Trunk", "OffsetTB=0.1", "click CreateBtn", "OK");
             Host.ShowDialog(new PIpeGroupFeatureLine());
             var line = ModelSpace().OfType<FeatureLine>().Single();
             Assert.Equal("Storm Network Trunk", line.Name);
@@ -122,6 +122,14 @@ namespace Tests
             // P1 from MH1 to MH2's face and centre, P2 from MH2's face to MH3's face and centre (MH 1.05 wide).
             Assert.Equal(new[] { (0.0, 0.0, 98.1), (49.475, 0.0, 97.605), (50.0, 0.0, 97.6), (50.0, 0.525, 97.495), (50.0, 39.475, 97.105), (50.0, 40.0, 97.1) }, points);
             Assert.Empty(ModelSpace().OfType<Polyline3d>());
+
+            // With no structure at P1's start the line still begins there.
+            Part<Pipe>("P1").StartStructureId = Autodesk.AutoCAD.DatabaseServices.ObjectId.Null;
+            Host.Feed("NetworkCB=Storm Network", "GroupCB=Trunk", "OffsetTB=0.1", "click CreateBtn", "OK", "done");
+            Host.ShowDialog(new PIpeGroupFeatureLine());
+            Assert.Equal(2, ModelSpace().OfType<FeatureLine>().Count());
+            var first = ModelSpace().OfType<FeatureLine>().Last().GetPoints(Autodesk.Civil.FeatureLinePointType.AllPoints).Cast<Autodesk.AutoCAD.Geometry.Point3d>().First();
+            Assert.Equal((0.0, 0.0, 98.1), (Math.Round(first.X, 3), Math.Round(first.Y, 3), Math.Round(first.Z, 3)));
         }
 
         [Fact]

@@ -71,6 +71,10 @@ namespace CydeVio.Services
                                 pointsWithPipes.Add(new Tuple<Pipe, Point3d>(pipe, startPoint));
                             }
                         }
+                        else if (pipeCounter == 0)
+                        {
+                            pointsWithPipes.Add(new Tuple<Pipe, Point3d>(pipe, startPoint));
+                        }
                         if (pipe.EndStructureId != ObjectId.Null && !pipe.EndStructureId.IsErased)
                         {
                             Structure endStructure = trans.GetObject(pipe.EndStructureId, OpenMode.ForRead) as Structure;
@@ -197,7 +201,7 @@ namespace CydeVio.Services
         /// <summary>
         /// Places a point on the circle, angle radians from the start point's polar angle around
         /// the centre, in the clockwise or counter-clockwise sense. Z is interpolated linearly by
-        /// how far the new X lies between the start X and end X.
+        /// how far the new point lies along the sweep from the start to the end point.
         /// </summary>
         private static Point3d CalculatePointOnCurve(Point3d center, Point3d start, Point3d end, double radius, double angle, bool isClockwise, bool isDownward)
         {
@@ -215,9 +219,12 @@ namespace CydeVio.Services
             double startZ = start.Z;
             double endZ = end.Z;
 
-            // For example, with start X 0, end X 10 and new X 2.5, t = 0.25, so Z sits a quarter
-            // of the way from start Z to end Z.
-            double t = (x - startX) / (endX - startX);
+            // For example, a point a quarter of the way along the sweep gets t = 0.25, so Z sits a
+            // quarter of the way from start Z to end Z.
+            double endAngle = System.Math.Atan2(end.Y - center.Y, end.X - center.X);
+            double sweep = isClockwise ? startAngle - endAngle : endAngle - startAngle;
+            if (sweep <= 0) sweep += 2 * System.Math.PI;
+            double t = angle / sweep;
             double z = startZ + t * (endZ - startZ);
 
             return new Point3d(x, y, z);
