@@ -59,6 +59,12 @@ namespace Tests
             Assert.Equal((-0.525, 225.5, 0.525, 230.0), (Math.Round(mh1.GeometricExtents.MinPoint.X, 6), Math.Round(mh1.GeometricExtents.MinPoint.Y, 6),
                 Math.Round(mh1.GeometricExtents.MaxPoint.X, 6), Math.Round(mh1.GeometricExtents.MaxPoint.Y, 6)));
             Assert.Equal(new[] { 4.725, 5.775 }, hatches.Select(h => Math.Round(h.Area, 6)).OrderBy(a => a));
+
+            // A view ending at station 40 leaves P1's end at MH2 outside it: MH1 is outlined again.
+            ModelSpace().OfType<ProfileView>().Single().StationEnd = 40;
+            Host.Feed("300");
+            new CydeVio.Services.SumpFillManager().GetProfileViewParts();
+            Assert.Equal(2, ModelSpace().OfType<Polyline>().Count(p => p.GeometricExtents.MinPoint.X < 1));
         }
 
         [Fact]

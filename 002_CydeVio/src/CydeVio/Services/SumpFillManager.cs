@@ -315,6 +315,10 @@ namespace CydeVio.Services
                 // added.
                 if (pipe != null && !visiblePipes.Contains(pipe))
                 {
+                    if (!strPtDict.ContainsKey(str.Name))
+                    {
+                        strPtDict[str.Name] = new List<Point3d>();
+                    }
                     if (pipe != pipeObj)
                     {
                         strPtDict[str.Name].Clear();
@@ -384,6 +388,10 @@ namespace CydeVio.Services
             floorThickness = strStation - str.DiameterOrWidth / 2;
             profileView.FindXYAtStationAndElevation(floorThickness, sumpElevation, ref outX1, ref outY1);
             Point3d newPt = new Point3d(outX1, outY1, 0);
+            if (!strPtDict.ContainsKey(str.Name))
+            {
+                strPtDict[str.Name] = new List<Point3d>();
+            }
             if (!strPtDict[str.Name].Contains(newPt))
             {
                 strPtDict[str.Name].Add(newPt);
@@ -418,7 +426,7 @@ namespace CydeVio.Services
                     // already repeats its first point at the end, so kvp.Value itself is not
                     // changed.
                     List<Point3d> points = OrderPoints(kvp.Value);
-                    if (points.Count > 1)
+                    if (points.Count > 1 && !points[0].Equals(points[points.Count - 1]))
                     {
                         points.Add(points[0]);
                     }
