@@ -94,15 +94,15 @@ namespace CydeVio.Services
         }
 
         /// <summary>
-        /// Requires a positive span in both X and Y, while Z may be flat; a horizontal line from
-        /// (0,0) to (10,0) fails because its Y span is zero.
+        /// Requires a positive span in X or Y and no negative span, while Z may be flat; a
+        /// horizontal line from (0,0) to (10,0) passes although its Y span is zero.
         /// </summary>
         private bool IsValidExtents(Extents3d extents)
         {
             Point3d min = extents.MinPoint;
             Point3d max = extents.MaxPoint;
 
-            return !min.IsEqualTo(max) && min.X < max.X && min.Y < max.Y && min.Z <= max.Z;
+            return !min.IsEqualTo(max) && min.X <= max.X && min.Y <= max.Y && (min.X < max.X || min.Y < max.Y) && min.Z <= max.Z;
         }
         /// <summary>
         /// acPt2dMax is built from the min corner and acPt2dMin from the max corner. The window's
