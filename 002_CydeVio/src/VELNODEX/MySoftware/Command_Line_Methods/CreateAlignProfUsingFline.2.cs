@@ -19,8 +19,8 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
     public class CreateAlignProfUsingFline
     {
         /// <summary>
-        /// These statics are read once, when the class is first used, so they stay bound to the
-        /// document that was active at that moment.
+        /// These statics are refreshed at the start of each run, so they follow the document
+        /// that is active at that moment.
         /// </summary>
         static Document doc = Application.DocumentManager.MdiActiveDocument;
         static Database db = doc.Database;
@@ -29,6 +29,10 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
 
         public static void Create()
         {
+            doc = Application.DocumentManager.MdiActiveDocument;
+            db = doc.Database;
+            editor = doc.Editor;
+            cDoc = CivilApplication.ActiveDocument;
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 PromptEntityOptions options = new PromptEntityOptions("\nSelect a feature line");
@@ -36,6 +40,8 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                 options.AddAllowedClass(typeof(FeatureLine), true);
 
                 PromptEntityResult result = editor.GetEntity(options);
+                if (result.Status != PromptStatus.OK)
+                    return;
 
                 if (result.Status == PromptStatus.OK)
                 {
@@ -50,7 +56,7 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                         // line gives a distinct name.
                         ObjectId ObjID = Alignment.Create(cDoc, fline.Handle.ToString(), "", fline.Layer,
                             astyle, aLSetStyle);
-                        Alignment alignment = tr.GetObject(ObjID, OpenMode.ForRead) as Alignment;
+                        Alignment alignment = tr.GetObject(ObjID, OpenMode.ForWrite) as Alignment;
                         Point3dCollection Pts = fline.GetPoints(FeatureLinePointType.AllPoints);
 
 
@@ -82,8 +88,8 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                         editor.WriteMessage("\nFeature line converted to alignment.");
                     }
                 }
-                // Commits even when the pick is cancelled, and the success box shows in every
-                // case.
+                // Commits once the pick succeeds, and the success box then shows; a cancelled
+                // pick returns before this point.
                 tr.Commit();
             }
             MessageBox.Show("Success");
