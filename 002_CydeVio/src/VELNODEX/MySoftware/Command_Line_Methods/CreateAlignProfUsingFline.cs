@@ -1,8 +1,8 @@
 /*
  * Converts a picked feature line into a fixed-geometry alignment on the same layer, with one
  * alignment entity for each segment between consecutive feature line points. Everything runs in
- * one transaction, which is committed even when the selection is cancelled. The first alignment
- * style and the first label set style are always used.
+ * one transaction; a cancelled selection ends the command. The first alignment style and the first
+ * label set style are always used.
  */
 using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -20,8 +20,8 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
     public class CreateAlignProfUsingFline
     {
         /// <summary>
-        /// Static initializers run once, so these fields stay bound to the document that was active
-        /// when the class was first used.
+        /// These fields are set again at the start of each run, so they follow the document that is
+        /// active then.
         /// </summary>
         private static Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
         private static Database db = doc.Database;
@@ -30,12 +30,18 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
 
         public static void Create()
         {
+            doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            db = doc.Database;
+            editor = doc.Editor;
+            cDoc = CivilApplication.ActiveDocument;
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
                 PromptEntityOptions peo = new PromptEntityOptions("\nSelect a feature line");
                 peo.SetRejectMessage("\nInvalid selection. Please select a feature line.");
                 peo.AddAllowedClass(typeof(FeatureLine), true);
                 var per = editor.GetEntity(peo);
+                if (per.Status != PromptStatus.OK)
+                    return;
                 if (per.Status == PromptStatus.OK)
                 {
                     var fl = trans.GetObject(per.ObjectId, OpenMode.ForRead) as FeatureLine;
@@ -47,7 +53,7 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                         // empty description.
                         var alignmentId = Alignment.Create(cDoc, fl.Handle.ToString(), "", fl.Layer,
                             alignmentStyle, alignmentLabelSetStyle);
-                        var alignment = trans.GetObject(alignmentId, OpenMode.ForRead) as Alignment;
+                        var alignment = trans.GetObject(alignmentId, OpenMode.ForWrite) as Alignment;
                         var points = fl.GetPoints(FeatureLinePointType.AllPoints);
                         // Segment i runs from point i to point i+1. A radius of 0 from
                         // GetCurveRadius(i) gives a straight line, and any other radius gives an
