@@ -41,6 +41,10 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
 
         public static void CreateFLineFromProfile()
         {
+            doc = Application.DocumentManager.MdiActiveDocument;
+            db = doc.Database;
+            editor = doc.Editor;
+            cDoc = CivilApplication.ActiveDocument;
             Transaction tr;
             List<string> lstStrings = new List<string>();
             StagePapers sp = new StagePapers();
@@ -60,10 +64,16 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                 pOptions.AllowSpaces = false;
                 // A blank or unreadable entry leaves the offset at zero, so the points lie on the
                 // alignment itself.
-                double.TryParse(editor.GetString(pOptions).StringResult, out sp.offset);
+                PromptResult offsetResult = editor.GetString(pOptions);
+                if (offsetResult.Status != PromptStatus.OK)
+                    return;
+                double.TryParse(offsetResult.StringResult, out sp.offset);
 
                 BlockTable bt = tr.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
                 BlockTableRecord btr = tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
+                foreach (ObjectId entId in btr)
+                    if (tr.GetObject(entId, OpenMode.ForRead) is FeatureLine existingFLine)
+                        lstStrings.Add(existingFLine.Name);
 
                 sp.align = (Alignment)sp.profile.AlignmentId.GetObject(OpenMode.ForRead);
                 sp.point3dCollection = new Point3dCollection();
@@ -76,11 +86,11 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                 sp.point3dCollection.Add(new Point3d(sp.x, sp.y, elevation));
 
                 List<(double, double)> tupleList = new List<(double, double)>();
-                // Stations are read in pairs as start and end of a range, so an odd count throws
-                // on the last index.
+                // Stations are read in pairs as start and end of a range; an unpaired last
+                // station is skipped.
                 Station[] StationSet = sp.align.GetStationSet(StationTypes.Lot, sp.align.StationIndexIncrement);
 
-                for (int i = 0; i < StationSet.Count(); i += 2)
+                for (int i = 0; i + 1 < StationSet.Count(); i += 2)
                     tupleList.Add((StationSet[i].RawStation, StationSet[i + 1].RawStation));
 
                 List<(double, double)> MyAddedTuples = new List<(double, double)>();
@@ -110,13 +120,16 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                     if (inTuple)
                         continue;
 
+                    if (sStation == sp.profile.StartingStation || sStation == sp.profile.EndingStation)
+                        continue;
+
                     elevation = pvi.Elevation;
                     sp.align.PointLocation(sStation, sp.offset, ref sp.x, ref sp.y);
                     sp.point3dCollection.Add(new Point3d(sp.x, sp.y, elevation));
                 }
 
-                // The profile end is always added last, so a point may repeat when the last PVI
-                // sits on the ending station.
+                // The profile end is always added last; a last PVI on the ending station was
+                // skipped above, so the point does not repeat.
                 sStation = sp.profile.EndingStation;
                 elevation = sp.profile.ElevationAt(sStation);
                 sp.align.PointLocation(sStation, sp.offset, ref sp.x, ref sp.y);
@@ -142,9 +155,9 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                     string name = sp.profile.Name + "-FLine";
                     string fLineName = name;
                     int i = 1;
-                    // The list is created empty on every call and the test uses a literal, so the
-                    // name is never suffixed here.
-                    while (lstStrings.Contains("fLineName"))
+                    // The list holds the drawing's feature line names, so a taken name gets a
+                    // numbered suffix.
+                    while (lstStrings.Contains(fLineName))
                     {
                         fLineName = name + $"_{i}";
                         i++;
