@@ -27,6 +27,10 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
 
         public static void CreateFLineFromProfile()
         {
+            doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            db = doc.Database;
+            editor = doc.Editor;
+            cDoc = CivilApplication.ActiveDocument;
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
                 var obj = Functions.GetDBObject("Select a profile", typeof(Profile));
@@ -42,11 +46,17 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                 PromptStringOptions pso = new PromptStringOptions("\nEnter an offset") { AllowSpaces = false };
                 // A failed parse leaves offset at 0, so any non-numeric entry samples along the
                 // alignment itself.
-                double.TryParse(editor.GetString(pso).StringResult, out double offset);
+                PromptResult offsetResult = editor.GetString(pso);
+                if (offsetResult.Status != PromptStatus.OK)
+                    return;
+                double.TryParse(offsetResult.StringResult, out double offset);
 
                 BlockTable bt = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
                 BlockTableRecord ms = trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
                 List<string> fLineNames = new List<string>();
+                foreach (ObjectId entId in ms)
+                    if (trans.GetObject(entId, OpenMode.ForRead) is FeatureLine existingFLine)
+                        fLineNames.Add(existingFLine.Name);
 
 
                 // Get the profile
@@ -64,9 +74,10 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
 
                 List<(double, double)> equations = new List<(double, double)>();
                 // Equation stations are read in consecutive pairs: entries 0 and 1 form the first
-                // range, entries 2 and 3 the next, and each pair's raw stations bound one range.
+                // range, entries 2 and 3 the next, and each pair's raw stations bound one range; an
+                // unpaired last station is skipped.
                 Station[] stationSet = align.GetStationSet(StationTypes.Equation, align.StationIndexIncrement);
-                for (int i = 0; i < stationSet.Count(); i += 2)
+                for (int i = 0; i + 1 < stationSet.Count(); i += 2)
                     equations.Add((stationSet[i].RawStation, stationSet[i + 1].RawStation));
                 var equationsDone = new List<(double, double)>();
                 foreach (ProfilePVI pvi in profile.PVIs)
@@ -91,6 +102,8 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                         }
                     }
                     if (doesNotExist)
+                        continue;
+                    if (sta == profile.StartingStation || sta == profile.EndingStation)
                         continue;
 
                     ele = pvi.Elevation;
@@ -120,7 +133,7 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                     string fLineName = profile.Name + "-FLine";
                     string nameCopy = fLineName;
                     int i = 1;
-                    while (fLineNames.Contains("fLineName"))
+                    while (fLineNames.Contains(nameCopy))
                     {
                         nameCopy = fLineName + string.Format("_{0}", i);
                         i++;
