@@ -24,6 +24,10 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
         static CivilDocument cDoc = CivilApplication.ActiveDocument;
         public static void CreateProfFromPoly()
         {
+            doc = Application.DocumentManager.MdiActiveDocument;
+            db = doc.Database;
+            editor = doc.Editor;
+            cDoc = CivilApplication.ActiveDocument;
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                               
@@ -85,9 +89,12 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
 
                 PromptStringOptions pOptions = new PromptStringOptions("\nEnter a suffix for the profile's name");
                 pOptions.AllowSpaces = false;
-                // The suffix is placed in the profile name after a dash; a cancelled prompt leaves
-                // no usable suffix.
-                string counter = editor.GetString(pOptions).StringResult;              
+                // The suffix is placed in the profile name after a dash; a cancelled prompt ends
+                // the command with nothing created.
+                PromptResult suffixRes = editor.GetString(pOptions);
+                if (suffixRes.Status != PromptStatus.OK)
+                    return;
+                string counter = suffixRes.StringResult;              
 
                 Alignment align = (Alignment)pView.AlignmentId.GetObject(OpenMode.ForRead);
 
