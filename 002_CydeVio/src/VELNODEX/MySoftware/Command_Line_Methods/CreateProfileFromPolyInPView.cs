@@ -27,6 +27,10 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
         private static CivilDocument cDoc = CivilApplication.ActiveDocument;
         public static void CreateProfFromPoly()
         {
+            doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            db = doc.Database;
+            editor = doc.Editor;
+            cDoc = CivilApplication.ActiveDocument;
 
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
@@ -104,7 +108,10 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
                 pStrOpt.AllowSpaces = false;
                 // The suffix is joined to the alignment name with a hyphen to name the new
                 // profile, and the prompt refuses spaces.
-                string profileSuffix = editor.GetString(pStrOpt).StringResult;
+                PromptResult pStrRes = editor.GetString(pStrOpt);
+                if (pStrRes.Status != PromptStatus.OK)
+                    return;
+                string profileSuffix = pStrRes.StringResult;
 
 
                 //Step 3: Get the alignment and its style
