@@ -123,7 +123,7 @@ namespace VELNODEX.MySoftware
                 dxfValues[1] = new TypedValue((int)DxfCode.LayerName, "*");
                 SelectionFilter filter = new SelectionFilter(dxfValues);
                 // If the user cancels or selects nothing, the status is not OK. The transaction
-                // still commits, and "Success" is still shown.
+                // still commits, but "Success" is not shown.
                 PromptSelectionResult prompt = editor.GetSelection(filter);
                 if (prompt.Status == PromptStatus.OK)
                 {
@@ -197,11 +197,11 @@ namespace VELNODEX.MySoftware
                                         if (acadObjType == "2D Block w Elev Attribute")
                                         {
                                             // Only references whose name equals the combo box's
-                                            // SelectedText get attribute values. Others still
+                                            // Text get attribute values. Others still
                                             // produce a point at their position, using whatever
                                             // elevation and description the variables already
                                             // hold.
-                                            if (blkRef.Name == BlockNameCB.SelectedText)
+                                            if (blkRef.Name == BlockNameCB.Text)
                                             {
                                                 elevAttribute = elevAttributesCB.Text;
                                                 descrAttribute = descrAttributesCB.Text;
@@ -242,7 +242,7 @@ namespace VELNODEX.MySoftware
                                         break;
                                     default:
                                         MessageBox.Show("Invalid Block Type");
-                                        break;
+                                        continue;
 
                                 }
                                 // Erasing runs inside the same transaction as the point creation,
@@ -262,7 +262,7 @@ namespace VELNODEX.MySoftware
                 }
                 tr.Commit();
             }
-            MessageBox.Show("Success");
+            if (numberConverted > 0) MessageBox.Show("Success");
             // Show() is called after the selection prompt so the dialog comes back into view once
             // the user has finished picking in the drawing.
             Show();
@@ -296,7 +296,7 @@ namespace VELNODEX.MySoftware
                     ObjectId acadObj = selSet.GetObjectIds()[0];
                     BlockReference blockRef = (BlockReference)acadObj.GetObject(OpenMode.ForRead);
                     // Both SelectedText and Text are set. The conversion compares block names
-                    // against SelectedText.
+                    // against Text.
                     BlockNameCB.SelectedText = blockRef.Name;
                     BlockNameCB.Text = blockRef.Name;
 
@@ -375,7 +375,7 @@ namespace VELNODEX.MySoftware
                 var bt = tr.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
                 // Iterating the record yields every entity id in the block definition. Only
                 // AttributeDefinition objects contribute tags.
-                if (blockInsert.HasAttributeDefinitions)
+                if (blockInsert != null && blockInsert.HasAttributeDefinitions)
                 {
                     foreach (ObjectId id in blockInsert)
                     {
