@@ -63,8 +63,8 @@ namespace VELNODEX.MySoftware.Forms
         private void LoadBtn_Click(object sender, EventArgs e)
         {
             // The default file name is built from the drawing name, for example "Site.dwg" becomes
-            // "Site-Offsets.asc".
-            OpenFileDialog.FileName = doc.Name.Split('\\').Last().Replace(".dwg", "-Offsets.asc");
+            // "Site-2DOffsets.asc".
+            OpenFileDialog.FileName = doc.Name.Split('\\').Last().Replace(".dwg", "-2DOffsets.asc");
             OpenFileDialog.Title = "Load Offsets Table";
             OpenFileDialog.InitialDirectory = Common.GlobalVariables.FennetiaQuavirenDirectory;
             OpenFileDialog.DefaultExt = "asc";
@@ -76,7 +76,7 @@ namespace VELNODEX.MySoftware.Forms
             if (string.IsNullOrWhiteSpace(OpenFileDialog.FileName))
             { return; }
 
-            string[] myFile = File.ReadAllLines(OpenFileDialog.FileName, Encoding.ASCII);
+            string[] myFile = File.ReadAllLines(OpenFileDialog.FileName, Encoding.UTF8);
             if (myFile.Length == 0)
             { return; }
 
@@ -162,8 +162,9 @@ namespace VELNODEX.MySoftware.Forms
                 sb.AppendLine();
             }
 
-            // The text is written in ASCII, so non-ASCII characters in layer names are replaced.
-            File.WriteAllText(SaveFileDialog.FileName, sb.ToString(), Encoding.ASCII);
+            // The text is written in UTF-8 without a byte order mark, so non-ASCII characters in
+            // layer names are kept and ASCII text stays as before.
+            File.WriteAllText(SaveFileDialog.FileName, sb.ToString(), new UTF8Encoding(false));
         }
 
         private void ProcessBtn_Click(object sender, EventArgs e)
