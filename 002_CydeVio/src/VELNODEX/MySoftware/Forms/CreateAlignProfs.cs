@@ -77,8 +77,15 @@ namespace VELNODEX.MySoftware.Forms
                 var profLabelKeys = Common.Functions.GetProfileLabelSetStyles().Select(a => a.Name).ToArray();
                 ProfLabelSetCB.Items.AddRange(profLabelKeys);
                 // The "_No Labels" profile label set is preselected only when the drawing has it.
-                if (ProfLabelSetCB.Items.Contains("_No Labels")) ProfLabelSetCB.SelectedText = "_No Labels";
+                if (ProfLabelSetCB.Items.Contains("_No Labels")) ProfLabelSetCB.SelectedItem = "_No Labels";
             }
+        }
+
+        private static string LetterPrefix(long n)
+        {
+            string s = "";
+            while (n > 0) { n--; s = (char)('A' + n % 26) + s; n /= 26; }
+            return s;
         }
 
         private void QuitBtn_Click(object sender, EventArgs e)
@@ -101,7 +108,7 @@ namespace VELNODEX.MySoftware.Forms
             if (StartLetterRB.Checked)
             {
                 num = StartLetterCB.Text;
-                i = StartLetterCB.SelectedIndex;
+                i = Math.Max(0, StartLetterCB.FindStringExact(StartLetterCB.Text));
             }
             else if (StartNumberRB.Checked)
             {
@@ -138,14 +145,15 @@ namespace VELNODEX.MySoftware.Forms
                             if (StartLetterRB.Checked)
                             {
                                 // Prefix letter from the position in the selection: 0 to 25 gives
-                                // none, 26 to 51 gives "A", 52 to 77 gives "B", and so on through
-                                // "D" at 129. Starting at "A", the 27th polyline (idx 26) is named
+                                // none, 26 to 51 gives "A", 52 to 77 gives "B", and so on, with
+                                // "AA" after "Z". Starting at "A", the 27th polyline (idx 26) is named
                                 // with prefix "A" and letter "A", giving "AA".
                                 if ((idx >= 0) && (idx <= 25)) { letter = ""; }
                                 else if ((idx >= 26) && (idx <= 51)) { letter = "A"; }
                                 else if ((idx >= 52) && (idx <= 77)) { letter = "B"; }
                                 else if ((idx >= 78) && (idx <= 103)) { letter = "C"; }
                                 else if ((idx >= 104) && (idx <= 129)) { letter = "D"; }
+                                else { letter = LetterPrefix(idx / 26); }
                                 // i walks the 26 combo items and wraps back to "A" after "Z",
                                 // while idx keeps counting. The two together yield A..Z, then
                                 // AA..AZ, BA and so on.
