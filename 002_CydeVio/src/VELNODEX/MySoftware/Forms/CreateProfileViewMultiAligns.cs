@@ -133,9 +133,9 @@ namespace VELNODEX.MySoftware.Forms
                     else
                         minelev = 0.0;
 
-                    // The cast truncates toward zero, so 123.7 becomes 123 but -4.6 becomes -4,
-                    // which is above the lowest point.
-                    minelev = (int)minelev;
+                    // Rounding down gives 123 for 123.7 and -5 for -4.6, so the range starts at
+                    // or below the lowest point.
+                    minelev = Math.Floor(minelev);
                     // The range always spans exactly the entered height in elevation units.
                     double maxelev = minelev + PVWHeight;
 
