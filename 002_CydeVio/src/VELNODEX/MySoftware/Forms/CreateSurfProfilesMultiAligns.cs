@@ -82,19 +82,26 @@ namespace VELNODEX.MySoftware.Forms
 
         private void ProcessBtn_Click(object sender, EventArgs e)
         {
-            // Only emptiness is checked here; typed text that matches no surface or style reaches
-            // CreateFromSurface unchanged.
+            // Typed text must be non-empty and match a listed surface, style or label set name.
             if (string.IsNullOrWhiteSpace(SurfaceCB.Text) ||
                 string.IsNullOrWhiteSpace(ProfileStyleCB.Text) ||
-                string.IsNullOrWhiteSpace(ProfileLabelSetCB.Text))
+                string.IsNullOrWhiteSpace(ProfileLabelSetCB.Text) ||
+                !HasItem(SurfaceCB) ||
+                !HasItem(ProfileStyleCB) ||
+                !HasItem(ProfileLabelSetCB))
             {
                 MessageBox.Show("Invalid surface, profile style, or profile label set selection");
                 return;
             }
 
+            if (AlignmentsLB.SelectedIndices.Count == 0)
+            {
+                MessageBox.Show("No alignment selected");
+                return;
+            }
+
             // Each selected alignment runs in its own transaction, so profiles made before a later
-            // failure stay committed. With nothing selected the loop does no work and "Success" is
-            // still shown.
+            // failure stay committed.
             foreach (int index in AlignmentsLB.SelectedIndices)
             {
                 ProcessSurfaceProfiles(
@@ -172,6 +179,12 @@ namespace VELNODEX.MySoftware.Forms
 
                 tr.Commit();
             }
+        }
+
+        private static bool HasItem(ComboBox cb)
+        {
+            return cb.Items.Cast<object>().Any(i =>
+                string.Equals(Convert.ToString(i), cb.Text, StringComparison.OrdinalIgnoreCase));
         }
 
         private void QuitBtn_Click(object sender, EventArgs e)
