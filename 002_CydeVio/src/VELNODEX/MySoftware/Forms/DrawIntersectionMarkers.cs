@@ -81,9 +81,12 @@ namespace VELNODEX.MySoftware.Forms
                     if (this.AddPlanViewFlagBool.Checked)
                     {
                         double PlanViewFlagScale = 0.0;
-                        // If the text does not parse, TryParse leaves the scale at 0 and the block
-                        // is still inserted at that scale.
-                        double.TryParse(this.PlanViewScale.Text, out PlanViewFlagScale);
+                        // If the text does not parse, processing stops and the user is told.
+                        if (!double.TryParse(this.PlanViewScale.Text, out PlanViewFlagScale))
+                        {
+                            MessageBox.Show("Plan view scale is not a valid number.");
+                            return;
+                        }
 
                         // Existing plan markers for this alignment are erased before new ones are
                         // added, so running it again replaces them instead of stacking duplicates.
@@ -99,7 +102,11 @@ namespace VELNODEX.MySoftware.Forms
                     if (this.ProfileViewFlagBool.Checked)
                     {
                         double PvFlagScale = 0.0;
-                        double.TryParse(this.PViewFlagScaleTB.Text, out PvFlagScale);
+                        if (!double.TryParse(this.PViewFlagScaleTB.Text, out PvFlagScale))
+                        {
+                            MessageBox.Show("Profile view scale is not a valid number.");
+                            return;
+                        }
 
                         List<ProfileView> pViews = Functions.GetProfileViews(curAlign);
 
@@ -268,11 +275,9 @@ namespace VELNODEX.MySoftware.Forms
 
             Point3d pt = new Point3d(x, y, 0);
             string filename;
-            string assemblypath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+            string assemblypath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Support\\";
 
-            if (System.IO.Directory.Exists(assemblypath))
-                assemblypath = assemblypath + "\\Support\\";
-            else
+            if (!System.IO.Directory.Exists(assemblypath))
                 System.Windows.Forms.MessageBox.Show("Support Folder not Found");
 
             // The block file name is built from the block name plus ".DWG" inside the Support
