@@ -127,7 +127,7 @@ namespace VELNODEX.MySoftware.Forms
                                 }
                             }
                             //end point
-                            if (pView.StationEnd <= profile.EndingStation && pView.StationStart >= profile.StartingStation)
+                            if (pView.StationEnd <= profile.EndingStation && pView.StationEnd >= profile.StartingStation)
                             {
                                 var sta = pView.StationEnd;
                                 var ele = profile.ElevationAt(sta) + offset;
@@ -164,9 +164,9 @@ namespace VELNODEX.MySoftware.Forms
                                 poly.Erase();
                             }
                         }
+                        //completed processing a validly selected profile
+                        ++validated_profiles;
                     }
-                    //completed processing a validly selected profile
-                    ++validated_profiles;
                 }
                 //Check if any objects were valid
                 if (validated_profiles == 0) MessageBox.Show("No valid profile was selected");
