@@ -127,7 +127,7 @@ namespace VELNODEX.MySoftware.Forms
                             }
                             // The end point needs the view to end at or before the profile's end
                             // station.
-                            if (pv.StationEnd <= p.EndingStation && pv.StationStart >= p.StartingStation)
+                            if (pv.StationEnd <= p.EndingStation && pv.StationEnd >= p.StartingStation)
                             {
                                 stationTemp = pv.StationEnd;
                                 elevTemp = p.ElevationAt(stationTemp) + offset;
@@ -164,8 +164,8 @@ namespace VELNODEX.MySoftware.Forms
                             }
                         }
                     }
-                    // i counts every non-null selected profile, whether its name matched or not.
-                    i++;
+                    // i counts each non-null selected profile whose name matches.
+                    if (p.Name.Contains(ProfileMatchTB.Text)) i++;
                 }
                 
                 // The messages compare i with the number of selected objects; "Success" is shown
