@@ -120,7 +120,7 @@ namespace VELNODEX.MySoftware.Forms
                                 }
                             }
                             //end point
-                            if (pView.StationEnd <= profile.EndingStation && pView.StationStart >= profile.StartingStation)
+                            if (pView.StationEnd <= profile.EndingStation && pView.StationEnd >= profile.StartingStation)
                             {
                                 var sta = pView.StationEnd;
                                 var ele = profile.ElevationAt(sta) + offset;
@@ -150,7 +150,7 @@ namespace VELNODEX.MySoftware.Forms
                         }
                     }
                     //completed processing a validly selected profile
-                    ++validated_profiles;
+                    if (profile.Name.Contains(this.ProfileMatchTB.Text)) ++validated_profiles;
                 }
                 //Check if any objects were valid
                 if (validated_profiles == 0) MessageBox.Show("No valid profile was selected");
