@@ -114,9 +114,8 @@ namespace VELNODEX.MySoftware.Forms
                                 }
                             }
                             // The end point is added when the view's end station is at or before
-                            // the profile's end and the view's start is at or after the profile's
-                            // start.
-                            if (pv.StationEnd <= p.EndingStation && pv.StationStart >= p.StartingStation)
+                            // the profile's end and at or after the profile's start.
+                            if (pv.StationEnd <= p.EndingStation && pv.StationEnd >= p.StartingStation)
                             {
                                 stationTemp = pv.StationEnd;
                                 elevTemp = p.ElevationAt(stationTemp) + offset;
@@ -145,9 +144,9 @@ namespace VELNODEX.MySoftware.Forms
 
                         }
                     }
-                    // i counts each non-null profile, matched or not, and feeds the messages
+                    // i counts each non-null profile whose name matches, and feeds the messages
                     // below.
-                    i++;
+                    if (p.Name.Contains(ProfileMatchTB.Text)) i++;
                 }
                 // A "Success" message follows the commit whatever these checks showed.
                 if (i == 0) MessageBox.Show("No valid profile was selected");
