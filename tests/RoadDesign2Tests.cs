@@ -14,11 +14,13 @@ namespace Tests
     public class RoadDesign2Tests : Drawing
     {
         // CL (A0) along y = 0 crossed by X (A1) at x = 40; CL's FG profile (B1) rises 100 -> 104 at 50 then falls to 102;
-        // its view (B2) at (0,-200), elevations 95..110 at x10; a COGO point (C1), a feature line (B3) and a TIN pond (B6).
+        // its view (B2) at (0,-200), elevations 95..110 at x10; a COGO point (C1), a feature line (B3) and a TIN pond (B6);
+        // X's FG profile (B4) rises 100 -> 103 at 30 and falls back to 100, with a vertical curve 20 long there.
         private const string Road = @"{ ""objects"": [ { ""type"": ""BlockTable"", ""children"": [ { ""type"": ""BlockTableRecord"", ""Name"": ""*Model_Space"", ""children"": [
   { ""type"": ""Alignment"", ""handle"": ""A0"", ""Name"": ""CL"", ""vertices"": [[0, 0], [100, 0]] },
   { ""type"": ""Alignment"", ""handle"": ""A1"", ""Name"": ""X"", ""vertices"": [[40, -30], [40, 30]] },
   { ""type"": ""Profile"", ""handle"": ""B1"", ""Name"": ""FG"", ""AlignmentId"": ""A0"", ""ProfileType"": ""FG"", ""pvis"": [[0, 100], [50, 104], [100, 102]] },
+  { ""type"": ""Profile"", ""handle"": ""B4"", ""Name"": ""FG"", ""AlignmentId"": ""A1"", ""ProfileType"": ""FG"", ""pvis"": [[0, 100], [30, 103, 20], [60, 100]] },
   { ""type"": ""ProfileView"", ""handle"": ""B2"", ""Name"": ""CL PV"", ""AlignmentId"": ""A0"", ""Location"": [0, -200, 0], ""StationEnd"": 100, ""ElevationMin"": 95, ""ElevationMax"": 110 },
   { ""type"": ""CogoPoint"", ""handle"": ""C1"", ""PointNumber"": 1, ""RawDescription"": ""LOT"", ""Easting"": 10, ""Northing"": 20, ""Elevation"": 101 },
   { ""type"": ""FeatureLine"", ""handle"": ""B3"", ""Name"": ""FL1"", ""points"": [[0, 10, 100], [40, 10, 101]] },
@@ -90,13 +92,16 @@ namespace Tests
         {
             Show(new RoadPVIs(), "SingleAlignBool=True", "click PickAlignBtn", "A0", "AddLabelsBool=True", "AddPVIBool=True", "TextHeightTB=2", "click ProcessBtn", "OK");
             var pts = All<CogoPoint>().Where(p => p.Layer == "C-NODE-RDCL").Select(p => $"{p.RawDescription}@{p.Easting:0.##},{p.Elevation:0.##}");
-            // the PVI at the profile end keeps its points (look-ahead clamped to the alignment end, as for the flags)
-            Assert.Equal("PVI@0,100 PVI@50,104 PVI@100,102 BC@0,100 EC@0,100 LP@0,100 BC@50,104 EC@50,104 LP@50,104 BC@100,102 EC@100,102 LP@100,102", string.Join(" ", pts));
+            // the PVI at the profile end keeps its points (look-ahead clamped to the alignment end, as for the flags); PVIs without a vertical curve get no curve points
+            Assert.Equal("PVI@0,100 PVI@50,104 PVI@100,102", string.Join(" ", pts));
             Assert.Equal(new[] { "50.00m @ 8.00%@25", "50.00m @ 4.00%@75" }, All<MText>().Select(t => $"{t.Contents}@{t.Location.X:0.##}"));
             // up from the start, the high point at 50, and down into the end (the grade falls from 104 to 102)
             Assert.Equal(("0,0@0x2", "50,0@0x2", "100,0@0x2"), (Blocks("FLAGUP"), Blocks("FLAGHP"), Blocks("FLAGDN")));
             // a station label every 5 (the default increment) on the alignment's label layer
             Assert.Equal(Enumerable.Range(0, 21).Select(i => $"{i * 5}@C-ROAD-LABL-CL"), All<StationOffsetLabel>().Select(l => $"{l.Location.X:0.##}@{l.Layer}"));
+            // batch mode with the increment box empty: X's curve gets BC and EC at its ends and HP at its middle (y = station - 30)
+            Show(new RoadPVIs(), "BatchProcessBool=True", "AlignmentListBox=X", "IncrementTB=", "AddPVIBool=True", "click ProcessBtn", "OK");
+            Assert.Equal("BC@-10,102 EC@10,102 HP@0,102.5", string.Join(" ", All<CogoPoint>().Where(p => p.Layer == "C-NODE-RDCL" && Xdata(p)[2] == "CURVE").Select(p => $"{p.RawDescription}@{p.Northing:0.##},{p.Elevation:0.##}")));
         }
 
         [Fact]

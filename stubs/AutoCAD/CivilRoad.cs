@@ -1,7 +1,8 @@
 // Stand-in for the Civil 3D road-design API: alignments made from polylines and feature lines,
 // profiles (layout PVIs, or sampled from a surface), profile views (station/elevation <-> XY),
 // feature lines, TIN surfaces (Delaunay triangles of their points) and point groups. All are
-// model-space entities saved in the drawing; profiles are straight grades between their PVIs.
+// model-space entities saved in the drawing; profiles are straight grades between their PVIs,
+// with a symmetric parabola at an inner PVI that has a curve length.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -180,6 +181,11 @@ namespace Autodesk.Civil.DatabaseServices
         public double Elevation { get; }
         /// <summary>The station without station equations (the stand-in has none).</summary>
         public double RawStation => Station;
+        /// <summary>The length of the vertical curve at this PVI, 0 for none.</summary>
+        internal double CurveLength;
+        internal ProfilePVICollection Owner;
+        /// <summary>The symmetric parabola at this PVI, null without one (the first and last PVIs have none).</summary>
+        public ProfileEntity VerticalCurve => Owner.CurveAt(this);
     }
 
     public enum ProfileEntityType { None = 256, Tangent = 257, Circular = 258, ParabolaSymmetric = 259, ParabolaAsymmetric = 260 }
@@ -200,12 +206,18 @@ namespace Autodesk.Civil.DatabaseServices
         public override ProfileEntityType EntityType => ProfileEntityType.Tangent;
         public double Grade => Length == 0 ? 0 : (EndElevation - StartElevation) / Length;
     }
-    /// <summary>The vertical curves' types (the stand-in's profiles are straight grades, so none is made).</summary>
+    /// <summary>The vertical curves' types (the stand-in makes symmetric parabolas only).</summary>
     public abstract class ProfileCurve : ProfileEntity
     {
         public double K { get; internal set; }
         public double HighLowPointStation { get; internal set; }
         public double HighLowPointElevation { get; internal set; }
+        internal double GradeIn, GradeOut;
+        internal double ElevationAt(double station)
+        {
+            double d = station - StartStation;
+            return StartElevation + GradeIn * d + (GradeOut - GradeIn) / (2 * Length) * d * d;
+        }
     }
     public class ProfileCircular : ProfileCurve { public override ProfileEntityType EntityType => ProfileEntityType.Circular; }
     public class ProfileParabolaSymmetric : ProfileCurve { public override ProfileEntityType EntityType => ProfileEntityType.ParabolaSymmetric; }
@@ -224,16 +236,31 @@ namespace Autodesk.Civil.DatabaseServices
         public ProfilePVI AddPVI(double station, double elevation)
         {
             if (Items.Any(p => Math.Abs(p.Station - station) < 1e-8)) throw new ArgumentException("A PVI already exists at station " + station);
-            var pvi = new ProfilePVI(station, elevation);
+            var pvi = new ProfilePVI(station, elevation) { Owner = this };
             Items.Add(pvi);
             Items.Sort((x, y) => x.Station.CompareTo(y.Station));
             return pvi;
         }
         public IEnumerator<ProfilePVI> GetEnumerator() => Items.ToList().GetEnumerator();
+        /// <summary>The parabola at an inner PVI with a curve length, from the grades in and out.</summary>
+        internal ProfileParabolaSymmetric CurveAt(ProfilePVI pvi)
+        {
+            int i = Items.IndexOf(pvi);
+            if (pvi.CurveLength <= 0 || i <= 0 || i >= Items.Count - 1) return null;
+            ProfilePVI a = Items[i - 1], b = Items[i + 1];
+            double g1 = (pvi.Elevation - a.Elevation) / (pvi.Station - a.Station), g2 = (b.Elevation - pvi.Elevation) / (b.Station - pvi.Station), l = pvi.CurveLength;
+            var c = new ProfileParabolaSymmetric { StartStation = pvi.Station - l / 2, EndStation = pvi.Station + l / 2, StartElevation = pvi.Elevation - g1 * l / 2, GradeIn = g1, GradeOut = g2 };
+            c.EndElevation = c.ElevationAt(c.EndStation);
+            c.K = g1 == g2 ? 0 : l / Math.Abs(100 * (g2 - g1));
+            // where the grade is 0, else the nearer end
+            c.HighLowPointStation = c.StartStation + (g1 == g2 ? 0 : Math.Max(0, Math.Min(l, -g1 * l / (g2 - g1))));
+            c.HighLowPointElevation = c.ElevationAt(c.HighLowPointStation);
+            return c;
+        }
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    /// <summary>A profile of an alignment: straight grades between its PVIs (no vertical curves).</summary>
+    /// <summary>A profile of an alignment: straight grades between its PVIs, a parabola at a PVI with a curve length.</summary>
     public class Profile : Entity, IHasSavedData
     {
         public ObjectId AlignmentId { get; set; }
@@ -243,9 +270,24 @@ namespace Autodesk.Civil.DatabaseServices
         public double StartingStation => PVIs.Count == 0 ? 0 : PVIs[0].Station;
         public double EndingStation => PVIs.Count == 0 ? 0 : PVIs[PVIs.Count - 1].Station;
         public double Length => EndingStation - StartingStation;
-        /// <summary>The tangents between consecutive PVIs, in station order.</summary>
-        public ProfileEntityCollection Entities => new ProfileEntityCollection(PVIs.Items.Zip(PVIs.Items.Skip(1), (a, b) =>
-            (ProfileEntity)new ProfileTangent { StartStation = a.Station, EndStation = b.Station, StartElevation = a.Elevation, EndElevation = b.Elevation }).ToList());
+        /// <summary>The tangents between consecutive PVIs and the vertical curves, in station order.</summary>
+        public ProfileEntityCollection Entities
+        {
+            get
+            {
+                var list = new List<ProfileEntity>();
+                var p = PVIs.Items;
+                for (int i = 1; i < p.Count; i++)
+                {
+                    var c = (ProfileCurve)p[i].VerticalCurve;
+                    var previous = list.LastOrDefault();
+                    double s = previous?.EndStation ?? p[0].Station, z = previous?.EndElevation ?? p[0].Elevation;
+                    list.Add(new ProfileTangent { StartStation = s, StartElevation = z, EndStation = c?.StartStation ?? p[i].Station, EndElevation = c?.StartElevation ?? p[i].Elevation });
+                    if (c != null) list.Add(c);
+                }
+                return new ProfileEntityCollection(list);
+            }
+        }
         /// <summary>Drawn nowhere in plan: its path is (station, elevation) per PVI.</summary>
         internal override List<Point3d> Path => PVIs.Select(p => new Point3d(p.Station, p.Elevation, 0)).ToList();
 
@@ -254,6 +296,8 @@ namespace Autodesk.Civil.DatabaseServices
             var p = PVIs.Items;
             if (p.Count == 0 || station < p[0].Station - 1e-6 || station > p[p.Count - 1].Station + 1e-6)
                 throw new ArgumentException("Station " + station + " is outside profile " + Name);
+            var curve = p.Select(v => (ProfileCurve)v.VerticalCurve).FirstOrDefault(c => c != null && station > c.StartStation && station < c.EndStation);
+            if (curve != null) return curve.ElevationAt(station);
             for (int i = 0; i + 1 < p.Count; i++)
                 if (station <= p[i + 1].Station)
                     return p[i].Elevation + (p[i + 1].Elevation - p[i].Elevation) * Math.Max(0, station - p[i].Station) / (p[i + 1].Station - p[i].Station);
@@ -302,8 +346,8 @@ namespace Autodesk.Civil.DatabaseServices
             return document.Append(profile, layerName);
         }
 
-        void IHasSavedData.Save(JObject j) => j["pvis"] = new JArray(PVIs.Select(p => new JArray(p.Station, p.Elevation)));
-        void IHasSavedData.Load(JObject j, List<Action<Database>> links) { foreach (var v in j["pvis"] ?? new JArray()) PVIs.AddPVI((double)v[0], (double)v[1]); }
+        void IHasSavedData.Save(JObject j) => j["pvis"] = new JArray(PVIs.Select(p => p.CurveLength > 0 ? new JArray(p.Station, p.Elevation, p.CurveLength) : new JArray(p.Station, p.Elevation)));
+        void IHasSavedData.Load(JObject j, List<Action<Database>> links) { foreach (var v in j["pvis"] ?? new JArray()) PVIs.AddPVI((double)v[0], (double)v[1]).CurveLength = v.Count() > 2 ? (double)v[2] : 0; }
         void IHasSavedData.AddChild(DBObject child) { }
     }
 

@@ -193,8 +193,8 @@ namespace VELNODEX.MySoftware.Forms
         }
 
         /// <summary>
-        /// Places BC, EC and a high- or low-point marker per PVI. Every step here reads the same
-        /// PVI station, so all three points fall on one location.
+        /// Places BC, EC and a high- or low-point marker per PVI, at the start, end and middle of
+        /// its vertical curve; a PVI without a curve gets none.
         /// </summary>
         private void ProcessCurveData(Autodesk.Civil.DatabaseServices.Alignment align, Autodesk.Civil.DatabaseServices.Profile prof, double startsta, double endsta)
         {
@@ -216,11 +216,12 @@ namespace VELNODEX.MySoftware.Forms
             {
                 try
                 {
+                    if (pvi.VerticalCurve == null) continue;
                     double elb=0,enc=0;
                     string pvidesc = "BC";
 
                     //BC-
-                    var sta = pvi.Station;
+                    var sta = pvi.VerticalCurve.StartStation;
                     double xa = 0, ya = 0;
                     align.PointLocation(sta, 0, ref xa, ref ya);
                     var p= new Point3d(xa, ya, 0);
@@ -249,7 +250,7 @@ namespace VELNODEX.MySoftware.Forms
                     pvidesc = "EC";
 
                     //EC-
-                    sta = pvi.Station;
+                    sta = pvi.VerticalCurve.EndStation;
                     align.PointLocation(sta, 0, ref xa, ref ya);
                     p = new Point3d(xa, ya, 0);
                     enc = prof.ElevationAt(sta);
@@ -271,12 +272,12 @@ namespace VELNODEX.MySoftware.Forms
                     lastang = ang;
 
 
-                    var mpt = enc;
+                    var mpt = (elb + enc) / 2.0;
 
 
 
                     //center point of curve
-                    sta = pvi.Station;
+                    sta = (pvi.VerticalCurve.StartStation + pvi.VerticalCurve.EndStation) / 2.0;
                     align.PointLocation(sta, 0, ref xa, ref ya);
                     p = new Point3d(xa, ya, 0);
                     var el = prof.ElevationAt(sta);
@@ -293,8 +294,8 @@ namespace VELNODEX.MySoftware.Forms
                         ang = lastang;
                     }
 
-                    // HP or LP is chosen by comparing the EC elevation with this one; both are
-                    // read at the same station.
+                    // HP or LP is chosen by comparing the BC-EC chord midpoint elevation with the
+                    // curve elevation at its middle station.
                     if (mpt < el) { pvidesc = "HP"; }
                     else { pvidesc = "LP"; }
 
@@ -919,9 +920,8 @@ namespace VELNODEX.MySoftware.Forms
             Autodesk.AutoCAD.Geometry.Point3d basePt = new Autodesk.AutoCAD.Geometry.Point3d(x, y, 0);
 
             var asm = System.Reflection.Assembly.GetExecutingAssembly();
-            var spath = System.IO.Path.GetDirectoryName(asm.Location);
-            if (System.IO.Directory.Exists(spath)) spath += @"\Support\";
-            else System.Windows.Forms.MessageBox.Show("Support Folder not Found");
+            var spath = System.IO.Path.GetDirectoryName(asm.Location) + @"\Support\";
+            if (!System.IO.Directory.Exists(spath)) { System.Windows.Forms.MessageBox.Show("Support Folder not Found"); return; }
 
             string fpath = spath + blkName + ".DWG";
 
@@ -1055,9 +1055,9 @@ namespace VELNODEX.MySoftware.Forms
 
 
                
-                                // If the increment box fails to parse, inc stays 0. The divisions
-                                // below then produce infinity or NaN, and ProcessStationData
-                                // returns early because inc is not positive.
+                                // If the increment box fails to parse, inc stays 0. The range
+                                // below then falls back to the profile stations, and
+                                // ProcessStationData returns early because inc is not positive.
                                 Int32.TryParse(IncrementTB.Text, out inc);
 
                                 double startsta, endsta;
@@ -1066,11 +1066,11 @@ namespace VELNODEX.MySoftware.Forms
                                 // rounding, so tmp equals the profile start station; for example
                                 // 12.3 / 5 * 5 gives 12.3.
                                 startsta = prof.StartingStation / inc;
-                                var tmp = startsta * inc;
+                                var tmp = inc != 0 ? startsta * inc : prof.StartingStation;
 
 
                                 startsta = prof.EndingStation / inc;
-                                var tmp1 = startsta * inc;
+                                var tmp1 = inc != 0 ? startsta * inc : prof.EndingStation;
 
 
 
