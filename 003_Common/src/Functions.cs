@@ -37,8 +37,8 @@ namespace Common
             }
 
             // The definition is imported under the name desc, and the lookup below uses the same
-            // name, so desc must be a valid block name. If the import failed inside ImportDWG,
-            // blockTable[blockName] throws here.
+            // name, so desc must be a valid block name. If the import fails, ImportDWG throws
+            // and nothing is inserted.
             ImportDWG(blockDWG, desc);
 
             var doc = Application.DocumentManager.MdiActiveDocument;
@@ -79,11 +79,11 @@ namespace Common
                         // point.
                         if (rotationAng > 0)
                         {
-                            // Integer division runs first, so only whole multiples of 45 count: 90
-                            // gives 2 * 0.7854, about 1.571 rad, while 30 gives 0 and 100 gives
-                            // the same as 90. 0.7854 is pi/4 rounded, so the angle is slightly off
-                            // from an exact multiple of 45 degrees.
-                            double angle = rotationAng / 45 * 0.7854;
+                            // The division is done in floating point, so any whole degree counts:
+                            // 90 gives 2 * 0.7854, about 1.571 rad, and 30 gives about 0.524 rad.
+                            // 0.7854 is pi/4 rounded, so the angle is slightly off from the exact
+                            // value.
+                            double angle = rotationAng / 45.0 * 0.7854;
                             blkRef.TransformBy(Matrix3d.Rotation(angle, curUCS.Zaxis, insertionpt));
                         }
 
@@ -157,7 +157,7 @@ namespace Common
                 rb.Add(new TypedValue((int)DxfCode.ExtendedDataInteger16, prType));
 
                 //Adds a code indicating level of Control
-                rb.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, prLevel));
+                rb.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, prLevel.ToString()));
 
                 // Only types 0 to 3 add the two trailing values; any other prType writes a record
                 // with just the name, type and level.
@@ -171,14 +171,14 @@ namespace Common
                         rb.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, var1)); //direction
                         rb.Add(new TypedValue((int)DxfCode.ExtendedDataReal, var2)); //Pct Slope
                         break;
-                    // For types 2 and 3 var1 goes in under an int16 code even though it is a
-                    // string, so var1 is expected to hold a short integer value.
+                    // For types 2 and 3 var1 is converted to a short and goes in under an int16
+                    // code, so var1 is expected to hold a short integer value.
                     case 2: //Override sidefall
-                        rb.Add(new TypedValue((int)DxfCode.ExtendedDataInteger16, var1)); //reverseON
+                        rb.Add(new TypedValue((int)DxfCode.ExtendedDataInteger16, Convert.ToInt16(var1))); //reverseON
                         rb.Add(new TypedValue((int)DxfCode.ExtendedDataReal, var2)); //Pct Slope
                         break;
                     case 3: //Override raildelta
-                        rb.Add(new TypedValue((int)DxfCode.ExtendedDataInteger16, var1)); //reverseON
+                        rb.Add(new TypedValue((int)DxfCode.ExtendedDataInteger16, Convert.ToInt16(var1))); //reverseON
                         rb.Add(new TypedValue((int)DxfCode.ExtendedDataReal, var2)); //Pct Slope
                         break;
                 }
@@ -1237,6 +1237,7 @@ namespace Common
                         catch
                         {
                             System.Diagnostics.Debug.WriteLine("ERROR - MISSING FILENAME SELECTED IN FENNETIA APP");
+                            throw;
                         }
                     }
                     tr.Commit();
@@ -1319,7 +1320,7 @@ namespace Common
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                LayerTable lt = tr.GetObject(db.LayerTableId, OpenMode.ForWrite) as LayerTable;
+                LayerTable lt = tr.GetObject(db.LayerTableId, OpenMode.ForRead) as LayerTable;
                 if (!lt.Has(layer))
                 {
                     LayerTableRecord newLayer = new LayerTableRecord();
@@ -1386,14 +1387,13 @@ namespace Common
                 opt.SetRejectMessage("\nSelected object is not a Point.");
                 opt.AddAllowedClass(typeof(CogoPoint), true);
                 PromptEntityResult entRes = doc.Editor.GetEntity(opt);
-                // The object is fetched before the status is checked, so cancelling the pick
-                // throws on the null ObjectId instead of reaching the status test.
-                CogoPoint cogoPt = tr.GetObject(entRes.ObjectId, OpenMode.ForWrite) as CogoPoint;
+                // The object is fetched only after the status is checked, so cancelling the pick
+                // skips the rest.
                 if (entRes.Status == PromptStatus.OK)
                 {
-                    // The selected points come from GetDBObjects' own transaction, which has
-                    // already been disposed when they are used here.
-                    CogoPoint[] selPts = GetDBObjects("Select Points", typeof(CogoPoint)).Select(a => (CogoPoint)a).ToArray();
+                    CogoPoint cogoPt = tr.GetObject(entRes.ObjectId, OpenMode.ForWrite) as CogoPoint;
+                    // The selected points are reopened in this transaction by their IDs.
+                    CogoPoint[] selPts = GetDBObjects("Select Points", typeof(CogoPoint)).Select(a => tr.GetObject(a.ObjectId, OpenMode.ForRead) as CogoPoint).ToArray();
                     foreach (CogoPoint pt in selPts)
                     {
                         if (pt != null)
