@@ -63,6 +63,10 @@ namespace Tests
             var link = ModelSpace().OfType<Polyline>().Single(p => p.Layer.EndsWith("-LINK"));
             Assert.Equal("0-LINK", link.Layer);
             Assert.Equal(new[] { (10.0, 60.0), (0.0, 10.0), (10.98, 0.0) }, Enumerable.Range(0, 3).Select(i => (Math.Round(link.GetPoint2dAt(i).X, 2), link.GetPoint2dAt(i).Y)));
+
+            // A tag block inserted without link data (no PIPEAREATAG xdata) is passed over.
+            Add(new BlockReference(new Point3d(50, 80, 0), Tag().BlockTableRecord) { Layer = "C-STRM-AREA-DATA" });
+            Assert.DoesNotContain("; error", Run("ToggleLinksDisplay", "Shown"));
         }
 
         [Fact]

@@ -66,7 +66,7 @@ namespace NorriLix.DesignConnect
                             foreach (ObjectId attId in tag.AttributeCollection)
                             {
                                 AttributeReference attRef = trans.GetObject(attId, OpenMode.ForWrite) as AttributeReference;
-                                if (attRef.Tag.Equals("AREA"))
+                                if (parcel != null && attRef.Tag.Equals("AREA"))
                                 {
                                     // Converts square metres to hectares, assuming the drawing is
                                     // in metres. For example, 25000 m² becomes "2.50". N2
@@ -114,12 +114,12 @@ namespace NorriLix.DesignConnect
                         {
                             BlockReference tag = tr.GetObject(selObj.ObjectId, OpenMode.ForWrite) as BlockReference;
                             ResultBuffer tagRb = tag.GetXDataForApplication("PIPEAREATAG");
-                            if (tagRb.AsArray().Length != 0)
+                            if (tagRb != null && tagRb.AsArray().Length != 0)
                             {
                                 Handle plineHandle = new Handle(long.Parse(tagRb.AsArray()[1].Value.ToString(), System.Globalization.NumberStyles.HexNumber));
                                 ObjectId plineId = db.GetObjectId(false, plineHandle, 0);
                                 Polyline parcel = tr.GetObject(plineId, OpenMode.ForRead) as Polyline;
-                                ResultBuffer plineRb = parcel.GetXDataForApplication("PIPEAREA");
+                                ResultBuffer plineRb = parcel == null ? null : parcel.GetXDataForApplication("PIPEAREA");
                                 if (plineRb != null)
                                 {
                                     // Follows the second link of the chain: the parcel's PIPEAREA
