@@ -251,9 +251,8 @@ namespace NorriLix.DesignConnect
             view.ToggleExportButton(false);
             view.ToggleUpdateDrawingButton(false);
 
-            // Only an empty string disables preview and import. A null network name takes the
-            // enabling branch.
-            if (model.networkName != "")
+            // An empty or null network name disables preview and import.
+            if (!string.IsNullOrEmpty(model.networkName))
             {
 
                 view.TogglePreviewDataButton(true);
