@@ -50,6 +50,8 @@ namespace Microsoft.Office.Interop.Excel
         internal ExcelPackage Package;
         internal Workbook(Workbooks owner, ExcelPackage package) { this.owner = owner; Package = package; Sheets = new Sheets(this); }
         public Sheets Sheets { get; }
+        /// <summary>The workbook's worksheets: here the same collection as Sheets.</summary>
+        public Sheets Worksheets => Sheets;
         public XlFileFormat FileFormat => XlFileFormat.xlOpenXMLWorkbook;
         /// <summary>Writes the workbook as .xlsx to the path (the other arguments change nothing here).</summary>
         public void SaveAs(object Filename, object FileFormat = null, object Password = null, object WriteResPassword = null,

@@ -30,7 +30,7 @@ namespace NorriLix.DesignConnect
 
             SheetNames = new List<string>();
             // Sheets are listed in workbook order.
-            foreach (E.Worksheet sheet in workbook.Sheets)
+            foreach (E.Worksheet sheet in workbook.Worksheets)
             {
                 SheetNames.Add(sheet.Name);
             }
