@@ -91,12 +91,11 @@ namespace NorriLix.DesignConnect
                             Handle linkedPipe = MiscUtil.ConvertStringToHandle(handleStr);
 
                             ObjectId pipeId = db.GetObjectId(false, linkedPipe, 0);
-                            // Not a polyline leaves link null, and the next line then throws a
-                            // NullReferenceException, which the AutoCAD-only catch does not
-                            // handle.
+                            // Not a polyline leaves link null, and the tag is then treated as
+                            // not matching.
                             Polyline link = trans.GetObject(pipeId, OpenMode.ForRead) as Polyline;
                             
-                            ResultBuffer linkBuf = link.GetXDataForApplication("PIPEAREA");
+                            ResultBuffer linkBuf = link == null ? null : link.GetXDataForApplication("PIPEAREA");
                             
                             if (linkBuf != null)
                             {
