@@ -27,7 +27,11 @@ namespace NorriLix.PipeDataEditor
             View view = new View(mainViewModel);
 
             // Create the window on demand
-            if (_ps != null) _ps.Close();
+            if (_ps != null)
+            {
+                _ps.Close();
+                _ps.Dispose();
+            }
             // The palette starts at the view's minimum size and may only dock at the bottom of the
             // drawing window.
             _ps = new PaletteSet("Pipe Data Editor")
