@@ -272,9 +272,12 @@ namespace NorriLix.PipeDataEditor
                                         if (value.TypeCode != (int)DxfCode.ExtendedDataHandle)
                                             continue;
                                         Handle handle = MiscUtil.ConvertStringToHandle(value.Value as string);
-                                        // The lookup does not create an Id for an unknown handle
-                                        // (createIfNotFound is false).
-                                        ObjectId objId = db.GetObjectId(false, handle, 0);
+                                        // A member deleted from the drawing is skipped: its Id
+                                        // is erased, or its handle unknown once the drawing was
+                                        // saved.
+                                        ObjectId objId;
+                                        if (!db.TryGetObjectId(handle, out objId) || objId.IsErased)
+                                            continue;
                                         DBObject obj = trans.GetObject(objId, OpenMode.ForRead);
                                         result.Add(obj);
                                     }
@@ -571,7 +574,7 @@ namespace NorriLix.PipeDataEditor
                         if (pipe.NetworkName == network.Name)
                         {
                             bool bInsert = true;
-                            if (result.Count != 0)
+                            if (result.Count != 0 && GetTerminatingPipes(result)[0] != null)
                             {
                                 if (result.Contains(pipe))
                                 {
@@ -581,7 +584,7 @@ namespace NorriLix.PipeDataEditor
                                 }
                                 Pipe[] pipes = GetTerminatingPipes(result);
                                 Structure[] strucs = GetTerminatingStructures(result);
-                                // The run is extended only when both ends resolve to a pipe and a
+                                // The run is extended only at an end that resolves to a pipe and a
                                 // structure; the end structures are the structures at the free
                                 // ends of the first and last pipes in the collection.
                                 if (pipes.Length != 2 || strucs.Length != 2)
@@ -593,7 +596,7 @@ namespace NorriLix.PipeDataEditor
                                 // that touches the tail structure (strucs[1]) is appended. The
                                 // end-structure checks run before the start-structure checks, so a
                                 // pipe touching both ends is placed by its end structure.
-                                if (pipe.EndStructureId == strucs[0].Id)
+                                if (strucs[0] != null && pipe.EndStructureId == strucs[0].Id)
                                 {
                                     // The new pipe must meet the run's first pipe at the head
                                     // structure so that one flows in and the other flows out
@@ -602,16 +605,16 @@ namespace NorriLix.PipeDataEditor
                                     ok = IsPipeFlowSame(pipe, pipes[0], strucs[0]);
                                     bInsert = false;
                                 }
-                                else if (pipe.EndStructureId == strucs[1].Id)
+                                else if (strucs[1] != null && pipe.EndStructureId == strucs[1].Id)
                                 {
                                     ok = IsPipeFlowSame(pipe, pipes[1], strucs[1]);
                                 }
-                                else if (pipe.StartStructureId == strucs[0].Id)
+                                else if (strucs[0] != null && pipe.StartStructureId == strucs[0].Id)
                                 {
                                     ok = IsPipeFlowSame(pipe, pipes[0], strucs[0]);
                                     bInsert = false;
                                 }
-                                else if (pipe.StartStructureId == strucs[1].Id)
+                                else if (strucs[1] != null && pipe.StartStructureId == strucs[1].Id)
                                 {
                                     ok = IsPipeFlowSame(pipe, pipes[1], strucs[1]);
                                 }
@@ -759,13 +762,13 @@ namespace NorriLix.PipeDataEditor
                     {
                         if (pipeWithOneStr.FlowDirection == FlowDirectionType.StartToEnd)
                         {
-                            arrayStruc[0] = trans.GetObject(pipeWithOneStr.StartStructureId, OpenMode.ForRead) as Structure;
-                            arrayStruc[1] = trans.GetObject(pipeWithOneStr.EndStructureId, OpenMode.ForRead) as Structure;
+                            arrayStruc[0] = pipeWithOneStr.StartStructureId.IsNull ? null : trans.GetObject(pipeWithOneStr.StartStructureId, OpenMode.ForRead) as Structure;
+                            arrayStruc[1] = pipeWithOneStr.EndStructureId.IsNull ? null : trans.GetObject(pipeWithOneStr.EndStructureId, OpenMode.ForRead) as Structure;
                         }
                         else
                         {
-                            arrayStruc[0] = trans.GetObject(pipeWithOneStr.EndStructureId, OpenMode.ForRead) as Structure;
-                            arrayStruc[1] = trans.GetObject(pipeWithOneStr.StartStructureId, OpenMode.ForRead) as Structure;
+                            arrayStruc[0] = pipeWithOneStr.EndStructureId.IsNull ? null : trans.GetObject(pipeWithOneStr.EndStructureId, OpenMode.ForRead) as Structure;
+                            arrayStruc[1] = pipeWithOneStr.StartStructureId.IsNull ? null : trans.GetObject(pipeWithOneStr.StartStructureId, OpenMode.ForRead) as Structure;
                         }
                         trans.Commit();
                         return arrayStruc;
@@ -774,9 +777,9 @@ namespace NorriLix.PipeDataEditor
                     // opposite end of the first pipe is the head. If neither end is shared, the
                     // entry stays null.
                     if (pipeWithOneStr.StartStructureId == pipeWithTwoStr.StartStructureId || pipeWithOneStr.StartStructureId == pipeWithTwoStr.EndStructureId)
-                        arrayStruc[0] = trans.GetObject(pipeWithOneStr.EndStructureId, OpenMode.ForRead) as Structure;
+                        arrayStruc[0] = pipeWithOneStr.EndStructureId.IsNull ? null : trans.GetObject(pipeWithOneStr.EndStructureId, OpenMode.ForRead) as Structure;
                     else if (pipeWithOneStr.EndStructureId == pipeWithTwoStr.StartStructureId || pipeWithOneStr.EndStructureId == pipeWithTwoStr.EndStructureId)
-                        arrayStruc[0] = trans.GetObject(pipeWithOneStr.StartStructureId, OpenMode.ForRead) as Structure;
+                        arrayStruc[0] = pipeWithOneStr.StartStructureId.IsNull ? null : trans.GetObject(pipeWithOneStr.StartStructureId, OpenMode.ForRead) as Structure;
 
                     Pipe pipeOneStr2 = null;
                     Pipe pipeTwoStr2 = null;
@@ -794,9 +797,9 @@ namespace NorriLix.PipeDataEditor
                         }
                     }
                     if (pipeOneStr2.StartStructureId == pipeTwoStr2.StartStructureId || pipeOneStr2.StartStructureId == pipeTwoStr2.EndStructureId)
-                        arrayStruc[1] = trans.GetObject(pipeOneStr2.EndStructureId, OpenMode.ForRead) as Structure;
+                        arrayStruc[1] = pipeOneStr2.EndStructureId.IsNull ? null : trans.GetObject(pipeOneStr2.EndStructureId, OpenMode.ForRead) as Structure;
                     else if (pipeOneStr2.EndStructureId == pipeTwoStr2.StartStructureId || pipeOneStr2.EndStructureId == pipeTwoStr2.EndStructureId)
-                        arrayStruc[1] = trans.GetObject(pipeOneStr2.StartStructureId, OpenMode.ForRead) as Structure;
+                        arrayStruc[1] = pipeOneStr2.StartStructureId.IsNull ? null : trans.GetObject(pipeOneStr2.StartStructureId, OpenMode.ForRead) as Structure;
 
                     trans.Commit();
                 }
