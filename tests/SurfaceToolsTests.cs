@@ -45,10 +45,15 @@ namespace Tests
         [Fact]
         public void GrDrawTestDragsTheOppositeSideOfTheRectangle()
         {
+            var ed = CoreApp.DocumentManager.MdiActiveDocument.Editor;
+            var expected = new[] { "10,10>110,10", "10,60>10,10", "110,10>110,60", "110,60>10,60", "60,60>10,60", "10,60>60,60" }.OrderBy(s => s);
             Run("GrDrawTest", "10,10", "110,10", "60,60", "Space");
-            Assert.Equal(new[] { "10,10>110,10", "10,60>10,10", "110,10>110,60", "110,60>10,60", "60,60>10,60", "10,60>60,60" }.OrderBy(s => s),
-                CoreApp.DocumentManager.MdiActiveDocument.Editor.Vectors.Where(v => v.Color == 7)
-                    .Select(v => $"{v.From.X},{v.From.Y}>{v.To.X},{v.To.Y}").Distinct().OrderBy(s => s));
+            Assert.Equal(expected, ed.Vectors.Where(v => v.Color == 7).Select(v => $"{v.From.X},{v.From.Y}>{v.To.X},{v.To.Y}").Distinct().OrderBy(s => s));
+            // The same rectangle with the UCS moved 100 along X, its side picked in UCS coordinates.
+            ed.Regen();
+            ed.CurrentUserCoordinateSystem = Matrix3d.Displacement(new Vector3d(100, 0, 0));
+            Run("GrDrawTest", "-90,10", "10,10", "60,60", "Space");
+            Assert.Equal(expected, ed.Vectors.Where(v => v.Color == 7).Select(v => $"{v.From.X},{v.From.Y}>{v.To.X},{v.To.Y}").Distinct().OrderBy(s => s));
         }
 
         [Fact]

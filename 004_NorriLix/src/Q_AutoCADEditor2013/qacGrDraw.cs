@@ -65,7 +65,7 @@ namespace Q_AutoCADEditor2013
                     // so angle and distance are measured in WCS.
                     startPt = qacUcs.TransormToWCS(startPt);
                     endpt = qacUcs.TransormToWCS(endpt);
-                    ed.DrawVector(qacUcs.TransormToWCS(startPt), qacUcs.TransormToWCS(endpt), 7, false);
+                    ed.DrawVector(startPt, endpt, 7, false);
 
                     qPoint qPStart = qacMisc.PT2PT(startPt);
                     qPoint qPEnd = qacMisc.PT2PT(endpt);
@@ -81,6 +81,8 @@ namespace Q_AutoCADEditor2013
 
                     ed.WriteMessage("\nPlease 'Space' to finish rectangle or Left Click / Press 'Escape' to Quiet");
                     string msg;
+                    try
+                    {
                     // A polling loop: DoEvents pumps messages so the filter can update curAction,
                     // and the loop reacts to the latest value only.
                     while (true)
@@ -113,7 +115,7 @@ namespace Q_AutoCADEditor2013
                             System.Drawing.Point mPos = System.Windows.Forms.Control.MousePosition;
                             System.Windows.Point wPos = new System.Windows.Point(mPos.X, (int)mPos.Y);
 
-                            Point3d crPos = qacUcs.TransormToWCS(qacUcs.TransformScreenOfCurrentCursorPositionToWCS());
+                            Point3d crPos = qacUcs.TransformScreenOfCurrentCursorPositionToWCS();
                             qPoint qcPos = qacMisc.PT2PT(crPos);
                             // This vector is never used afterwards.
                             qVector quidWidthAddl = new qVector(qcPos, qcPos.Polar(angle + Math.PI, dist));
@@ -162,7 +164,11 @@ namespace Q_AutoCADEditor2013
                         }
                         ed.UpdateScreen();
                     }
-                    System.Windows.Forms.Application.RemoveMessageFilter(filter);
+                    }
+                    finally
+                    {
+                        System.Windows.Forms.Application.RemoveMessageFilter(filter);
+                    }
 
                     // Space and a left click keep the rectangle; Enter also ends the loop but
                     // returns an empty list, like Escape.
@@ -178,7 +184,8 @@ namespace Q_AutoCADEditor2013
         }
 
         /// <summary>
-        /// Records the last key or mouse message as a string in curAction. Any message type not
+        /// Records the last key or mouse message as a string in curAction. Once Escape, Enter,
+        /// Space or a left click is recorded it is kept; before that, any message type not
         /// listed resets it to "".
         /// </summary>
         public class MyMessageFilter : System.Windows.Forms.IMessageFilter
@@ -206,6 +213,9 @@ namespace Q_AutoCADEditor2013
 
             public bool PreFilterMessage(ref System.Windows.Forms.Message m)
             {
+                if (curAction == "Escape" || curAction == "Enter" || curAction == "Space" ||
+                    curAction == "mouseLeftDown" || curAction == "mouseLeftDoubleClick")
+                    return m.Msg == WM_KEYDOWN;
                 if (m.Msg == WM_KEYDOWN)
                 {
                     // The low 16 bits of WParam hold the virtual key code.
