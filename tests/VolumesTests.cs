@@ -138,7 +138,7 @@ namespace Tests
             File.WriteAllText(other, "<NewDataSet><Table1><ind>0</ind><listName>Default</listName><Name>Sand</Name><Units>cu.m</Units><Thickness>200</Thickness></Table1>" +
                 "<Table1><ind>1</ind><listName>Stone</listName><Name>Rock</Name><Units>cu.m</Units><Thickness>300</Thickness></Table1></NewDataSet>");
             var library = MatList("btnImport_Click", other, "listView1=Default|Stone", "click btnSS",
-                "rdbRename=true", "click btnSelect", "OK", "txtBoxNewName=Imported", "click btnSelect");
+                "rdbRename=true", "click btnSelect", "OK", "txtBoxNewName= Default ", "click btnSelect", "OK", "txtBoxNewName=Imported", "click btnSelect");
             Assert.Contains("Please type new name", Host.Output);
             var rows = System.Xml.Linq.XDocument.Parse(library).Root.Elements().Select(e => string.Join("|", e.Elements().Skip(1).Select(v => v.Value))).ToArray();
             Assert.Equal(new[] { "Default|Topsoil|cu.m|150", "Imported|Sand|cu.m|200", "Stone|Rock|cu.m|300" }, rows);

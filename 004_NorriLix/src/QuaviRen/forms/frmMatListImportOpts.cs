@@ -32,9 +32,9 @@ namespace QuaviRen.forms
 
         private void btnSelect_Click(object sender, EventArgs e)
         {
-            // Rename needs a non-blank name that differs from the preset one. The blank check
-            // trims, but the equality check does not.
-            if (rdbRename.Checked && (txtBoxNewName.Text.Trim() == "" || oldName == txtBoxNewName.Text))
+            // Rename needs a non-blank name that differs from the preset one. Both the blank check
+            // and the equality check trim.
+            if (rdbRename.Checked && (txtBoxNewName.Text.Trim() == "" || oldName == txtBoxNewName.Text.Trim()))
             {
                 MessageBox.Show("Please type new name");
                 return;
