@@ -480,10 +480,10 @@ namespace Autodesk.AutoCAD.EditorInput
         }
         internal static bool Wild(string pattern, string value)
         {
-            foreach (var p in pattern.Split(','))
+            foreach (var p in Regex.Split(pattern, "(?<!`),"))
             {
                 bool not = p.StartsWith("~");
-                var rx = "^" + Regex.Escape(not ? p.Substring(1) : p).Replace("\\*", ".*").Replace("\\?", ".") + "$";
+                var rx = "^" + Regex.Replace(not ? p.Substring(1) : p, "`.|.", c => c.Value.Length > 1 ? Regex.Escape(c.Value.Substring(1)) : c.Value == "*" ? ".*" : c.Value == "?" ? "." : Regex.Escape(c.Value), RegexOptions.Singleline) + "$";
                 if (Regex.IsMatch(value ?? "", rx, RegexOptions.IgnoreCase) != not) return true;
             }
             return false;

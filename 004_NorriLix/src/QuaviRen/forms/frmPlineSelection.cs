@@ -156,7 +156,7 @@ namespace QuaviRen.forms
             {
                 // Aggregate throws on an empty list, hence the guard. Names join with commas, e.g.
                 // "ROAD,KERB", which the layer filter reads as alternatives.
-                q_FilterListStr = q_selLayerNames.Aggregate((q1, q2) => q1 + "," + q2);
+                q_FilterListStr = q_selLayerNames.Select(qF_EscapeWildcards).Aggregate((q1, q2) => q1 + "," + q2);
                 q_SubLength = 2;
             }
                 
@@ -199,6 +199,18 @@ namespace QuaviRen.forms
         private void btnCancel_Click(object sender, EventArgs e)
         {
             Close();
+        }
+
+        private static string qF_EscapeWildcards(string q_name)
+        {
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            foreach (char c in q_name)
+            {
+                if ("#@.*?~[]-`,".IndexOf(c) >= 0)
+                    sb.Append('`');
+                sb.Append(c);
+            }
+            return sb.ToString();
         }
     }
 }
