@@ -74,6 +74,19 @@ namespace Tests
             Assert.Equal(130, bands[4].MaximumElevation, 9);
             Assert.Equal(new[] { System.Drawing.Color.Blue, System.Drawing.Color.Cyan, System.Drawing.Color.Lime, System.Drawing.Color.Yellow, System.Drawing.Color.Red }.Select(c => c.ToArgb()),
                 bands.Select(b => b.Scheme.ColorValue.ToArgb()));
+            // A standard of three 1-unit intervals, its middle row without a colour: the other two
+            // stay on their rows' ranges about the middle elevation 115.
+            using (var pck = new ExcelPackage(new FileInfo(Standards)))
+            {
+                var ws = pck.Workbook.Worksheets.Add("Gap");
+                ws.Cells["A1:C4"].LoadFromArrays(new[] { new object[] { "Index", "Colour", "visColour" }, new object[] { "-1.5 -> -0.5", System.Drawing.Color.Blue.ToArgb().ToString() },
+                    new object[] { "-0.5 -> 0.5", "" }, new object[] { "0.5 -> 1.5", System.Drawing.Color.Red.ToArgb().ToString() } });
+                pck.Save();
+            }
+            Host.Reset();
+            Banding("cmbBandStand=Gap", "click btnApplyBanding", "5A", "close");
+            bands = ((TinSurface)ModelSpace().Single()).Analysis.GetElevationData();
+            Assert.Equal(new[] { 113.5, 114.5, 115.5, 116.5 }, bands.SelectMany(b => new[] { b.MinimumElevation, b.MaximumElevation }).Select(v => Math.Round(v, 9)));
         }
 
         [Fact]

@@ -124,7 +124,7 @@ namespace QuaviRen
                 }
                 else
                 {
-                    rbPercent.Checked = false;
+                    rbWidth.Checked = true;
                 }
 
                 DataTable tbl = new DataTable();
@@ -244,7 +244,7 @@ namespace QuaviRen
 
                         if (dr == System.Windows.Forms.DialogResult.OK)
                         {
-                            ExcelWorksheet worksheetName = pck.Workbook.Worksheets[FormInput.WorkbookName];
+                            ExcelWorksheet worksheetName = pck.Workbook.Worksheets[FormInput.WorkbookName] ?? pck.Workbook.Worksheets.Add(FormInput.WorkbookName);
 
                             if (worksheetName.Dimension != null)
                             {
@@ -539,14 +539,14 @@ namespace QuaviRen
 
                 double midrange = (minElev + maxElev) / 2;
                 double length = Convert.ToDouble(colourList.Count);
-                // tempcount counts half-bands below the midpoint and drops by one each pass. Each
-                // band therefore starts where the previous one ended.
+                // Each band is placed by its grid row index, centred on the midpoint in the same
+                // way as the grid labels, so rows without a colour leave a gap.
                 double tempcount = length / 2;
 
                 for (int i = 0; i < length; i++)
                 {
-                    double start = midrange - (tempcount * interval);
-                    double end = midrange - ((tempcount - 1) * interval);
+                    double start = midrange - ((dgvColourBanding.RowCount / 2.0 - colourList[i].Item1) * interval);
+                    double end = start + interval;
                     Color pColor = colourList[i].Item2;
                     elevationData[i] = new SurfaceAnalysisElevationData(start, end, pColor);
                     tempcount = tempcount - 1;
@@ -598,6 +598,7 @@ namespace QuaviRen
 
         private void btnDelete_Click(object sender, EventArgs e)
         {
+            if (cmbBandStand.SelectedItem == null) return;
             System.Windows.Forms.DialogResult dr = System.Windows.Forms.MessageBox.Show("Delete standard?", "Confirm", System.Windows.Forms.MessageBoxButtons.YesNo);
 
             if (dr == System.Windows.Forms.DialogResult.Yes)
