@@ -69,7 +69,7 @@ namespace WelveTra
             // close the polyline
             acPoly3d.Closed = true;
 
-            if (acPoly3d != null) Cont = false;
+            if (acPoly3d != null) Cont = true;
 
             return Cont;
         }
@@ -128,7 +128,7 @@ namespace WelveTra
                         // close the polyline
                         acPoly3d.Closed = true;
 
-                        if (acPoly3d != null) Cont = false;
+                        if (acPoly3d != null) Cont = true;
 
                         acTrans.Commit();
                     }
@@ -286,6 +286,7 @@ namespace WelveTra
             catch (System.Exception autoCADException)
             {
                 Debug.WriteLine(autoCADException.ToString());
+                ed.WriteMessage(autoCADException.ToString());
             }
         }
 
@@ -329,6 +330,7 @@ namespace WelveTra
             catch (System.Exception autoCADException)
             {
                 Debug.WriteLine(autoCADException.ToString());
+                ed.WriteMessage(autoCADException.ToString());
             }
         }
 
