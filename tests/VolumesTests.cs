@@ -196,7 +196,7 @@ namespace Tests
             var extents = outline.GeometricExtents;
             Assert.True(outline.Closed);
             Assert.Equal("A", outline.Layer);
-            Assert.Equal(new[] { 0.2, 0.2, 3, 9.8, 9.8, 3 }, new[] { extents.MinPoint.X, extents.MinPoint.Y, extents.MinPoint.Z, extents.MaxPoint.X, extents.MaxPoint.Y, extents.MaxPoint.Z }.Select(v => Math.Round(v, 9)));
+            Assert.Equal(new[] { -0.2, -0.2, 3, 10.2, 10.2, 3 }, new[] { extents.MinPoint.X, extents.MinPoint.Y, extents.MinPoint.Z, extents.MaxPoint.X, extents.MaxPoint.Y, extents.MaxPoint.Z }.Select(v => Math.Round(v, 9)));
         }
 
         [Fact]

@@ -55,11 +55,11 @@ namespace WelveTra
         }
 
         /// <summary>
-        /// Takes the direction of ray pt1-&gt;pt2 and adds half of the 3-point angle at pt2.
+        /// Takes the direction of ray pt2-&gt;pt1 and adds half of the 3-point angle at pt2.
         /// </summary>
         public static double qF_GetBissAngleFromBy3Pts(qPoint q_pt1, qPoint q_pt2, qPoint q_pt3, double q_prec)//q_pt2 is angle point; calculates angle between ort and some point
         {
-            return qNMath.CheckAngle(q_pt1.GetAngle(q_pt2) + qF_GetAngle3Pts(q_pt1, q_pt2, q_pt3, q_prec) / 2, q_prec);
+            return qNMath.CheckAngle(q_pt2.GetAngle(q_pt1) + qF_GetAngle3Pts(q_pt1, q_pt2, q_pt3, q_prec) / 2, q_prec);
         }
 
         /// <summary>
@@ -770,7 +770,7 @@ namespace WelveTra
                 // q_pt4 is only a point 10000 units away along the perpendicular, so the unbounded
                 // line overload finds the foot point.
                 qPoint q_pt4 = q_pt3.Polar(q_A1, 10000);
-                return qFM_GetInterSection2D(q_pt1, q_pt2, q_pt3, q_pt4, q_prec);
+                return qFM_GetInterSection2D(q_pt1, q_pt2, q_pt3, q_pt4, double.Epsilon);
             }
 
             //методы от примитивов
