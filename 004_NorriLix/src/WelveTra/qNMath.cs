@@ -144,10 +144,10 @@ namespace WelveTra
 
     public static double rad2dgr(double Angle, int Round, double q_prec)
     {
-      Angle = Angle * 180 / Math.PI;
-      // The degree value is folded by CheckAngle, whose loop bound is 2π, so degrees are reduced
-      // by steps of about 6.283, not 360; 400 degrees stays 400.
-      return Math.Round(CheckAngle(Angle, q_prec), Round);
+      Angle = CheckAngle(Angle, q_prec) * 180 / Math.PI;
+      // The radian value is folded by CheckAngle before conversion, so the degree result stays
+      // within one turn.
+      return Math.Round(Angle, Round);
     }
 
   }
