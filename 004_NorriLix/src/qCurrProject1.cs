@@ -348,8 +348,7 @@ public static class qCurrProject1
         try
         {
             // Cancelling the dialog returns an empty list before any surface is touched. If the
-            // dialog throws, the message is shown and execution continues with the defaults set
-            // above.
+            // dialog throws, the message is shown and an empty list is returned as well.
             DialogResult mr = multiSlct.ShowDialog();
             if (mr == DialogResult.OK)
             {
@@ -370,6 +369,7 @@ public static class qCurrProject1
         catch (System.Exception ex)
         {
             MessageBox.Show(ex.Message);
+            return returnStrLsLs;
         }
         finally
         {
@@ -538,20 +538,22 @@ public static class qCurrProject1
                                 // Surfaces already added in this transaction are committed with
                                 // it.
                                 tr.Commit();
+                                frmSubsiteManager.FrmWorking.Close();
+                                frmSubsiteManager.FrmWorking.Dispose();
 
                                 return new List<List<string>>();
                             }
                         }
                     }
 
-                    if (usePolygonBoundary) //Convert the polygon to a boundary
+                    if (usePolygonBoundary && closedPolyObjId != ObjectId.Null) //Convert the polygon to a boundary
                     {
                         Polyline polyline_mat = tr.GetObject(closedPolyObjId, OpenMode.ForRead) as Polyline;
                         Point2dCollection p2dcPoly = PolyToPoints(polyline_mat);
 
                         // The selected polygon clips both SUB surfaces as a data-clip boundary. If
-                        // the boundary pick was cancelled, closedPolyObjId stays Null while
-                        // usePolygonBoundary is still true.
+                        // the boundary pick was cancelled, closedPolyObjId stays Null and no
+                        // boundary is added.
                         subpregradeTinSurface.BoundariesDefinition.AddBoundaries(twodeetothreedee(p2dcPoly, 0), cfvH, SurfaceBoundaryType.DataClip, false);
                         substripTinSurface.BoundariesDefinition.AddBoundaries(twodeetothreedee(p2dcPoly, 0), cfvH, SurfaceBoundaryType.DataClip, false);
                     }
@@ -599,8 +601,8 @@ public static class qCurrProject1
                     ObjectId surfStripId = TinSurface.Create("STRIP", styleIdNone);
                     ObjectId surfPregradeId = TinSurface.Create("PREGRADE", styleIdNone);
 
-                    TinSurface surfStrip = surfStripId.GetObject(OpenMode.ForRead) as TinSurface;
-                    TinSurface surfTrimmedPregrade = surfPregradeId.GetObject(OpenMode.ForRead) as TinSurface;
+                    TinSurface surfStrip = surfStripId.GetObject(OpenMode.ForWrite) as TinSurface;
+                    TinSurface surfTrimmedPregrade = surfPregradeId.GetObject(OpenMode.ForWrite) as TinSurface;
 
                     //Performing the cut and fill implies making a copy of the SUB-STRIP and SUB-PREGRADE from the user
                     //First pasting it to the grid of the respective elevation sources to end up with 'STRIP'
@@ -718,6 +720,7 @@ public static class qCurrProject1
                             qacVisual.GetZoomToObjColl(ref obj);
 
                             pline_mat.Highlight();
+                            pline_mat.UpgradeOpen();
                             pline_mat.ColorIndex = 10; // on error
                             tr.Commit();
 
@@ -826,6 +829,11 @@ public static class qCurrProject1
 
                             tr1.Commit();
 
+                            if (createTemporary)
+                            {
+                                frmSubsiteManager.FrmWorking.Close();
+                                frmSubsiteManager.FrmWorking.Dispose();
+                            }
                             return new List<List<string>>();
                         }
                     }
