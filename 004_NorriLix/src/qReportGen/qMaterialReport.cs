@@ -655,6 +655,8 @@ namespace qReportGen
             if (fileOut == "") return;
 
             qXML_Excel_Ouput.qXmlExclOut excell= new qXML_Excel_Ouput.qXmlExclOut(fileOut);
+            try
+            {
             // All styles must be registered before FinishWriteStyles and before any worksheet is
             // started. Rows refer to styles by their exclStyles name.
             formatXMLExcel(ref excell);
@@ -702,8 +704,12 @@ namespace qReportGen
             excell.FinishWorkSheet();
 
             excell.Save();
-            // Dispose follows Save directly. An exception while writing skips both calls.
-            excell.Dispose();
+            }
+            finally
+            {
+                // Dispose runs after Save, and also when an exception is raised while writing.
+                excell.Dispose();
+            }
 
             if (_WaitDialog) MessageBox.Show("Report is Done");
         }
