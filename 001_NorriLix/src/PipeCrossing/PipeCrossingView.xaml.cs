@@ -542,41 +542,48 @@ namespace NorriLix.PipeCrossing
 			// Open excel application
 			var excelApp = new Application();
 
-			// Create excel workbook
-			var excelWorkBook = excelApp.Workbooks.Add(Type.Missing);
-
-			// Create excel worksheet
-			Worksheet excelWorkSheet = excelWorkBook.Sheets["Sheet1"];
-
-			for (var i = 0; i < headers.Count; i++)
+			Workbook excelWorkBook = null;
+			try
 			{
-				// Excel cells are 1-based, so grid column i becomes sheet column i + 1, and
-				// data starts on row 2 below the headers.
-				excelWorkSheet.Cells[1, i + 1] = headers[i];
-			}
-			for (var i = 0; i < CrossingReportInfo.Count; i++)
-			{
-				excelWorkSheet.Cells[2 + i, 1] = CrossingReportInfo[i].Index;
-				excelWorkSheet.Cells[2 + i, 2] = CrossingReportInfo[i].Pipe1Name;
-				// Sizes and elevations are written as text preformatted in the current
-				// culture, while Index and GapDistance go in as numbers.
-				excelWorkSheet.Cells[2 + i, 3] = CrossingReportInfo[i].Pipe1Diameter.ToString("N0");
-				excelWorkSheet.Cells[2 + i, 4] = CrossingReportInfo[i].Pipe1Thickness.ToString("N0");
-				excelWorkSheet.Cells[2 + i, 5] = CrossingReportInfo[i].Pipe1Top.ToString("N3");
-				excelWorkSheet.Cells[2 + i, 6] = CrossingReportInfo[i].Pipe1Bottom.ToString("N3");
-				excelWorkSheet.Cells[2 + i, 7] = CrossingReportInfo[i].Pipe2Name;
-				excelWorkSheet.Cells[2 + i, 8] = CrossingReportInfo[i].Pipe2Diameter.ToString("N0");
-				excelWorkSheet.Cells[2 + i, 9] = CrossingReportInfo[i].Pipe2Thickness.ToString("N0");
-				excelWorkSheet.Cells[2 + i, 10] = CrossingReportInfo[i].Pipe2Top.ToString("N3");
-				excelWorkSheet.Cells[2 + i, 11] = CrossingReportInfo[i].Pipe2Bottom.ToString("N3");
-				excelWorkSheet.Cells[2 + i, 12] = CrossingReportInfo[i].GapDistance;
-			}
+				// Create excel workbook
+				excelWorkBook = excelApp.Workbooks.Add(Type.Missing);
 
-			// Save the excel file under the captured location from the SaveFileDialog
-			excelWorkBook.SaveAs(fileLoc, Type.Missing, Type.Missing, Type.Missing,
-				Type.Missing, Type.Missing, XlSaveAsAccessMode.xlNoChange,
-				Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-			CleanupExcel(excelApp, excelWorkBook);
+				// Create excel worksheet
+				Worksheet excelWorkSheet = excelWorkBook.Sheets["Sheet1"];
+
+				for (var i = 0; i < headers.Count; i++)
+				{
+					// Excel cells are 1-based, so grid column i becomes sheet column i + 1, and
+					// data starts on row 2 below the headers.
+					excelWorkSheet.Cells[1, i + 1] = headers[i];
+				}
+				for (var i = 0; i < CrossingReportInfo.Count; i++)
+				{
+					excelWorkSheet.Cells[2 + i, 1] = CrossingReportInfo[i].Index;
+					excelWorkSheet.Cells[2 + i, 2] = CrossingReportInfo[i].Pipe1Name;
+					// Sizes and elevations are written as text preformatted in the current
+					// culture, while Index and GapDistance go in as numbers.
+					excelWorkSheet.Cells[2 + i, 3] = CrossingReportInfo[i].Pipe1Diameter.ToString("N0");
+					excelWorkSheet.Cells[2 + i, 4] = CrossingReportInfo[i].Pipe1Thickness.ToString("N0");
+					excelWorkSheet.Cells[2 + i, 5] = CrossingReportInfo[i].Pipe1Top.ToString("N3");
+					excelWorkSheet.Cells[2 + i, 6] = CrossingReportInfo[i].Pipe1Bottom.ToString("N3");
+					excelWorkSheet.Cells[2 + i, 7] = CrossingReportInfo[i].Pipe2Name;
+					excelWorkSheet.Cells[2 + i, 8] = CrossingReportInfo[i].Pipe2Diameter.ToString("N0");
+					excelWorkSheet.Cells[2 + i, 9] = CrossingReportInfo[i].Pipe2Thickness.ToString("N0");
+					excelWorkSheet.Cells[2 + i, 10] = CrossingReportInfo[i].Pipe2Top.ToString("N3");
+					excelWorkSheet.Cells[2 + i, 11] = CrossingReportInfo[i].Pipe2Bottom.ToString("N3");
+					excelWorkSheet.Cells[2 + i, 12] = CrossingReportInfo[i].GapDistance;
+				}
+
+				// Save the excel file under the captured location from the SaveFileDialog
+				excelWorkBook.SaveAs(fileLoc, Type.Missing, Type.Missing, Type.Missing,
+					Type.Missing, Type.Missing, XlSaveAsAccessMode.xlNoChange,
+					Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+			}
+			finally
+			{
+				CleanupExcel(excelApp, excelWorkBook);
+			}
 		}
 
 		/// <summary>
@@ -588,7 +595,7 @@ namespace NorriLix.PipeCrossing
 		{
 			// The null checks let this run with either object absent; after Quit, the COM
 			// reference to the application is released.
-			if (workbook != null) workbook.Close(Type.Missing, Type.Missing, Type.Missing);
+			if (workbook != null) workbook.Close(false, Type.Missing, Type.Missing);
 			if (app != null)
 			{
 				app.Quit();

@@ -404,6 +404,9 @@ namespace NorriLix.PipeCrossing
 
             if (dialogVal != true) return;
 
+            Excel.Application excelApp = null;
+            Excel.Workbook excelWorkBook = null;
+
             try
             {
                 string fileName = saveFileDialog.FileName;
@@ -415,8 +418,8 @@ namespace NorriLix.PipeCrossing
                     System.IO.File.Delete(fileName);
                 }
 
-                Excel.Application excelApp = new Excel.Application();
-                Excel.Workbook excelWorkBook = excelApp.Workbooks.Add(Type.Missing);
+                excelApp = new Excel.Application();
+                excelWorkBook = excelApp.Workbooks.Add(Type.Missing);
 
                 // This line relies on the new workbook's default sheet being named "Sheet1".
                 Excel.Worksheet excelWorkSheet  = excelWorkBook.Sheets["Sheet1"];
@@ -451,12 +454,14 @@ namespace NorriLix.PipeCrossing
               Type.Missing, Type.Missing, Type.Missing, Type.Missing,
               Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing,
               Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-
-                CleanupExcel(excelApp, excelWorkBook);
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                CleanupExcel(excelApp, excelWorkBook);
             }
         }
 
@@ -464,7 +469,7 @@ namespace NorriLix.PipeCrossing
         {
             // The workbook is closed before Excel quits, so the Excel process is not left holding
             // it.
-            if (workbook != null) workbook.Close(Type.Missing, Type.Missing, Type.Missing);
+            if (workbook != null) workbook.Close(false, Type.Missing, Type.Missing);
 
             if (app != null)
             {
