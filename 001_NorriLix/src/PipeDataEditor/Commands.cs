@@ -66,6 +66,7 @@ namespace NorriLix.PipeDataEditor
             if (_paletteSets.TryGetValue(name, out PaletteSet ps))
             {
                 ps.Close();   // Close the palette set
+                ps.Dispose();
                 _paletteSets.Remove(name);
             }
         }
