@@ -56,6 +56,29 @@ namespace Tests
             Assert.Equal(new[] { "P1", "P2" }, Rows(saved, 0).Select(r => r.Name.Value));
             Assert.Equal("450 mm Concrete Pipe", Part<Pipe>("P1").PartSizeName);
             Assert.Equal(97.125, Part<Pipe>("P2").EndPoint.Z, 6);
+
+            // A run from a pipe with no structure upstream (P1 freed from MH1) takes the next pipe.
+            Part<Pipe>("P1").StartStructureId = ObjectId.Null;
+            Host.Feed("211", "212", "");
+            read.Items.Single().IsSelected = true;
+            read.CreateNewGroup();
+            var inlet = (GroupViewModel)read.Items.Single().Items.Last();
+            inlet.IsSelected = true;
+            read.AddObjects();
+            Assert.Equal(new[] { "P1", "P2" }, Rows(inlet, 0).Select(r => r.Name.Value));
+            // Removing the last pipe leaves the new last pipe without a node drop.
+            Rows(inlet, 0)[1].IsSelected = true;
+            read.RemoveObjects();
+            Assert.Null(Rows(inlet, 0).Single().NodeDrop.Value);
+
+            // A pipe erased from the drawing drops out of its saved group, also once the drawing is saved.
+            string[] outfall() => Rows((GroupViewModel)new Editor.MainViewModel(new Editor.Model()).Items.Single().Items.Single(g => g.Name == "Outfall"), 0).Select(r => r.Name.Value).ToArray();
+            Part<Pipe>("P2").Erase();
+            Assert.Equal(new[] { "P1" }, outfall());
+            Db.SaveAs(InFolder("erased.json"), DwgVersion.Current);
+            Host.Reset();
+            Db = Host.Open(InFolder("erased.json")).Database;
+            Assert.Equal(new[] { "P1" }, outfall());
         }
 
         [Fact]
@@ -63,6 +86,7 @@ namespace Tests
         {
             Host.Feed("212", "");
             var vm = new MainViewModel(new Model());
+            vm.UpdateDrawing(); // no group selected: nothing to write
             var network = vm.Items.Single();
             network.Items.Single().IsSelected = true;
             vm.RemoveGroup();

@@ -566,6 +566,15 @@ namespace NorriLix.PipeDataEditor
                 (SelectedGroup.Items[1] as ComponentGroupViewModel).Components.Remove(comp);
                 SelectedGroup.AllComponents.Remove(comp.Component);
             }
+            // Node drops of the remaining pipes are recomputed as in AddObjects.
+            var pipeGroup = SelectedComponentGroup;
+            for (int i = 0; i < pipeGroup.Components.Count; i++)
+            {
+                if (i == pipeGroup.Components.Count - 1)
+                    pipeGroup.Components[i].NodeDrop.Value = null;
+                else
+                    pipeGroup.Components[i].NodeDrop.Value = pipeGroup.Components[i].EndInvert.Value - pipeGroup.Components[i + 1].StartInvert.Value;
+            }
         }
         /// <summary>
         /// Model.CreateNewGroup returns the new group name, and an empty result means no group was

@@ -539,6 +539,15 @@ namespace CydeVio.PipeDataManager
                 (SelectedGroup.Items[1] as ComponentGroupViewModel).Components.Remove(structure);
                 SelectedGroup.AllComponents.Remove(structure.Component);
             }
+            // The node drops of the remaining pipes are recomputed as in AddObjects.
+            ComponentGroupViewModel pipeGroup = SelectedComponentGroup;
+            for (int i = 0; i < pipeGroup.Components.Count; i++)
+            {
+                if (i == pipeGroup.Components.Count - 1)
+                    pipeGroup.Components[i].NodeDrop.Value = null;
+                else
+                    pipeGroup.Components[i].NodeDrop.Value = pipeGroup.Components[i].EndInvert.Value - pipeGroup.Components[i + 1].StartInvert.Value;
+            }
         }
         /// <summary>
         /// Create a new group in the selected network.
@@ -818,6 +827,7 @@ namespace CydeVio.PipeDataManager
             // Builds one update request per modified property of every changed pipe and structure
             // in the selected group, hands all of them to the model in one call, regenerates the
             // display and then lets each component update its old values.
+            if (SelectedGroup == null) return;
             ComponentGroupViewModel pipeGroup = SelectedGroup.Items[0] as ComponentGroupViewModel;
             ComponentGroupViewModel structureGroup = SelectedGroup.Items[1] as ComponentGroupViewModel;
             // Update autocad database

@@ -519,6 +519,16 @@ namespace NorriLix.PipeDataEditor
                 (SelectedGroup.Items[1] as ComponentGroupViewModel).Components.Remove(s);
                 SelectedGroup.AllComponents.Remove(s.Component);
             }
+
+            // Node drops of the remaining pipes are recomputed as in AddObjects.
+            var remainingPipes = SelectedComponentGroup.Components;
+            for (int i = 0; i < remainingPipes.Count; i++)
+            {
+                if (i == remainingPipes.Count - 1)
+                    remainingPipes[i].NodeDrop.Value = null;
+                else
+                    remainingPipes[i].NodeDrop.Value = remainingPipes[i].EndInvert.Value - remainingPipes[i + 1].StartInvert.Value;
+            }
         }
 
         /// <summary>
@@ -607,6 +617,7 @@ namespace NorriLix.PipeDataEditor
         /// </summary>
         public void UpdateDrawing()
         {
+            if (SelectedGroup == null) return;
             ComponentGroupViewModel pipeModels = SelectedGroup.Items[0] as ComponentGroupViewModel;
             ComponentGroupViewModel structureModels = SelectedGroup.Items[1] as ComponentGroupViewModel;
             List<PropertyUpdateRequestInfo> propertyUpdateRequests = new List<PropertyUpdateRequestInfo>();
