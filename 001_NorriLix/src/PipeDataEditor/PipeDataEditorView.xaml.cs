@@ -267,12 +267,15 @@ namespace NorriLix.PipeDataEditor
                     {
                         // Cutting the last character maps the collection property to its value
                         // property: Styles gives Style.Value and Sizes gives Size.Value. The shown
-                        // text and the combo box's text share this binding, while the combo box
-                        // items come from the plural's Value.
+                        // text (N3 for numeric columns) and the combo box's text bind this path,
+                        // while the combo box items come from the plural's Value.
                         Binding textBinding = new Binding(e.PropertyName.Remove(e.PropertyName.Length - 1) + ".Value");
 
                         var textBlockFactory = new FrameworkElementFactory(typeof(TextBlock));
-                        textBlockFactory.SetBinding(TextBlock.TextProperty, textBinding);
+                        var displayBinding = new Binding(e.PropertyName.Remove(e.PropertyName.Length - 1) + ".Value");
+                        if (property.IsNumeric)
+                            displayBinding.StringFormat = "N3";
+                        textBlockFactory.SetBinding(TextBlock.TextProperty, displayBinding);
                         trigger.Binding = new Binding(e.PropertyName.Remove(e.PropertyName.Length - 1) + ".Modified");
                         textBlockFactory.SetValue(TextBlock.StyleProperty, style);
                         textBlockFactory.SetValue(TextBlock.MarginProperty, new Thickness(1));
