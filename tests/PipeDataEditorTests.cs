@@ -99,6 +99,10 @@ namespace Tests
             var p2 = Rows(group, 0).Single();
             p2.StartInvert.Value = 97.3;
             p2.Size.Value = 300;
+            int asked = 0;
+            vm.MessageBoxDisplayRequested += (o, e) => e.Cancel = asked++ == 0;
+            p2.Name.Value = "P1"; // taken: declined once, the saved name comes back without asking again
+            Assert.Equal(("P2", 1), (p2.Name.Value, asked));
             group.Name = "Branch";
             vm.SaveGroup();
             Rows(group, 1)[1].Rim.Value = 98.8;

@@ -394,11 +394,11 @@ namespace CydeVio.PipeDataManager
                         string oldName = Name.Value;
                         int count = 0;
                         // Adds numbered suffixes until the name is free both in the group (checked
-                        // with this view model passed in) and in the drawing's network. For
-                        // example, if 'MH1' is taken it becomes 'MH1 - (1)', and if that is taken
-                        // too it becomes 'MH1 - (2)'. The suffix is always added to the typed
-                        // name, not to the last attempt.
-                        while (cgvm.NameExists(newName, this) || Model.NameExists(newName, Component.GetType(), cgvm.Network))
+                        // with this view model passed in) and in the drawing's network, where the
+                        // part's own saved name counts as free. For example, if 'MH1' is taken it
+                        // becomes 'MH1 - (1)', and if that is taken too it becomes 'MH1 - (2)'. The
+                        // suffix is always added to the typed name, not to the last attempt.
+                        while (cgvm.NameExists(newName, this) || newName != Name.SavedValue && Model.NameExists(newName, Component.GetType(), cgvm.Network))
                         {
                             newName = oldName + " - (" + ++count + ")";
                         }

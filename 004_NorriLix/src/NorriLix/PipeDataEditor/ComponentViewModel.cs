@@ -455,8 +455,9 @@ namespace NorriLix.PipeDataEditor
                     string name1 = Name.Value;
                     int count = 0;
                     // Adds a number until the name is free both in this list and in the drawing's
-                    // network, e.g. "MH1" becomes "MH1 - (1)", then "MH1 - (2)".
-                    while (cgvm.NameExists(name1, this) && this.Model.NameExists(name1, Component.GetType(), cgvm.Network))
+                    // network (where the part's own saved name counts as free), e.g. "MH1" becomes
+                    // "MH1 - (1)", then "MH1 - (2)".
+                    while (cgvm.NameExists(name1, this) || name1 != Name.SavedValue && this.Model.NameExists(name1, Component.GetType(), cgvm.Network))
                         name1 = Name.Value + " - (" + (++count) + ")";
                     if (count > 0)
                     {
