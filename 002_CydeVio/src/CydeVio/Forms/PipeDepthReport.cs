@@ -1247,13 +1247,13 @@ namespace CydeVio.Forms
                             }
                         }
 
+                        tr.Commit();
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
                         MessageBox.Show("\nError: " + ex.Message);
                         tr.Abort();
                     }
-                    tr.Commit();
                 }
             }
             else
@@ -1316,12 +1316,13 @@ namespace CydeVio.Forms
                                         continue;
 
                                     Handle h = MiscUtil.ConvertStringToHandle(tv.Value as string);
-                                    ObjectId id = db.GetObjectId(false, h, 0);
 
                                     try
                                     {
-                                        // GetObject throws for an erased object, and the catch
-                                        // skips it so the rest of the group is still returned.
+                                        // GetObjectId throws for a handle no longer in the drawing
+                                        // and GetObject for an erased object; the catch skips
+                                        // either so the rest of the group is still returned.
+                                        ObjectId id = db.GetObjectId(false, h, 0);
                                         DBObject dbObj = tr.GetObject(id, OpenMode.ForRead);
                                         result.Add(dbObj);
 
