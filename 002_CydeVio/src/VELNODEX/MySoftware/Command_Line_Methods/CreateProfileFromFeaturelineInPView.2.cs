@@ -26,6 +26,10 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
 
         public static void CreateProfFromFeatureLine()
         {
+            doc = Application.DocumentManager.MdiActiveDocument;
+            db = doc.Database;
+            editor = doc.Editor;
+            cDoc = CivilApplication.ActiveDocument;
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 ProfileView pView = (ProfileView)Functions.GetDBObject("Select Profile View", typeof(ProfileView));

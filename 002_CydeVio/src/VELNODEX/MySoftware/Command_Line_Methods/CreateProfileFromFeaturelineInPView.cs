@@ -26,6 +26,10 @@ namespace VELNODEX.MySoftware.Command_Line_Methods
         private static CivilDocument cDoc = CivilApplication.ActiveDocument;
         public static void CreateProfFromFeatureLine()
         {
+            doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            db = doc.Database;
+            editor = doc.Editor;
+            cDoc = CivilApplication.ActiveDocument;
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
                 //Step 1: Get the profileview and its alignment		
