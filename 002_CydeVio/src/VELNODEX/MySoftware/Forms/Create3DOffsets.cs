@@ -52,9 +52,8 @@ namespace VELNODEX.MySoftware.Forms
         }
         private void LoadBtn_Click(object sender, EventArgs e)
         {
-            // The file name suggested for loading ends in "-Offsets.asc", while saving suggests
-            // "-3DOffsets.asc".
-            OpenFileDialog.FileName = doc.Name.Split('\\').Last().Replace(".dwg", "-Offsets.asc");
+            // The file name suggested for loading ends in "-3DOffsets.asc", as saving suggests.
+            OpenFileDialog.FileName = doc.Name.Split('\\').Last().Replace(".dwg", "-3DOffsets.asc");
             OpenFileDialog.Title = "Load Offsets Table";
             OpenFileDialog.InitialDirectory = FennetiaQuavirenDirectory;
             OpenFileDialog.DefaultExt = "asc";
@@ -64,7 +63,7 @@ namespace VELNODEX.MySoftware.Forms
             {
                 if (!string.IsNullOrWhiteSpace(OpenFileDialog.FileName))
                 {
-                    string[] file = System.IO.File.ReadAllLines(OpenFileDialog.FileName, Encoding.ASCII);
+                    string[] file = System.IO.File.ReadAllLines(OpenFileDialog.FileName, Encoding.UTF8);
                     if (file.Length == 0) return;
                     vsOffsets.Rows.Clear();
                     // Row 0 is the header line that Save writes, so reading starts at row 1.
@@ -143,7 +142,7 @@ namespace VELNODEX.MySoftware.Forms
                     }
                     sb.AppendLine();
                 }
-                System.IO.File.WriteAllText(SaveFileDialog.FileName, sb.ToString(), Encoding.ASCII);
+                System.IO.File.WriteAllText(SaveFileDialog.FileName, sb.ToString(), new UTF8Encoding(false));
             }
         }
         private void ProcessBtn_Click(object sender, EventArgs e)
