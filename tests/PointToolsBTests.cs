@@ -119,6 +119,9 @@ namespace Tests
             Assert.Equal(new[] { "12.5", "12.5", "12.5" }, Attr("ELEV"));
             Assert.Equal(new[] { "TOP", "EP", "EP" }, Attr("DESC"));
             Assert.Equal(new Point3d(10, 5, 12.5), Blocks()[2].Position);
+            // Esc at a DESC prompt ends the command.
+            Run("AddPtAtVertex2DPolyline", pl, "", "", "*Cancel*", "", "");
+            Assert.Equal(4, Blocks().Length);
         }
 
         [Fact]
@@ -129,6 +132,9 @@ namespace Tests
             Assert.Equal(new[] { "1", "2", "3" }, Attr("PTNUM"));
             Assert.Equal(new[] { "1", "2", "3.25" }, Attr("ELEV"));
             Assert.Equal(new[] { "TOP", "TOP", "MH" }, Attr("DESC"));
+            // Esc at a DESC prompt ends the command.
+            Run("AddPtAtVertex3DPolyline", pl, "", "", "*Cancel*", "", "");
+            Assert.Equal(4, Blocks().Length);
         }
 
         [Fact]
@@ -160,6 +166,10 @@ namespace Tests
             Run("InterpolatePtBetween2PtsPoly", pl, pts[0], pts[1], "20,20", "END", "", "*Cancel*");
             var b = Blocks()[2];
             Assert.Equal(new[] { "3", "104", "END" }, new[] { "PTNUM", "ELEV", "DESC" }.Select(t => Attribute(b, t)));
+            // The same on a polyline drawn at an elevation.
+            Run("InterpolatePtBetween2PtsPoly", Pline(5, 0, 0, 20, 0, 20, 30), pts[0], pts[1], "20,20", "", "", "*Cancel*");
+            Assert.Equal("104", Attribute(Blocks().Last(), "ELEV"));
+            Assert.Equal(4, Blocks().Length);
         }
     }
 }

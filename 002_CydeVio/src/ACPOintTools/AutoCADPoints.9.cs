@@ -90,6 +90,7 @@ namespace ACPOintTools
                             PromptStringOptions attOptions = new PromptStringOptions("\n Enter DESC<" + atValue1 + ">: ");
                             attOptions.AllowSpaces = true;
                             PromptResult attResult = acDoc.Editor.GetString(attOptions);
+                            if (attResult.Status != PromptStatus.OK) break;
 
                             // A non-empty answer becomes the new default. For example, with
                             // default TREE, typing FENCE labels this point FENCE, the next prompt
@@ -174,6 +175,7 @@ namespace ACPOintTools
                             PromptStringOptions attOptions = new PromptStringOptions("\n Enter DESC<" + atValue1 + ">: ");
                             attOptions.AllowSpaces = true;
                             PromptResult attResult = acDoc.Editor.GetString(attOptions);
+                            if (attResult.Status != PromptStatus.OK) break;
 
                             if (attResult.StringResult != String.Empty)
                             {
@@ -387,11 +389,11 @@ namespace ACPOintTools
                             string ReferenceElevation2 = GetAttribute(transaction, referencePt2, "ELEV");
                             double elevationOfReference2 = Convert.ToDouble(ReferenceElevation2);
 
-                            // Z is set to 0 so that only the plan position of each block is
-                            // matched against the polyline. GetDistAtPoint returns the length
+                            // Z is set to the polyline's elevation so that only the plan position
+                            // of each block is matched against the polyline. GetDistAtPoint returns the length
                             // along the curve from its start to that point.
-                            double refDistance1 = acrPoly.GetDistAtPoint(new Point3d(xPt1, yPt1, 0));
-                            double refDistance2 = acrPoly.GetDistAtPoint(new Point3d(xPt2, yPt2, 0));
+                            double refDistance1 = acrPoly.GetDistAtPoint(new Point3d(xPt1, yPt1, acrPoly.Elevation));
+                            double refDistance2 = acrPoly.GetDistAtPoint(new Point3d(xPt2, yPt2, acrPoly.Elevation));
 
                             // The branches order the two references by distance along the
                             // polyline, so the grade is always computed from the nearer reference
@@ -439,7 +441,7 @@ namespace ACPOintTools
                                                     atValue1 = attResult.StringResult;
 
                                                     // Get distance between first point and target
-                                                    double distanceToTargetPoint = acrPoly.GetDistAtPoint(new Point3d(targetLocation.X, targetLocation.Y, 0));
+                                                    double distanceToTargetPoint = acrPoly.GetDistAtPoint(new Point3d(targetLocation.X, targetLocation.Y, acrPoly.Elevation));
 
                                                     double distanceFromStart = distanceToTargetPoint - refDistance1;
 
@@ -460,7 +462,7 @@ namespace ACPOintTools
                                                 else if (attResult.StringResult == String.Empty)
                                                 {
                                                     // Get distance between first point and target
-                                                    double distanceToTargetPoint = acrPoly.GetDistAtPoint(new Point3d(targetLocation.X, targetLocation.Y, 0));
+                                                    double distanceToTargetPoint = acrPoly.GetDistAtPoint(new Point3d(targetLocation.X, targetLocation.Y, acrPoly.Elevation));
 
                                                     // This is the same computation as the non-empty
                                                     // branch; only the description differs, here being
@@ -523,7 +525,7 @@ namespace ACPOintTools
                                                     atValue1 = attResult.StringResult;
 
                                                     // Get distance between second point and target
-                                                    double distanceToTargetPoint = acrPoly.GetDistAtPoint(new Point3d(targetLocation.X, targetLocation.Y, 0));
+                                                    double distanceToTargetPoint = acrPoly.GetDistAtPoint(new Point3d(targetLocation.X, targetLocation.Y, acrPoly.Elevation));
 
                                                     // The offset is measured from the second reference,
                                                     // the one nearer the start. With the example, a pick
@@ -539,7 +541,7 @@ namespace ACPOintTools
                                                 else if (attResult.StringResult == String.Empty)
                                                 {
                                                     // Get distance between second point and target
-                                                    double distanceToTargetPoint = acrPoly.GetDistAtPoint(new Point3d(targetLocation.X, targetLocation.Y, 0));
+                                                    double distanceToTargetPoint = acrPoly.GetDistAtPoint(new Point3d(targetLocation.X, targetLocation.Y, acrPoly.Elevation));
 
                                                     double distanceFromStart = distanceToTargetPoint - refDistance2;
 
