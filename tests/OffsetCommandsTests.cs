@@ -60,6 +60,10 @@ namespace Tests
             Run("SetOffsetPt", raised[0], raised[1], "15,70", "EP", "", "4", "0.25", "TC", "", "*Cancel*");
             Assert.Equal(new[] { (15.0, 70.0, "52.5"), (11.8, 72.4, "52.75") },
                 NewPoints().Skip(4).Select(p => (System.Math.Round(p.x, 6), System.Math.Round(p.y, 6), p.elev)));
+            // A pick behind the first block extends the grade backwards; an unparsable offset
+            // ends the command and keeps the points already placed.
+            Run("SetOffsetPt", a, b, "-5,0", "EP", "", "2", "0.5", "TC", "", "8,0", "EP", "", "x");
+            Assert.Equal(new[] { (-5.0, "9.5"), (-5.0, "10"), (8.0, "10.8") }, NewPoints().Skip(6).Select(p => (p.x, p.elev)));
         }
 
         [Fact]
@@ -69,6 +73,10 @@ namespace Tests
                 "8,0", "", "", "", "", "", "", "*Cancel*");
             Assert.Equal(new[] { ("3", 5.0, 0.0, "10.5", "EP"), ("4", 5.0, 2.0, "11", "TC"), ("5", 8.0, 0.0, "10.8", "EP"), ("6", 8.0, 2.0, "11.3", "TC") },
                 NewPoints().Select(p => (p.num, System.Math.Round(p.x, 6), System.Math.Round(p.y, 6), p.elev, p.desc)).ToArray());
+            // A pick at the polyline's end still gets its offset point.
+            Run("SetOffsetPtPoly", pline, a, b, "20,0", "EP", "", "2", "0.5", "TC", "", "*Cancel*");
+            Assert.Equal(new[] { (20.0, 0.0, "12"), (20.0, 2.0, "12.5") },
+                NewPoints().Skip(4).Select(p => (System.Math.Round(p.x, 6), System.Math.Round(p.y, 6), p.elev)));
         }
     }
 }

@@ -26,8 +26,8 @@ namespace ACPOintTools
         /// slope and one line direction from them. It then repeats point picking until the point
         /// prompt returns anything but OK, and every pick inserts a main block and an offset block.
         /// Here offsetDesc is the default for main blocks and description is the default for offset
-        /// blocks. There is no try/catch, so an unparsable answer throws out of the command before
-        /// tr.Commit runs.
+        /// blocks. Exceptions inside the picking loop are caught and printed, and the transaction is
+        /// still committed afterward.
         /// </summary>
         [CommandMethod("SetOffsetPt")]
         public static void SetOffsetPt()
@@ -61,8 +61,7 @@ namespace ACPOintTools
             int pointnum = GetNextPtnum();
 
             // In this method the transaction only opens the picked reference blocks for read. It
-            // is committed at the end whether or not the picks succeed, but an exception skips
-            // Commit and the using block disposes it uncommitted.
+            // is committed at the end whether or not the picks succeed.
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 // Select a point block
@@ -109,6 +108,8 @@ namespace ACPOintTools
                         var riseOverRun = rise / run; // slope
 
                         PromptPointResult ppr;
+                        try
+                        {
                         // The loop ends only through the break below: the while condition is
                         // checked only after an OK point, so it is always true there.
                         do
@@ -126,11 +127,11 @@ namespace ACPOintTools
 
                             // calculate the distance between the new point and pt
                             var disBtwNewPtnPt = new Point2d(pt.X, pt.Y).GetDistanceTo(new Point2d(newPt.X, newPt.Y));
-                            // The distance is unsigned and measured straight from the first
-                            // reference, not projected onto the pt→pt2 line. A pick behind pt or
-                            // off to the side therefore gets the value it would have that far
-                            // toward pt2. With slope 0.02, a pick 20 units from pt at 100.00 gives
-                            // 100.40.
+                            if ((newPt.X - pt.X) * (pt2.X - pt.X) + (newPt.Y - pt.Y) * (pt2.Y - pt.Y) < 0) disBtwNewPtnPt = -disBtwNewPtnPt;
+                            // The distance is measured straight from the first reference, not
+                            // projected onto the pt→pt2 line, and is negative for a pick behind
+                            // pt, so the grade is extended backwards. With slope 0.02, a pick 20
+                            // units from pt at 100.00 gives 100.40.
                             double newElev = elevation + disBtwNewPtnPt * riseOverRun;
                             // The value is rounded to two decimals before use, and the offset
                             // block's elevation is built from this rounded value, not from
@@ -535,6 +536,11 @@ namespace ACPOintTools
 
                         }
                         while (ppr.Status == PromptStatus.OK);
+                        }
+                        catch (System.Exception ex)
+                        {
+                            ed.WriteMessage(Convert.ToString(ex));
+                        }
                     }
                 }
                 // Reached after the loop's break or after a failed reference pick; commits the
@@ -689,11 +695,11 @@ namespace ACPOintTools
                                         double offsetNewDist1 = newDist1 + 0.10;
                                         // The heading is estimated from the chord to a point 0.10
                                         // units further along the polyline, which follows the
-                                        // local direction at the pick even on bends. A pick within
-                                        // 0.10 of the polyline's end asks for a distance past its
-                                        // length; that throws and is caught below.
-                                        Point3d pointUsedForAngle = pline.GetPointAtDist(offsetNewDist1);
-                                        double angle = GetAngle(newPt, pointUsedForAngle);
+                                        // local direction at the pick even on bends. Within 0.10
+                                        // of the polyline's end a point 0.10 back is used instead,
+                                        // and the chord runs from it toward the pick.
+                                        Point3d pointUsedForAngle = offsetNewDist1 <= pline.Length ? pline.GetPointAtDist(offsetNewDist1) : pline.GetPointAtDist(newDist1 - 0.10);
+                                        double angle = offsetNewDist1 <= pline.Length ? GetAngle(newPt, pointUsedForAngle) : GetAngle(pointUsedForAngle, newPt);
                                         // angleRadian is computed once per pick and used by
                                         // whichever Offset/ZDelta branch runs next.
                                         double angleRadian = D2R(angle);
@@ -844,9 +850,9 @@ namespace ACPOintTools
                                         double offsetNewDist1 = newDist1 + 0.10;
                                         // Empty DESC answer: the main block above kept the
                                         // unchanged description. The same 0.10 lookahead follows,
-                                        // with the same limit near the polyline's end.
-                                        Point3d pointUsedForAngle = pline.GetPointAtDist(offsetNewDist1);
-                                        double angle = GetAngle(newPt, pointUsedForAngle);
+                                        // stepping back instead near the polyline's end.
+                                        Point3d pointUsedForAngle = offsetNewDist1 <= pline.Length ? pline.GetPointAtDist(offsetNewDist1) : pline.GetPointAtDist(newDist1 - 0.10);
+                                        double angle = offsetNewDist1 <= pline.Length ? GetAngle(newPt, pointUsedForAngle) : GetAngle(pointUsedForAngle, newPt);
                                         double angleRadian = D2R(angle);
 
                                         // Get user input Offset
