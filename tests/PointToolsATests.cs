@@ -93,6 +93,8 @@ namespace Tests
         [Fact]
         public void SelectObjectsByWindowExportsThePointsInside()
         {
+            // A line inside the window is left out.
+            Add(new Line(new Point3d(0.5, 0.5, 0), new Point3d(1.5, 1.5, 0)));
             Point("1,1", "10", "A");
             Point("50,50", "11", "B");
             Point("8,9", "12", "C");

@@ -71,9 +71,9 @@ namespace ACPOintTools
                         // Step through the objects
                         foreach (ObjectId oId in sset.GetObjectIds())
                         {
-                            // Each selected object is cast to BlockReference, so the window must
-                            // contain only point blocks.
-                            BlockReference ent = (BlockReference)Tx.GetObject(oId, OpenMode.ForWrite);
+                            // A selected object that is not a block reference is skipped.
+                            BlockReference ent = Tx.GetObject(oId, OpenMode.ForRead) as BlockReference;
+                            if (ent == null) continue;
                             var X = ent.Position.X;
                             var Y = (ent.Position.Y);
                             var elev = GetAttribute(Tx, ent, "ELEV");
