@@ -70,6 +70,10 @@ namespace Tests
             Assert.Contains("distance = 50\n grade = 3", output);
             output = Run("InfoBetween2PtsPoly", a, b, Polyline2d(), "OK");
             Assert.Contains("distance between points on polyline = 70\n grade = 2.143", output);
+            // Blocks at Z = ELEV: the grade is the rise over the plan distance.
+            var raised = RaisedPair();
+            output = Run("InfoBetween2Pts", raised[0], raised[1], "OK");
+            Assert.Contains("distance = 50.249\n grade = 10", output);
         }
 
         [Fact]

@@ -674,10 +674,11 @@ namespace ACPOintTools
                             //calculate elevation change between the two points
                             double pads_Elev = dbl_blkRef2ELEV - dbl_blkRefELEV;
                             double round_padELev = Math.Round(pads_Elev, 3);
-                            // For example, ELEV 100.00 and 101.50 with distance 75 gives 1.5 / 75
-                            // * 100 = 2%. Two blocks at the same position give a zero distance,
-                            // and double division then yields Infinity or NaN instead of throwing.
-                            double grade = (pads_Elev / distance) * 100;
+                            // The grade is over the plan distance. For example, ELEV 100.00 and
+                            // 101.50 75 apart in plan give 1.5 / 75 * 100 = 2%. Two blocks at the
+                            // same position give a zero distance, and double division then yields
+                            // Infinity or NaN instead of throwing.
+                            double grade = (pads_Elev / new Ge.Point2d(point1.X, point1.Y).GetDistanceTo(new Ge.Point2d(point2.X, point2.Y))) * 100;
                             double round_grade = Math.Round(grade, 3);
                             Wf.MessageBox.Show($"Pt1 ELEV = {round_blkRefELEV}\n Pt2 ELEV = {round_blkRef2ELEV}\n delta = {round_padELev}\n distance = {round_distance}\n grade = {round_grade}", "Info");
                         }
