@@ -594,8 +594,8 @@ namespace ACPOintTools
                     if (per1.Status == PromptStatus.OK)
                     {
                         BlockReference br1 = (BlockReference)tr.GetObject(per1.ObjectId, OpenMode.ForRead);
-                        // Only X and Y are kept, so the block's Z is dropped when its position is
-                        // turned into a point for the polyline lookup below.
+                        // Only X and Y are kept; the polyline lookup below sets Z to the
+                        // polyline's elevation.
                         var X1 = br1.Position.X;
                         var Y1 = br1.Position.Y;
 
@@ -619,12 +619,12 @@ namespace ACPOintTools
                             double elevation2 = Convert.ToDouble(attElev2);
 
                             // calculate the distance along the polyline
-                            var dist1 = pline.GetDistAtPoint(new Point3d(X1, Y1, 0));
-                            // Both lookups measure from the polyline's start and expect the Z-zero
-                            // point to lie on the polyline, so the reference blocks must sit on
+                            var dist1 = pline.GetDistAtPoint(new Point3d(X1, Y1, pline.Elevation));
+                            // Both lookups measure from the polyline's start and expect the plan
+                            // position to lie on the polyline, so the reference blocks must sit on
                             // it. These calls are outside the try, so an exception from them is
                             // not caught.
-                            var dist2 = pline.GetDistAtPoint(new Point3d(X2, Y2, 0));
+                            var dist2 = pline.GetDistAtPoint(new Point3d(X2, Y2, pline.Elevation));
 
                             // calculate the change in elevation and distance along the polyline
                             var las = dist2 - dist1;
@@ -656,9 +656,9 @@ namespace ACPOintTools
                                     Point3d newPt = ppr.Value;
 
                                     // calculate the distance between for new point along the polyline
-                                    var newDist1 = pline.GetDistAtPoint(newPt);
-                                    // newDist1 comes from the raw picked point, Z included, so the
-                                    // pick must land on the polyline. newRun is signed, so a pick
+                                    var newDist1 = pline.GetDistAtPoint(new Point3d(newPt.X, newPt.Y, pline.Elevation));
+                                    // newDist1 comes from the picked point in plan, so the pick
+                                    // must land on the polyline. newRun is signed, so a pick
                                     // before br1 extrapolates backward from elevation1. In the
                                     // example, a pick at distance 35 gives a newRun of 25 and a
                                     // newElev of 50.50.

@@ -77,7 +77,7 @@ namespace ACPOintTools
             string elev1s = GetAttribute(tr, startPtRef, "ELEV");
             double elev1 = Convert.ToDouble(elev1s);
 
-            double sta1 = pline.GetDistAtPoint(new Point3d(pt1a.X, pt1a.Y, 0));
+            double sta1 = pline.GetDistAtPoint(new Point3d(pt1a.X, pt1a.Y, pline.Elevation));
 
             //Select endpoint
             PromptEntityOptions opEnd = new PromptEntityOptions("\nSelect an endpoint:");
@@ -91,7 +91,7 @@ namespace ACPOintTools
               string elev2s = GetAttribute(tr, endPtRef, "ELEV");
               double elev2 = Convert.ToDouble(elev2s);
 
-              double sta2 = pline.GetDistAtPoint(new Point3d(pt2a.X, pt2a.Y, 0));
+              double sta2 = pline.GetDistAtPoint(new Point3d(pt2a.X, pt2a.Y, pline.Elevation));
 
               //Get station increment
               PromptStringOptions opIncrement = new PromptStringOptions("\nStation increment<" + defaultStaInc + ">:");
@@ -327,7 +327,7 @@ namespace ACPOintTools
             double y1 = pt1.Y;
             // Station of the start block, measured along the polyline from its first vertex; the
             // block is expected to lie on the polyline.
-            double sta1 = pline.GetDistAtPoint(new Point3d(x1, y1, 0));
+            double sta1 = pline.GetDistAtPoint(new Point3d(x1, y1, pline.Elevation));
             double z1 = Convert.ToDouble(GetAttribute(tr, startPtRef, "ELEV"));
 
             //Select endpoint
@@ -340,7 +340,7 @@ namespace ACPOintTools
               Point3d pt2 = endPtRef.Position;
               double x2 = pt2.X;
               double y2 = pt2.Y;
-              double sta2 = pline.GetDistAtPoint(new Point3d(x2, y2, 0));
+              double sta2 = pline.GetDistAtPoint(new Point3d(x2, y2, pline.Elevation));
               double z2 = Convert.ToDouble(GetAttribute(tr, endPtRef, "ELEV"));
 
               double deltaSta = sta2 - sta1;

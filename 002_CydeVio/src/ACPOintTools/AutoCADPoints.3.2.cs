@@ -336,8 +336,8 @@ namespace ACPOintTools
         }
 
         /// <summary>
-        /// This is the 2D counterpart for a lightweight polyline. Block positions are flattened to
-        /// Z = 0 before measuring along the line. It places one point per command, either by pick
+        /// This is the 2D counterpart for a lightweight polyline. Block positions are set to the
+        /// polyline's elevation before measuring along the line. It places one point per command, either by pick
         /// or by a typed distance.
         /// </summary>
         [Autodesk.AutoCAD.Runtime.CommandMethod("AddPtDistGradePoly2D")]
@@ -398,9 +398,9 @@ namespace ACPOintTools
                                 Ge.Point2d newPoint = new Ge.Point2d(newPointX, newPointY);
 
                                 // get distance of basePoint on the line (base point without Z value)
-                                double distPoint = calline2d.GetDistAtPoint(new Ge.Point3d(basePointX, basePointY, 0));
+                                double distPoint = calline2d.GetDistAtPoint(new Ge.Point3d(basePointX, basePointY, calline2d.Elevation));
                                 // get distance of new point (without Z value)
-                                double distTarget = calline2d.GetDistAtPoint(new Ge.Point3d(newPointX, newPointY, 0));
+                                double distTarget = calline2d.GetDistAtPoint(new Ge.Point3d(newPointX, newPointY, calline2d.Elevation));
                                 // do a check for which value is greater (1 or 2nd)
                                 // if newPoint is ahead/greater in value than the basePoint value then
                                 // add the distance from basePoint to newPoint
@@ -547,7 +547,7 @@ namespace ACPOintTools
                             // is signed, so a negative value goes back toward the start.
                             double distPoint = pdr_base_polyline.Value;
                             //get distance at base point
-                            double distAtPoint = calline2d.GetDistAtPoint(new Ge.Point3d(basePointX, basePointY, 0));
+                            double distAtPoint = calline2d.GetDistAtPoint(new Ge.Point3d(basePointX, basePointY, calline2d.Elevation));
                             // GetPointAtDist throws if this total is below zero or beyond the
                             // polyline length.
                             double totalDist = distAtPoint + distPoint;
@@ -744,10 +744,10 @@ namespace ACPOintTools
                                 AcDb.Polyline calline3d = (AcDb.Polyline)tr.GetObject(per_base_polyline.ObjectId, AcDb.OpenMode.ForRead);
 
                                 // get distance of basePoint on the line
-                                double distPoint = calline3d.GetDistAtPoint(new Ge.Point3d(basePointX, basePointY, 0));
+                                double distPoint = calline3d.GetDistAtPoint(new Ge.Point3d(basePointX, basePointY, calline3d.Elevation));
                                 double round_distPoint = Math.Round(distPoint, 3);
                                 // get distance of newPoint on the line
-                                double distTarget = calline3d.GetDistAtPoint(new Ge.Point3d(newPointX, newPointY, 0));
+                                double distTarget = calline3d.GetDistAtPoint(new Ge.Point3d(newPointX, newPointY, calline3d.Elevation));
                                 double round_distTarget = Math.Round(distTarget, 3);
                                 // The distance is signed. It is negative when the second block
                                 // lies nearer the polyline start than the first.
