@@ -153,9 +153,10 @@ namespace Tests
             File.WriteAllLines(InFolder("q.csv"), new[] { "P,E,N,Z", "3,1.5,2,3" });
             var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
             System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-            try { Run("ImportPickPointsCSV", InFolder("q.csv")); }
+            try { Run("ImportPickPointsCSV", InFolder("q.csv"), "ImportCSVCircle", InFolder("q.csv")); }
             finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
             Assert.Equal(new Point3d(1.5, 2, 3), ModelSpace().OfType<DBPoint>().Last().Position);
+            Assert.Equal(new Point3d(1.5, 2, 3), ModelSpace().OfType<Circle>().Last().Center);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -576,22 +577,22 @@ namespace ACPOintTools
                         string field2 = fields[1];
                         string field3 = fields[2];
                         string field4 = fields[3];
-                        string field5 = fields[4];
+                        string field5 = fields.Length > 4 ? fields[4] : string.Empty;
 
-                        double dEasting = Convert.ToDouble(field2);
-                        double dNorthing = Convert.ToDouble(field3);
-                        double dElev = Convert.ToDouble(field4);
+                        double dEasting = Convert.ToDouble(field2, CultureInfo.InvariantCulture);
+                        double dNorthing = Convert.ToDouble(field3, CultureInfo.InvariantCulture);
+                        double dElev = Convert.ToDouble(field4, CultureInfo.InvariantCulture);
 
                         Autodesk.AutoCAD.ApplicationServices.Document doc =
                 Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                         Database db = doc.Database;  // autocad database
                         
-                        // Point numbers must be integer text and the coordinates must parse in the
-                        // current culture, or Convert throws and the rest of the file is not
+                        // Point numbers must be integer text and the coordinates must parse with a
+                        // decimal point, or Convert throws and the rest of the file is not
                         // imported. The elevation is used both as the block Z and as the elevation
                         // value passed in.
                         int ptnum = System.Convert.ToInt32(field1); // convert the imported string to an integer
-                        double elev = System.Convert.ToDouble(field4); // convert the imported string to a double
+                        double elev = System.Convert.ToDouble(field4, CultureInfo.InvariantCulture); // convert the imported string to a double
                         
                         AddBlock(ptlayername, new Point3d(dEasting, dNorthing, dElev), ptnum, elev, field5);
                     }
@@ -657,11 +658,11 @@ namespace ACPOintTools
                     string field2 = fields[1];
                     string field3 = fields[2];
                     string field4 = fields[3];
-                    string field5 = fields[4];
+                    string field5 = fields.Length > 4 ? fields[4] : string.Empty;
 
-                    double latitude = Convert.ToDouble(field2);
-                    double longitude = Convert.ToDouble(field3);
-                    double z = Convert.ToDouble(field4);
+                    double latitude = Convert.ToDouble(field2, CultureInfo.InvariantCulture);
+                    double longitude = Convert.ToDouble(field3, CultureInfo.InvariantCulture);
+                    double z = Convert.ToDouble(field4, CultureInfo.InvariantCulture);
 
                     Autodesk.AutoCAD.ApplicationServices.Document doc =
             Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
