@@ -227,6 +227,14 @@ namespace Tests
         {
             Run("InterpElevAlignmentCOGOPt", "C1", "C2", "A0", "100.25", "INTA", "*Cancel*");
             Assert.Equal(new[] { "22.5,0,100.25,INTA" }, NewPoints());
+            // A point off the alignment is measured at its closest point on it.
+            using (var tr = Db.TransactionManager.StartTransaction())
+            {
+                ((CogoPoint)tr.GetObject(ModelSpace().OfType<CogoPoint>().ElementAt(1).ObjectId, OpenMode.ForWrite)).Northing = 5;
+                tr.Commit();
+            }
+            Run("InterpElevAlignmentCOGOPt", "C1", "C2", "A0", "100.75", "OFF", "*Cancel*");
+            Assert.Equal(new[] { "22.5,0,100.25,INTA", "47.5,0,100.75,OFF" }, NewPoints());
         }
 
         [Fact]

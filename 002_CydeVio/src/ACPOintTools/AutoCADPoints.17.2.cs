@@ -469,10 +469,10 @@ namespace ACPOintTools
 						{
 							Alignment intAlignment = (Alignment)acTrans.GetObject(perAlign.ObjectId, OpenMode.ForRead);
 
-							// GetDistAtPoint measures the picked location along the alignment, so
-							// both points should lie on or near it.
-							double startStation = intAlignment.GetDistAtPoint(StartPntLoc);
-							double finalStation = intAlignment.GetDistAtPoint(EndPntLoc);
+							// Each point is measured along the alignment at its closest point on
+							// it, so the points may lie off the alignment.
+							double startStation = intAlignment.GetDistAtPoint(intAlignment.GetClosestPointTo(StartPntLoc, false));
+							double finalStation = intAlignment.GetDistAtPoint(intAlignment.GetClosestPointTo(EndPntLoc, false));
 
 							// The alignment's stationing direction decides the sign. When the end
 							// point has the higher station, the interpolated station is start + f.
