@@ -220,6 +220,9 @@ namespace Tests
             var output = Run("InterpElevCOGOPt", "C1", "C2", "100.25", "INT", "105", "*Cancel*");
             Assert.Equal(new[] { "22.5,0,100.25,INT" }, NewPoints());
             Assert.Contains("Elevation was not between points.", output);
+            // Esc at the description places no point.
+            Run("InterpElevCOGOPt", "C1", "C2", "100.5", "*Cancel*");
+            Assert.Equal(new[] { "22.5,0,100.25,INT" }, NewPoints());
         }
 
         [Fact]

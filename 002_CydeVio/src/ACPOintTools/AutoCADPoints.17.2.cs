@@ -285,12 +285,12 @@ namespace ACPOintTools
 											PromptResult dlgResult2 = ed.GetString(pStrOpts2);
 											// An empty description keeps the previous one,
 											// starting from the second point setting.
-											if (dlgResult2.StringResult != string.Empty)
+											if (dlgResult2.Status == PromptStatus.OK && dlgResult2.StringResult != string.Empty)
 											{
 												descValue = dlgResult2.StringResult;
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
-											else if (dlgResult2.StringResult == string.Empty)
+											else if (dlgResult2.Status == PromptStatus.OK)
 											{
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
@@ -316,12 +316,12 @@ namespace ACPOintTools
 
 											PromptStringOptions pStrOpts2 = new PromptStringOptions("\nDESC" + "<" + descValue + ">" + ": ");
 											PromptResult dlgResult2 = ed.GetString(pStrOpts2);
-											if (dlgResult2.StringResult != string.Empty)
+											if (dlgResult2.Status == PromptStatus.OK && dlgResult2.StringResult != string.Empty)
 											{
 												descValue = dlgResult2.StringResult;
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
-											else if (dlgResult2.StringResult == string.Empty)
+											else if (dlgResult2.Status == PromptStatus.OK)
 											{
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
@@ -356,12 +356,12 @@ namespace ACPOintTools
 
 											PromptStringOptions pStrOpts2 = new PromptStringOptions("\nDESC" + "<" + descValue + ">" + ": ");
 											PromptResult dlgResult2 = ed.GetString(pStrOpts2);
-											if (dlgResult2.StringResult != string.Empty)
+											if (dlgResult2.Status == PromptStatus.OK && dlgResult2.StringResult != string.Empty)
 											{
 												descValue = dlgResult2.StringResult;
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
-											else if (dlgResult2.StringResult == string.Empty)
+											else if (dlgResult2.Status == PromptStatus.OK)
 											{
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
@@ -382,12 +382,12 @@ namespace ACPOintTools
 
 											PromptStringOptions pStrOpts2 = new PromptStringOptions("\nDESC" + "<" + descValue + ">" + ": ");
 											PromptResult dlgResult2 = ed.GetString(pStrOpts2);
-											if (dlgResult2.StringResult != string.Empty)
+											if (dlgResult2.Status == PromptStatus.OK && dlgResult2.StringResult != string.Empty)
 											{
 												descValue = dlgResult2.StringResult;
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
-											else if (dlgResult2.StringResult == string.Empty)
+											else if (dlgResult2.Status == PromptStatus.OK)
 											{
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
