@@ -292,6 +292,9 @@ namespace Tests
             var point = ModelSpace().OfType<CogoPoint>().Last();
             Assert.Equal(101.33, point.Elevation);
             Assert.Equal(43.333333, point.Easting, 5);
+            // Esc at the description places no point.
+            Run("AddCOGOPtHLLineAlignment", "A0", "C1", "C2", "4", "2", "*Cancel*");
+            Assert.Single(NewPoints());
         }
 
         [Fact]

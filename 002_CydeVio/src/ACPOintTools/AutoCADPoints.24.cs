@@ -201,14 +201,13 @@ namespace ACPOintTools
 
                                                 // The description prompt shows the current default.
                                                 PromptStringOptions getDesc = new PromptStringOptions("\nDESC<" + desc + ">:");
-                                                // This prompt's status is not checked, so only the
-                                                // returned text decides which branch runs.
+                                                // Esc at this prompt places no point.
                                                 PromptResult returnValDesc = ed.GetString(getDesc);
                                                 // A typed description replaces the default for this
                                                 // point, while an empty reply keeps setVals[1]. Both
                                                 // branches pass the same location, elevation and
                                                 // style to AddCOGOPt.
-                                                if (returnValDesc.StringResult != String.Empty)
+                                                if (returnValDesc.Status == PromptStatus.OK && returnValDesc.StringResult != String.Empty)
                                                 {
                                                     // if user input a value, set that as the new value
                                                     // otherwise use last used desc value
@@ -217,7 +216,7 @@ namespace ACPOintTools
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
                                                 }
-                                                else if (returnValDesc.StringResult == String.Empty)
+                                                else if (returnValDesc.Status == PromptStatus.OK)
                                                 {
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
@@ -268,7 +267,7 @@ namespace ACPOintTools
 
                                                 PromptStringOptions getDesc = new PromptStringOptions("\nDESC<" + desc + ">:");
                                                 PromptResult returnValDesc = ed.GetString(getDesc);
-                                                if (returnValDesc.StringResult != String.Empty)
+                                                if (returnValDesc.Status == PromptStatus.OK && returnValDesc.StringResult != String.Empty)
                                                 {
                                                     // if user input a value, set that as the new value
                                                     // otherwise use last used desc value
@@ -277,7 +276,7 @@ namespace ACPOintTools
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
                                                 }
-                                                else if (returnValDesc.StringResult == String.Empty)
+                                                else if (returnValDesc.Status == PromptStatus.OK)
                                                 {
 
                                                     // add new point
@@ -344,7 +343,7 @@ namespace ACPOintTools
 
                                                 PromptStringOptions getDesc = new PromptStringOptions("\nDESC<" + desc + ">:");
                                                 PromptResult returnValDesc = ed.GetString(getDesc);
-                                                if (returnValDesc.StringResult != String.Empty)
+                                                if (returnValDesc.Status == PromptStatus.OK && returnValDesc.StringResult != String.Empty)
                                                 {
                                                     // if user input a value, set that as the new value
                                                     // otherwise use last used desc value
@@ -353,7 +352,7 @@ namespace ACPOintTools
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
                                                 }
-                                                else if (returnValDesc.StringResult == String.Empty)
+                                                else if (returnValDesc.Status == PromptStatus.OK)
                                                 {
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
@@ -400,7 +399,7 @@ namespace ACPOintTools
 
                                                 PromptStringOptions getDesc = new PromptStringOptions("\nDESC<" + desc + ">:");
                                                 PromptResult returnValDesc = ed.GetString(getDesc);
-                                                if (returnValDesc.StringResult != String.Empty)
+                                                if (returnValDesc.Status == PromptStatus.OK && returnValDesc.StringResult != String.Empty)
                                                 {
                                                     // if user input a value, set that as the new value
                                                     // otherwise use last used desc value
@@ -409,7 +408,7 @@ namespace ACPOintTools
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
                                                 }
-                                                else if (returnValDesc.StringResult == String.Empty)
+                                                else if (returnValDesc.Status == PromptStatus.OK)
                                                 {
 
                                                     // add new point
