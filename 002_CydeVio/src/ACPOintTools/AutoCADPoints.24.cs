@@ -67,26 +67,26 @@ namespace ACPOintTools
             string g1 = setVals[2];
             string g2 = setVals[3];
             // One transaction wraps every object read. It is committed even when the user cancels
-            // partway. An exception, such as from an unparsable grade, leaves it disposed without
+            // partway. An exception, or a grade in that is not a number, leaves it disposed without
             // Commit, which aborts it.
             using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
             {
                 PromptEntityOptions alignSelection = new PromptEntityOptions("\nSelect alignment: ");
+                alignSelection.SetRejectMessage("\nSelect an alignment.");
+                alignSelection.AddAllowedClass(typeof(Alignment), true);
                 PromptEntityResult entrySelection = ed.GetEntity(alignSelection);
                 // Any status other than OK, such as pressing Escape, skips every remaining step
                 // and falls through to the commit.
                 if (entrySelection.Status == PromptStatus.OK)
                 {
-                    // The prompt sets no type filter, so picking an entity that is not an
-                    // Alignment makes this cast throw InvalidCastException.
                     Alignment acAlign = (Alignment)acTrans.GetObject(entrySelection.ObjectId, OpenMode.ForRead);
                     //select 1st COGO point
                     PromptEntityOptions pt1 = new PromptEntityOptions("\nSelect 1st COGO point: ");
+                    pt1.SetRejectMessage("\nSelect a COGO point.");
+                    pt1.AddAllowedClass(typeof(CogoPoint), true);
                     PromptEntityResult entryPt1 = ed.GetEntity(pt1);
                     if (entryPt1.Status == PromptStatus.OK)
                     {
-                        // The same unfiltered pick applies here: anything other than a CogoPoint
-                        // makes the cast throw.
                         CogoPoint cop1 = (CogoPoint)acTrans.GetObject(entryPt1.ObjectId, OpenMode.ForRead);
                         Autodesk.AutoCAD.Geometry.Point3d hlp1 = cop1.Location;
                         // This is the distance along the alignment to the first point's location.
@@ -99,6 +99,8 @@ namespace ACPOintTools
 
                         //select 2nd COGO point
                         PromptEntityOptions pt2 = new PromptEntityOptions("\nSelect 2nd COGO point: ");
+                        pt2.SetRejectMessage("\nSelect a COGO point.");
+                        pt2.AddAllowedClass(typeof(CogoPoint), true);
                         PromptEntityResult entryPt2 = ed.GetEntity(pt2);
                         if (entryPt2.Status == PromptStatus.OK)
                         {
@@ -140,7 +142,11 @@ namespace ACPOintTools
                                     // if user input a value, set that as the new value
                                     // otherwise use last used grade value
                                     g1 = Grade1.StringResult;
-                                    grade1 = Convert.ToDouble(g1);
+                                    if (!double.TryParse(g1, out grade1))
+                                    {
+                                        ed.WriteMessage("\nGrade in must be a number.");
+                                        return;
+                                    }
 
                                     double grade2;
                                     PromptStringOptions getGrade2 = new PromptStringOptions("\nGrade out<" + g2 + "%>:");
