@@ -364,6 +364,7 @@ namespace ACPOintTools
                                     angline.StartPoint = pt1position;
 
                                     double angcalc = angline.Angle;
+                                    angline.Dispose();
                                     br.Rotation = angcalc;
                                 }
                             }
@@ -569,6 +570,7 @@ namespace ACPOintTools
                                 angline.StartPoint = pt1position;
 
                                 double angcalc = angline.Angle;
+                                angline.Dispose();
                                 // The line angle is in radians and goes straight to Rotation.
                                 // Picking (5,5) then (5,15) points straight up, giving π/2.
                                 br.Rotation = angcalc;
