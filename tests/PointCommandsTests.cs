@@ -42,6 +42,9 @@ namespace Tests
             Run("AddPt", "4,5", "9", "", "", "*Cancel*");
             var br = ModelSpace().OfType<BlockReference>().Single();
             Assert.Equal(new[] { "1", "9", "TOP" }, new[] { "PTNUM", "ELEV", "DESC" }.Select(t => Attribute(br, t)));
+            // Esc at the rotation prompt places no point.
+            Run("AddPt", "6,6", "", "", "*Cancel*");
+            Assert.Single(ModelSpace().OfType<BlockReference>());
         }
 
         [Fact]

@@ -38,8 +38,8 @@ namespace ACPOintTools
             // D2R(0) branch.
             string rotoption = "4"; // set the default option here!!!
             // All database changes below share this single transaction. Disposing it without
-            // reaching the Commit at the end aborts them, so a failure partway, such as a bad cast
-            // during the two-point pick, leaves no half-built symbol in the drawing.
+            // reaching the Commit at the end aborts them, so a failure partway, or Esc at a
+            // rotation prompt, leaves no half-built symbol in the drawing.
             using (Autodesk.AutoCAD.DatabaseServices.Transaction acTrans = db.TransactionManager.StartTransaction())
             {
                 string strBlockName = "POINT"; // Modify if your block has a different name
@@ -69,6 +69,7 @@ namespace ACPOintTools
                     // "5" or "a", matches no branch, and the reference keeps the zero rotation it
                     // was constructed with.
                     Autodesk.AutoCAD.EditorInput.PromptResult pr = doc.Editor.GetString(pko);
+                    if (pr.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK) return;
 
 
                     // A non-empty reply replaces the default. The else branch further down handles
@@ -82,17 +83,18 @@ namespace ACPOintTools
                             // value reaches it only through D2R.
                             Autodesk.AutoCAD.EditorInput.PromptDoubleOptions pdo = new Autodesk.AutoCAD.EditorInput.PromptDoubleOptions("\nRotation(degrees):");
                             Autodesk.AutoCAD.EditorInput.PromptDoubleResult pdr = doc.Editor.GetDouble(pdo);
+                            if (pdr.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK) return;
                             double rot = pdr.Value;
                             br.Rotation = D2R(rot);
                         }
 
                         else if (rotoption == "2")
                         {
-                            // Two-point option: each pick is cast to BlockReference to read its
-                            // insertion point, so both picks must be block references. Any other
-                            // entity type makes the cast throw, and the transaction is then
-                            // aborted on dispose.
+                            // Two-point option: both picks accept only block references, whose
+                            // insertion points give the angle.
                             Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a point:");
+                            peo.SetRejectMessage("\nSelect a block reference.");
+                            peo.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.BlockReference), true);
                             Autodesk.AutoCAD.EditorInput.PromptEntityResult per = doc.Editor.GetEntity(peo);
 
                             // If either pick is cancelled, the rotation is left untouched and the
@@ -102,6 +104,8 @@ namespace ACPOintTools
                                 Autodesk.AutoCAD.DatabaseServices.BlockReference pt1 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
                                 Autodesk.AutoCAD.Geometry.Point3d pt1position = (Autodesk.AutoCAD.Geometry.Point3d)pt1.Position;
                                 Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo2 = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a point:");
+                                peo2.SetRejectMessage("\nSelect a block reference.");
+                                peo2.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.BlockReference), true);
                                 Autodesk.AutoCAD.EditorInput.PromptEntityResult per2 = doc.Editor.GetEntity(peo2);
 
                                 if (per2.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
@@ -318,6 +322,7 @@ namespace ACPOintTools
                     // The prompt text ends with the default in angle brackets, built from
                     // rotoption at this moment.
                     Autodesk.AutoCAD.EditorInput.PromptResult pr = doc.Editor.GetString(pko);
+                    if (pr.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK) return;
 
 
                     // A non-empty reply overrides the default. An empty reply falls to the else
@@ -329,6 +334,7 @@ namespace ACPOintTools
                         {
                             Autodesk.AutoCAD.EditorInput.PromptDoubleOptions pdo = new Autodesk.AutoCAD.EditorInput.PromptDoubleOptions("\nRotation(degrees):");
                             Autodesk.AutoCAD.EditorInput.PromptDoubleResult pdr = doc.Editor.GetDouble(pdo);
+                            if (pdr.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK) return;
                             double rot = pdr.Value;
                             br.Rotation = D2R(rot);
                         }
@@ -339,17 +345,21 @@ namespace ACPOintTools
                         if (rotoption == "2")
                         {
                             Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a point:");
+                            peo.SetRejectMessage("\nSelect a block reference.");
+                            peo.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.BlockReference), true);
                             Autodesk.AutoCAD.EditorInput.PromptEntityResult per = doc.Editor.GetEntity(peo);
 
                             if (per.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                             {
-                                // The cast requires the clicked object to be a block reference.
+                                // The prompt accepts only a block reference.
                                 // Its Position is the insertion point, so the angle follows the
                                 // two symbols' insertion points rather than the spots where the
                                 // user clicked.
                                 Autodesk.AutoCAD.DatabaseServices.BlockReference pt1 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
                                 Autodesk.AutoCAD.Geometry.Point3d pt1position = (Autodesk.AutoCAD.Geometry.Point3d)pt1.Position;
                                 Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo2 = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a point:");
+                                peo2.SetRejectMessage("\nSelect a block reference.");
+                                peo2.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.BlockReference), true);
                                 Autodesk.AutoCAD.EditorInput.PromptEntityResult per2 = doc.Editor.GetEntity(peo2);
 
                                 if (per2.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
@@ -530,6 +540,7 @@ namespace ACPOintTools
                     Autodesk.AutoCAD.EditorInput.PromptStringOptions pko = new Autodesk.AutoCAD.EditorInput.PromptStringOptions("\nSelect rotaion option number:" + "\n" +
                                                                "1.Custom" + "\n" + "2.Pick 2 Points" + "\n" + "3.Align Perpendicular" + "\n" + "4.AlignParralell");
                     Autodesk.AutoCAD.EditorInput.PromptResult pr = doc.Editor.GetString(pko);
+                    if (pr.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK) return;
                     // With no default, an empty reply matches none of the four options, so the
                     // symbol keeps the zero rotation it was constructed with.
                     string rotoption = (pr.StringResult);
@@ -538,6 +549,7 @@ namespace ACPOintTools
                     {
                         Autodesk.AutoCAD.EditorInput.PromptDoubleOptions pdo = new Autodesk.AutoCAD.EditorInput.PromptDoubleOptions("\nRotation(degrees):");
                         Autodesk.AutoCAD.EditorInput.PromptDoubleResult pdr = doc.Editor.GetDouble(pdo);
+                        if (pdr.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK) return;
                         double rot = pdr.Value;
                         // The typed degrees reach Rotation through D2R, as in the other overloads.
                         br.Rotation = D2R(rot);
@@ -548,6 +560,8 @@ namespace ACPOintTools
                     if (rotoption == "2")
                     {
                         Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a point:");
+                        peo.SetRejectMessage("\nSelect a block reference.");
+                        peo.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.BlockReference), true);
                         Autodesk.AutoCAD.EditorInput.PromptEntityResult per = doc.Editor.GetEntity(peo);
 
                         if (per.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
@@ -558,6 +572,8 @@ namespace ACPOintTools
                             Autodesk.AutoCAD.DatabaseServices.BlockReference pt1 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
                             Autodesk.AutoCAD.Geometry.Point3d pt1position = (Autodesk.AutoCAD.Geometry.Point3d)pt1.Position;
                             Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo2 = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a point:");
+                            peo2.SetRejectMessage("\nSelect a block reference.");
+                            peo2.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.BlockReference), true);
                             Autodesk.AutoCAD.EditorInput.PromptEntityResult per2 = doc.Editor.GetEntity(peo2);
 
                             if (per2.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
