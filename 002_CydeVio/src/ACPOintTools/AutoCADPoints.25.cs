@@ -571,6 +571,7 @@ public partial class AutoCADPoints
                         // prompt appears while the transaction is still open and before the
                         // commit.
                         var descPrStrOpts = new PromptStringOptions("\nDESC:");
+                        descPrStrOpts.AllowSpaces = true;
                         var descPrStrRes = doc.Editor.GetString(descPrStrOpts);
                         ar.TextString = descPrStrRes.StringResult;
                         br.AttributeCollection.AppendAttribute(ar);
