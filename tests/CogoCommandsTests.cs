@@ -182,7 +182,7 @@ namespace Tests
             Run("SetCLCOGOPtAlignment", "A0", "C1", "C2", "104,20", "CL", "d", "0.25", "EDGE", "*Cancel*");
             Assert.Equal(new[] { "100,20,102.2,CL", "104,20,102.45,EDGE" }, NewPoints());
             // A delta that is not a number ends the command but keeps the point already placed.
-            Run("SetCLCOGOPtAlignment", "A0", "C1", "C2", "104,30", "MID", "d", "x");
+            Run("SetCLCOGOPtAlignment", "A0", "A0", "C1", "A0", "C2", "104,30", "MID", "d", "x"); // the alignment is refused where a COGO point is asked
             Assert.Equal(new[] { "100,30,102.4,MID" }, NewPoints().Skip(2));
         }
 

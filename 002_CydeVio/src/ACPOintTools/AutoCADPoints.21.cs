@@ -80,6 +80,8 @@ namespace ACPOintTools
 
                     // Prompt the user to select a COGO point on the alignment
                     PromptEntityOptions pegoFrom = new PromptEntityOptions("\nSelect a COGO point on alignment: ");
+                    pegoFrom.SetRejectMessage("\nEntity must be a COGO point.");
+                    pegoFrom.AddAllowedClass(typeof(CogoPoint), false);
                     // The first COGO point picked becomes the from point (x1, y1, Z1). The
                     // interpolated elevation does not depend on which of the two points is picked
                     // first, because the station comparison below handles either order.
@@ -95,6 +97,8 @@ namespace ACPOintTools
                         double Z1 = cogoPointFrom.Elevation;
                         // Prompt the user to select another COGO point on the alignment
                         PromptEntityOptions pegoTo = new PromptEntityOptions("\nSelect a COGO point on alignment: ");
+                        pegoTo.SetRejectMessage("\nEntity must be a COGO point.");
+                        pegoTo.AddAllowedClass(typeof(CogoPoint), false);
                         // This uses the same prompt text as the first pick and supplies x2, y2 and
                         // Z2.
                         PromptEntityResult perTo = ed.GetEntity(pegoTo);
