@@ -295,6 +295,9 @@ namespace Tests
             // Esc at the description places no point.
             Run("AddCOGOPtHLLineAlignment", "A0", "C1", "C2", "4", "2", "*Cancel*");
             Assert.Single(NewPoints());
+            // A grade out that is not a number ends the command with a message.
+            Assert.Contains("Grade out must be a number.", Run("AddCOGOPtHLLineAlignment", "A0", "C1", "C2", "4", "x"));
+            Assert.Single(NewPoints());
         }
 
         [Fact]

@@ -160,7 +160,11 @@ namespace ACPOintTools
                                             g2 = Grade2.StringResult;
                                             // The grade out is parsed the same way and is also a
                                             // percent.
-                                            grade2 = Convert.ToDouble(g2);
+                                            if (!double.TryParse(g2, out grade2))
+                                            {
+                                                ed.WriteMessage("\nGrade out must be a number.");
+                                                return;
+                                            }
 
                                             // create coordinate for second arbitrary point for hl line
                                             double hlarb2X = hlarb1X + hlarb2Y * (grade1 / 100);
@@ -319,7 +323,11 @@ namespace ACPOintTools
                                             g2 = Grade2.StringResult;
                                             // A typed grade out replaces g2 before parsing, so the
                                             // prompt text and the parsed value agree.
-                                            grade2 = Convert.ToDouble(g2);
+                                            if (!double.TryParse(g2, out grade2))
+                                            {
+                                                ed.WriteMessage("\nGrade out must be a number.");
+                                                return;
+                                            }
 
                                             // create coordinate for second arbitrary point for hl line
                                             double hlarb2X = hlarb1X + hlarb2Y * (grade1 / 100);
