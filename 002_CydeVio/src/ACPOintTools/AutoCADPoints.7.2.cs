@@ -109,8 +109,8 @@ namespace ACPOintTools
                             // When both blocks give the same station, neither branch below runs,
                             // so no division by zero happens. The command then ends without
                             // further prompts and nothing is placed.
-                            double start_sta = apl.GetDistAtPoint(new Point3d(scpt_x, scpt_y, 0));
-                            double target_sta = apl.GetDistAtPoint(new Point3d(ept_x, ept_y, 0));
+                            double start_sta = apl.GetDistAtPoint(new Point3d(scpt_x, scpt_y, apl.Elevation));
+                            double target_sta = apl.GetDistAtPoint(new Point3d(ept_x, ept_y, apl.Elevation));
 
                             // if start sta is greater than target sta then reverse direction - elevations need to change
 
@@ -581,7 +581,7 @@ namespace ACPOintTools
                                         // extended along the same grade, not clamped. Example with
                                         // the numbers above: a CL point at station 120.00 gets
                                         // 50.00 + 20.00 * 0.02 = 50.40.
-                                        double cl_sta = apl.GetDistAtPoint(new Point3d(cl_pt.X, cl_pt.Y, 0));
+                                        double cl_sta = apl.GetDistAtPoint(new Point3d(cl_pt.X, cl_pt.Y, apl.Elevation));
                                         // subtract start station from cl station to get cl delta sta
                                         double ptdelta_sta = cl_sta - target_sta;
                                         // send back calculated elevation

@@ -174,7 +174,7 @@ namespace ACPOintTools
                                 // its own position is used to get the station.
                                 if (dist == 0.0)
                                 {
-                                    double distEnd = Pt.GetDistAtPoint(new Point3d(PointEast, PointNorth, 0));
+                                    double distEnd = Pt.GetDistAtPoint(new Point3d(PointEast, PointNorth, Pt.Elevation));
                                     addRecord(AttStr2, distEnd, AttStr, dist, PointEast, PointNorth, filename);
                                 }
                                 else
@@ -429,8 +429,8 @@ namespace ACPOintTools
 
                             // Both blocks are located by their distance along the polyline, so
                             // their positions need to lie on it for these values to be meaningful.
-                            double distFirst = Pt.GetDistAtPoint(new Point3d(selBrefPt.X, selBrefPt.Y, 0));
-                            double distLast = Pt.GetDistAtPoint(new Point3d(selBrefPt2L.X, selBrefPt2L.Y, 0));
+                            double distFirst = Pt.GetDistAtPoint(new Point3d(selBrefPt.X, selBrefPt.Y, Pt.Elevation));
+                            double distLast = Pt.GetDistAtPoint(new Point3d(selBrefPt2L.X, selBrefPt2L.Y, Pt.Elevation));
 
                             // Here the first point lies before the second along the polyline. If
                             // both distances are equal, neither branch runs and nothing is
