@@ -182,7 +182,7 @@ namespace Tests
             Run("SetCLCOGOPtAlignment", "A0", "C1", "C2", "104,20", "CL", "d", "0.25", "EDGE", "*Cancel*");
             Assert.Equal(new[] { "100,20,102.2,CL", "104,20,102.45,EDGE" }, NewPoints());
             // A delta that is not a number ends the command but keeps the point already placed.
-            Run("SetCLCOGOPtAlignment", "A0", "C1", "C2", "104,30", "MID", "d", "x");
+            Run("SetCLCOGOPtAlignment", "A0", "A0", "C1", "A0", "C2", "104,30", "MID", "d", "x"); // the alignment is refused where a COGO point is asked
             Assert.Equal(new[] { "100,30,102.4,MID" }, NewPoints().Skip(2));
         }
 
@@ -220,6 +220,9 @@ namespace Tests
             var output = Run("InterpElevCOGOPt", "C1", "C2", "100.25", "INT", "105", "*Cancel*");
             Assert.Equal(new[] { "22.5,0,100.25,INT" }, NewPoints());
             Assert.Contains("Elevation was not between points.", output);
+            // Esc at the description places no point.
+            Run("InterpElevCOGOPt", "C1", "C2", "100.5", "*Cancel*");
+            Assert.Equal(new[] { "22.5,0,100.25,INT" }, NewPoints());
         }
 
         [Fact]
@@ -227,6 +230,14 @@ namespace Tests
         {
             Run("InterpElevAlignmentCOGOPt", "C1", "C2", "A0", "100.25", "INTA", "*Cancel*");
             Assert.Equal(new[] { "22.5,0,100.25,INTA" }, NewPoints());
+            // A point off the alignment is measured at its closest point on it.
+            using (var tr = Db.TransactionManager.StartTransaction())
+            {
+                ((CogoPoint)tr.GetObject(ModelSpace().OfType<CogoPoint>().ElementAt(1).ObjectId, OpenMode.ForWrite)).Northing = 5;
+                tr.Commit();
+            }
+            Run("InterpElevAlignmentCOGOPt", "C1", "C2", "A0", "100.75", "OFF", "*Cancel*");
+            Assert.Equal(new[] { "22.5,0,100.25,INTA", "47.5,0,100.75,OFF" }, NewPoints());
         }
 
         [Fact]
@@ -281,6 +292,12 @@ namespace Tests
             var point = ModelSpace().OfType<CogoPoint>().Last();
             Assert.Equal(101.33, point.Elevation);
             Assert.Equal(43.333333, point.Easting, 5);
+            // Esc at the description places no point.
+            Run("AddCOGOPtHLLineAlignment", "A0", "C1", "C2", "4", "2", "*Cancel*");
+            Assert.Single(NewPoints());
+            // A grade out that is not a number ends the command with a message.
+            Assert.Contains("Grade out must be a number.", Run("AddCOGOPtHLLineAlignment", "A0", "C1", "C2", "4", "x"));
+            Assert.Single(NewPoints());
         }
 
         [Fact]

@@ -21,6 +21,8 @@ namespace Tests
         private const string Extra = @"[
   { ""type"": ""Alignment"", ""handle"": ""A0"", ""Name"": ""CL"", ""StartingStation"": 0, ""vertices"": [[0, 0], [100, 0]] },
   { ""type"": ""Profile"", ""handle"": ""A1"", ""Name"": ""FG"", ""AlignmentId"": ""A0"", ""ProfileType"": ""FG"", ""pvis"": [[0, 100], [50, 104], [100, 102]] },
+  { ""type"": ""Alignment"", ""handle"": ""A2"", ""Name"": ""CL2"", ""StartingStation"": 0, ""vertices"": [[200, 0], [200, 100]] },
+  { ""type"": ""Profile"", ""handle"": ""A3"", ""Name"": ""FG"", ""AlignmentId"": ""A2"", ""ProfileType"": ""FG"", ""pvis"": [[0, 100], [50, 104], [100, 102]] },
   { ""type"": ""ProfileView"", ""handle"": ""300"", ""Name"": ""PV"", ""AlignmentId"": ""A0"", ""Location"": [0, 200, 0], ""StationEnd"": 50, ""ElevationMin"": 95, ""ElevationMax"": 101 },
   { ""type"": ""ProfileViewPart"", ""handle"": ""301"", ""Name"": ""P1"", ""ModelPartId"": ""211"", ""ProfileViewId"": ""300"" },
   { ""type"": ""ProfileViewPart"", ""handle"": ""302"", ""Name"": ""MH1"", ""ModelPartId"": ""201"", ""ProfileViewId"": ""300"" },
@@ -57,6 +59,12 @@ namespace Tests
             Assert.Equal((-0.525, 225.5, 0.525, 230.0), (Math.Round(mh1.GeometricExtents.MinPoint.X, 6), Math.Round(mh1.GeometricExtents.MinPoint.Y, 6),
                 Math.Round(mh1.GeometricExtents.MaxPoint.X, 6), Math.Round(mh1.GeometricExtents.MaxPoint.Y, 6)));
             Assert.Equal(new[] { 4.725, 5.775 }, hatches.Select(h => Math.Round(h.Area, 6)).OrderBy(a => a));
+
+            // A view ending at station 40 leaves P1's end at MH2 outside it: MH1 is outlined again.
+            ModelSpace().OfType<ProfileView>().Single().StationEnd = 40;
+            Host.Feed("300");
+            new CydeVio.Services.SumpFillManager().GetProfileViewParts();
+            Assert.Equal(2, ModelSpace().OfType<Polyline>().Count(p => p.GeometricExtents.MinPoint.X < 1));
         }
 
         [Fact]
@@ -111,7 +119,7 @@ namespace Tests
         [Fact]
         public void PipeGroupFeatureLine_RunsThroughTheGroupsInvertsRaisedByTheOffset()
         {
-            Host.Feed("NetworkCB=Storm Network", "GroupCB=Trunk", "OffsetTB=0.1", "click CreateBtn", "OK", "done");
+            Host.Feed("NetworkCB=Storm Network", "GroupCB=Trunk", "OffsetTB=0.1", "click CreateBtn", "OK");
             Host.ShowDialog(new PIpeGroupFeatureLine());
             var line = ModelSpace().OfType<FeatureLine>().Single();
             Assert.Equal("Storm Network Trunk", line.Name);
@@ -120,6 +128,14 @@ namespace Tests
             // P1 from MH1 to MH2's face and centre, P2 from MH2's face to MH3's face and centre (MH 1.05 wide).
             Assert.Equal(new[] { (0.0, 0.0, 98.1), (49.475, 0.0, 97.605), (50.0, 0.0, 97.6), (50.0, 0.525, 97.495), (50.0, 39.475, 97.105), (50.0, 40.0, 97.1) }, points);
             Assert.Empty(ModelSpace().OfType<Polyline3d>());
+
+            // With no structure at P1's start the line still begins there.
+            Part<Pipe>("P1").StartStructureId = Autodesk.AutoCAD.DatabaseServices.ObjectId.Null;
+            Host.Feed("NetworkCB=Storm Network", "GroupCB=Trunk", "OffsetTB=0.1", "click CreateBtn", "OK", "done");
+            Host.ShowDialog(new PIpeGroupFeatureLine());
+            Assert.Equal(2, ModelSpace().OfType<FeatureLine>().Count());
+            var first = ModelSpace().OfType<FeatureLine>().Last().GetPoints(Autodesk.Civil.FeatureLinePointType.AllPoints).Cast<Autodesk.AutoCAD.Geometry.Point3d>().First();
+            Assert.Equal((0.0, 0.0, 98.1), (Math.Round(first.X, 3), Math.Round(first.Y, 3), Math.Round(first.Z, 3)));
         }
 
         [Fact]
@@ -133,7 +149,7 @@ namespace Tests
             var savedIni = File.Exists(ini) ? File.ReadAllText(ini) : null;
             try
             {
-                Host.Feed("AlignmentLB=CL", "LayerCB=FLAGS", "click ImportBtn", "OK", "done");
+                Host.Feed("AlignmentLB=CL|CL2", "LayerCB=FLAGS", "click ImportBtn", "OK", "done");
                 Host.ShowDialog(new ImportProfFlagsPoints());
             }
             finally
@@ -141,8 +157,10 @@ namespace Tests
                 if (savedIni != null) File.WriteAllText(ini, savedIni); else File.Delete(ini);
                 foreach (var d in made) if (!Directory.EnumerateFileSystemEntries(d).Any()) Directory.Delete(d);
             }
-            var blocks = ModelSpace().OfType<BlockReference>().Select(b => (b.Name, b.Position.X, b.Position.Y)).ToList();
-            var texts = ModelSpace().OfType<MText>().Select(t => t.Contents).ToList();
+            var blocks = ModelSpace().OfType<BlockReference>().Where(b => b.Position.X < 150).Select(b => (b.Name, b.Position.X, b.Position.Y)).ToList();
+            var texts = ModelSpace().OfType<MText>().Where(t => t.Location.X < 150).Select(t => t.Contents).ToList();
+            // CL2 runs north: its PVI flags before the end turn a quarter turn anticlockwise.
+            Assert.Equal(new[] { 90.0, 90.0 }, ModelSpace().OfType<BlockReference>().Where(b => b.Position.X > 150 && b.Position.Y < 99).Select(b => Math.Round(b.Rotation * 180 / Math.PI, 6)));
             // PVIs 0/100, 50/104, 100/102: up at the start, a high point, down at the end.
             Assert.Equal(new[] { ("FLAGUP", 0.001), ("FLAGHP", 50.0), ("FLAGDN", 99.999) }, blocks.Select(b => (b.Name, Math.Round(b.X, 6))));
             Assert.Equal(new[] { "50.00m @ 8.00%", "50.00m @ 4.00%" }, texts);

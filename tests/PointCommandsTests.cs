@@ -42,6 +42,9 @@ namespace Tests
             Run("AddPt", "4,5", "9", "", "", "*Cancel*");
             var br = ModelSpace().OfType<BlockReference>().Single();
             Assert.Equal(new[] { "1", "9", "TOP" }, new[] { "PTNUM", "ELEV", "DESC" }.Select(t => Attribute(br, t)));
+            // Esc at the rotation prompt places no point.
+            Run("AddPt", "6,6", "", "", "*Cancel*");
+            Assert.Single(ModelSpace().OfType<BlockReference>());
         }
 
         [Fact]
@@ -62,6 +65,10 @@ namespace Tests
             Assert.Equal(12.5, blocks[0].Position.Z);
             var handles = string.Join(" ", blocks.Select(b => b.Handle.ToString()));
             Run("ExportSurveyPoints", handles, InFolder("out.csv"));
+            Assert.Equal(new[] { "PTNUM,X,Y,ELEV,DESC", "7,100.5,200.25,12.5,EP", "8,110,210,13,MH, top" }, File.ReadAllLines(InFolder("out.csv")));
+            // A line picked with the blocks is left out of the selection; every block is still written.
+            var line = Add(new Line(new Autodesk.AutoCAD.Geometry.Point3d(0, 0, 0), new Autodesk.AutoCAD.Geometry.Point3d(1, 1, 0)));
+            Run("ExportSurveyPoints", line + " " + handles, InFolder("out.csv"));
             Assert.Equal(new[] { "PTNUM,X,Y,ELEV,DESC", "7,100.5,200.25,12.5,EP", "8,110,210,13,MH, top" }, File.ReadAllLines(InFolder("out.csv")));
         }
 

@@ -70,6 +70,10 @@ namespace Tests
             Assert.Contains("distance = 50\n grade = 3", output);
             output = Run("InfoBetween2PtsPoly", a, b, Polyline2d(), "OK");
             Assert.Contains("distance between points on polyline = 70\n grade = 2.143", output);
+            // Blocks at Z = ELEV: the grade is the rise over the plan distance.
+            var raised = RaisedPair();
+            output = Run("InfoBetween2Pts", raised[0], raised[1], "OK");
+            Assert.Contains("distance = 50.249\n grade = 10", output);
         }
 
         [Fact]
@@ -84,11 +88,17 @@ namespace Tests
             // Saving to the same file replaces it.
             Run("PointSelection", b, InFolder("pts.csv"));
             Assert.Equal(new[] { "X,Y,ELEV", "4,5,0" }, File.ReadAllLines(InFolder("pts.csv")));
+            // An entity that is no block is left out.
+            var line = Add(new Line(new Point3d(0, 0, 0), new Point3d(1, 1, 0)));
+            Run("PointSelection", line + " " + a, InFolder("pts.csv"));
+            Assert.Equal(new[] { "X,Y,ELEV", "1.5,2,3" }, File.ReadAllLines(InFolder("pts.csv")));
         }
 
         [Fact]
         public void SelectObjectsByWindowExportsThePointsInside()
         {
+            // A line inside the window is left out.
+            Add(new Line(new Point3d(0.5, 0.5, 0), new Point3d(1.5, 1.5, 0)));
             Point("1,1", "10", "A");
             Point("50,50", "11", "B");
             Point("8,9", "12", "C");
@@ -111,6 +121,10 @@ namespace Tests
             var m = ModelSpace().OfType<MText>().Single();
             Assert.Equal("50m @ 2%", m.Contents);
             Assert.Equal(new Point3d(15, 20, 0), m.Location);
+            // Blocks at Z = ELEV: the grade is the rise over the plan distance.
+            var raised = RaisedPair();
+            Run("GetDistanceBetweenPts", raised[0], raised[1]);
+            Assert.Equal("50.25m @ 10%", ModelSpace().OfType<MText>().Last().Contents);
         }
 
         [Fact]
@@ -135,6 +149,14 @@ namespace Tests
             Assert.Equal(2.0, ModelSpace().OfType<Circle>().First().Radius);
             Assert.Equal(34, Db.Pdmode);
             Assert.Equal(1.0, Db.Pdsize);
+            // A row without DESC, read on a machine with a decimal comma.
+            File.WriteAllLines(InFolder("q.csv"), new[] { "P,E,N,Z", "3,1.5,2,3" });
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { Run("ImportPickPointsCSV", InFolder("q.csv"), "ImportCSVCircle", InFolder("q.csv")); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Equal(new Point3d(1.5, 2, 3), ModelSpace().OfType<DBPoint>().Last().Position);
+            Assert.Equal(new Point3d(1.5, 2, 3), ModelSpace().OfType<Circle>().Last().Center);
         }
 
         [Fact]

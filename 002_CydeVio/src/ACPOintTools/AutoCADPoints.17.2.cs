@@ -285,12 +285,12 @@ namespace ACPOintTools
 											PromptResult dlgResult2 = ed.GetString(pStrOpts2);
 											// An empty description keeps the previous one,
 											// starting from the second point setting.
-											if (dlgResult2.StringResult != string.Empty)
+											if (dlgResult2.Status == PromptStatus.OK && dlgResult2.StringResult != string.Empty)
 											{
 												descValue = dlgResult2.StringResult;
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
-											else if (dlgResult2.StringResult == string.Empty)
+											else if (dlgResult2.Status == PromptStatus.OK)
 											{
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
@@ -316,12 +316,12 @@ namespace ACPOintTools
 
 											PromptStringOptions pStrOpts2 = new PromptStringOptions("\nDESC" + "<" + descValue + ">" + ": ");
 											PromptResult dlgResult2 = ed.GetString(pStrOpts2);
-											if (dlgResult2.StringResult != string.Empty)
+											if (dlgResult2.Status == PromptStatus.OK && dlgResult2.StringResult != string.Empty)
 											{
 												descValue = dlgResult2.StringResult;
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
-											else if (dlgResult2.StringResult == string.Empty)
+											else if (dlgResult2.Status == PromptStatus.OK)
 											{
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
@@ -356,12 +356,12 @@ namespace ACPOintTools
 
 											PromptStringOptions pStrOpts2 = new PromptStringOptions("\nDESC" + "<" + descValue + ">" + ": ");
 											PromptResult dlgResult2 = ed.GetString(pStrOpts2);
-											if (dlgResult2.StringResult != string.Empty)
+											if (dlgResult2.Status == PromptStatus.OK && dlgResult2.StringResult != string.Empty)
 											{
 												descValue = dlgResult2.StringResult;
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
-											else if (dlgResult2.StringResult == string.Empty)
+											else if (dlgResult2.Status == PromptStatus.OK)
 											{
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
@@ -382,12 +382,12 @@ namespace ACPOintTools
 
 											PromptStringOptions pStrOpts2 = new PromptStringOptions("\nDESC" + "<" + descValue + ">" + ": ");
 											PromptResult dlgResult2 = ed.GetString(pStrOpts2);
-											if (dlgResult2.StringResult != string.Empty)
+											if (dlgResult2.Status == PromptStatus.OK && dlgResult2.StringResult != string.Empty)
 											{
 												descValue = dlgResult2.StringResult;
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
-											else if (dlgResult2.StringResult == string.Empty)
+											else if (dlgResult2.Status == PromptStatus.OK)
 											{
 												AddCOGOPt(pntInterp, descValue, CElevation, numValue);
 											}
@@ -469,10 +469,10 @@ namespace ACPOintTools
 						{
 							Alignment intAlignment = (Alignment)acTrans.GetObject(perAlign.ObjectId, OpenMode.ForRead);
 
-							// GetDistAtPoint measures the picked location along the alignment, so
-							// both points should lie on or near it.
-							double startStation = intAlignment.GetDistAtPoint(StartPntLoc);
-							double finalStation = intAlignment.GetDistAtPoint(EndPntLoc);
+							// Each point is measured along the alignment at its closest point on
+							// it, so the points may lie off the alignment.
+							double startStation = intAlignment.GetDistAtPoint(intAlignment.GetClosestPointTo(StartPntLoc, false));
+							double finalStation = intAlignment.GetDistAtPoint(intAlignment.GetClosestPointTo(EndPntLoc, false));
 
 							// The alignment's stationing direction decides the sign. When the end
 							// point has the higher station, the interpolated station is start + f.

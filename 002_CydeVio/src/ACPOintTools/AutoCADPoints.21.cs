@@ -64,21 +64,24 @@ namespace ACPOintTools
                 try
                 {
                 PromptEntityOptions peo = new PromptEntityOptions("\nSelect an alignment: ");
-                // The prompt has no type filter, so any entity can be picked here. The type is
-                // checked only by the cast that follows.
+                peo.SetRejectMessage("\nEntity must be an alignment.");
+                peo.AddAllowedClass(typeof(Alignment), false);
+                // The prompt is filtered to alignments, so any other entity is rejected and the
+                // prompt repeats.
                 PromptEntityResult per = ed.GetEntity(peo);
                 // Any status other than OK, such as Escape, skips all further prompts and goes
                 // straight to the commit with nothing created.
                 if (per.Status == PromptStatus.OK)
                 {
-                    // The explicit cast requires the picked entity to be an Alignment; any other
-                    // entity throws InvalidCastException before any point is made. Opening it
-                    // ForRead is enough, because the alignment is only asked for stations and
-                    // closest points.
+                    // The filtered prompt only accepts an Alignment, so the explicit cast
+                    // succeeds. Opening it ForRead is enough, because the alignment is only asked
+                    // for stations and closest points.
                     Alignment alignment = (Alignment)trans.GetObject(per.ObjectId, OpenMode.ForRead);
 
                     // Prompt the user to select a COGO point on the alignment
                     PromptEntityOptions pegoFrom = new PromptEntityOptions("\nSelect a COGO point on alignment: ");
+                    pegoFrom.SetRejectMessage("\nEntity must be a COGO point.");
+                    pegoFrom.AddAllowedClass(typeof(CogoPoint), false);
                     // The first COGO point picked becomes the from point (x1, y1, Z1). The
                     // interpolated elevation does not depend on which of the two points is picked
                     // first, because the station comparison below handles either order.
@@ -94,6 +97,8 @@ namespace ACPOintTools
                         double Z1 = cogoPointFrom.Elevation;
                         // Prompt the user to select another COGO point on the alignment
                         PromptEntityOptions pegoTo = new PromptEntityOptions("\nSelect a COGO point on alignment: ");
+                        pegoTo.SetRejectMessage("\nEntity must be a COGO point.");
+                        pegoTo.AddAllowedClass(typeof(CogoPoint), false);
                         // This uses the same prompt text as the first pick and supplies x2, y2 and
                         // Z2.
                         PromptEntityResult perTo = ed.GetEntity(pegoTo);

@@ -67,26 +67,26 @@ namespace ACPOintTools
             string g1 = setVals[2];
             string g2 = setVals[3];
             // One transaction wraps every object read. It is committed even when the user cancels
-            // partway. An exception, such as from an unparsable grade, leaves it disposed without
+            // partway. An exception, or a grade in that is not a number, leaves it disposed without
             // Commit, which aborts it.
             using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
             {
                 PromptEntityOptions alignSelection = new PromptEntityOptions("\nSelect alignment: ");
+                alignSelection.SetRejectMessage("\nSelect an alignment.");
+                alignSelection.AddAllowedClass(typeof(Alignment), true);
                 PromptEntityResult entrySelection = ed.GetEntity(alignSelection);
                 // Any status other than OK, such as pressing Escape, skips every remaining step
                 // and falls through to the commit.
                 if (entrySelection.Status == PromptStatus.OK)
                 {
-                    // The prompt sets no type filter, so picking an entity that is not an
-                    // Alignment makes this cast throw InvalidCastException.
                     Alignment acAlign = (Alignment)acTrans.GetObject(entrySelection.ObjectId, OpenMode.ForRead);
                     //select 1st COGO point
                     PromptEntityOptions pt1 = new PromptEntityOptions("\nSelect 1st COGO point: ");
+                    pt1.SetRejectMessage("\nSelect a COGO point.");
+                    pt1.AddAllowedClass(typeof(CogoPoint), true);
                     PromptEntityResult entryPt1 = ed.GetEntity(pt1);
                     if (entryPt1.Status == PromptStatus.OK)
                     {
-                        // The same unfiltered pick applies here: anything other than a CogoPoint
-                        // makes the cast throw.
                         CogoPoint cop1 = (CogoPoint)acTrans.GetObject(entryPt1.ObjectId, OpenMode.ForRead);
                         Autodesk.AutoCAD.Geometry.Point3d hlp1 = cop1.Location;
                         // This is the distance along the alignment to the first point's location.
@@ -99,6 +99,8 @@ namespace ACPOintTools
 
                         //select 2nd COGO point
                         PromptEntityOptions pt2 = new PromptEntityOptions("\nSelect 2nd COGO point: ");
+                        pt2.SetRejectMessage("\nSelect a COGO point.");
+                        pt2.AddAllowedClass(typeof(CogoPoint), true);
                         PromptEntityResult entryPt2 = ed.GetEntity(pt2);
                         if (entryPt2.Status == PromptStatus.OK)
                         {
@@ -140,7 +142,11 @@ namespace ACPOintTools
                                     // if user input a value, set that as the new value
                                     // otherwise use last used grade value
                                     g1 = Grade1.StringResult;
-                                    grade1 = Convert.ToDouble(g1);
+                                    if (!double.TryParse(g1, out grade1))
+                                    {
+                                        ed.WriteMessage("\nGrade in must be a number.");
+                                        return;
+                                    }
 
                                     double grade2;
                                     PromptStringOptions getGrade2 = new PromptStringOptions("\nGrade out<" + g2 + "%>:");
@@ -154,7 +160,11 @@ namespace ACPOintTools
                                             g2 = Grade2.StringResult;
                                             // The grade out is parsed the same way and is also a
                                             // percent.
-                                            grade2 = Convert.ToDouble(g2);
+                                            if (!double.TryParse(g2, out grade2))
+                                            {
+                                                ed.WriteMessage("\nGrade out must be a number.");
+                                                return;
+                                            }
 
                                             // create coordinate for second arbitrary point for hl line
                                             double hlarb2X = hlarb1X + hlarb2Y * (grade1 / 100);
@@ -201,14 +211,13 @@ namespace ACPOintTools
 
                                                 // The description prompt shows the current default.
                                                 PromptStringOptions getDesc = new PromptStringOptions("\nDESC<" + desc + ">:");
-                                                // This prompt's status is not checked, so only the
-                                                // returned text decides which branch runs.
+                                                // Esc at this prompt places no point.
                                                 PromptResult returnValDesc = ed.GetString(getDesc);
                                                 // A typed description replaces the default for this
                                                 // point, while an empty reply keeps setVals[1]. Both
                                                 // branches pass the same location, elevation and
                                                 // style to AddCOGOPt.
-                                                if (returnValDesc.StringResult != String.Empty)
+                                                if (returnValDesc.Status == PromptStatus.OK && returnValDesc.StringResult != String.Empty)
                                                 {
                                                     // if user input a value, set that as the new value
                                                     // otherwise use last used desc value
@@ -217,7 +226,7 @@ namespace ACPOintTools
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
                                                 }
-                                                else if (returnValDesc.StringResult == String.Empty)
+                                                else if (returnValDesc.Status == PromptStatus.OK)
                                                 {
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
@@ -268,7 +277,7 @@ namespace ACPOintTools
 
                                                 PromptStringOptions getDesc = new PromptStringOptions("\nDESC<" + desc + ">:");
                                                 PromptResult returnValDesc = ed.GetString(getDesc);
-                                                if (returnValDesc.StringResult != String.Empty)
+                                                if (returnValDesc.Status == PromptStatus.OK && returnValDesc.StringResult != String.Empty)
                                                 {
                                                     // if user input a value, set that as the new value
                                                     // otherwise use last used desc value
@@ -277,7 +286,7 @@ namespace ACPOintTools
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
                                                 }
-                                                else if (returnValDesc.StringResult == String.Empty)
+                                                else if (returnValDesc.Status == PromptStatus.OK)
                                                 {
 
                                                     // add new point
@@ -314,7 +323,11 @@ namespace ACPOintTools
                                             g2 = Grade2.StringResult;
                                             // A typed grade out replaces g2 before parsing, so the
                                             // prompt text and the parsed value agree.
-                                            grade2 = Convert.ToDouble(g2);
+                                            if (!double.TryParse(g2, out grade2))
+                                            {
+                                                ed.WriteMessage("\nGrade out must be a number.");
+                                                return;
+                                            }
 
                                             // create coordinate for second arbitrary point for hl line
                                             double hlarb2X = hlarb1X + hlarb2Y * (grade1 / 100);
@@ -344,7 +357,7 @@ namespace ACPOintTools
 
                                                 PromptStringOptions getDesc = new PromptStringOptions("\nDESC<" + desc + ">:");
                                                 PromptResult returnValDesc = ed.GetString(getDesc);
-                                                if (returnValDesc.StringResult != String.Empty)
+                                                if (returnValDesc.Status == PromptStatus.OK && returnValDesc.StringResult != String.Empty)
                                                 {
                                                     // if user input a value, set that as the new value
                                                     // otherwise use last used desc value
@@ -353,7 +366,7 @@ namespace ACPOintTools
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
                                                 }
-                                                else if (returnValDesc.StringResult == String.Empty)
+                                                else if (returnValDesc.Status == PromptStatus.OK)
                                                 {
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
@@ -400,7 +413,7 @@ namespace ACPOintTools
 
                                                 PromptStringOptions getDesc = new PromptStringOptions("\nDESC<" + desc + ">:");
                                                 PromptResult returnValDesc = ed.GetString(getDesc);
-                                                if (returnValDesc.StringResult != String.Empty)
+                                                if (returnValDesc.Status == PromptStatus.OK && returnValDesc.StringResult != String.Empty)
                                                 {
                                                     // if user input a value, set that as the new value
                                                     // otherwise use last used desc value
@@ -409,7 +422,7 @@ namespace ACPOintTools
                                                     // add new point
                                                     AddCOGOPt(pl, desc, elefin, pointStyle);
                                                 }
-                                                else if (returnValDesc.StringResult == String.Empty)
+                                                else if (returnValDesc.Status == PromptStatus.OK)
                                                 {
 
                                                     // add new point

@@ -33,6 +33,7 @@ namespace ACPOintTools
 				pPtOpts.Message = "\n Select Point: ";
 
 				PromptPointResult pPtRes = ed.GetPoint(pPtOpts);
+				if (pPtRes.Status != PromptStatus.OK) return;
 				Point3d pPtCorner1;
 				pPtCorner1 = new Point3d();
 				pPtCorner1 = pPtRes.Value;
@@ -45,6 +46,7 @@ namespace ACPOintTools
 				// GetCorner shows a rectangle anchored at the first corner while the user moves
 				// the cursor.
 				PromptPointResult pPtRes2 = ed.GetCorner(pPtOpts2.Message, pPtCorner1);
+				if (pPtRes2.Status != PromptStatus.OK) return;
 				Point3d pPtCorner2;
 				pPtCorner2 = new Point3d();
 				pPtCorner2 = pPtRes2.Value;
@@ -69,9 +71,9 @@ namespace ACPOintTools
                         // Step through the objects
                         foreach (ObjectId oId in sset.GetObjectIds())
                         {
-                            // Each selected object is cast to BlockReference, so the window must
-                            // contain only point blocks.
-                            BlockReference ent = (BlockReference)Tx.GetObject(oId, OpenMode.ForWrite);
+                            // A selected object that is not a block reference is skipped.
+                            BlockReference ent = Tx.GetObject(oId, OpenMode.ForRead) as BlockReference;
+                            if (ent == null) continue;
                             var X = ent.Position.X;
                             var Y = (ent.Position.Y);
                             var elev = GetAttribute(Tx, ent, "ELEV");
