@@ -221,7 +221,7 @@ namespace CydeVio.Map3DTools
 
                             // Containment is decided by the block's insertion point projected onto
                             // the XY plane, not by its extents.
-                            if (blockRef != null && IsPointInPolygon(blockRef.Position.Convert2d(new Plane()), polygon) && blockRef.AttributeCollection.Count > 0)
+                            if (blockRef != null && UpdateBlocksUsingOData.IsPointInPolygon(blockRef.Position.Convert2d(new Plane()), polygon) && blockRef.AttributeCollection.Count > 0)
                             {
                                 MapObjectDataToBlock(polygon, blockRef);
                             }
@@ -246,48 +246,6 @@ namespace CydeVio.Map3DTools
                 acEd.WriteMessage($"\nEnclosed block processing failed: {ex}");
                 return false;
             }
-        }
-
-        // Check if a point is inside a polygon using the ray-casting algorithm
-        private static bool IsPointInPolygon(Point2d point, Polyline polygon)
-        {
-            int vertexCount = polygon.NumberOfVertices;
-            bool inside = false;
-
-            // j trails i by one and starts at the last vertex, so each pass looks at edge (j, i),
-            // and the final edge closes the ring back to vertex 0.
-            for (int i = 0, j = vertexCount - 1; i < vertexCount; j = i++)
-            {
-                // Each edge is first tested as its straight chord; an arc segment is corrected
-                // below.
-                Point2d vi = polygon.GetPoint2dAt(i);
-                Point2d vj = polygon.GetPoint2dAt(j);
-
-                // An edge counts when it straddles the point's Y and the rightward ray crosses it.
-                // The straddle test also keeps vj.Y - vi.Y non-zero. Example: point (1,1) in the
-                // square (0,0),(2,0),(2,2),(0,2). The edges at x=0 and x=2 straddle Y=1, with
-                // crossings at X=0 (1<0 fails) and X=2 (1<2 toggles). That gives one crossing, so
-                // the point is inside.
-                if (vi.Y > point.Y != vj.Y > point.Y && point.X < (vj.X - vi.X) * (point.Y - vi.Y) / (vj.Y - vi.Y) + vi.X)
-                {
-                    inside = !inside;
-                }
-
-                // An arc segment also toggles the result when the point lies between its chord
-                // and the arc, i.e. inside the circle and on the arc's side of the chord.
-                if (polygon.GetSegmentType(j) == SegmentType.Arc)
-                {
-                    double bulge = polygon.GetBulgeAt(j);
-                    double side = (vi.X - vj.X) * (point.Y - vj.Y) - (vi.Y - vj.Y) * (point.X - vj.X);
-                    CircularArc2d arc = polygon.GetArcSegment2dAt(j);
-                    if (side * bulge < 0 && point.GetDistanceTo(arc.Center) < arc.Radius)
-                    {
-                        inside = !inside;
-                    }
-                }
-            }
-
-            return inside;
         }
 
         // Map object data from blocks to the surrounding polygon table

@@ -121,49 +121,6 @@ namespace CydeVio.Map3DTools
         }
 
         /// <summary>
-        /// Even-odd ray casting: a horizontal ray is cast from the point toward +X, and the inside
-        /// flag flips at each polygon edge it crosses. Edges are tested as straight chords between
-        /// vertices, and an arc segment flips it again between its chord and the arc. Because j
-        /// starts at the last vertex, the closing edge from last to first is tested too.
-        /// </summary>
-        private static bool IsPointInPolygon(Point2d point, Polyline polygon)
-        {
-            int count = polygon.NumberOfVertices;
-            bool inside = false;
-
-            for (int i = 0, j = count - 1; i < count; j = i++)
-            {
-                Point2d pi = polygon.GetPoint2dAt(i);
-                Point2d pj = polygon.GetPoint2dAt(j);
-
-                // The first test keeps only edges that straddle the point's Y, which also
-                // guarantees pj.Y != pi.Y, so the division is safe. Example with square
-                // (0,0),(10,0),(10,10),(0,10) and point (5,5): only edge (10,10)-(10,0) crosses,
-                // at X=10 > 5, so the result is inside.
-                if (((pi.Y > point.Y) != (pj.Y > point.Y)) &&
-                    (point.X < ((pj.X - pi.X) * (point.Y - pi.Y) / (pj.Y - pi.Y) + pi.X)))
-                {
-                    inside = !inside;
-                }
-
-                // An arc segment also toggles the result when the point lies between its chord
-                // and the arc, i.e. inside the circle and on the arc's side of the chord.
-                if (polygon.GetSegmentType(j) == SegmentType.Arc)
-                {
-                    double bulge = polygon.GetBulgeAt(j);
-                    double side = (pi.X - pj.X) * (point.Y - pj.Y) - (pi.Y - pj.Y) * (point.X - pj.X);
-                    CircularArc2d arc = polygon.GetArcSegment2dAt(j);
-                    if (side * bulge < 0 && point.GetDistanceTo(arc.Center) < arc.Radius)
-                    {
-                        inside = !inside;
-                    }
-                }
-            }
-
-            return inside;
-        }
-
-        /// <summary>
         /// Closes the dialog only after success. On failure it stays open so the user can adjust
         /// the inputs and retry.
         /// </summary>
@@ -233,7 +190,7 @@ namespace CydeVio.Map3DTools
                             var txt = text as DBText;
                             // Convert2d with a default Plane projects the insertion point onto the
                             // WCS XY plane, so elevation is ignored.
-                            if (txt != null && IsPointInPolygon(txt.Position.Convert2d(new Plane()), poly))
+                            if (txt != null && UpdateBlocksUsingOData.IsPointInPolygon(txt.Position.Convert2d(new Plane()), poly))
                             {
                                 ProcessPolygonTextRelation(poly, txt);
                                 // Only the first enclosing text in list order is used for a

@@ -233,9 +233,10 @@ namespace CydeVio.Map3DTools
         /// Even-odd ray casting: a ray from the point toward +X crosses the outline an odd number
         /// of times only when the point is inside. Example with square (0,0),(10,0),(10,10),(0,10)
         /// and point (5,5): only edge (10,0)-(10,10) straddles Y=5 with its crossing at X=10 &gt;
-        /// 5, giving one toggle and true.
+        /// 5, giving one toggle and true. An arc segment flips it again between its chord and the
+        /// arc. EnclosedBlock and EnclosedText test their points with it too.
         /// </summary>
-        private static bool IsPointInPolygon(Point2d point, Polyline polygon)
+        internal static bool IsPointInPolygon(Point2d point, Polyline polygon)
         {
             int numVertices = polygon.NumberOfVertices;
             bool isInside = false;
