@@ -440,6 +440,11 @@ namespace NorriLix.PipeDataEditor
                     strGroup.Components.Add(c);
                 }
             }
+            UpdateNodeDrops(pipeGroup);
+        }
+
+        private static void UpdateNodeDrops(ComponentGroupViewModel pipeGroup)
+        {
             // Recomputes node drops over the whole merged pipe list. Each pipe's drop is its own
             // end invert minus the next pipe's start invert, and the last pipe has no drop.
             // Example: an end invert of 98.50 and a next start invert of 98.20 give a drop of
@@ -567,14 +572,7 @@ namespace NorriLix.PipeDataEditor
                 SelectedGroup.AllComponents.Remove(comp.Component);
             }
             // Node drops of the remaining pipes are recomputed as in AddObjects.
-            var pipeGroup = SelectedComponentGroup;
-            for (int i = 0; i < pipeGroup.Components.Count; i++)
-            {
-                if (i == pipeGroup.Components.Count - 1)
-                    pipeGroup.Components[i].NodeDrop.Value = null;
-                else
-                    pipeGroup.Components[i].NodeDrop.Value = pipeGroup.Components[i].EndInvert.Value - pipeGroup.Components[i + 1].StartInvert.Value;
-            }
+            UpdateNodeDrops(SelectedComponentGroup);
         }
         /// <summary>
         /// Model.CreateNewGroup returns the new group name, and an empty result means no group was

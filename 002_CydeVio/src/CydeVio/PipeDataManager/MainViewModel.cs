@@ -409,6 +409,11 @@ namespace CydeVio.PipeDataManager
                     structureGroup.Components.Add(component);
                 }
 
+            UpdateNodeDrops(pipeGroup);
+        }
+
+        private static void UpdateNodeDrops(ComponentGroupViewModel pipeGroup)
+        {
             // The drop at each node is the upstream pipe's end invert minus the next pipe's start
             // invert, e.g. 101.20 - 101.05 = 0.15; the last pipe has no following pipe, so its
             // drop is null.
@@ -539,15 +544,8 @@ namespace CydeVio.PipeDataManager
                 (SelectedGroup.Items[1] as ComponentGroupViewModel).Components.Remove(structure);
                 SelectedGroup.AllComponents.Remove(structure.Component);
             }
-            // The node drops of the remaining pipes are recomputed as in AddObjects.
-            ComponentGroupViewModel pipeGroup = SelectedComponentGroup;
-            for (int i = 0; i < pipeGroup.Components.Count; i++)
-            {
-                if (i == pipeGroup.Components.Count - 1)
-                    pipeGroup.Components[i].NodeDrop.Value = null;
-                else
-                    pipeGroup.Components[i].NodeDrop.Value = pipeGroup.Components[i].EndInvert.Value - pipeGroup.Components[i + 1].StartInvert.Value;
-            }
+            // Node drops of the remaining pipes are recomputed as in AddObjects.
+            UpdateNodeDrops(SelectedComponentGroup);
         }
         /// <summary>
         /// Create a new group in the selected network.

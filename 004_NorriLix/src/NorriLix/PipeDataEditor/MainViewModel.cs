@@ -387,6 +387,11 @@ namespace NorriLix.PipeDataEditor
                     structures.Components.Add(structureModel);
                 }
 
+            UpdateNodeDrops(pipes);
+        }
+
+        private static void UpdateNodeDrops(ComponentGroupViewModel pipes)
+        {
             // Node drop is a pipe's end invert minus the next pipe's start invert. For example,
             // 10.50 and 10.20 give 0.30. The last pipe has no successor, so its drop is null.
             for (int i = 0; i < pipes.Components.Count; i++)
@@ -521,14 +526,7 @@ namespace NorriLix.PipeDataEditor
             }
 
             // Node drops of the remaining pipes are recomputed as in AddObjects.
-            var remainingPipes = SelectedComponentGroup.Components;
-            for (int i = 0; i < remainingPipes.Count; i++)
-            {
-                if (i == remainingPipes.Count - 1)
-                    remainingPipes[i].NodeDrop.Value = null;
-                else
-                    remainingPipes[i].NodeDrop.Value = remainingPipes[i].EndInvert.Value - remainingPipes[i + 1].StartInvert.Value;
-            }
+            UpdateNodeDrops(SelectedComponentGroup);
         }
 
         /// <summary>
