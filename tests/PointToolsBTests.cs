@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Station/elevation and interpolation commands (AutoCADPoints.8.2.cs and .9.cs).</summary>
+    /// <summary>Station/elevation and interpolation commands (AutoCADPoints.StationElevation.cs and .VertexAndInterpolate.cs).</summary>
     public class PointToolsBTests : Drawing
     {
         public PointToolsBTests() => WriteSettings("PNTS,TOP,2");

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Points from texts and nodes, grade meeting points, link xdata (AutoCADPoints.15.cs; GXD of .16.cs).</summary>
+    /// <summary>Points from texts and nodes, grade meeting points, link xdata (AutoCADPoints.TextNodeAndHLLine.cs; GXD of .COGOPoints.cs).</summary>
     public class PointToolsCTests : Drawing
     {
         // The grade commands read the grade out as a fourth field.

@@ -1,90 +1,85 @@
-/*
- * Builds a layout profile on a profile view's alignment from a feature line drawn inside that
- * view. The view converts each elevation point of the feature line to a station and elevation, and
- * each result is added as a PVI. The feature line is erased once every point has been added. The
- * profile uses the first profile style and the "_No Labels" label set, and is named after the
- * alignment with "-FLINE".
- */
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.Civil;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
-using Common;
-
-
 using System.Windows.Forms;
+using Common;
+using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
 
 namespace VELNODEX.MySoftware.Command_Line_Methods
 {
+    /// <summary>
+    /// Command that converts a feature line drawn in a profile view into a layout profile on that
+    /// view's alignment.
+    /// </summary>
     public class CreateProfileFromFeaturelineInPView
     {
-        private static Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-        private static Database db = doc.Database;
-        private static Editor editor = doc.Editor;
-        private static CivilDocument cDoc = CivilApplication.ActiveDocument;
+        static Document doc = Application.DocumentManager.MdiActiveDocument;
+        static Database db = doc.Database;
+        static Editor editor = doc.Editor;
+        static CivilDocument cDoc = CivilApplication.ActiveDocument;
+
         public static void CreateProfFromFeatureLine()
         {
-            doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            doc = Application.DocumentManager.MdiActiveDocument;
             db = doc.Database;
             editor = doc.Editor;
             cDoc = CivilApplication.ActiveDocument;
-            using (Transaction trans = db.TransactionManager.StartTransaction())
+            using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                //Step 1: Get the profileview and its alignment		
                 ProfileView pView = (ProfileView)Functions.GetDBObject("Select Profile View", typeof(ProfileView));
-                if (pView is null) return;
+                if (pView == null)
+                    return;
 
-                Alignment align = (Alignment)pView.AlignmentId.GetObject(OpenMode.ForRead);
+                Alignment alignment = (Alignment)pView.AlignmentId.GetObject(OpenMode.ForRead);
 
-                //Step 2: Get the featureline, vertices in profile view		
-                var obj = Functions.GetDBObject("Select Feature Line", typeof(FeatureLine));
+                // Both picks come before anything is created, so cancelling either leaves the
+                // drawing unchanged.
+                DBObject entity = Functions.GetDBObject("Select Feature Line", typeof(FeatureLine));
+                if (entity == null)
+                    return;
+                ObjectId fLineId = entity.ObjectId;
+                FeatureLine fLine = (FeatureLine)fLineId.GetObject(OpenMode.ForWrite);
 
-                if (obj is null) return;
-                ObjectId tempFLineId = obj.ObjectId;
-                // The feature line is opened for write here because it is erased at the end.
-                FeatureLine featureLine = (FeatureLine)tempFLineId.GetObject(OpenMode.ForWrite);
+                // The first profile style in the document is used; the new profile is named after
+                // the alignment with the suffix -FLINE.
+                ProfileStyle profileStyle = (ProfileStyle)cDoc.Styles.ProfileStyles[0].GetObject(OpenMode.ForRead);
+                ObjectId ObjID = Autodesk.Civil.DatabaseServices.Profile.CreateByLayout(alignment.Name + "-FLINE", cDoc,
+                    alignment.Name, alignment.Layer, profileStyle.Name, "_No Labels");
+                Autodesk.Civil.DatabaseServices.Profile profile = (Autodesk.Civil.DatabaseServices.Profile)ObjID.GetObject(OpenMode.ForWrite);
 
-                //Step 3: Get the profile style
-                var styles = cDoc.Styles.ProfileStyles;
-                var profileStyle = (ProfileStyle)styles[0].GetObject(OpenMode.ForRead);
 
-                //Step 4: create a new profile with at the same layer of alignment
-                ObjectId layOutProfId = Profile.CreateByLayout(align.Name + "-FLINE", cDoc, align.Name, align.Layer, profileStyle.Name, "_No Labels");
-                var tempProf = (Profile)layOutProfId.GetObject(OpenMode.ForWrite);
+                Point3dCollection Pts = fLine.GetPoints(FeatureLinePointType.AllPoints);
 
-                //Step 5: add pvi based on the featureline
-                var validPnts = featureLine.GetPoints(FeatureLinePointType.ElevationPoint);
-                double gradeStation = 0;
-                double gradeElevation = 0;
-                // A start value of -100000 lets the first point pass the ordering check unless its
-                // station is lower still.
-                double prevGradeStation = -100000;
-                foreach (var point in validPnts)
+                // Vertical alignment
+                double xAsStation = 0, yAsElevation = 0;
+                // Start value below any real station, so the first point always passes the order
+                // check.
+                double sStation = -100000;
+
+                foreach (Point3d pt in Pts)
                 {
-                    pView.FindStationAndElevationAtXY(point.X, point.Y, ref gradeStation, ref gradeElevation);
-                    // Stations must not decrease from one point to the next. Returning here skips
-                    // Commit, so disposing the transaction discards the new profile and the
-                    // feature line stays.
-                    if (prevGradeStation > gradeStation)
+                    pView.FindStationAndElevationAtXY(pt.X, pt.Y, ref xAsStation, ref yAsElevation);
+                    // Stations must not decrease along the line; on a reversal the method returns
+                    // without commit, so disposing the transaction discards the new profile.
+                    if (sStation > xAsStation)
                     {
-                        MessageBox.Show("Reverse the featureline to ensure alignment stationing is increasing",
-                            "Aborting",
-                            MessageBoxButtons.OK,
-                            MessageBoxIcon.Error);
+                        MessageBox.Show("Reverse the featureline to ensure alignment stationing is increasing", "Aborting", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;
                     }
 
-                    tempProf.PVIs.AddPVI(gradeStation, gradeElevation);
-                    prevGradeStation = gradeStation;
+                    profile.PVIs.AddPVI(xAsStation, yAsElevation);
+                    sStation = xAsStation;
                 }
 
-                // This line is reached only when every point has become a PVI, so the feature line
-                // is consumed by the command.
-                featureLine.Erase();
-
-                trans.Commit();
+                // The source feature line is erased only after every PVI has been added.
+                fLine.Erase();
+                tr.Commit();
             }
         }
     }

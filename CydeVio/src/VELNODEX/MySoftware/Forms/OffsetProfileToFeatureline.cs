@@ -1,190 +1,190 @@
-/*
- * Turns Civil 3D profiles into offset feature lines. The click handler gets profiles from the
- * shared selection helper and keeps those whose name contains the match text. For every profile
- * view of each kept profile's alignment, it gathers points at the view's start, at interior PVI
- * stations and at the view's end, each raised by the typed offset. Those points become a temporary
- * 3D polyline in model space. A feature line is created from that polyline, and then the polyline
- * is erased. All of this runs in one transaction that is committed at the end.
- */
 using System;
+using System.ComponentModel;
+using System.Data;
+using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
-using Autodesk.Civil.ApplicationServices;
+using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Geometry;
+using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using System.Linq;
-using VELNODEX.Common;
-using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+
+using DB = Autodesk.AutoCAD.DatabaseServices;
+using DataTable = System.Data.DataTable;
+using AcAp = Autodesk.AutoCAD.ApplicationServices.Application;
+using AcApp = Autodesk.AutoCAD.ApplicationServices.Application;
+using Common;
+using AcSize = System.Drawing.Size;
+using AcPoint = System.Drawing.Point;
 
 namespace VELNODEX.MySoftware.Forms
 {
+    /// <summary>
+    /// Dialog that offsets matching design profiles by a fixed elevation and draws each result, in
+    /// every profile view of the profile's alignment, as a 3D polyline that is then turned into a
+    /// feature line named after the profile with "-FLine" appended.
+    /// </summary>
     public class OffsetProfileToFeatureline : System.Windows.Forms.Form
     {
-        // MdiActiveDocument and associated objects
-        Document doc = Application.DocumentManager.MdiActiveDocument;
-        /// <summary>
-        /// db and editor are set only in the constructor, and only when an active document exists;
-        /// without one the form's controls are not built either.
-        /// </summary>
-        Database db;
-        Editor editor;
-        // Civil Application and Document objects
-        CivilDocument cDoc = CivilApplication.ActiveDocument;
+        private Document doc;
+        private Database db;
+        private Editor editor;
+        private CivilDocument cDoc;
 
-        #region Form Controls
-        // Form Constructor
         public OffsetProfileToFeatureline()
         {
-            // Check to see that MdiActiveDocument is not null
+            doc = AcAp.DocumentManager.MdiActiveDocument;
+            cDoc = CivilApplication.ActiveDocument;
+            // With no active drawing the form skips InitializeComponent, so db and editor stay
+            // null and the pick button handler would fail on its first line if the form were still
+            // shown.
             if (doc == null)
             {
-                // Error message to stop processing
-                MessageBox.Show("Error Loading AutoCAD Application Objects!", "Point Tools Message", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                System.Windows.Forms.MessageBox.Show("Error Loading AutoCAD Application Objects!", "Point Tools Message",
+                    System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                return;
             }
-            else
-            {
-                // Application is loaded
-                db = doc.Database;
-                editor = doc.Editor;
-                InitializeComponent();
-            }
+            db = doc.Database;
+            editor = doc.Editor;
+            InitializeComponent();
         }
 
         private void PickProfToOffsetBtn_Click(object sender, EventArgs e)
         {
-
-
-            using (Transaction trans = db.TransactionManager.StartTransaction())
+            using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                //offset
+                //get matching parameters
                 double offset;
-                // Text that does not parse leaves offset at 0, so the profile is traced at its own
-                // elevations.
+                // A blank or unparsable offset leaves offset at 0, so the feature line is drawn on
+                // the profile itself rather than stopping with an error.
                 double.TryParse(OffsetTB.Text, out offset);
-
-                BlockTable bt = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
-                // Model space is opened for write because the temporary 3D polylines are appended
-                // to it.
-                BlockTableRecord btr = trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
-                // Every selected object is cast to Profile; null entries are skipped in the loop
-                // below.
-                Profile[] profileArray = Common.Functions.GetDBObjects("Select Profiles", typeof(Profile)).Select(a => (Profile)a).ToArray();
-                int i = 0;
-                foreach (Profile p in profileArray)
+                //get Blocktable and modelspace
+                BlockTable bt = tr.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
+                // Model space is opened for write up front because every profile view can append a
+                // new entity to it inside this one transaction.
+                BlockTableRecord ms = tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
+                //get profiles to transform
+                Autodesk.Civil.DatabaseServices.Profile[] profs = Functions.GetDBObjects("Select Profiles", typeof(Autodesk.Civil.DatabaseServices.Profile)).Select(a => (Autodesk.Civil.DatabaseServices.Profile)a).ToArray();
+                //check selection - if invalid profiles selected we need to alert user
+                var validated_profiles = 0;
+                //loop through selected profiles
+                foreach (var profile in profs)
                 {
-                    if (p == null) continue;
-                    // The alignment is read so that each profile view drawn for it gets its own
-                    // set of points.
-                    Alignment profileAlignment = (Alignment)p.AlignmentId.GetObject(OpenMode.ForRead);
-                    ProfilePVICollection profilePvis = p.PVIs;
-                    // The match is a case-sensitive substring test: with the default "FG",
-                    // "FG-Main" is kept and "fg-main" is skipped, and empty match text keeps every
-                    // profile.
-                    if (p.Name.Contains(ProfileMatchTB.Text))
+                    // Selected objects that are not profiles arrive as null after the cast and are
+                    // skipped without being counted.
+                    if (profile == null) continue;
+                    //get alignment and pvi collection
+                    Alignment align = profile.AlignmentId.GetObject(OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.Alignment;
+                    // PVIs are read before the name check even though only matching profiles use
+                    // them.
+                    ProfilePVICollection pvis = profile.PVIs;
+
+                    //check if profile is one meant for transform
+                    if (profile.Name.Contains(this.ProfileMatchTB.Text))
                     {
-                        foreach (ObjectId profileViewId in profileAlignment.GetProfileViewIds())
+                        //get profile views for alignment
+                        foreach (var pView_id in align.GetProfileViewIds())
                         {
-                            ProfileView pv = (ProfileView)profileViewId.GetObject(OpenMode.ForRead);
-                            if (pv == null)
-                                continue;
-                            Point3dCollection offsetPoints = new Point3dCollection();
-                            double x = 0;
-                            double y = 0;
-                            double stationTemp = 0;
-                            double elevTemp = 0;
-                            // The view's start point is added only when that station lies on the
-                            // profile; for a view from 0 to 1000 and a profile from 100 to 900, 0
-                            // < 100, so there is no start point.
-                            if (pv.StationStart>= p.StartingStation && pv.StationStart <= p.EndingStation)
+                            //get profile view for this loop
+                            var pView = pView_id.GetObject(OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.ProfileView;
+                            // An id that does not open as a profile view is skipped, so that view
+                            // gets no polyline.
+                            if (pView == null) continue;
+                            //instantiate array of points to get start, end point, pvis, and extraneous intersections
+                            var pArray = new Point3dCollection();
+                            // X and Y are reused for every point and only change when
+                            // FindXYAtStationAndElevation writes them.
+                            double X = 0, Y = 0;
+                            //get profile view range points so we can determine which pvis we want
+                            if (pView.StationStart >= profile.StartingStation && pView.StationStart <= profile.EndingStation)
                             {
-                                stationTemp = pv.StationStart;
-                                elevTemp = p.ElevationAt(stationTemp) + offset;
-                                // The station and raised elevation are converted to x, y in the
-                                // view's grid, so the vertex sits on the view while Z holds the
-                                // raised elevation.
-                                pv.FindXYAtStationAndElevation(stationTemp, elevTemp, ref x, ref y);
-                                offsetPoints.Add(new Point3d(x, y, elevTemp));
+                                var sta = pView.StationStart;
+                                var ele = profile.ElevationAt(sta) + offset;
+                                // Each point keeps the offset elevation as its Z while X and Y are
+                                // the drawing position inside the profile view, so the feature
+                                // line carries real elevations.
+                                pView.FindXYAtStationAndElevation(sta, ele, ref X, ref Y);
+                                pArray.Add(new Point3d(X, Y, ele));
                             }
-
-                            // PVIs are taken in collection order, and only those strictly inside
-                            // the view are kept, so a PVI exactly at the view's start or end does
-                            // not repeat an edge point.
-                            foreach (ProfilePVI pvi in profilePvis)
+                            //check for extraneous elevation breaks between start and end interesections
+                            foreach (ProfilePVI pvi in pvis)
                             {
-                                stationTemp = pvi.Station;
-                                elevTemp = pvi.Elevation;
-                                if(stationTemp > pv.StationStart && stationTemp < pv.StationEnd)
+                                var sta = pvi.Station;
+                                var ele = pvi.Elevation;
+                                // Bounds are strict so a PVI sitting exactly on the view start or
+                                // end station is not added twice alongside the start and end
+                                // points.
+                                if (sta > pView.StationStart && sta < pView.StationEnd)
                                 {
-                                    // The PVI's own elevation read above is replaced by the
-                                    // profile's elevation at that station plus the offset; with
-                                    // ElevationAt giving 52.0 and offset 1, Z is 53.0.
-                                    elevTemp = p.ElevationAt(stationTemp) + offset;
-                                    pv.FindXYAtStationAndElevation(stationTemp, elevTemp, ref x, ref y);
-                                    offsetPoints.Add(new Point3d(x, y, elevTemp));
+                                    // The PVI's own elevation is replaced by the profile elevation
+                                    // at its station plus the offset.
+                                    ele = profile.ElevationAt(sta) + offset;
+                                    pView.FindXYAtStationAndElevation(sta, ele, ref X, ref Y);
+                                    pArray.Add(new Point3d(X, Y, ele));
                                 }
                             }
-                            // The end point needs the view to end at or before the profile's end
-                            // station.
-                            if (pv.StationEnd <= p.EndingStation && pv.StationEnd >= p.StartingStation)
+                            //end point
+                            if (pView.StationEnd <= profile.EndingStation && pView.StationEnd >= profile.StartingStation)
                             {
-                                stationTemp = pv.StationEnd;
-                                elevTemp = p.ElevationAt(stationTemp) + offset;
-                                pv.FindXYAtStationAndElevation(stationTemp, elevTemp, ref x, ref y);
-                                offsetPoints.Add(new Point3d(x, y, elevTemp));
+                                var sta = pView.StationEnd;
+                                var ele = profile.ElevationAt(sta) + offset;
+                                pView.FindXYAtStationAndElevation(sta, ele, ref X, ref Y);
+                                pArray.Add(new Point3d(X, Y, ele));
                             }
-                            // A view that yields no points produces no polyline and no feature
-                            // line.
-                            if (offsetPoints.Count > 0)
+                            //Only create an polyline if there are points.
+                            if (pArray.Count > 0)
                             {
-                                Polyline3d tempPolys = new Polyline3d();
-                                tempPolys.SetDatabaseDefaults();
-                                // The polyline goes into model space and the transaction before
-                                // any vertex is appended, since AppendVertex works on a polyline
-                                // that is already in the database.
-                                btr.AppendEntity(tempPolys);
-                                trans.AddNewlyCreatedDBObject(tempPolys, true);
-
-                                foreach (Point3d i3d in offsetPoints)
+                                //create polyline
+                                var poly = new DB.Polyline3d();
+                                poly.SetDatabaseDefaults();
+                                // The polyline must be in model space and registered with the
+                                // transaction before vertices can be appended to it.
+                                ms.AppendEntity(poly);
+                                tr.AddNewlyCreatedDBObject(poly, true);
+                                foreach(Point3d pt in pArray)
                                 {
-                                    PolylineVertex3d pv3d = new PolylineVertex3d(i3d);
-                                    tempPolys.AppendVertex(pv3d);
-                                    trans.AddNewlyCreatedDBObject(pv3d, true);
+                                    var vtx = new PolylineVertex3d(pt);
+                                    poly.AppendVertex(vtx);
+                                    // Each vertex is registered after AppendVertex has attached it
+                                    // to the polyline.
+                                    tr.AddNewlyCreatedDBObject(vtx, true);
                                 }
-                                string newName = p.Name + "-FLine";
-                                string newName2 = newName;
-                                // The name is the profile name plus "-FLine", e.g.
-                                // "FG-Main-FLine", and every view of the same profile gets that
-                                // same name.
-                                Autodesk.Civil.DatabaseServices.FeatureLine.Create(newName2, tempPolys.ObjectId);
-                                // Erasing the temporary polyline leaves only the feature line in
-                                // the drawing.
-                                tempPolys.Erase();
+
+                                // Add new feature line using the polyline
+                                string fname = profile.Name + "-" + "FLine";
+                                String newFName = fname;
+                                // Every view of the same alignment uses the same name, so several
+                                // feature lines can share one name.
+                                FeatureLine.Create(newFName, poly.ObjectId);
+                                // The polyline is only a source shape for the feature line and is
+                                // erased once the feature line exists.
+                                poly.Erase();
                             }
                         }
+                        //completed processing a validly selected profile
+                        ++validated_profiles;
                     }
-                    // i counts each non-null selected profile whose name matches.
-                    if (p.Name.Contains(ProfileMatchTB.Text)) i++;
                 }
-                
-                // The messages compare i with the number of selected objects; "Success" is shown
-                // after the commit in every case.
-                if (i == 0) MessageBox.Show("No valid profile was selected");
-                else if (i < profileArray.Count()) MessageBox.Show("Some invalid object selections or non-matching profiles were not processed");
-                trans.Commit();
+                //Check if any objects were valid
+                if (validated_profiles == 0) MessageBox.Show("No valid profile was selected");
+                else if (validated_profiles < profs.Count())MessageBox.Show("Some invalid object selections or non-matching profiles were not processed");
+                // Commit runs after the summary messages, and "Success" shows even when nothing
+                // was drawn.
+                tr.Commit();
                 MessageBox.Show("Success");
+                return;
             }
-            
         }
+
         private void QuitBtn_Click(object sender, EventArgs e)
         {
             this.Close();
+            return;
         }
-        #endregion
 
-
-        #region Windows Form Designer generated code
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -193,6 +193,8 @@ namespace VELNODEX.MySoftware.Forms
             }
             base.Dispose(disposing);
         }
+
+        private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.GroupBox ParametersGB;
         private System.Windows.Forms.TextBox OffsetTB;
         private System.Windows.Forms.Label OffsetLbl;
@@ -200,12 +202,6 @@ namespace VELNODEX.MySoftware.Forms
         private System.Windows.Forms.Label ProfileMatchLbl;
         private System.Windows.Forms.Button PickProfToOffsetBtn;
         private System.Windows.Forms.Button QuitBtn;
-        private System.ComponentModel.IContainer components = null;
-
-        /// <summary>
-        /// Builds the layout: the match text starts as "FG", the offset as "1", and only the two
-        /// buttons get click handlers.
-        /// </summary>
         private void InitializeComponent()
         {
             this.ParametersGB = new System.Windows.Forms.GroupBox();
@@ -305,6 +301,5 @@ namespace VELNODEX.MySoftware.Forms
             this.ResumeLayout(false);
 
         }
-        #endregion
     }
 }
