@@ -7,9 +7,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Station/elevation and interpolation commands (AutoCADPoints.StationElevation.cs and .VertexAndInterpolate.cs).</summary>
-    public class PointToolsBTests : Drawing
+    public class StationElevationAndInterpolationTests : Drawing
     {
-        public PointToolsBTests() => WriteSettings("PNTS,TOP,2");
+        public StationElevationAndInterpolationTests() => WriteSettings("PNTS,TOP,2");
 
         private string Pline(double elevation, params double[] xy)
         {

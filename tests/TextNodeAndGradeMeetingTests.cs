@@ -8,10 +8,10 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Points from texts and nodes, grade meeting points, link xdata (AutoCADPoints.TextNodeAndHLLine.cs; GXD of .COGOPoints.cs).</summary>
-    public class PointToolsCTests : Drawing
+    public class TextNodeAndGradeMeetingTests : Drawing
     {
         // The grade commands read the grade out as a fourth field.
-        public PointToolsCTests() => WriteSettings("PNTS,TOP,2,3");
+        public TextNodeAndGradeMeetingTests() => WriteSettings("PNTS,TOP,2,3");
 
         private BlockReference[] Blocks() => ModelSpace().OfType<BlockReference>().ToArray();
         private string[] Attr(string tag) => Blocks().Select(b => Attribute(b, tag)).ToArray();

@@ -10,8 +10,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Road design II: flags, intersection markers, captured profile points, lot grading, stage storage; forms driven directly.</summary>
-    public class RoadDesign2Tests : Drawing
+    /// <summary>The other road forms: flags, intersection markers, captured profile points, lot grading, stage storage; forms driven directly.</summary>
+    public class RoadFlagsAndGradingTests : Drawing
     {
         // CL (A0) along y = 0 crossed by X (A1) at x = 40; CL's FG profile (B1) rises 100 -> 104 at 50 then falls to 102;
         // its view (B2) at (0,-200), elevations 95..110 at x10; a COGO point (C1), a feature line (B3) and a TIN pond (B6);
@@ -26,7 +26,7 @@ namespace Tests
   { ""type"": ""FeatureLine"", ""handle"": ""B3"", ""Name"": ""FL1"", ""points"": [[0, 10, 100], [40, 10, 101]] },
   { ""type"": ""TinSurface"", ""handle"": ""B6"", ""Name"": ""POND"", ""points"": [[0, 0, 12], [10, 0, 12], [10, 10, 12], [0, 10, 12], [5, 5, 10]] } ] } ] } ] }";
 
-        public RoadDesign2Tests()
+        public RoadFlagsAndGradingTests()
         {
             var file = InFolder("road2.json");
             File.WriteAllText(file, Road);

@@ -8,9 +8,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Point tools on plain entities: grades along polylines, reports, selections, CSV imports.</summary>
-    public class PointToolsATests : Drawing
+    public class PointGradeAndSelectionTests : Drawing
     {
-        public PointToolsATests() => WriteSettings("PNTS,TOP,2");
+        public PointGradeAndSelectionTests() => WriteSettings("PNTS,TOP,2");
 
         // (0,0) → (30,0) → (30,40): 70 long.
         private static readonly Point3d[] Path = { new Point3d(0, 0, 0), new Point3d(30, 0, 0), new Point3d(30, 40, 0) };

@@ -16,7 +16,7 @@ namespace Tests
     /// alignment along P1 (with an FG profile), a profile view showing P1, MH1 and MH2, and a flat
     /// ground surface at 101.
     /// </summary>
-    public class PipeTools2Tests : Drawing
+    public class PipeProfileAndReportToolsTests : Drawing
     {
         private const string Extra = @"[
   { ""type"": ""Alignment"", ""handle"": ""A0"", ""Name"": ""CL"", ""StartingStation"": 0, ""vertices"": [[0, 0], [100, 0]] },
@@ -30,7 +30,7 @@ namespace Tests
   { ""type"": ""TinSurface"", ""handle"": ""400"", ""Name"": ""EG"", ""points"": [[-10, -10, 101], [110, -10, 101], [110, 50, 101], [-10, 50, 101]] }
 ]";
 
-        public PipeTools2Tests()
+        public PipeProfileAndReportToolsTests()
         {
             Host.Reset();
             var json = JObject.Parse(File.ReadAllText(ExampleFile("pipes.json")));
