@@ -482,7 +482,7 @@ namespace Common
                                , doc
                                , alignment.Name
                                , surv.Name
-                               , (alignment as Entity).Layer
+                               , alignment.Layer
                                , style.Name
                                , labelSet.Name
                                  );
@@ -1269,8 +1269,7 @@ namespace Common
             double YEnd = point2.Y;
             double Dx = XEnd - XStart;
             double Dy = YEnd - YStart;
-            double Distance = Math.Sqrt((Dx * Dx) + (Dy * Dy));
-            return Distance;
+            return Math.Sqrt((Dx * Dx) + (Dy * Dy));
 
         }
         /// <summary>

@@ -228,14 +228,12 @@ namespace ACPOintTools
         public static double D2R(double degrees)
         {
             // Example: 180 degrees gives PI, and 90 degrees gives about 1.5708.
-            double radians = Math.PI * degrees / 180.0;
-            return radians;
+            return Math.PI * degrees / 180.0;
         }
 
         public static double R2D(double radians)
         {
-            double degrees = radians * 180.0 / Math.PI;
-            return degrees;
+            return radians * 180.0 / Math.PI;
         }
 
         public static double GetAngle(Point3d pt1, Point3d pt2)
@@ -246,8 +244,7 @@ namespace ACPOintTools
             // counterclockwise from +X. Both the radian value and the factor are cut to float
             // precision, so the angle carries only about 7 significant digits. Example: pt1 (0,0),
             // pt2 (1,1) gives about 45.
-            double angle = (float)Math.Atan2(dY, dX) * 57.29578f;
-            return angle;
+            return (float)Math.Atan2(dY, dX) * 57.29578f;
         }
 
         private static Point3d PolarPoints(Point3d pPt, double dAng, double dDist)

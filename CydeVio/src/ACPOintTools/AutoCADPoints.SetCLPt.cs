@@ -115,7 +115,7 @@ namespace ACPOintTools
                                 if (ppr.Status == PromptStatus.OK)
                                 {
 
-                                    Point3d hitPoint = (Point3d)ppr.Value;
+                                    Point3d hitPoint = ppr.Value;
                                     // With extend set to false, the closest point is clamped to
                                     // the segment. A pick beyond either end maps to that end point
                                     // rather than to a point on the extended line.

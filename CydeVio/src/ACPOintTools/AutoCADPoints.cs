@@ -102,7 +102,7 @@ namespace ACPOintTools
                             if (per.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                             {
                                 Autodesk.AutoCAD.DatabaseServices.BlockReference pt1 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                                Autodesk.AutoCAD.Geometry.Point3d pt1position = (Autodesk.AutoCAD.Geometry.Point3d)pt1.Position;
+                                Autodesk.AutoCAD.Geometry.Point3d pt1position = pt1.Position;
                                 Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo2 = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a point:");
                                 peo2.SetRejectMessage("\nSelect a block reference.");
                                 peo2.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.BlockReference), true);
@@ -111,7 +111,7 @@ namespace ACPOintTools
                                 if (per2.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                 {
                                     Autodesk.AutoCAD.DatabaseServices.BlockReference pt2 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per2.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                                    Autodesk.AutoCAD.Geometry.Point3d pt2position = (Autodesk.AutoCAD.Geometry.Point3d)pt2.Position;
+                                    Autodesk.AutoCAD.Geometry.Point3d pt2position = pt2.Position;
 
                                     // This Line is never added to the database; it exists only so
                                     // its Angle can be read. Angle is measured from StartPoint
@@ -170,14 +170,14 @@ namespace ACPOintTools
                                 if (per.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                 {
                                     Autodesk.AutoCAD.DatabaseServices.BlockReference pt1 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                                    Autodesk.AutoCAD.Geometry.Point3d pt1position = (Autodesk.AutoCAD.Geometry.Point3d)pt1.Position;
+                                    Autodesk.AutoCAD.Geometry.Point3d pt1position = pt1.Position;
                                     Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo2 = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a point:");
                                     Autodesk.AutoCAD.EditorInput.PromptEntityResult per2 = doc.Editor.GetEntity(peo2);
 
                                     if (per2.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                     {
                                         Autodesk.AutoCAD.DatabaseServices.BlockReference pt2 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per2.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                                        Autodesk.AutoCAD.Geometry.Point3d pt2position = (Autodesk.AutoCAD.Geometry.Point3d)pt2.Position;
+                                        Autodesk.AutoCAD.Geometry.Point3d pt2position = pt2.Position;
 
                                         Autodesk.AutoCAD.DatabaseServices.Line angline = new Autodesk.AutoCAD.DatabaseServices.Line();
                                         angline.EndPoint = pt2position;
@@ -356,7 +356,7 @@ namespace ACPOintTools
                                 // two symbols' insertion points rather than the spots where the
                                 // user clicked.
                                 Autodesk.AutoCAD.DatabaseServices.BlockReference pt1 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                                Autodesk.AutoCAD.Geometry.Point3d pt1position = (Autodesk.AutoCAD.Geometry.Point3d)pt1.Position;
+                                Autodesk.AutoCAD.Geometry.Point3d pt1position = pt1.Position;
                                 Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo2 = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a point:");
                                 peo2.SetRejectMessage("\nSelect a block reference.");
                                 peo2.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.BlockReference), true);
@@ -365,7 +365,7 @@ namespace ACPOintTools
                                 if (per2.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                 {
                                     Autodesk.AutoCAD.DatabaseServices.BlockReference pt2 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per2.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                                    Autodesk.AutoCAD.Geometry.Point3d pt2position = (Autodesk.AutoCAD.Geometry.Point3d)pt2.Position;
+                                    Autodesk.AutoCAD.Geometry.Point3d pt2position = pt2.Position;
 
                                     Autodesk.AutoCAD.DatabaseServices.Line angline = new Autodesk.AutoCAD.DatabaseServices.Line();
                                     angline.EndPoint = pt2position;
@@ -414,14 +414,14 @@ namespace ACPOintTools
                                 if (per.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                 {
                                     Autodesk.AutoCAD.DatabaseServices.BlockReference pt1 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                                    Autodesk.AutoCAD.Geometry.Point3d pt1position = (Autodesk.AutoCAD.Geometry.Point3d)pt1.Position;
+                                    Autodesk.AutoCAD.Geometry.Point3d pt1position = pt1.Position;
                                     Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo2 = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a point:");
                                     Autodesk.AutoCAD.EditorInput.PromptEntityResult per2 = doc.Editor.GetEntity(peo2);
 
                                     if (per2.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                                     {
                                         Autodesk.AutoCAD.DatabaseServices.BlockReference pt2 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per2.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                                        Autodesk.AutoCAD.Geometry.Point3d pt2position = (Autodesk.AutoCAD.Geometry.Point3d)pt2.Position;
+                                        Autodesk.AutoCAD.Geometry.Point3d pt2position = pt2.Position;
 
                                         Autodesk.AutoCAD.DatabaseServices.Line angline = new Autodesk.AutoCAD.DatabaseServices.Line();
                                         angline.EndPoint = pt2position;
@@ -570,7 +570,7 @@ namespace ACPOintTools
                             // transaction and are left unchanged. Their insertion points set the
                             // direction.
                             Autodesk.AutoCAD.DatabaseServices.BlockReference pt1 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                            Autodesk.AutoCAD.Geometry.Point3d pt1position = (Autodesk.AutoCAD.Geometry.Point3d)pt1.Position;
+                            Autodesk.AutoCAD.Geometry.Point3d pt1position = pt1.Position;
                             Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo2 = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("\nSelect a point:");
                             peo2.SetRejectMessage("\nSelect a block reference.");
                             peo2.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.BlockReference), true);
@@ -579,7 +579,7 @@ namespace ACPOintTools
                             if (per2.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                             {
                                 Autodesk.AutoCAD.DatabaseServices.BlockReference pt2 = (Autodesk.AutoCAD.DatabaseServices.BlockReference)acTrans.GetObject(per2.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                                Autodesk.AutoCAD.Geometry.Point3d pt2position = (Autodesk.AutoCAD.Geometry.Point3d)pt2.Position;
+                                Autodesk.AutoCAD.Geometry.Point3d pt2position = pt2.Position;
 
                                 Autodesk.AutoCAD.DatabaseServices.Line angline = new Autodesk.AutoCAD.DatabaseServices.Line();
                                 angline.EndPoint = pt2position;

@@ -79,8 +79,7 @@ namespace NorriLix
       // The string is parsed as hexadecimal, so "1A" gives handle 26; a non-hex string throws
       // FormatException.
       long longVal = Convert.ToInt64(handleStr, 16);
-      Handle h = new Handle(longVal);
-      return h;
+      return new Handle(longVal);
     }
 
     //==========================================

@@ -113,7 +113,7 @@ namespace Q_AutoCADEditor2013
                             pt3dColl.Clear();
                             grDrawingList.Clear();
                             System.Drawing.Point mPos = System.Windows.Forms.Control.MousePosition;
-                            System.Windows.Point wPos = new System.Windows.Point(mPos.X, (int)mPos.Y);
+                            System.Windows.Point wPos = new System.Windows.Point(mPos.X, mPos.Y);
 
                             Point3d crPos = qacUcs.TransformScreenOfCurrentCursorPositionToWCS();
                             qPoint qcPos = qacMisc.PT2PT(crPos);

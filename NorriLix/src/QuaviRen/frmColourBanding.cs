@@ -580,8 +580,7 @@ namespace QuaviRen
             WindowState = System.Windows.Forms.FormWindowState.Normal;
             if (per.Status != PromptStatus.OK) return ObjectId.Null;
 
-            ObjectId selId = per.ObjectId;
-            return selId;
+            return per.ObjectId;
         }
 
         #endregion

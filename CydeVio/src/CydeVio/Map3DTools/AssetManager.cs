@@ -450,8 +450,7 @@ namespace CydeVio.Map3DTools
         public ObjectId GetObjectIdFromHandle(Database db, string handleString)
         {
             Handle handle = new Handle(Convert.ToInt64(handleString, 16));
-            ObjectId objectId = db.GetObjectId(false, handle, 0);
-            return objectId;
+            return db.GetObjectId(false, handle, 0);
         }
 
         private void ProcessBTN_Click(object sender, EventArgs e)

@@ -93,8 +93,8 @@ namespace CydeVio.Map3DTools
                 // Only the table list is used here; the chosen table is matched again by its name
                 // when processing.
                 var lists = ObjectTableManager.GetDataTableList(polygon.Layer, type, "");
-                var odTableList = lists.Item1 as List<Autodesk.Gis.Map.ObjectData.Table>;
-                var attList = lists.Item2 as List<AttributeReference>;
+                var odTableList = lists.Item1;
+                var attList = lists.Item2;
 
                 OdtListCB.DataSource = odTableList;
                 OdtListCB.DisplayMember = "Name";

@@ -252,8 +252,7 @@ namespace CydeVio.Services
             // Start points move forward along the pipe direction and end points move backward,
             // each by half the structure diameter. A structure diameter of 1.2 shifts the point
             // 0.6 toward the pipe interior.
-            Point3d offsetPoint = point + direction * (isStart ? diameter / 2 : -diameter / 2);
-            return offsetPoint;
+            return point + direction * (isStart ? diameter / 2 : -diameter / 2);
         }
         /// <summary>
         /// Returns null for fewer than two points. The polyline is created but not added to any
@@ -305,8 +304,7 @@ namespace CydeVio.Services
                 zCoordinate = centerPoint.Z - diameterOrWidth / 2;
             }
 
-            Point3d invertPoint = new Point3d(centerPoint.X, centerPoint.Y, zCoordinate);
-            return invertPoint;
+            return new Point3d(centerPoint.X, centerPoint.Y, zCoordinate);
         }
         private List<Tuple<Pipe, Point3d>> OrderPoints(List<Tuple<Pipe, Point3d>> pointsWithPipes)
         {

@@ -467,7 +467,7 @@ namespace NorriLix.PipeCrossing
 
 				if (tsDict.Contains(keyName))
 				{
-					tsId = (ObjectId)tsDict[keyName];
+					tsId = tsDict[keyName];
 				}
 				else
 				{

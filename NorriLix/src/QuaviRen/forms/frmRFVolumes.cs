@@ -532,8 +532,7 @@ namespace QuaviRen.forms
         {
             double triHeight = Length * Math.Sin(Angle);
             double triWidth = Length * Math.Cos(Angle);
-            Point2d polarpoint = new Point2d(basePoint.X + triWidth, basePoint.Y + triHeight);
-            return polarpoint;
+            return new Point2d(basePoint.X + triWidth, basePoint.Y + triHeight);
         }
         
         /// <summary>

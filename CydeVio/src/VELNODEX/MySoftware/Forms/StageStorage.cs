@@ -339,7 +339,7 @@ namespace VELNODEX.MySoftware.Forms
                 long numlayer = incr == 0 || rows == 0 ? 1 : (long)(rows / incr);
 
                 // Get the extents of the TIN surface
-                var ext = ((TinSurface)ts).Bounds.Value;
+                var ext = ts.Bounds.Value;
 
                 Point2dCollection pts = new Point2dCollection();
                 pts.Add(new Point2d(ext.MinPoint.X, ext.MinPoint.Y));
