@@ -8,7 +8,7 @@ using E = Microsoft.Office.Interop.Excel;
 namespace NorriLix.DesignConnect
 {
     /// <summary>
-    /// Interaction logic for ExcelImportSelectView.xaml
+    /// Interaction logic for ExcelSheetSelectView.xaml
     /// </summary>
     public partial class ExcelSheetSelectView : Window
     {
