@@ -36,7 +36,7 @@ namespace CydeVio.Map3DTools
     {
         /// <summary>
         /// Looked up again on each use, so they follow the active drawing and loading the class
-        /// needs none. Methods read the active document themselves rather than using these.
+        /// needs none.
         /// </summary>
         private static Document doc => Application.DocumentManager.MdiActiveDocument;
         private static Database db => doc.Database;
@@ -50,7 +50,6 @@ namespace CydeVio.Map3DTools
         /// </summary>
         public static void CreateObjectDataTable(string tableName, List<ObjDataTableFieldDTO> fieldDefinitions)
         {
-            Database db = Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction transaction = db.TransactionManager.StartTransaction())
             {
                 try
@@ -420,7 +419,6 @@ namespace CydeVio.Map3DTools
         public static List<AssetAttribute> GetTypeRelatedAttrList(string type, Entity entity)
         {
             List<AssetAttribute> assetAttributes = new List<AssetAttribute>();
-            Database db = Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction transaction = Application.DocumentManager.MdiActiveDocument.TransactionManager.StartTransaction())
             {
                 switch (type)
