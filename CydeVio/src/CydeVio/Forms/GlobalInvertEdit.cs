@@ -403,18 +403,10 @@ namespace CydeVio.Forms
                                     if (typedValue.TypeCode != (int)DxfCode.ExtendedDataHandle)
                                         continue;
                                     var handle = MiscUtil.ConvertStringToHandle(typedValue.Value as string);
-                                    // Passing false asks for an existing id only, so a handle is
-                                    // not turned into a new object id.
+                                    // A member deleted from the drawing is skipped: its handle is
+                                    // unknown or its id erased.
                                     ObjectId objId;
-                                    try
-                                    {
-                                        objId = db.GetObjectId(false, handle, 0);
-                                    }
-                                    catch (Autodesk.AutoCAD.Runtime.Exception)
-                                    {
-                                        continue;
-                                    }
-                                    if (objId.IsNull || objId.IsErased)
+                                    if (!db.TryGetObjectId(handle, out objId) || objId.IsErased)
                                         continue;
                                     var obj = transaction.GetObject(objId, OpenMode.ForRead);
                                     dBObjectCollection.Add(obj);
