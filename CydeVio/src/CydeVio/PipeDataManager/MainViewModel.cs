@@ -371,45 +371,35 @@ namespace CydeVio.PipeDataManager
                 // and end 3; i = 1 skips S1, i = 0 inserts P1, and the forward loop then appends
                 // P4, giving [P1, P2, P3, P4].
                 if (selectedObjects[i] is Pipe)
-                {
-                    // New pipe components report their changes to the pipe list through
-                    // NotifyComponentPropertyChanged, as the constructor does for loaded ones.
-                    ComponentViewModel component = ComponentViewModel.Create(selectedObjects[i], _model, pipeGroup);
-                    component.PropertyChanged += new PropertyChangedEventHandler(pipeGroup.NotifyComponentPropertyChanged);
-                    pipeGroup.Components.Insert(0, component);
-                }
+                    pipeGroup.Components.Insert(0, CreateComponent(selectedObjects[i], pipeGroup));
             }
             // Everything after the current last pipe is appended in selection order, skipping
             // non-pipes.
             for (int i = pipeEndIndex + 1; i < selectedObjects.Count; i++)
             {
                 if (selectedObjects[i] is Pipe)
-                {
-                    ComponentViewModel component = ComponentViewModel.Create(selectedObjects[i], _model, pipeGroup);
-                    component.PropertyChanged += new PropertyChangedEventHandler(pipeGroup.NotifyComponentPropertyChanged);
-                    pipeGroup.Components.Add(component);
-                }
+                    pipeGroup.Components.Add(CreateComponent(selectedObjects[i], pipeGroup));
             }
 
             // Add Structures
             for (int i = structureStartIndex - 1; i >= 0; i--)
                 if (selectedObjects[i] is Structure)
-                {
-                    ComponentViewModel component = ComponentViewModel.Create(selectedObjects[i], _model, structureGroup);
-                    component.PropertyChanged += new PropertyChangedEventHandler(structureGroup.NotifyComponentPropertyChanged);
-                    structureGroup.Components.Insert(0, component);
-                }
+                    structureGroup.Components.Insert(0, CreateComponent(selectedObjects[i], structureGroup));
             // Structures use the same before and after split, based on the current first and last
             // structure positions.
             for (int i = structureEndIndex + 1; i < selectedObjects.Count; i++)
                 if (selectedObjects[i] is Structure)
-                {
-                    ComponentViewModel component = ComponentViewModel.Create(selectedObjects[i], _model, structureGroup);
-                    component.PropertyChanged += new PropertyChangedEventHandler(structureGroup.NotifyComponentPropertyChanged);
-                    structureGroup.Components.Add(component);
-                }
+                    structureGroup.Components.Add(CreateComponent(selectedObjects[i], structureGroup));
 
             UpdateNodeDrops(pipeGroup);
+        }
+
+        /// <summary>A component of the group that reports its changes to it, as the loaded ones do.</summary>
+        private ComponentViewModel CreateComponent(DBObject part, ComponentGroupViewModel group)
+        {
+            ComponentViewModel component = ComponentViewModel.Create(part, _model, group);
+            component.PropertyChanged += group.NotifyComponentPropertyChanged;
+            return component;
         }
 
         private static void UpdateNodeDrops(ComponentGroupViewModel pipeGroup)

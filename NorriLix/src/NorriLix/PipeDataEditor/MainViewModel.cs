@@ -403,44 +403,36 @@ namespace NorriLix.PipeDataEditor
             for (int i = beginPipes - 1; i >= 0; i--)
             {
                 if (pipesAndStructures[i] is Pipe)
-                {
-                    var c = ComponentViewModel.Create(pipesAndStructures[i], _model, pipeGroup);
-                    c.PropertyChanged += pipeGroup.NotifyComponentPropertyChanged;
-                    pipeGroup.Components.Insert(0, c);
-                }
+                    pipeGroup.Components.Insert(0, CreateComponent(pipesAndStructures[i], pipeGroup));
             }
             // Appends every pipe after the last known one, in collection order, so downstream
             // additions land at the end of the list.
             for (int i = endPipes + 1; i < pipesAndStructures.Count; i++)
             {
                 if (pipesAndStructures[i] is Pipe)
-                {
-                    var c = ComponentViewModel.Create(pipesAndStructures[i], _model, pipeGroup);
-                    c.PropertyChanged += pipeGroup.NotifyComponentPropertyChanged;
-                    pipeGroup.Components.Add(c);
-                }
+                    pipeGroup.Components.Add(CreateComponent(pipesAndStructures[i], pipeGroup));
             }
             // Applies the same front and back merge to structures, using the structure indices and
             // skipping pipes.
             for (int i = beginStr - 1; i >= 0; i--)
             {
                 if (pipesAndStructures[i] is Structure)
-                {
-                    var c = ComponentViewModel.Create(pipesAndStructures[i], _model, strGroup);
-                    c.PropertyChanged += strGroup.NotifyComponentPropertyChanged;
-                    strGroup.Components.Insert(0, c);
-                }
+                    strGroup.Components.Insert(0, CreateComponent(pipesAndStructures[i], strGroup));
             }
             for (int i = endStr + 1; i < pipesAndStructures.Count; i++)
             {
                 if (pipesAndStructures[i] is Structure)
-                {
-                    var c = ComponentViewModel.Create(pipesAndStructures[i], _model, strGroup);
-                    c.PropertyChanged += strGroup.NotifyComponentPropertyChanged;
-                    strGroup.Components.Add(c);
-                }
+                    strGroup.Components.Add(CreateComponent(pipesAndStructures[i], strGroup));
             }
             UpdateNodeDrops(pipeGroup);
+        }
+
+        /// <summary>A component of the group that reports its changes to it, as the loaded ones do.</summary>
+        private ComponentViewModel CreateComponent(DBObject part, ComponentGroupViewModel group)
+        {
+            ComponentViewModel component = ComponentViewModel.Create(part, _model, group);
+            component.PropertyChanged += group.NotifyComponentPropertyChanged;
+            return component;
         }
 
         private static void UpdateNodeDrops(ComponentGroupViewModel pipeGroup)
