@@ -38,6 +38,16 @@ namespace Tests
             }
         }
 
+        private void MoveC2(double easting, double northing)
+        {
+            using (var tr = Db.TransactionManager.StartTransaction())
+            {
+                var c2 = (CogoPoint)tr.GetObject(ModelSpace().OfType<CogoPoint>().ElementAt(1).ObjectId, OpenMode.ForWrite);
+                (c2.Easting, c2.Northing) = (easting, northing);
+                tr.Commit();
+            }
+        }
+
         [Fact]
         public void AddCOGOPtNumbersPointsAndKeepsTheLastAnswers()
         {
@@ -246,9 +256,13 @@ namespace Tests
             Run("AddStatCOGOPts", "C1", "C2", "20", "S1", "",
                 "AddStatCOGOPtsAlignment", "A0", "C1", "C2", "0", "20", "T1", "");
             Assert.Equal(new[] { "30,0,100.4,S1", "50,0,100.8,S1", "30,0,100.4,T1", "50,0,100.8,T1" }, NewPoints());
+            // An end point off the alignment is stationed at its closest point on it.
+            MoveC2(60, 5);
+            Run("AddStatCOGOPtsAlignment", "A0", "C1", "C2", "20", "T2", "");
+            Assert.Equal(new[] { "30,0,100.4,T2", "50,0,100.8,T2" }, NewPoints().Skip(4));
             SlopeC1AndC2();
             Run("AddStatCOGOPts", "C1", "C2", "10", "S2", "", "", "", "");
-            Assert.Equal(new[] { "108,106,11,S2", "116,112,12,S2", "124,118,13,S2", "132,124,14,S2", "140,130,15,S2" }, NewPoints().Skip(4));
+            Assert.Equal(new[] { "108,106,11,S2", "116,112,12,S2", "124,118,13,S2", "132,124,14,S2", "140,130,15,S2" }, NewPoints().Skip(6));
         }
 
         [Fact]
@@ -298,6 +312,11 @@ namespace Tests
             // A grade out that is not a number ends the command with a message.
             Assert.Contains("Grade out must be a number.", Run("AddCOGOPtHLLineAlignment", "A0", "C1", "C2", "4", "x"));
             Assert.Single(NewPoints());
+            // A point off the alignment is measured at its closest point on it.
+            MoveC2(60, 5);
+            Run("AddCOGOPtHLLineAlignment", "A0", "C1", "C2", "4", "2", "HP");
+            Assert.Equal(2, NewPoints().Length);
+            Assert.Equal(43.333333, ModelSpace().OfType<CogoPoint>().Last().Easting, 5);
         }
 
         [Fact]

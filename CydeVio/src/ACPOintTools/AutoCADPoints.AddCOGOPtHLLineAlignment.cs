@@ -89,9 +89,9 @@ namespace ACPOintTools
                     {
                         CogoPoint cop1 = (CogoPoint)acTrans.GetObject(entryPt1.ObjectId, OpenMode.ForRead);
                         Autodesk.AutoCAD.Geometry.Point3d hlp1 = cop1.Location;
-                        // This is the distance along the alignment to the first point's location.
-                        // Together with alDist2 it places the two points on the profile.
-                        double alDist1 = acAlign.GetDistAtPoint(hlp1);
+                        // This is the distance along the alignment to the first point's closest position
+                        // on it. Together with alDist2 it places the two points on the profile.
+                        double alDist1 = acAlign.GetDistAtPoint(acAlign.GetClosestPointTo(hlp1, false));
                         double grid1 = cop1.Elevation;
                         // The first point is the origin of the profile frame, so its distance
                         // coordinate is zero and every later distance is measured from it.
@@ -107,7 +107,7 @@ namespace ACPOintTools
                             // get distance and elevation from alignment to cogo points
                             CogoPoint cop2 = (CogoPoint)acTrans.GetObject(entryPt2.ObjectId, OpenMode.ForRead);
                             Point3d hlp2 = cop2.Location;
-                            double alDist2 = acAlign.GetDistAtPoint(hlp2);
+                            double alDist2 = acAlign.GetDistAtPoint(acAlign.GetClosestPointTo(hlp2, false));
                             double grid2 = cop2.Elevation;
 
                             // This is the run from the first point to the second along the

@@ -57,9 +57,9 @@ namespace ACPOintTools
                         
                         Point3d startCOGOPointLoc = startCOGOPoint.Location;
                         double startCOGOPointElev = startCOGOPoint.Elevation;
-                        // Station of the start point as a distance along the alignment; the COGO
-                        // point has to lie on the alignment geometry for this to give a station.
-                        double startStationAlignment = currentAlignment.GetDistAtPoint(startCOGOPointLoc);
+                        // Station of the start point as a distance along the alignment, measured at
+                        // the point's closest position on it.
+                        double startStationAlignment = currentAlignment.GetDistAtPoint(currentAlignment.GetClosestPointTo(startCOGOPointLoc, false));
 
 
                         //select end cogo point
@@ -73,7 +73,7 @@ namespace ACPOintTools
                             double endCOGOPointElev = endCOGOPoint.Elevation;
                             // Station of the end point, used with the start station to set both
                             // the run and the stepping direction.
-                            double endStationAlignment = currentAlignment.GetDistAtPoint(endCOGOPointLoc);
+                            double endStationAlignment = currentAlignment.GetDistAtPoint(currentAlignment.GetClosestPointTo(endCOGOPointLoc, false));
 
                             //select stations
                             PromptDoubleOptions stationOpts = new PromptDoubleOptions("\nStation increment:");

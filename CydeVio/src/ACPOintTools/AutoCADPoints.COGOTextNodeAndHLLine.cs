@@ -82,7 +82,7 @@ namespace ACPOintTools
                         double firstElev = startCOGO.Elevation;
                         // distAtP1 is the start point's distance along the alignment, and the
                         // stepping below works in these distances rather than in plan coordinates.
-                        double distAtP1 = alignment.GetDistAtPoint(p1);
+                        double distAtP1 = alignment.GetDistAtPoint(alignment.GetClosestPointTo(p1, false));
 
                         PromptEntityOptions peo3rd = new PromptEntityOptions("\nSelect an end COGO point:");
                         PromptEntityResult res3rd = editor.GetEntity(peo3rd);
@@ -93,7 +93,7 @@ namespace ACPOintTools
                             double secondElev = endCOGO.Elevation;
                             // Comparing this with distAtP1 decides which of the two branches below
                             // runs.
-                            double distAtP2 = alignment.GetDistAtPoint(p2);
+                            double distAtP2 = alignment.GetDistAtPoint(alignment.GetClosestPointTo(p2, false));
 
                             PromptDoubleOptions pdInc = new PromptDoubleOptions("\nStation increment:");
                             pdInc.AllowZero = false;
