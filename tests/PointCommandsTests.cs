@@ -45,6 +45,10 @@ namespace Tests
             // Esc at the rotation prompt places no point.
             Run("AddPt", "6,6", "", "", "*Cancel*");
             Assert.Single(ModelSpace().OfType<BlockReference>());
+            // An empty layer name in the settings is refused, and the command goes on.
+            WriteSettings(",TOP,2");
+            Assert.Contains("Invalid layer name.", Run("AddPt", "6,6", "9", "", "", "*Cancel*"));
+            Assert.Equal(2, ModelSpace().OfType<BlockReference>().Count());
         }
 
         [Fact]

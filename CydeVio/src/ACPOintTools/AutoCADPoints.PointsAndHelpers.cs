@@ -264,9 +264,13 @@ namespace ACPOintTools
             {
                 LayerTable lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
 
-                // The loop body runs once, and it repeats only for an empty name. An empty name
-                // makes Has throw, which prints the message and repeats forever. A layer that
+                // An empty name is refused with a message, and no layer is made. A layer that
                 // already exists is left as it is.
+                if (layName == "")
+                {
+                    ed.WriteMessage("\nInvalid layer name.");
+                    return;
+                }
                 do
                 {
                     try
