@@ -50,7 +50,8 @@ namespace Tests
         [Fact]
         public void Create3DPolyFromCLAndFromCSVFollowTheCentreLineGrade()
         {
-            Run("Create3DPolyFromCL", pline, a, b, "5");
+            // A zero increment is refused and asked again.
+            Assert.Contains("Value must be nonzero.", Run("Create3DPolyFromCL", pline, a, b, "0", "5"));
             var made = ModelSpace().OfType<Polyline3d>().Single();
             var v = Vertices(made);
             Assert.Equal(new Point3d(0, 0, 10), v.First());

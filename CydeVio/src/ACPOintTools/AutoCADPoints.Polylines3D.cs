@@ -349,6 +349,7 @@ namespace ACPOintTools
               double slope = (z2 - z1) / deltaSta;
 
               PromptDoubleOptions pint = new PromptDoubleOptions("\nStation increment: ");
+              pint.AllowZero = false;
               PromptDoubleResult pres = ed.GetDouble(pint);
               if (pres.Status == PromptStatus.OK)
               {
