@@ -156,7 +156,7 @@ namespace ACPOintTools
                         {
                             // The header goes to addRecord before any point record, so it precedes
                             // them in the file.
-                            string header = "STATION,ELEV,OFFSET,X,Y";
+                            string header = "PTNUM,STATION,ELEV,OFFSET,X,Y";
                             string recordDir = saveFileDialog1.FileName;
                             addRecord(header, recordDir);
 
@@ -180,24 +180,24 @@ namespace ACPOintTools
                                 // rather than at the end point.
                                 Point3d pt_1 = align.GetClosestPointTo(pt3d, true);
 
-                                // Offset is the straight distance from the point to its closest
+                                // Offset is the plan distance from the point to its closest
                                 // alignment position.
-                                double Offset = pt_1.DistanceTo(pt3d);
+                                double Offset = pt_1.DistanceTo(new Point3d(X, Y, pt_1.Z));
                                 // Exact floating-point equality picks the branch. On the
                                 // alignment, the distance along it is measured at the point
                                 // itself; off it, the distance is measured at the closest
-                                // position. Both branches then pass the same values to addRecord.
+                                // position. Both branches then write the same columns.
                                 if (Offset == 0)
                                 {
                                     double sta = align.GetDistAtPoint(pt3d);
 
-                                    addRecord(ptNumber, X, Y, Elev, pt.RawDescription, recordDir);
+                                    addRecord(ptNumber.ToString(), sta, Elev.ToString(), Offset, X, Y, recordDir);
                                 }
                                 else
                                 {
                                     double sta = align.GetDistAtPoint(pt_1);
 
-                                    addRecord(ptNumber, X, Y, Elev, pt.RawDescription, recordDir);
+                                    addRecord(ptNumber.ToString(), sta, Elev.ToString(), Offset, X, Y, recordDir);
                                 }
                             }
                             using (System.IO.StreamWriter file = new System.IO.StreamWriter(recordDir, true))

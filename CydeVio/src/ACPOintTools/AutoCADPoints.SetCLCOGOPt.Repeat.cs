@@ -151,15 +151,14 @@ namespace ACPOintTools
                                             if (!double.TryParse(strGrdText.StringResult, out newGrade)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strGrade = strGrdText.StringResult;
 
-                                            double allGrade = System.Convert.ToDouble(strGrade);
+                                            double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
                                             // This is the 3D distance from the point on the line
                                             // to the raw pick. The pick's Z is usually 0 in the
                                             // current plane, so this can differ from the plan
                                             // distance when the line point is elevated.
                                             double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
-                                            // The entered grade multiplies the distance as given,
-                                            // with no division by 100. For example, 100.80 + 10 *
-                                            // 0.02 gives 101.00, rounded to two decimals.
+                                            // The grade is entered in percent. For example, 100.80
+                                            // + 10 * 2 * 0.01 gives 101.00, rounded to two decimals.
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -183,7 +182,7 @@ namespace ACPOintTools
                                             // An empty reply keeps the last grade string. Parsing
                                             // it again gives the same value as on the previous
                                             // pick.
-                                            double allGrade = System.Convert.ToDouble(strGrade);
+                                            double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
                                             double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
@@ -279,7 +278,7 @@ namespace ACPOintTools
                                             if (!double.TryParse(strGrdText.StringResult, out newGrade)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strGrade = strGrdText.StringResult;
 
-                                            double allGrade = System.Convert.ToDouble(strGrade);
+                                            double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
                                             double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
@@ -299,7 +298,7 @@ namespace ACPOintTools
                                         }
                                         else if (strGrdText.StringResult == string.Empty)
                                         {
-                                            double allGrade = System.Convert.ToDouble(strGrade);
+                                            double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
                                             double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
@@ -399,7 +398,7 @@ namespace ACPOintTools
                                             if (!double.TryParse(strGrdText.StringResult, out newGrade)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strGrade = strGrdText.StringResult;
 
-                                            double allGrade = System.Convert.ToDouble(strGrade);
+                                            double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
                                             double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
@@ -419,7 +418,7 @@ namespace ACPOintTools
                                         }
                                         else if (strGrdText.StringResult == string.Empty)
                                         {
-                                            double allGrade = System.Convert.ToDouble(strGrade);
+                                            double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
                                             double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
@@ -509,7 +508,7 @@ namespace ACPOintTools
                                             if (!double.TryParse(strGrdText.StringResult, out newGrade)) { ed.WriteMessage("\nValue is not a number."); goto endPicks; }
                                             strGrade = strGrdText.StringResult;
 
-                                            double allGrade = System.Convert.ToDouble(strGrade);
+                                            double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
                                             double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
@@ -529,7 +528,7 @@ namespace ACPOintTools
                                         }
                                         else if (strGrdText.StringResult == string.Empty)
                                         {
-                                            double allGrade = System.Convert.ToDouble(strGrade);
+                                            double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
                                             double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");

@@ -205,7 +205,7 @@ namespace ACPOintTools
                                                         // Stored before parsing so the typed grade becomes
                                                         // the default for later picks.
                                                         Grade1 = promptResult2.StringResult;
-                                                        double gradeforz = Convert.ToDouble(Grade1);
+                                                        double gradeforz = Convert.ToDouble(Grade1) * 0.01;
                                                         // DistanceTo is a full 3D distance, so any Z
                                                         // difference between the picked point and the snap
                                                         // point adds to the run. It is never negative, so
@@ -213,10 +213,10 @@ namespace ACPOintTools
                                                         // pick point ends up above or below the centreline
                                                         // elevation.
                                                         double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
-                                                        // The entered grade multiplies the distance
-                                                        // directly. Example: centreline elevation 53.00,
-                                                        // distance 5.00 and grade 0.02 give 53.00 + 5.00 *
-                                                        // 0.02 = 53.10, rounded to two decimals.
+                                                        // The grade is entered in percent. Example:
+                                                        // centreline elevation 53.00, distance 5.00 and
+                                                        // grade 2 give 53.00 + 5.00 * 0.02 = 53.10, rounded
+                                                        // to two decimals.
                                                         double pointzwgrade = Math.Round(PointDistanceFromAlignment + Zdistance * gradeforz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -243,7 +243,7 @@ namespace ACPOintTools
                                                     {
                                                         // Same calculation as the typed-grade case, using
                                                         // the kept Grade1.
-                                                        double gradeforzz = Convert.ToDouble(Grade1);
+                                                        double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
@@ -364,7 +364,7 @@ namespace ACPOintTools
                                                         // A typed grade replaces the kept one even though
                                                         // the mode itself was left at its default.
                                                         Grade1 = promptResult8.StringResult;
-                                                        double gradeforzzzf = Convert.ToDouble(Grade1);
+                                                        double gradeforzzzf = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzssgz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzf, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -393,7 +393,7 @@ namespace ACPOintTools
                                                         // Neither mode nor grade was typed, so both come
                                                         // from the values kept from earlier picks or the
                                                         // settings.
-                                                        double gradeforzzzz = Convert.ToDouble(Grade1);
+                                                        double gradeforzzzz = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzswgzz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzz, 2);
                                                         // Set point description
@@ -509,7 +509,7 @@ namespace ACPOintTools
                                                         // Parsed with the current culture. Non-numeric text
                                                         // throws FormatException after the centreline point
                                                         // for this pick has been passed to AddCOGOPt.
-                                                        double gradeforz = Convert.ToDouble(Grade1);
+                                                        double gradeforz = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzwgrade = Math.Round(PointDistanceFromAlignment + Zdistance * gradeforz, 2);
                                                         // Set point description
@@ -540,7 +540,7 @@ namespace ACPOintTools
                                                     {
                                                         // Falls back to the kept Grade1 from earlier picks
                                                         // or from the settings entry.
-                                                        double gradeforzz = Convert.ToDouble(Grade1);
+                                                        double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
@@ -648,7 +648,7 @@ namespace ACPOintTools
                                                         // Same grade formula as every other copy: centreline
                                                         // elevation plus 3D distance times grade, rounded to
                                                         // two decimals.
-                                                        double gradeforzzzzz = Convert.ToDouble(Grade1);
+                                                        double gradeforzzzzz = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzwgzsxrgz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzz, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -677,7 +677,7 @@ namespace ACPOintTools
                                                     {
                                                         // Both the mode and the grade come from earlier
                                                         // replies or the settings entry.
-                                                        double gradeforzzzzz = Convert.ToDouble(Grade1);
+                                                        double gradeforzzzzz = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzwgzxgzxgzx = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzz, 2);
                                                         // Set point description
@@ -847,7 +847,7 @@ namespace ACPOintTools
                                                         // Parsed with the current culture. Non-numeric text
                                                         // throws FormatException after the centreline point
                                                         // has been passed to AddCOGOPt.
-                                                        double gradeforz = Convert.ToDouble(Grade1);
+                                                        double gradeforz = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         // Same grade formula as the other direction.
                                                         // Example: 53.00 + 5.00 * 0.02 = 53.10, rounded to
@@ -883,7 +883,7 @@ namespace ACPOintTools
                                                     else if (promptResult28.StringResult == string.Empty)
                                                     {
                                                         // Falls back to the kept Grade1.
-                                                        double gradeforzz = Convert.ToDouble(Grade1);
+                                                        double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
@@ -996,7 +996,7 @@ namespace ACPOintTools
                                                         Grade1 = promptResult34.StringResult;
                                                         // A typed grade replaces the kept one while the mode
                                                         // stays at its default.
-                                                        double gradeforzzzzzff = Convert.ToDouble(Grade1);
+                                                        double gradeforzzzzzff = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzwgzgf = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzzff, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1027,7 +1027,7 @@ namespace ACPOintTools
                                                     {
                                                         // Both the mode and the grade come from earlier
                                                         // replies or the settings entry.
-                                                        double gradeforzzzzzf = Convert.ToDouble(Grade1);
+                                                        double gradeforzzzzzf = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointwgzgfz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzzf, 2);
                                                         // Set point description
@@ -1140,7 +1140,7 @@ namespace ACPOintTools
                                                         Grade1 = promptResult41.StringResult;
                                                         // Parsed with the current culture. Non-numeric text
                                                         // throws FormatException.
-                                                        double gradeforz = Convert.ToDouble(Grade1);
+                                                        double gradeforz = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzwgrade = Math.Round(PointDistanceFromAlignment + Zdistance * gradeforz, 2);
                                                         // Set point description
@@ -1163,7 +1163,7 @@ namespace ACPOintTools
                                                     else if (promptResult41.StringResult == string.Empty)
                                                     {
                                                         // Falls back to the kept Grade1.
-                                                        double gradeforzz = Convert.ToDouble(Grade1);
+                                                        double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
@@ -1257,7 +1257,7 @@ namespace ACPOintTools
                                                         Grade1 = promptResult47.StringResult;
                                                         // A typed grade replaces the kept one while the mode
                                                         // stays at its default.
-                                                        double gradeforzg = Convert.ToDouble(Grade1);
+                                                        double gradeforzg = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzgrade = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzg, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1280,7 +1280,7 @@ namespace ACPOintTools
                                                     {
                                                         // Both the mode and the grade come from earlier
                                                         // replies or the settings entry.
-                                                        double gradeforzgg = Convert.ToDouble(Grade1);
+                                                        double gradeforzgg = Convert.ToDouble(Grade1) * 0.01;
                                                         double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
                                                         double pointzgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzgg, 2);
                                                         // Set point description

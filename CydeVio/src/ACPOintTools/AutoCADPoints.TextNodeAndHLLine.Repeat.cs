@@ -42,7 +42,7 @@ namespace ACPOintTools
 				// The filter limits the selection to single-line text entities, so the cast to
 				// DBText below cannot meet other entity types.
 				TypedValue[] tvs = new TypedValue[1] {
-				new TypedValue((int)DxfCode.Start, "DBTEXT")
+				new TypedValue((int)DxfCode.Start, "TEXT")
 			};
 
 				SelectionFilter filter = new SelectionFilter(tvs);
@@ -221,7 +221,7 @@ namespace ACPOintTools
 				SelectionSet ss;
 				// Only point entities can be selected, which keeps the DBPoint cast below valid.
 				TypedValue[] tvs = new TypedValue[1] {
-				new TypedValue((int)DxfCode.Start, "DBPOINT")
+				new TypedValue((int)DxfCode.Start, "POINT")
 			};
 
 				SelectionFilter filter = new SelectionFilter(tvs);
