@@ -90,17 +90,24 @@ namespace Tests
         public void AssetManager_SavesTheAssetAndExportsItsPolygonsWithTheirObjectData()
         {
             var output = Run("LP_AssetManager", "AssetTypeCB=Polygon", "ObjTypeCB=Polygon", "click PickBtn", "A1", "ObjectTableCBL=Parcels",
-                "AssetNameTB=Parcels", "click AddAssetBtn", "click SaveAssetBTN", InFolder("assets.xml"), "OK", "AssetLayerListCBL=Parcels",
+                "AssetNameTB=Parcels", "click AddAssetBtn", "click AddAssetBtn", "click SaveAssetBTN", InFolder("assets.xml"), "OK", "AssetLayerListCBL=Parcels",
                 "EastingOffsetTB=500", "NorthingOffsetTB=1000", "click SetExportPathBtn", Folder, "click ProcessBTN", "OK");
             Assert.Contains("The shape files have been successfully saved.", output);
             var xml = System.Xml.Linq.XDocument.Load(InFolder("assets.xml"));
             Assert.Equal(new[] { "Area", "Elevation", "Parcel name", "Zoning" }, xml.Descendants("Attributes").First().Elements().Select(e => e.Value));
             Assert.Equal(("Polygon", "PARCELS"), (xml.Descendants("Type").First().Value, xml.Descendants("LayerName").First().Value));
+            Assert.Equal(new[] { "Parcels" }, xml.Descendants("ODTNameList").Single().Elements().Select(e => e.Value));
             var features = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(Path.Combine(Folder, "ShapeFiles", "Parcels_Polygon.shp"));
             Assert.Equal(2, features.Length);
             Assert.Equal(new[] { "100", "0", "P-2", "C2" }, features[1].Attributes.GetValues().Select(v => v.ToString().Trim()));
             var ring = features[1].Geometry.Coordinates;
             Assert.Equal((520.0, 1000.0, 5), (ring[0].X, ring[0].Y, ring.Length));
+            // Each checked asset is exported as its own kind, whichever asset is shown.
+            Add(new Circle(new Point3d(5, 5, 0), Vector3d.ZAxis, 1) { Layer = "TREES" });
+            var file = AssetFile("two.xml", Asset("Trees", "Point", "Circle", "TREES", ""), Asset("Parcels", "Polygon", "Polygon", "PARCELS", ""));
+            Run("LP_AssetManager", "click LoadAssetListBTN", file, "AssetLayerListCBL=Trees|Parcels", "click SetExportPathBtn", Folder, "click ProcessBTN", "OK");
+            var tree = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(Path.Combine(Folder, "ShapeFiles", "Trees_Circle.shp")).Single();
+            Assert.IsType<NetTopologySuite.Geometries.Point>(tree.Geometry);
         }
 
         /// <summary>An asset file as the asset manager saves it.</summary>
@@ -124,9 +131,14 @@ namespace Tests
             for (int i = 0; i < road.Length; i++) pl.AddVertexAt(i, new Point2d(road[i].X, road[i].Y), 0, 0, 0);
             Add(pl);
             Add(new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(road), false) { Layer = "ROADS" });
+            // A closed pond whose closing segment, from (0,10) back to (0,0), is a half circle.
+            var pond = new Polyline { Layer = "PONDS", Closed = true };
+            foreach (var (x, y, i) in new[] { (0.0, 0.0, 0), (10, 0, 1), (10, 10, 2), (0, 10, 3) }) pond.AddVertexAt(i, new Point2d(x, y), i == 3 ? 1 : 0, 0, 0);
+            Add(pond);
             var file = AssetFile("lots.xml", Asset("Lots", "Point", "BlockReference", "LOTS", "LOT", "BlockName", "Position", "NAME", "ZONE"),
                 Asset("Parcels", "Polygon", "Polygon", "PARCELS", "", "Area", "Elevation", "Zoning"),
-                Asset("Roads", "Polyline", "Polyline", "ROADS", "", "Length"), Asset("Roads3D", "Polyline", "3D Polyline", "ROADS", "", "Length"));
+                Asset("Roads", "Polyline", "Polyline", "ROADS", "", "Length"), Asset("Roads3D", "Polyline", "3D Polyline", "ROADS", "", "Length"),
+                Asset("Ponds", "Polygon", "Polygon", "PONDS", ""));
             var output = Run("LP_ExportAssets", "click AddFileBtn", file, "ExportPathTB=" + InFolder("out"), "click ExportBtn", "OK");
             Assert.Contains("The shape files have been successfully saved.", output);
             var lots = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Lots_BlockReference.shp"));
@@ -139,6 +151,8 @@ namespace Tests
             Assert.Equal(road.Select(p => (p.X, p.Y)), roads[1].Geometry.Coordinates.Select(c => (c.X, c.Y)));
             var roads3D = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Roads3D_3D Polyline.shp")).Single();
             Assert.Equal(road.Select(p => (p.X, p.Y, p.Z)), roads3D.Geometry.Coordinates.Select(c => (c.X, c.Y, c.Z)));
+            var pondRing = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(InFolder("out/Ponds_Polygon.shp")).Single().Geometry.Coordinates;
+            Assert.Equal(-5, pondRing.Min(c => c.X), 1);
         }
 
         [Fact]

@@ -538,7 +538,7 @@ namespace CydeVio.Map3DTools
 
                             // Passes the settings parsed above and the attribute names gathered
                             // when the asset was added.
-                            shapeManager.ExportToShapeFile(entities, obj.Type, obj.BlockName, file, tEOffset, tNOffset, tScale, tInterval, obj.Attributes, AssetTypeCB.Text);
+                            shapeManager.ExportToShapeFile(entities, obj.Type, obj.BlockName, file, tEOffset, tNOffset, tScale, tInterval, obj.Attributes, asset.AssetType);
                         }
                         catch (Exception e1)
                         {
@@ -625,7 +625,8 @@ namespace CydeVio.Map3DTools
                     aModel.assetObj.BlockName = BlockNameTB.Text;
 
                     //Setting the Odt names
-                    foreach (Table table in ObjectTableCBL.Items)
+                    aModel.assetObj.ODTNameList.Clear();
+                    foreach (Table table in ObjectTableCBL.CheckedItems)
                     {
                         aModel.assetObj.ODTNameList.Add(table.Name);
                     }

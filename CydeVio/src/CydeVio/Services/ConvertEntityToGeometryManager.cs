@@ -94,9 +94,8 @@ namespace CydeVio.Services
         
         /// <summary>
         /// Walks the vertices in order and densifies each bulged segment into chords. It then makes
-        /// the first and last points match so the line string forms a closed ring. Because of the i
-        /// &lt; count - 1 guard, only segments between consecutive vertices are densified, and the
-        /// closing edge from the last vertex back to the first stays a straight edge.
+        /// the first and last points match so the line string forms a closed ring. The closing
+        /// segment, from the last vertex back to the first, is densified like the others.
         /// </summary>
         public static LineString ConvertPolylineToPolygonGeometry(Autodesk.AutoCAD.DatabaseServices.Polyline polyline, double xOffset, double yOffset, double scaleFactor, double interval)
 {
@@ -110,10 +109,10 @@ namespace CydeVio.Services
 
         // GetSegmentType reports Arc only for segments with a nonzero bulge, so straight segments
         // add just their start vertex.
-        if (i < count - 1 && polyline.GetSegmentType(i) == SegmentType.Arc)
+        if (polyline.GetSegmentType(i) == SegmentType.Arc)
         {
             CircularArc3d arc = polyline.GetArcSegmentAt(i);
-            Point3d next = polyline.GetPoint3dAt(i + 1);
+            Point3d next = polyline.GetPoint3dAt((i + 1) % count);
 
             double bulge = polyline.GetBulgeAt(i);
             double dist = current.DistanceTo(next);
