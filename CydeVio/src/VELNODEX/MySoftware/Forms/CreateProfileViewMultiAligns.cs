@@ -83,6 +83,12 @@ namespace VELNODEX.MySoftware.Forms
                     return;
                 }
 
+                if (!profileBandSetStyles.ContainsKey(ProfileViewBandSetCB.Text))
+                {
+                    MessageBox.Show("No Band Set Selected");
+                    return;
+                }
+
                 bool first = true;
 
                 Autodesk.AutoCAD.EditorInput.PromptPointResult result = editor.GetPoint("Pick Profile View Lower Left Corner For First Profile View");
@@ -182,8 +188,8 @@ namespace VELNODEX.MySoftware.Forms
                 // the view keeps its automatic range.
                 profileView.ElevationMin = minelev;
                 profileView.ElevationMax = maxelev;
-                // pvband must be a key loaded into profileBandSetStyles, so text typed into the
-                // combo box that matches no key makes this lookup throw.
+                // ProcessBtn_Click has checked that pvband is a key loaded into
+                // profileBandSetStyles.
                 profileView.Bands.ImportBandSetStyle(profileBandSetStyles[pvband]);
 
                 trans.Commit();
