@@ -761,12 +761,14 @@ namespace CydeVio.Forms
             depthIntervals = GetDepthIntervals(reportEndElevationPoint, reportNum);
 
 
+            using (Transaction tr = db.TransactionManager.StartTransaction())
             foreach (var pipe in selectedPipeList)
             {
 
                 // CalculateDepthReport samples the surface for the pipe again, because
-                // groundElevations only holds the last pipe read in the loop above.
-                CalculateDepthReport(pipe);
+                // groundElevations only holds the last pipe read in the loop above. The pipe is
+                // opened again, since the transaction that read it above has ended.
+                CalculateDepthReport((Pipe)tr.GetObject(pipe.ObjectId, OpenMode.ForRead));
 
             }
 
