@@ -144,6 +144,17 @@ namespace Tests
             Assert.Equal(new[] { "Default|Topsoil|cu.m|150", "Imported|Sand|cu.m|200", "Stone|Rock|cu.m|300" }, rows);
         }
 
+        [Fact]
+        public void MatListEditorRenameAndCopyMakeNothingWhenTheTakenNameIsCancelled()
+        {
+            foreach (var handler in new[] { "btnRename_Click", "btnCopy_Click" })
+            {
+                var library = MatList(handler, "txtBoxInput=DEFAULT", "click btnOK", "OK", "click btnCancel");
+                Assert.Contains("This name material is already exist", Host.Output);
+                Assert.Equal(new[] { "Default" }, System.Xml.Linq.XDocument.Parse(library).Root.Elements().Select(e => e.Element("listName").Value));
+            }
+        }
+
         /// <summary>Two open polylines (elevations 5 and 7, layers A and B) and a closed 10 × 10 square (elevation 3, layer A).</summary>
         private void OpenPolylines() => Open(
             "{ \"type\": \"Polyline\", \"handle\": \"E1\", \"Layer\": \"A\", \"Elevation\": 5, \"vertices\": [[0,0,0,0,0],[10,0,0,0,0]] }," +

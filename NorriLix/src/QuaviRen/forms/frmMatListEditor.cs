@@ -859,7 +859,7 @@ namespace QuaviRen.forms
                             kbB = false;
                     }
                     else
-                        kbB = false;
+                        return;
                 }
                 catch (System.Exception ex)
                 {
@@ -1003,7 +1003,7 @@ namespace QuaviRen.forms
                             kbB = false;
                     }
                     else
-                        kbB = false;
+                        return;
                 }
                 catch (System.Exception ex)
                 {
