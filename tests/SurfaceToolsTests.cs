@@ -101,6 +101,14 @@ namespace Tests
                 Assert.Equal(new[] { "Index", "1", "2" }, Enumerable.Range(1, 3).Select(r => ws.Cells[r, 1].Text));
                 Assert.Equal(2, pck.Workbook.Worksheets.Count);
             }
+            // Saved under a name asked for, no standard being chosen, the table keeps its last band.
+            Host.Reset();
+            Banding("click btnCreateNew", "txtName=Other", "click btnOK", "click btnSave", "txtName=Asked", "click btnOK", "close");
+            using (var pck = new ExcelPackage(new FileInfo(Standards)))
+            {
+                var ws = pck.Workbook.Worksheets["Asked"];
+                Assert.Equal(new[] { "Index", "1", "2", "3", "4", "5" }, Enumerable.Range(1, 6).Select(r => ws.Cells[r, 1].Text));
+            }
         }
 
         [Fact]

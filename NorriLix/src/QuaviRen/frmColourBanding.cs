@@ -254,9 +254,9 @@ namespace QuaviRen
                             DataTable dt = dgvColourBanding.DataSource as DataTable;
 
                             worksheetName.Cells.LoadFromDataTable(dt, true);
-                            // After loading the table, the last used row's first cell is
-                            // overwritten with the current mode flag as text.
-                            worksheetName.Cells[worksheetName.Dimension.End.Row, 1].Value = bandpercent.ToString();
+                            // After loading the table, the current mode flag is written as text in
+                            // the header row, one column past the table, so no band is overwritten.
+                            worksheetName.Cells[1, worksheetName.Dimension.End.Column + 1].Value = bandpercent.ToString();
                             pck.Save();
 
                             refreshSheets();
