@@ -45,6 +45,11 @@ namespace Tests
             Rows(group, 0)[1].EndInvert.Value = 96.9;
             group.Name = "Outfall";
             vm.SaveGroup();
+            // A structure's own surface is written, with no pipe changed.
+            TinSurface.Create(Db, "EG");
+            Rows(group, 1)[2].Surface.Value = "EG";
+            vm.SaveGroup();
+            Assert.Equal("EG", Part<Structure>("MH3").RefSurfaceName);
             Rows(group, 1)[2].Rim.Value = 98.8;
             Assert.True(group.SaveNeeded);
             Db.SaveAs(InFolder("saved.json"), DwgVersion.Current);

@@ -762,12 +762,10 @@ namespace NorriLix.PipeDataEditor
                         propInfos.Add(new PropertyUpdateRequestInfo(viewModel.Component, PartProperty.Name, viewModel.Name.Value));
                     if (viewModel.Description.Modified)
                         propInfos.Add(new PropertyUpdateRequestInfo(viewModel.Component, PartProperty.Description, viewModel.Description.Value));
-                    // Structures receive the surface and alignment collected from the last changed
-                    // pipe, not their own edited values.
                     if (viewModel.Surface.Modified)
-                        propInfos.Add(new PropertyUpdateRequestInfo(viewModel.Component, PartProperty.Surface, surface));
+                        propInfos.Add(new PropertyUpdateRequestInfo(viewModel.Component, PartProperty.Surface, viewModel.Surface.Value));
                     if (viewModel.Alignment.Modified)
-                        propInfos.Add(new PropertyUpdateRequestInfo(viewModel.Component, PartProperty.Alignment, profile));
+                        propInfos.Add(new PropertyUpdateRequestInfo(viewModel.Component, PartProperty.Alignment, viewModel.Alignment.Value));
                     if (viewModel.Style.Modified)
                         propInfos.Add(new PropertyUpdateRequestInfo(viewModel.Component, PartProperty.Style, viewModel.Style.Value));
                     if (viewModel.Component is Structure)
