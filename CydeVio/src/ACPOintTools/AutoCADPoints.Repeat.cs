@@ -11,8 +11,8 @@ public partial class AutoCADPoints
 {
     public static void AddBlock(string layName, Point3d insertionpt, int ptnum, double elev, string desc)
     {
-        // The symbol drawing is read from this fixed path on every call, so the file must exist
-        // there for the import to succeed.
+        // ImportWBlock reads the drawing of this name from the plug-in's folder, whatever folder
+        // this path names.
         string sym_container_dll = @"C:\Users\Surveyor\OneDrive\Development\Plugins\Velnodex\Symbols\POINT.dwg";
 
         // The import must come before the block table lookup below, because the indexer there
