@@ -235,7 +235,7 @@ namespace ACPOintTools
 
                 TypedValue[] valueText = new TypedValue[]
                 {
-                new TypedValue(((int)DxfCode.Start), "DBTEXT")
+                new TypedValue(((int)DxfCode.Start), "TEXT")
                 };
 
                 SelectionFilter filterText = new SelectionFilter(valueText);
@@ -454,7 +454,7 @@ namespace ACPOintTools
 
                 TypedValue[] valueText = new TypedValue[]
                 {
-                new TypedValue(((int)DxfCode.Start), "DBPOINT")
+                new TypedValue(((int)DxfCode.Start), "POINT")
                 };
 
                 SelectionFilter filterText = new SelectionFilter(valueText);
