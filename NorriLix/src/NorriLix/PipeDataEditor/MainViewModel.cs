@@ -691,8 +691,7 @@ namespace NorriLix.PipeDataEditor
         /// <summary>
         /// Builds one PropertyUpdateRequestInfo for each edited property of every changed part and
         /// sends them to Model.UpdateProperties in a single call. It then accepts the new values as
-        /// the baseline. Pipes are processed before structures because structures reuse the surface
-        /// and alignment taken from the pipes.
+        /// the baseline.
         /// </summary>
         public void UpdateDrawing()
         {
@@ -701,8 +700,6 @@ namespace NorriLix.PipeDataEditor
                 var pipeGroup = SelectedGroup.Items[0] as ComponentGroupViewModel;
                 var strGroup = SelectedGroup.Items[1] as ComponentGroupViewModel;
                 var propInfos = new List<PropertyUpdateRequestInfo>();
-                string surface = "";
-                string profile = "";
                 //First update pipe components
                 foreach (var viewModel in pipeGroup.Components)
                 {
@@ -720,10 +717,6 @@ namespace NorriLix.PipeDataEditor
                         propInfos.Add(new PropertyUpdateRequestInfo(viewModel.Component, PartProperty.Alignment, viewModel.Alignment.Value));
                     if (viewModel.Style.Modified)
                         propInfos.Add(new PropertyUpdateRequestInfo(viewModel.Component, PartProperty.Style, viewModel.Style.Value));
-                    // After the loop, surface and profile hold the values of the last pipe with
-                    // SaveNeeded set. If no pipe changed, they stay empty strings.
-                    surface = viewModel.Surface.Value;
-                    profile = viewModel.Alignment.Value;
                     if (viewModel.Component is Pipe)
                     {
                         var pipe = viewModel.Component as Pipe;
