@@ -103,11 +103,7 @@ namespace Tests
             Run("AddCOGOPtDistGradeAlignment", "A0", "C1", "100,20", "5", "EOA");
             Assert.Equal(new[] { "100,20,105.5,EOA" }, NewPoints());
             // A base point beside the alignment takes the station square to it: C2 moved to (60,5).
-            using (var tr = Db.TransactionManager.StartTransaction())
-            {
-                ((CogoPoint)tr.GetObject(ModelSpace().OfType<CogoPoint>().ElementAt(1).ObjectId, OpenMode.ForWrite)).Northing = 5;
-                tr.Commit();
-            }
+            MoveC2(60, 5);
             Run("AddCOGOPtDistGradeAlignment", "A0", "C2", "100,20", "", "");
             Assert.Equal("100,20,102.2,EP", NewPoints()[1]);
         }
@@ -241,11 +237,7 @@ namespace Tests
             Run("InterpElevAlignmentCOGOPt", "C1", "C2", "A0", "100.25", "INTA", "*Cancel*");
             Assert.Equal(new[] { "22.5,0,100.25,INTA" }, NewPoints());
             // A point off the alignment is measured at its closest point on it.
-            using (var tr = Db.TransactionManager.StartTransaction())
-            {
-                ((CogoPoint)tr.GetObject(ModelSpace().OfType<CogoPoint>().ElementAt(1).ObjectId, OpenMode.ForWrite)).Northing = 5;
-                tr.Commit();
-            }
+            MoveC2(60, 5);
             Run("InterpElevAlignmentCOGOPt", "C1", "C2", "A0", "100.75", "OFF", "*Cancel*");
             Assert.Equal(new[] { "22.5,0,100.25,INTA", "47.5,0,100.75,OFF" }, NewPoints());
         }
