@@ -607,11 +607,10 @@ namespace ACPOintTools
 											ed.WriteMessage(intIn.ToString());
 											if (intIn != -1)
 											{
-												// The solved distance is passed to GetPointAtDist as
-												// measured from the polyline's start, while it was
-												// solved relative to distBeg. The result follows the
-												// polyline's curves rather than a straight line.
-												Point3d ParalP = pline.GetPointAtDist(intIn);
+												// The solved distance is relative to distBeg, so it is
+												// added to the first point's station. The result follows
+												// the polyline's curves rather than a straight line.
+												Point3d ParalP = pline.GetPointAtDist(distBeg + intIn);
 												double elev = elev1 + (gradeIn / 100) * intIn;
 												double grade = Math.Round(elev, 2);
 
@@ -641,7 +640,7 @@ namespace ACPOintTools
 											ed.WriteMessage(intIn.ToString());
 											if (intIn != -1)
 											{
-												Point3d ParalP = pline.GetPointAtDist(intIn);
+												Point3d ParalP = pline.GetPointAtDist(distBeg + intIn);
 												double elev = elev1 + (gradeIn / 100) * intIn;
 												double grade = Math.Round(elev, 2);
 
@@ -683,7 +682,7 @@ namespace ACPOintTools
 											ed.WriteMessage(intIn.ToString());
 											if (intIn != -1)
 											{
-												Point3d ParalP = pline.GetPointAtDist(intIn);
+												Point3d ParalP = pline.GetPointAtDist(distBeg + intIn);
 												double elev = elev1 + (valIn / 100) * intIn;
 												double grade = Math.Round(elev, 2);
 
@@ -713,7 +712,7 @@ namespace ACPOintTools
 											ed.WriteMessage(intIn.ToString());
 											if (intIn != -1)
 											{
-												Point3d ParalP = pline.GetPointAtDist(intIn);
+												Point3d ParalP = pline.GetPointAtDist(distBeg + intIn);
 												double elev = elev1 + (valIn / 100) * intIn;
 												double grade = Math.Round(elev, 2);
 
