@@ -122,11 +122,12 @@ namespace Tests
         [Fact]
         public void AddCOGOPtAtVertexAlignmentAsksForEachTangentsEnds()
         {
-            Run("AddCOGOPtAtVertexAlignment", "A0", "50", "V1", "51", "V2", "52", "", "", "V4");
-            Assert.Equal(new[] { "0,0,50,V1", "100,0,51,V2", "100,0,52,V2", "100,50,51,V4" }, NewPoints());
+            // One point a vertex: the inner vertex is asked once, as the second tangent's start.
+            Run("AddCOGOPtAtVertexAlignment", "A0", "50", "V1", "51", "", "", "V4");
+            Assert.Equal(new[] { "0,0,50,V1", "100,0,51,V1", "100,50,0,V4" }, NewPoints());
             // Text that is not a number ends the command and keeps the points placed.
             Run("AddCOGOPtAtVertexAlignment", "A0", "53", "V5", "5O");
-            Assert.Equal(new[] { "0,0,53,V5" }, NewPoints().Skip(4));
+            Assert.Equal(new[] { "0,0,53,V5" }, NewPoints().Skip(3));
         }
 
         [Fact]

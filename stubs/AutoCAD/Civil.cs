@@ -202,6 +202,7 @@ namespace Autodesk.Civil.DatabaseServices
             }
         }
         public AlignmentEntity EntityAtId(int id) => items.First(e => e.EntityId == id);
+        public int LastEntity => items.Count == 0 ? 0 : items[items.Count - 1].EntityId;
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 

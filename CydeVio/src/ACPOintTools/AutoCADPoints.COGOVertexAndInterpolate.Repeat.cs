@@ -158,9 +158,9 @@ namespace ACPOintTools
 
                     if (aln != null)
                     {
-                        // For each entity, every sub-entity contributes its start point and only
-                        // the last one also contributes its end point. An entity with two
-                        // sub-entities therefore gets three points.
+                        // Every sub-entity contributes its start point, and only the last one of
+                        // the last entity also contributes its end point, so each vertex gets one
+                        // point.
                         foreach (AlignmentEntity aEnt in aln.Entities)
                         {
                             int endCounter = aEnt.SubEntityCount;
@@ -203,10 +203,9 @@ namespace ACPOintTools
                                         // elevation argument.
                                         AddCOGOPt(new Point3d(startPt.X, startPt.Y, startElv), desc, startElv, style);
 
-                                        // True only for the last sub-entity of the current entity,
-                                        // which is the only place where that entity's end point
-                                        // receives a point.
-                                        if (aSubEnt == aEnt[endCounter - 1])
+                                        // True only for the last sub-entity of the last entity,
+                                        // the only end point that no start point covers.
+                                        if (aSubEnt == aEnt[endCounter - 1] && aEnt.EntityId == aln.Entities.LastEntity)
                                         {
                                             Point2d endPt = aSubEnt.EndPoint;
                                             // The end elevation prompt uses its own default
@@ -261,7 +260,7 @@ namespace ACPOintTools
                                         // description; the end-point steps that follow repeat the
                                         // first branch step for step.
                                         AddCOGOPt(new Point3d(startPt.X, startPt.Y, startElv), desc, startElv, style);
-                                        if (aSubEnt == aEnt[endCounter - 1])
+                                        if (aSubEnt == aEnt[endCounter - 1] && aEnt.EntityId == aln.Entities.LastEntity)
                                         {
                                             Point2d endPt = aSubEnt.EndPoint;
                                             PromptStringOptions pr5 = new PromptStringOptions("\nELEV<" + endElev + ">:");
@@ -322,7 +321,7 @@ namespace ACPOintTools
                                     {
                                         desc = pr4.StringResult;
                                         AddCOGOPt(new Point3d(startPt.X, startPt.Y, startElv), desc, startElv, style);
-                                        if (aSubEnt == aEnt[endCounter - 1])
+                                        if (aSubEnt == aEnt[endCounter - 1] && aEnt.EntityId == aln.Entities.LastEntity)
                                         {
                                             Point2d endPt = aSubEnt.EndPoint;
                                             PromptStringOptions pr5 = new PromptStringOptions("\nELEV<" + endElev + ">:");
@@ -370,7 +369,7 @@ namespace ACPOintTools
                                         // description are reused, followed by the same end-point
                                         // steps.
                                         AddCOGOPt(new Point3d(startPt.X, startPt.Y, startElv), desc, startElv, style);
-                                        if (aSubEnt == aEnt[endCounter - 1])
+                                        if (aSubEnt == aEnt[endCounter - 1] && aEnt.EntityId == aln.Entities.LastEntity)
                                         {
                                             Point2d endPt = aSubEnt.EndPoint;
                                             PromptStringOptions pr5 = new PromptStringOptions("\nELEV<" + endElev + ">:");

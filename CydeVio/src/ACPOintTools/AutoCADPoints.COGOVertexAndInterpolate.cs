@@ -151,11 +151,11 @@ namespace ACPOintTools
                                     {
                                         pointDesc = pRSpointDesc1.StringResult;
                                         AddCOGOPt(new Point3d(startPt.X, startPt.Y, pt1E), pointDesc, pt1E, pointCogoDesc);
-                                        // Only the last sub-entity of each entity also gets a
-                                        // point at its end vertex. Inner vertices are covered by
-                                        // the next sub-entity's start point, so each vertex gets
-                                        // one point per entity.
-                                        if (subEnt == ent[i])
+                                        // Only the last sub-entity of the alignment's last entity
+                                        // also gets a point at its end vertex. Inner vertices are
+                                        // covered by the next sub-entity's or entity's start
+                                        // point, so each vertex gets one point.
+                                        if (subEnt == ent[i] && ent.EntityId == alignment.Entities.LastEntity)
                                         {
                                             Point2d endPt = subEnt.EndPoint;
                                             PromptStringOptions pSOpts2 = new PromptStringOptions("\nELEV<" + elev2 + ">:");
@@ -203,7 +203,7 @@ namespace ACPOintTools
                                     else if (pRSpointDesc1.StringResult == string.Empty)
                                     {
                                         AddCOGOPt(new Point3d(startPt.X, startPt.Y, pt1E), pointDesc, pt1E, pointCogoDesc);
-                                        if (subEnt == ent[i])
+                                        if (subEnt == ent[i] && ent.EntityId == alignment.Entities.LastEntity)
                                         {
                                             Point2d endPt = subEnt.EndPoint;
                                             PromptStringOptions pSOpts2 = new PromptStringOptions("\nELEV<" + elev2 + ">:");
@@ -254,7 +254,7 @@ namespace ACPOintTools
                                     {
                                         pointDesc = pRSpointDesc1.StringResult;
                                         AddCOGOPt(new Point3d(startPt.X, startPt.Y, pt1E), pointDesc, pt1E, pointCogoDesc);
-                                        if (subEnt == ent[i])
+                                        if (subEnt == ent[i] && ent.EntityId == alignment.Entities.LastEntity)
                                         {
                                             Point2d endPt = subEnt.EndPoint;
                                             PromptStringOptions pSOpts2 = new PromptStringOptions("\nELEV<" + elev2 + ">:");
@@ -299,7 +299,7 @@ namespace ACPOintTools
                                     else if (pRSpointDesc1.StringResult == string.Empty)
                                     {
                                         AddCOGOPt(new Point3d(startPt.X, startPt.Y, pt1E), pointDesc, pt1E, pointCogoDesc);
-                                        if (subEnt == ent[i])
+                                        if (subEnt == ent[i] && ent.EntityId == alignment.Entities.LastEntity)
                                         {
                                             Point2d endPt = subEnt.EndPoint;
                                             PromptStringOptions pSOpts2 = new PromptStringOptions("\nELEV<" + elev2 + ">:");
