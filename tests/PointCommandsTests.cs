@@ -37,18 +37,26 @@ namespace Tests
             Assert.Equal(new[] { "0.00", "7.5" }, blocks.Select(b => Attribute(b, "ELEV")));
             Assert.Equal(new[] { "TOP", "BOT" }, blocks.Select(b => Attribute(b, "DESC")));
             Assert.Equal(System.Math.PI / 2, blocks[0].Rotation, 9);
-            // A drawing without the POINT block takes it from Support\POINT.dwg beside CydeVio.dll.
+            // A drawing without the POINT block takes it from Support\POINT.dwg beside CydeVio.dll;
+            // references of another block don't count as points.
             OpenExample("alignment.json");
+            var tree = new BlockTableRecord { Name = "TREE" };
+            using (var tr = Db.TransactionManager.StartTransaction())
+            {
+                ((BlockTable)tr.GetObject(Db.BlockTableId, OpenMode.ForWrite)).Add(tree);
+                tr.Commit();
+            }
+            Add(new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(0, 0, 0), tree.ObjectId));
             Run("AddPt", "4,5", "9", "", "", "*Cancel*");
-            var br = ModelSpace().OfType<BlockReference>().Single();
+            var br = ModelSpace().OfType<BlockReference>().Last();
             Assert.Equal(new[] { "1", "9", "TOP" }, new[] { "PTNUM", "ELEV", "DESC" }.Select(t => Attribute(br, t)));
             // Esc at the rotation prompt places no point.
             Run("AddPt", "6,6", "", "", "*Cancel*");
-            Assert.Single(ModelSpace().OfType<BlockReference>());
+            Assert.Equal(2, ModelSpace().OfType<BlockReference>().Count());
             // An empty layer name in the settings is refused, and the command goes on.
             WriteSettings(",TOP,2");
             Assert.Contains("Invalid layer name.", Run("AddPt", "6,6", "9", "", "", "*Cancel*"));
-            Assert.Equal(2, ModelSpace().OfType<BlockReference>().Count());
+            Assert.Equal(3, ModelSpace().OfType<BlockReference>().Count());
         }
 
         [Fact]

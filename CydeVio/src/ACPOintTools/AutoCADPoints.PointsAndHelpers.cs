@@ -433,8 +433,8 @@ namespace ACPOintTools
                         .GroupBy(br =>                                  // Group the results by block name
                             ((BlockTableRecord)tr.GetObject(br.DynamicBlockTableRecord, OpenMode.ForRead)).Name);
 
-                // Return the usage count of the first group
-                foreach (var blk in blockReferences)
+                // Return the usage count of the POINT blocks
+                foreach (var blk in blockReferences.Where(g => g.Key == "POINT"))
                 {
                     count = blk.Count();
                     tr.Commit();
