@@ -186,8 +186,10 @@ namespace ACPOintTools
                                         if (gradeRes.Status != PromptStatus.OK) break;
                                         if (gradeRes.StringResult != "")
                                         {
-                                            // Stored before parsing, so the typed grade becomes
-                                            // the default for later picks.
+                                            // A reply that is not a number ends this pick and does
+                                            // not become the default; a number is the default for
+                                            // later picks.
+                                            if (!double.TryParse(gradeRes.StringResult, out _)) continue;
                                             gradeToCenterline = gradeRes.StringResult;
                                             double gradeToPtDouble = Convert.ToDouble(gradeToCenterline);
                                             // Distance from the pick to its projected point on
@@ -370,8 +372,10 @@ namespace ACPOintTools
                                         if (zDeltaRes.Status != PromptStatus.OK) break;
                                         if (zDeltaRes.StringResult != "")
                                         {
-                                            // The typed delta is kept as text, so it becomes the
-                                            // bracketed default for later picks.
+                                            // A typed number is kept as text, so it becomes the
+                                            // bracketed default for later picks; other text ends
+                                            // this pick.
+                                            if (!double.TryParse(zDeltaRes.StringResult, out _)) continue;
                                             zDeltaCL = zDeltaRes.StringResult;
                                             // The entry must parse as a number under the current
                                             // culture; a negative value lowers the offset point.
@@ -533,8 +537,9 @@ namespace ACPOintTools
                                         if (gradeRes.Status != PromptStatus.OK) break;
                                         if (gradeRes.StringResult != "")
                                         {
-                                            // A typed grade is stored as the new default, exactly
-                                            // as in the first half.
+                                            // A typed grade is checked and stored as the new
+                                            // default, exactly as in the first half.
+                                            if (!double.TryParse(gradeRes.StringResult, out _)) continue;
                                             gradeToCenterline = gradeRes.StringResult;
                                             double gradeToPtDouble = Convert.ToDouble(gradeToCenterline);
                                             double distBetPtandCL = pt3dOnCurve.DistanceTo(pPtRes.Value);
@@ -688,8 +693,9 @@ namespace ACPOintTools
                                         if (zDeltaRes.Status != PromptStatus.OK) break;
                                         if (zDeltaRes.StringResult != "")
                                         {
-                                            // A typed delta becomes the new default for later
-                                            // picks.
+                                            // A typed delta that is a number becomes the new
+                                            // default for later picks.
+                                            if (!double.TryParse(zDeltaRes.StringResult, out _)) continue;
                                             zDeltaCL = zDeltaRes.StringResult;
                                             double zDeltaDouble = Convert.ToDouble(zDeltaCL);
                                             // Unrounded sum, as in the first half.
