@@ -69,6 +69,11 @@ namespace Tests
             var p1 = Part<Pipe>("P1");
             Assert.Equal(("PVC Pipe", "300 mm PVC Pipe", "PVC", 0.01), (p1.PartFamilyName, p1.PartSizeName, p1.Material, p1.WallThickness));
             Assert.Equal(("Concrete Pipe", "450 mm Concrete Pipe"), (Part<Pipe>("P2").PartFamilyName, Part<Pipe>("P2").PartSizeName));
+            // Structures of the family but not of the find size stay as they are.
+            OpenExample("pipes.json");
+            Host.Feed("StrRB=true", "FindFamilyCB=Concentric Manhole", "FindPartCB=1200 mm Manhole", "ReplaceFamilyCB=Concentric Manhole", "ReplacePartCB=1200 mm Manhole", "click ProcessBtn", "done");
+            Host.ShowDialog(new FindReplacePipeParts());
+            Assert.All(ModelSpace().OfType<Structure>(), s => Assert.Equal("1050 mm Manhole", s.PartSizeName));
         }
 
         [Fact]

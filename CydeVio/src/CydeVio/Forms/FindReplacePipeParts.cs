@@ -326,10 +326,8 @@ namespace CydeVio.Forms
                         {
                             if (str.PartFamilyName != null)
                             {
-                                // Structures are matched on family name alone, so every structure
-                                // in the find family receives the replacement family and size
-                                // whatever its current size.
-                                if (str.PartFamilyName == findPf.Name)
+                                // Structures match on family and size name, as pipes do.
+                                if (str.PartFamilyName == findPf.Name && str.PartSizeName == findPsize.Name)
                                 {
                                     Structure strc = tx.GetObject(str.ObjectId, OpenMode.ForRead) as Structure;
                                     strc.UpgradeOpen();
