@@ -108,6 +108,13 @@ namespace Tests
             Run("LP_AssetManager", "click LoadAssetListBTN", file, "AssetLayerListCBL=Trees|Parcels", "click SetExportPathBtn", Folder, "click ProcessBTN", "OK");
             var tree = NetTopologySuite.IO.Esri.Shapefile.ReadAllFeatures(Path.Combine(Folder, "ShapeFiles", "Trees_Circle.shp")).Single();
             Assert.IsType<NetTopologySuite.Geometries.Point>(tree.Geometry);
+            // A cancelled load keeps the loaded file, Clear empties what it saves, and an asset
+            // whose layer holds nothing isn't kept, so its name added again is listed.
+            Run("LP_AssetManager", "click LoadAssetListBTN", file, "click LoadAssetListBTN", "", "click ClearAssetListBTN",
+                "AssetTypeCB=Polygon", "ObjTypeCB=Polygon", "LayerCB=LABELS", "AssetNameTB=Lots", "click AddAssetBtn",
+                "click PickBtn", "A1", "AssetNameTB=Lots", "click AddAssetBtn", "AssetLayerListCBL=Lots", "click SetExportPathBtn", Folder, "click ProcessBTN", "OK");
+            Assert.Equal(new[] { "Lots" }, System.Xml.Linq.XDocument.Load(file).Root.Elements().Select(a => a.Element("Name").Value));
+            Assert.True(File.Exists(Path.Combine(Folder, "ShapeFiles", "Lots_Polygon.shp")));
         }
 
         /// <summary>An asset file as the asset manager saves it.</summary>

@@ -638,11 +638,12 @@ namespace CydeVio.Map3DTools
                     var type = Functions.GetAutoCADTypeFromString(ObjTypeCB.Text);
 
                     // Entities are matched on type, layer and block name. If none match, the
-                    // method stops here with a message.
+                    // method stops here with a message, and a new asset is taken out again.
                     var entities = ObjectTableManager.GetObjectsByLayerAndTypeAndName(type, LayerCB.Text, BlockNameTB.Text);
 
                     if (entities.Count == 0)
                     {
+                        if (existingAsset == null) assets.Remove(aModel);
                         MessageBox.Show("No entity found matching the specified layer name, object type, and block name (if applicable).");
                         return;
                     }
@@ -923,6 +924,7 @@ namespace CydeVio.Map3DTools
         private void ClearAssetListBTN_Click(object sender, EventArgs e)
         {
             AssetLayerListCBL.Items.Clear();
+            assets.Clear();
         }
  
 
@@ -992,9 +994,9 @@ namespace CydeVio.Map3DTools
 
                     AssetLayerListCBL.DisplayMember = "Name";
 
+                    //Showing the File Path in Label
+                    LocationLabel.Text = filePath;
                 }
-               //Showing the File Path in Label
-               LocationLabel.Text = filePath;
             }
             catch
             {
