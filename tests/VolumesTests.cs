@@ -129,6 +129,28 @@ namespace Tests
             var library = MatList(null, "click btnNew", "txtBoxInput=Gravel", "click btnOK", "click btnAddLayer", "click btnSave", "close");
             var rows = System.Xml.Linq.XDocument.Parse(library).Root.Elements().Select(e => string.Join("|", e.Elements().Select(v => v.Value))).ToArray();
             Assert.Equal(new[] { "0|Default|Topsoil|cu.m|150", "1|Gravel||sq.m|0", "2|Gravel||sq.m|0" }, rows);
+
+            // A layer moves past another list's rows to its visible neighbour; after a rename the
+            // reloaded rows are renumbered, so Remove takes the shown layer.
+            Open("");
+            File.Delete(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
+            var form = new frmMatListEditor();
+            form.Show();
+            var grid = Ctl<DataGridView>(form, "dgMatList");
+            Handle(form, "btnNew_Click", "txtBoxInput=Gravel", "click btnOK");
+            Ctl<ListBox>(form, "lstB_MLName").SelectedItem = "Default";
+            Handle(form, "btnAddLayer_Click");
+            grid.CurrentCell = grid.Rows[1].Cells[2];
+            Handle(form, "btnMoveUp_Click");
+            Assert.Equal(new[] { "", "Topsoil" }, new[] { 0, 1 }.Select(i => Row(grid, i)[2]));
+            Handle(form, "btnSave_Click");
+            Handle(form, "btnRename_Click", "txtBoxInput=Base", "click btnOK");
+            grid.CurrentCell = grid.Rows[1].Cells[2];
+            Handle(form, "btnRemoveLayer_Click");
+            Handle(form, "btnSave_Click");
+            form.Dispose();
+            rows = System.Xml.Linq.XDocument.Load(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST")).Root.Elements().Select(e => string.Join("|", e.Elements().Skip(1).Take(2).Select(v => v.Value))).ToArray();
+            Assert.Equal(new[] { "Gravel|", "Base|" }, rows);
         }
 
         [Fact]

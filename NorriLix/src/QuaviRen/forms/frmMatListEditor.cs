@@ -139,6 +139,8 @@ namespace QuaviRen.forms
             }
 
 
+            // Rename, copy and import write the file with stale ind values, so they are renumbered.
+            indexUdpdate();
             bs.DataSource = dt;
             this.dgMatList.DataSource = bs;
 
@@ -242,9 +244,8 @@ namespace QuaviRen.forms
             if (this.dgMatList.CurrentRow != null)
             {
                 // Cell 0 holds ind, the row's position in the whole table, while CurrentRow.Index
-                // is its position in the filtered view. The row is moved in dt, but the bound
-                // check uses the view, so near list edges it can swap with a row from another
-                // list.
+                // is its position in the filtered view. The row is moved in dt to its visible
+                // neighbour's place, past any rows of other lists between them.
                 int foo = (int)this.dgMatList.CurrentRow.Cells[0].Value;
                 var items = dt.Rows[foo].ItemArray;
 
@@ -256,8 +257,9 @@ namespace QuaviRen.forms
                     // a removed DataRow is detached and its values can no longer be inserted.
                     DataRow row = dt.NewRow();
                     row.ItemArray = items;
+                    int prev = (int)this.dgMatList.Rows[selectedCellIndex - 1].Cells[0].Value;
                     dt.Rows.RemoveAt(foo);
-                    dt.Rows.InsertAt(row, foo - 1);
+                    dt.Rows.InsertAt(row, prev);
 
                     //change selecting item
                     this.dgMatList.CurrentCell = this.dgMatList.Rows[selectedCellIndex - 1].Cells[this.dgMatList.CurrentCell.ColumnIndex];
@@ -296,8 +298,9 @@ namespace QuaviRen.forms
                 {
                     DataRow row = dt.NewRow();
                     row.ItemArray = items;
+                    int next = (int)this.dgMatList.Rows[selectedCellIndex + 1].Cells[0].Value;
                     dt.Rows.RemoveAt(foo);
-                    dt.Rows.InsertAt(row, foo + 1);
+                    dt.Rows.InsertAt(row, next);
                     //change selecting item
                     this.dgMatList.CurrentCell = this.dgMatList.Rows[selectedCellIndex + 1].Cells[this.dgMatList.CurrentCell.ColumnIndex];
                 }
