@@ -249,8 +249,8 @@ namespace QuaviRen.forms
             qContour vContour = new qContour();
             long nOut = 0;
 
-            // The form is hidden so the user can pick in the drawing. An early return inside the
-            // transaction below leaves it hidden.
+            // The form is hidden so the user can pick in the drawing, and shown again when the
+            // keyword prompt is cancelled.
             this.Hide();
 
             List<List<double>> vData = new List<List<double>>();
@@ -270,7 +270,10 @@ namespace QuaviRen.forms
                 // Only the keyword prompt's status is checked; the point results that follow are
                 // used without a status check.
                 if (pkr.Status != PromptStatus.OK)
+                {
+                    this.Show();
                     return;
+                }
 
                 // num is the row direction angle in radians. It stays 0 for Standard, and the
                 // sampling loop uses num != 0 to pick the rotated path.
@@ -1044,9 +1047,12 @@ namespace QuaviRen.forms
             PromptPointOptions ppo = new PromptPointOptions("");
             ppo.Message = "\nEnter the Table Insertion Point: ";
             PromptPointResult ppr = doc.Editor.GetPoint(ppo);
-            // A cancelled first pick returns before this.Show(), so the form stays hidden.
+            // A cancelled first pick shows the form again and inserts nothing.
             if (ppr.Status == PromptStatus.Cancel)
+            {
+                this.Show();
                 return;
+            }
 
             Autodesk.AutoCAD.Geometry.Point2d insertPoint = new Autodesk.AutoCAD.Geometry.Point2d(ppr.Value.X, ppr.Value.Y);
 
