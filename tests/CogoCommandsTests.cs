@@ -148,6 +148,10 @@ namespace Tests
         {
             Run("InterpolateCOGOPtBetween2PtsAlignment", "A0", "C1", "C2", "35,0", "", "100,10", "RISE", "*Cancel*");
             Assert.Equal(new[] { "35,0,100.5,EP", "100,10,102,RISE" }, NewPoints());
+            // A COGO point beside the alignment is taken at its closest station.
+            MoveC2(60, 5);
+            Run("InterpolateCOGOPtBetween2PtsAlignment", "A0", "C1", "C2", "35,0", "", "*Cancel*");
+            Assert.Equal("35,0,100.5,EP", NewPoints()[2]);
         }
 
         [Fact]

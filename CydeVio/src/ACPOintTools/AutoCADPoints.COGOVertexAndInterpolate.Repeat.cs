@@ -571,11 +571,11 @@ namespace ACPOintTools
                             double pt2Y = pt2.Location.Y;
                             double pt2Elev = pt2.Elevation;
 
-                            // Both stations come from the full point locations, and which point
-                            // lies farther along decides the branch below. Equal stations match
-                            // neither branch, so no point is placed.
-                            double station = align.GetDistAtPoint(pt.Location);
-                            double station1 = align.GetDistAtPoint(pt2.Location);
+                            // Both stations come from the alignment's points closest to the COGO
+                            // points, and which point lies farther along decides the branch below.
+                            // Equal stations match neither branch, so no point is placed.
+                            double station = align.GetDistAtPoint(align.GetClosestPointTo(pt.Location, false));
+                            double station1 = align.GetDistAtPoint(align.GetClosestPointTo(pt2.Location, false));
 
                             // The second point lies farther along, so the rate is the elevation
                             // change per station unit from first to second. A first point at

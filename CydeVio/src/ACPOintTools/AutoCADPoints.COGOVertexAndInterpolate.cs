@@ -494,10 +494,10 @@ namespace ACPOintTools
                 double cogoPoint2Y = cogoPoint2.Location.Y;
                 double pt2ElevCogoPt = cogoPoint2.Elevation;
 
-                // Here the stations come from the full 3D locations, unlike the info command,
-                // which first flattens to Z = 0.
-                double stationOnAlignment1 = alignment.GetDistAtPoint(cogoPoint1.Location);
-                double stationOnAlignment2 = alignment.GetDistAtPoint(cogoPoint2.Location);
+                // The stations are taken at the alignment's points closest to the COGO points,
+                // so a point's elevation doesn't take it off the alignment.
+                double stationOnAlignment1 = alignment.GetDistAtPoint(alignment.GetClosestPointTo(cogoPoint1.Location, false));
+                double stationOnAlignment2 = alignment.GetDistAtPoint(alignment.GetClosestPointTo(cogoPoint2.Location, false));
 
                 // Both branches produce the same line through the two points. The reversed branch
                 // negates both the elevation difference and the distance, so the slope and its
