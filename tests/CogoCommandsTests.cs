@@ -120,7 +120,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AddCOGOPtAtVertexAlignmentAsksForEachTangentsEnds()
+        public void AddCOGOPtAtVertexAlignmentAsksOnceForEachVertex()
         {
             // One point a vertex: the inner vertex is asked once, as the second tangent's start.
             Run("AddCOGOPtAtVertexAlignment", "A0", "50", "V1", "51", "", "", "V4");

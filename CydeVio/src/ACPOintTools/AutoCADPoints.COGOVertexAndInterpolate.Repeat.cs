@@ -236,8 +236,7 @@ namespace ACPOintTools
                                             else if (pr6.StringResult == string.Empty)
                                             {
                                                 // An empty end elevation reply parses the stored
-                                                // endElev, so the end point reuses the last end
-                                                // elevation, or 0.00 on the first entity.
+                                                // endElev, 0.00.
                                                 double endElevation = Convert.ToDouble(endElev);
                                                 PromptStringOptions pr7 = new PromptStringOptions("\nDESC<" + desc + ">");
                                                 PromptResult pr8 = ed.GetString(pr7);

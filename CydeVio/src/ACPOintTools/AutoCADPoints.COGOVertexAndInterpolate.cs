@@ -161,9 +161,8 @@ namespace ACPOintTools
                                             PromptStringOptions pSOpts2 = new PromptStringOptions("\nELEV<" + elev2 + ">:");
                                             PromptResult pRSpointElev2 = ed.GetString(pSOpts2);
                                             if (pRSpointElev2.Status != PromptStatus.OK) { trans.Commit(); return; }
-                                            // elev2 is separate from elev1, so end-vertex
-                                            // elevations keep their own running default between
-                                            // entities.
+                                            // elev2 is separate from elev1, so the end vertex
+                                            // has its own default.
                                             if (pRSpointElev2.StringResult != string.Empty)
                                             {
                                                 double pt2E;
