@@ -106,12 +106,8 @@ namespace Tests
         /// Shows the material list editor on a fresh library (the default one is copied in) in a
         /// metric drawing: modally, or (with a handler no button runs) modeless to run that handler.
         /// </summary>
-        private string MatList(string handler, params string[] lines)
+        private string MatList(string handler, params string[] lines) => MatList(form =>
         {
-            Open("");
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("MEASUREMENT", 1);
-            File.Delete(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
-            var form = new frmMatListEditor();
             if (handler == null)
             {
                 Host.Feed(lines);
@@ -121,8 +117,18 @@ namespace Tests
             {
                 form.Show();
                 Handle(form, handler, lines);
-                form.Dispose();
             }
+        });
+
+        /// <summary>The same, with the new editor handed to steps that drive it; returns the library it leaves, and deletes it.</summary>
+        private string MatList(Action<frmMatListEditor> steps)
+        {
+            Open("");
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("MEASUREMENT", 1);
+            File.Delete(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
+            var form = new frmMatListEditor();
+            steps(form);
+            form.Dispose();
             var library = File.ReadAllText(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
             File.Delete(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
             return library;
@@ -137,24 +143,23 @@ namespace Tests
 
             // A layer moves past another list's rows to its visible neighbour; after a rename the
             // reloaded rows are renumbered, so Remove takes the shown layer.
-            Open("");
-            File.Delete(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST"));
-            var form = new frmMatListEditor();
-            form.Show();
-            var grid = Ctl<DataGridView>(form, "dgMatList");
-            Handle(form, "btnNew_Click", "txtBoxInput=Gravel", "click btnOK");
-            Ctl<ListBox>(form, "lstB_MLName").SelectedItem = "Default";
-            Handle(form, "btnAddLayer_Click");
-            grid.CurrentCell = grid.Rows[1].Cells[2];
-            Handle(form, "btnMoveUp_Click");
-            Assert.Equal(new[] { "", "Topsoil" }, new[] { 0, 1 }.Select(i => Row(grid, i)[2]));
-            Handle(form, "btnSave_Click");
-            Handle(form, "btnRename_Click", "txtBoxInput=Base", "click btnOK");
-            grid.CurrentCell = grid.Rows[1].Cells[2];
-            Handle(form, "btnRemoveLayer_Click");
-            Handle(form, "btnSave_Click");
-            form.Dispose();
-            rows = System.Xml.Linq.XDocument.Load(QuaviRen.qmsIO.GetFileNameLocalCFG("MATERIALLIST")).Root.Elements().Select(e => string.Join("|", e.Elements().Skip(1).Take(2).Select(v => v.Value))).ToArray();
+            library = MatList(form =>
+            {
+                form.Show();
+                var grid = Ctl<DataGridView>(form, "dgMatList");
+                Handle(form, "btnNew_Click", "txtBoxInput=Gravel", "click btnOK");
+                Ctl<ListBox>(form, "lstB_MLName").SelectedItem = "Default";
+                Handle(form, "btnAddLayer_Click");
+                grid.CurrentCell = grid.Rows[1].Cells[2];
+                Handle(form, "btnMoveUp_Click");
+                Assert.Equal(new[] { "", "Topsoil" }, new[] { 0, 1 }.Select(i => Row(grid, i)[2]));
+                Handle(form, "btnSave_Click");
+                Handle(form, "btnRename_Click", "txtBoxInput=Base", "click btnOK");
+                grid.CurrentCell = grid.Rows[1].Cells[2];
+                Handle(form, "btnRemoveLayer_Click");
+                Handle(form, "btnSave_Click");
+            });
+            rows = System.Xml.Linq.XDocument.Parse(library).Root.Elements().Select(e => string.Join("|", e.Elements().Skip(1).Take(2).Select(v => v.Value))).ToArray();
             Assert.Equal(new[] { "Gravel|", "Base|" }, rows);
         }
 
