@@ -95,6 +95,9 @@ namespace Tests
             // Escape at the point prompt adds nothing at the origin.
             Run("AddCOGOPtDistGrade", "C1", "", "*Cancel*", "*Cancel*");
             Assert.Single(NewPoints());
+            // A grade that is not a number ends the command, and the round before it keeps its line.
+            Run("AddCOGOPtDistGrade", "C1", "", "40,0", "TOE", "C1", "x");
+            Assert.Equal(2, ModelSpace().OfType<Line>().Count());
         }
 
         [Fact]

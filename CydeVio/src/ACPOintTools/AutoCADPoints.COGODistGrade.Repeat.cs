@@ -48,8 +48,8 @@ namespace ACPOintTools
                         if (per.Status == PromptStatus.OK)
                         {
                             // The cast throws InvalidCastException if the picked entity is not a
-                            // COGO point; the catch below then reports it, and nothing drawn in
-                            // this run is committed.
+                            // COGO point; the catch below then reports it and commits what the
+                            // earlier passes drew.
                             CogoPoint cogoEnt = (CogoPoint)acTrans.GetObject(per.ObjectId, OpenMode.ForWrite);
                             double originPtEl = cogoEnt.Elevation;
                             double originPtX = cogoEnt.Location.X;
@@ -259,16 +259,17 @@ namespace ACPOintTools
 
                     } while (per.Status == PromptStatus.OK);
 
-                    // Reached only when the loop ends without an exception. Any exception skips
-                    // the commit, and disposing the transaction then rolls back its changes.
+                    // Reached when the loop ends without an exception. After an exception the
+                    // catch commits instead.
                     acTrans.Commit();
 
                 }
                 catch (System.Exception e)
                 {
-                    // Prints the whole exception, with its stack trace, to the command line in
-                    // place of the commit.
+                    // Prints the whole exception, with its stack trace, to the command line, and
+                    // keeps what the earlier passes drew.
                     acDocEditor.WriteMessage(e.ToString());
+                    acTrans.Commit();
                 }
             }
         }

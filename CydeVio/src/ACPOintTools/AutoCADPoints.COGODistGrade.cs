@@ -51,11 +51,10 @@ namespace ACPOintTools
             // Create a Transaction to work with the DWG
             using (Transaction tr = dwg.TransactionManager.StartTransaction())
             {
-                // Any exception inside is written to the command line and Commit is then skipped.
+                // Any exception inside is written to the command line and ends the command.
                 // Examples are an InvalidCastException when the picked entity is not a CogoPoint,
-                // or a FormatException from a non-numeric grade. Because Commit only runs after
-                // the loop, lines and labels from every earlier round are left uncommitted as
-                // well.
+                // or a FormatException from a non-numeric grade. The catch still commits, so lines
+                // and labels from every earlier round are kept.
                 try
                 {
                     // Declared outside the loop because the while condition reads its status. Each
@@ -344,8 +343,9 @@ namespace ACPOintTools
                 catch (System.Exception ex)
                 {
                     // The full exception text, stack trace included, goes to the command line, and
-                    // the command ends without committing.
+                    // the earlier rounds are committed.
                     editor.WriteMessage(ex.ToString());
+                    tr.Commit();
                 }
             }
         }//end method
