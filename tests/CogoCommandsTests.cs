@@ -237,6 +237,10 @@ namespace Tests
             // Esc at the description places no point.
             Run("InterpElevCOGOPt", "C1", "C2", "100.5", "*Cancel*");
             Assert.Equal(new[] { "22.5,0,100.25,INT" }, NewPoints());
+            // An elevation that is not a number ends the command and keeps the points placed before it.
+            output = Run("InterpElevCOGOPt", "C1", "C2", "100.5", "MID", "x");
+            Assert.Equal(new[] { "22.5,0,100.25,INT", "35,0,100.5,MID" }, NewPoints());
+            Assert.Contains("Value is not a number.", output);
         }
 
         [Fact]
@@ -246,7 +250,7 @@ namespace Tests
             Assert.Equal(new[] { "22.5,0,100.25,INTA" }, NewPoints());
             // A point off the alignment is measured at its closest point on it.
             MoveC2(60, 5);
-            Run("InterpElevAlignmentCOGOPt", "C1", "C2", "A0", "100.75", "OFF", "*Cancel*");
+            Run("InterpElevAlignmentCOGOPt", "C1", "C2", "A0", "100.75", "OFF", "x");
             Assert.Equal(new[] { "22.5,0,100.25,INTA", "47.5,0,100.75,OFF" }, NewPoints());
         }
 

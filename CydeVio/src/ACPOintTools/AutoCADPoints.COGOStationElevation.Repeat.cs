@@ -316,12 +316,12 @@ namespace ACPOintTools
                                 addElev = ed.GetString(interpElev);
 
                                 // Typed text is stored and then parsed before the status check, so
-                                // non-numeric text throws FormatException, which is not caught and
-                                // ends the command.
+                                // non-numeric text ends the command with a message.
                                 if (addElev.StringResult != string.Empty)
                                 {
                                     newElev = addElev.StringResult;
-                                    double newElevVal = Convert.ToDouble(newElev);
+                                    double newElevVal;
+                                    if (!double.TryParse(newElev, out newElevVal)) { ed.WriteMessage("\nValue is not a number."); break; }
 
                                     if (addElev.Status == PromptStatus.OK)
                                     {
@@ -573,12 +573,13 @@ namespace ACPOintTools
                                         addElev = ed.GetString(interpElev);
 
                                         // Typed text is stored and parsed before the status is
-                                        // checked, so a non-numeric entry throws FormatException
-                                        // and ends the command.
+                                        // checked, so a non-numeric entry ends the command with a
+                                        // message.
                                         if (addElev.StringResult != string.Empty)
                                         {
                                             newElev = addElev.StringResult;
-                                            double newElevVal = Convert.ToDouble(newElev);
+                                            double newElevVal;
+                                            if (!double.TryParse(newElev, out newElevVal)) { ed.WriteMessage("\nValue is not a number."); break; }
 
                                             if (addElev.Status == PromptStatus.OK)
                                             {
@@ -730,7 +731,8 @@ namespace ACPOintTools
                                         if (addElev.StringResult != string.Empty)
                                         {
                                             newElev = addElev.StringResult;
-                                            double newElevVal = Convert.ToDouble(newElev);
+                                            double newElevVal;
+                                            if (!double.TryParse(newElev, out newElevVal)) { ed.WriteMessage("\nValue is not a number."); break; }
 
                                             if (addElev.Status == PromptStatus.OK)
                                             {

@@ -259,7 +259,8 @@ namespace ACPOintTools
 								{
 									elevValue = dlgResult.StringResult;
 
-									double CElevation = Convert.ToDouble(elevValue);
+									double CElevation;
+									if (!double.TryParse(elevValue, out CElevation)) { ed.WriteMessage("\nValue is not a number."); break; }
 
 									if (dlgResult.Status == PromptStatus.OK)
 									{
@@ -499,7 +500,8 @@ namespace ACPOintTools
 										{
 											elevValue = dlgResult.StringResult;
 
-											double interpElevation = Convert.ToDouble(elevValue);
+											double interpElevation;
+											if (!double.TryParse(elevValue, out interpElevation)) { ed.WriteMessage("\nValue is not a number."); break; }
 
 											if (dlgResult.Status == PromptStatus.OK)
 											{
@@ -639,7 +641,8 @@ namespace ACPOintTools
 										{
 											elevValue = dlgResult.StringResult;
 
-											double interpElevation = Convert.ToDouble(elevValue);
+											double interpElevation;
+											if (!double.TryParse(elevValue, out interpElevation)) { ed.WriteMessage("\nValue is not a number."); break; }
 
 											if (dlgResult.Status == PromptStatus.OK)
 											{
