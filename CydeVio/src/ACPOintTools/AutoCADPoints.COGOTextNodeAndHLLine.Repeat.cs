@@ -124,6 +124,7 @@ namespace ACPOintTools
 
                                         PromptStringOptions pStrOptsD = new PromptStringOptions("\nDESC<" + strDefDescP + ">: ");
                                         PromptResult pStrResD = ed.GetString(pStrOptsD);
+                                        if (pStrResD.Status != PromptStatus.OK) break;
 
                                         // An entered description becomes the default shown in the
                                         // next prompt, so one typed value carries to all later
@@ -170,6 +171,7 @@ namespace ACPOintTools
 
                                         PromptStringOptions pStrOptsD = new PromptStringOptions("\nDESC<" + strDefDescP + ">: ");
                                         PromptResult pStrResD = ed.GetString(pStrOptsD);
+                                        if (pStrResD.Status != PromptStatus.OK) break;
 
                                         if (pStrResD.StringResult != string.Empty)
                                         {
@@ -297,6 +299,7 @@ namespace ACPOintTools
 
                                     PromptStringOptions pStrOptsD1 = new PromptStringOptions("\nDESC<" + strDeftblP + ">:");
                                     PromptResult pStrResD1 = ed.GetString(pStrOptsD1);
+                                    if (pStrResD1.Status != PromptStatus.OK) continue;
 
                                     if (pStrResD1.StringResult != string.Empty)
                                     {
@@ -326,6 +329,7 @@ namespace ACPOintTools
 
                                     PromptStringOptions pStrOptsD1 = new PromptStringOptions("\nDESC<" + strDeftblP + ">:");
                                     PromptResult pStrResD1 = ed.GetString(pStrOptsD1);
+                                    if (pStrResD1.Status != PromptStatus.OK) continue;
 
                                     if (pStrResD1.StringResult != string.Empty)
                                     {
@@ -367,6 +371,7 @@ namespace ACPOintTools
 
                                     PromptStringOptions pStrOptsD1 = new PromptStringOptions("\nDESC<" + strDeftblP + ">:");
                                     PromptResult pStrResD1 = ed.GetString(pStrOptsD1);
+                                    if (pStrResD1.Status != PromptStatus.OK) continue;
 
                                     if (pStrResD1.StringResult != string.Empty)
                                     {
@@ -394,6 +399,7 @@ namespace ACPOintTools
 
                                     PromptStringOptions pStrOptsD1 = new PromptStringOptions("\nDESC<" + strDeftblP + ">:");
                                     PromptResult pStrResD1 = ed.GetString(pStrOptsD1);
+                                    if (pStrResD1.Status != PromptStatus.OK) continue;
 
                                     if (pStrResD1.StringResult != string.Empty)
                                     {
@@ -642,6 +648,7 @@ namespace ACPOintTools
                                             // settings are not written back.
                                             PromptStringOptions pStrOptsD = new PromptStringOptions("\nDESC<" + strDefDescP + ">:");
                                             PromptResult pStrResD = ed.GetString(pStrOptsD);
+                                            if (pStrResD.Status != PromptStatus.OK) { acTrans.Commit(); return; }
 
                                             if (pStrResD.StringResult != string.Empty)
                                             {
@@ -682,6 +689,7 @@ namespace ACPOintTools
 
                                             PromptStringOptions pStrOptsD = new PromptStringOptions("\nDESC<" + strDefDescP + ">:");
                                             PromptResult pStrResD = ed.GetString(pStrOptsD);
+                                            if (pStrResD.Status != PromptStatus.OK) { acTrans.Commit(); return; }
 
                                             if (pStrResD.StringResult != string.Empty)
                                             {
@@ -736,6 +744,7 @@ namespace ACPOintTools
 
                                             PromptStringOptions pStrOptsD = new PromptStringOptions("\nDESC<" + strDefDescP + ">:");
                                             PromptResult pStrResD = ed.GetString(pStrOptsD);
+                                            if (pStrResD.Status != PromptStatus.OK) { acTrans.Commit(); return; }
 
                                             if (pStrResD.StringResult != string.Empty)
                                             {
@@ -774,6 +783,7 @@ namespace ACPOintTools
 
                                             PromptStringOptions pStrOptsD = new PromptStringOptions("\nDESC<" + strDefDescP + ">:");
                                             PromptResult pStrResD = ed.GetString(pStrOptsD);
+                                            if (pStrResD.Status != PromptStatus.OK) { acTrans.Commit(); return; }
 
                                             if (pStrResD.StringResult != string.Empty)
                                             {
