@@ -294,6 +294,7 @@ namespace Tests
         {
             Run("AddCOGOPtHLLine", "C1", "C2", "4", "2", "*Cancel*");
             Assert.Empty(NewPoints());
+            Assert.Contains("Grade out must be a number.", Run("AddCOGOPtHLLine", "C1", "C2", "4", "x"));
             Run("AddCOGOPtHLLine", "C1", "C2", "4", "2", "HP");
             Assert.Equal(new[] { "43.333,0,101.33,HP" }, NewPoints());
             // 10 + 12% s = 15 + 2% (50 - s) gives s = 42.857 along the plan line.

@@ -604,8 +604,13 @@ namespace ACPOintTools
                             {
                                 strGrade = pStrResGrade.StringResult;
                                 // Grades are typed in percent; 2 means a rise of 0.02 per unit of
-                                // distance. Non-numeric input throws here.
-                                double dGrade = Convert.ToDouble(strGrade);
+                                // distance. Non-numeric input ends the command.
+                                double dGrade;
+                                if (!double.TryParse(strGrade, out dGrade))
+                                {
+                                    ed.WriteMessage("\nGrade in must be a number.");
+                                    return;
+                                }
 
                                 
 
@@ -617,7 +622,12 @@ namespace ACPOintTools
                                     if (pStrResGradeOut.StringResult != string.Empty)
                                     {
                                         strGradeOut = pStrResGradeOut.StringResult;
-                                        double dGradeOut = Convert.ToDouble(strGradeOut);
+                                        double dGradeOut;
+                                        if (!double.TryParse(strGradeOut, out dGradeOut))
+                                        {
+                                            ed.WriteMessage("\nGrade out must be a number.");
+                                            return;
+                                        }
 
                                         // Line 1 rises at the grade-in from the first point going
                                         // forward; line 2 leaves the second point going back
@@ -728,7 +738,12 @@ namespace ACPOintTools
                                     if (pStrResGradeOut.StringResult != string.Empty)
                                     {
                                         strGradeOut = pStrResGradeOut.StringResult;
-                                        double dGradeOut = Convert.ToDouble(strGradeOut);
+                                        double dGradeOut;
+                                        if (!double.TryParse(strGradeOut, out dGradeOut))
+                                        {
+                                            ed.WriteMessage("\nGrade out must be a number.");
+                                            return;
+                                        }
 
                                         double size = FindLineIntersection(startPointStation, startPointElev, startPointStation + nVar, startPointElev + nVar * (dGrade / 100), endPointStation, endPointElev, endPointStation - nVar, endPointElev + nVar * (dGradeOut / 100));
 

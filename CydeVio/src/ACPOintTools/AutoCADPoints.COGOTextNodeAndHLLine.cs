@@ -579,7 +579,12 @@ namespace ACPOintTools
                             if (prGradeIn.StringResult != string.Empty)
                             {
                                 defaultGradeIn = prGradeIn.StringResult;
-                                double dGI = Convert.ToDouble(defaultGradeIn);
+                                double dGI;
+                                if (!double.TryParse(defaultGradeIn, out dGI))
+                                {
+                                    ed.WriteMessage("\nGrade in must be a number.");
+                                    return;
+                                }
 
                                 PromptStringOptions psoGradeOut = new PromptStringOptions("\nGrade out<" + defaultGradeOut + "%>:");
                                 PromptResult prGradeOut = ed.GetString(psoGradeOut);
@@ -589,7 +594,12 @@ namespace ACPOintTools
                                     if (prGradeOut.StringResult != string.Empty)
                                     {
                                         defaultGradeOut = prGradeOut.StringResult;
-                                        double dGO = Convert.ToDouble(defaultGradeOut);
+                                        double dGO;
+                                        if (!double.TryParse(defaultGradeOut, out dGO))
+                                        {
+                                            ed.WriteMessage("\nGrade out must be a number.");
+                                            return;
+                                        }
 
                                         // The first line rises at dGI% going forward from (0,
                                         // startE). The second rises at dGO% going backward from
@@ -701,7 +711,12 @@ namespace ACPOintTools
                                     if (prGradeOut.StringResult != string.Empty)
                                     {
                                         defaultGradeOut = prGradeOut.StringResult;
-                                        double dGO = Convert.ToDouble(defaultGradeOut);
+                                        double dGO;
+                                        if (!double.TryParse(defaultGradeOut, out dGO))
+                                        {
+                                            ed.WriteMessage("\nGrade out must be a number.");
+                                            return;
+                                        }
 
                                         // Uses the default grade in together with a typed grade
                                         // out, and builds the same pair of lines as above.
