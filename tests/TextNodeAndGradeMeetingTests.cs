@@ -29,14 +29,15 @@ namespace Tests
         [Fact]
         public void Text2PointTurnsElevationTextsIntoBlocks()
         {
-            var texts = "[" + string.Join(",", new[] { ("101.5", "1, 2", "3, 2"), ("99.25", "5, 6", "0, 0"), ("98", "7, 8", "0, 0") }.Select(t =>
+            var texts = "[" + string.Join(",", new[] { ("101.5", "1, 2", "3, 2"), ("EL", "9, 9", "0, 0"), ("99.25", "5, 6", "0, 0"), ("98", "7, 8", "0, 0") }.Select(t =>
                 $"{{ \"type\": \"DBText\", \"Layer\": \"SPOT\", \"TextString\": \"{t.Item1}\", \"Position\": [{t.Item2}, 0], \"AlignmentPoint\": [{t.Item3}, 0] }}")) + "]";
             var json = File.ReadAllText(InFolder("points.json")).Replace("\"*Model_Space\"", "\"*Model_Space\", \"children\": " + texts);
             File.WriteAllText(InFolder("texts.json"), json);
             Db = Host.Open(InFolder("texts.json")).Database;
-            // Alignment point with a new DESC, insertion point keeping it, then an unknown option.
+            // Alignment point with a new DESC, text that is not a number skipped, insertion point keeping it, then an unknown option.
             var output = Run("Text2Point", "ALL", "a", "EP", "", "I", "", "", "X");
-            Assert.Contains("[Alert] Number of objects selected: 3", output);
+            Assert.Contains("[Alert] Number of objects selected: 4", output);
+            Assert.Contains("Text is not a number: EL", output);
             Assert.Contains("Invalid option", output);
             Assert.Equal(new[] { "101.5", "99.25" }, Attr("ELEV"));
             Assert.Equal(new[] { "1", "2" }, Attr("PTNUM"));

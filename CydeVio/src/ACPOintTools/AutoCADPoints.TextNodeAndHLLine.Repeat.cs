@@ -66,9 +66,13 @@ namespace ACPOintTools
 						//Grab text value and convert string to double
 						string txtValue = txt.TextString;
 						// The text must hold a plain number in the current culture's format. Any
-						// other text throws a FormatException and ends the command partway through
-						// the selection.
-						double elevValue = Convert.ToDouble(txtValue);
+						// other text is reported and skipped.
+						double elevValue;
+						if (!double.TryParse(txtValue, out elevValue))
+						{
+							ed.WriteMessage("\nText is not a number: " + txtValue);
+							continue;
+						}
 
 						PromptStringOptions pso3 = new PromptStringOptions("\nSelect I to insert point at insertion point or A to insert point at attachment point<" + ipoint + ">:");
 						PromptResult pr3 = ed.GetString(pso3);

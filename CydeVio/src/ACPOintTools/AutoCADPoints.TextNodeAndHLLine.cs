@@ -83,9 +83,13 @@ namespace ACPOintTools
 
                         string strtextValue = dbText.TextString;
                         // The whole text string must parse as a number in the current culture:
-                        // "102.35" gives z = 102.35, while "EL 102.35" throws FormatException and
-                        // ends the command before Commit.
-                        double z = System.Convert.ToDouble(strtextValue);
+                        // "102.35" gives z = 102.35, while "EL 102.35" is reported and skipped.
+                        double z;
+                        if (!double.TryParse(strtextValue, out z))
+                        {
+                            ed.WriteMessage("\nText is not a number: " + strtextValue);
+                            continue;
+                        }
 
                         //Determine which option to use to create the point
                         PromptStringOptions pso = new PromptStringOptions("\nSelect I to insert point at insertion point or A to insert point at attachment point<" + option + ">:");
