@@ -32,6 +32,9 @@ namespace Tests
             Assert.Equal(new[] { 8.0, 16.0 }, added.Select(br => br.Position.X));
             Assert.Equal(new[] { "10.8", "11.6" }, added.Select(br => Attribute(br, "ELEV")));
             Assert.Equal(new[] { "3", "4" }, added.Select(br => Attribute(br, "PTNUM")));
+            // Escape at DESC ends the command without a point.
+            Run("AddStatPtsPoly", pline, a, b, "8", "*Cancel*", "");
+            Assert.Equal(4, ModelSpace().OfType<BlockReference>().Count());
             var raised = RaisedPair();
             Run("AddPolyLine", "0,50", "30,90", "");
             Run("AddStatPtsPoly", ModelSpace().OfType<Polyline>().Last().Handle.ToString(), raised[0], raised[1], "25", "S2", "", "", "");

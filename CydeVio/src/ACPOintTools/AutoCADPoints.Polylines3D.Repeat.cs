@@ -116,6 +116,7 @@ namespace ACPOintTools
 
                                             PromptResult pr1;
                                             pr1 = ed.GetString(DESCOptions);
+                                            if (pr1.Status != PromptStatus.OK) break;
                                             // An empty reply keeps the previous description.
                                             // Anything typed becomes the new description and is
                                             // offered as the default at every later prompt in this
@@ -167,6 +168,7 @@ namespace ACPOintTools
 
                                             PromptResult pr1;
                                             pr1 = ed.GetString(DESCOptions);
+                                            if (pr1.Status != PromptStatus.OK) break;
                                             if (pr1.StringResult != string.Empty)
                                             {
                                                 label = pr1.StringResult;
@@ -214,6 +216,7 @@ namespace ACPOintTools
 
                                             PromptResult pr1;
                                             pr1 = ed.GetString(DESCOptions);
+                                            if (pr1.Status != PromptStatus.OK) break;
                                             if (pr1.StringResult != string.Empty)
                                             {
                                                 label = pr1.StringResult;
@@ -254,6 +257,7 @@ namespace ACPOintTools
 
                                             PromptResult pr1;
                                             pr1 = ed.GetString(DESCOptions);
+                                            if (pr1.Status != PromptStatus.OK) break;
                                             if (pr1.StringResult != string.Empty)
                                             {
                                                 label = pr1.StringResult;

@@ -134,6 +134,7 @@ namespace ACPOintTools
 
                       PromptStringOptions opDesc = new PromptStringOptions("\nDESC<" + defaultDesc + ">: ");
                       PromptResult resDesc = ed.GetString(opDesc);
+                      if (resDesc.Status != PromptStatus.OK) break;
 
                       // A typed description is used for this point and becomes the default offered
                       // at the next point. An empty reply reuses the current default, so one entry
@@ -179,6 +180,7 @@ namespace ACPOintTools
 
                       PromptStringOptions opDesc = new PromptStringOptions("\nDESC<" + defaultDesc + ">: ");
                       PromptResult resDesc = ed.GetString(opDesc);
+                      if (resDesc.Status != PromptStatus.OK) break;
 
                       if (resDesc.StringResult != String.Empty)
                       {
@@ -221,6 +223,7 @@ namespace ACPOintTools
 
                       PromptStringOptions opDesc = new PromptStringOptions("\nDESC<" + defaultDesc + ">: ");
                       PromptResult resDesc = ed.GetString(opDesc);
+                      if (resDesc.Status != PromptStatus.OK) break;
 
                       if (resDesc.StringResult != String.Empty)
                       {
@@ -256,6 +259,7 @@ namespace ACPOintTools
 
                       PromptStringOptions opDesc = new PromptStringOptions("\nDESC<" + defaultDesc + ">: ");
                       PromptResult resDesc = ed.GetString(opDesc);
+                      if (resDesc.Status != PromptStatus.OK) break;
 
                       if (resDesc.StringResult != String.Empty)
                       {
