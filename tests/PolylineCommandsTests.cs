@@ -65,6 +65,9 @@ namespace Tests
 
             Run("Create3DPolyFromCSV");
             Assert.Equal(v, Vertices(ModelSpace().OfType<Polyline3d>().Last()));
+            // The end block may have the lower station.
+            Run("Create3DPolyFromCL", pline, b, a, "5");
+            Assert.Equal(v.Distinct(), Vertices(ModelSpace().OfType<Polyline3d>().Last()).Distinct());
 
             var raised = RaisedPair();
             Run("AddPolyLine", "0,50", "30,90", "");

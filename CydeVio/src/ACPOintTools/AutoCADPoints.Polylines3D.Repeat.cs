@@ -409,8 +409,8 @@ namespace ACPOintTools
                                         double backstation = lengthA - vertexlength;
                                         double vertexelevnewminus =
                                             startpointAelevdb - slope * backstation;
-                                        if (vertexlength >= lengthA &
-                                            vertexlength <= lengthB)
+                                        if (vertexlength >= lengthB &
+                                            vertexlength <= lengthA)
                                         {
                                             addRecord(vertexlength, vertexelevnewminus, x, y,
                                                 tempStationfilepath);
@@ -454,8 +454,8 @@ namespace ACPOintTools
                                             lengthA - stationvalueatindex;
                                         double stationelev =
                                             startpointAelevdb - slope * stationvalueatminusa;
-                                        if (stationvalueatindex >= lengthA &&
-                                            stationvalueatindex <= lengthB)
+                                        if (stationvalueatindex >= lengthB &&
+                                            stationvalueatindex <= lengthA)
                                         {
                                             addRecord(stationvalueatindex, stationelev, stationpointx,
                                                 stationpointy, tempStationfilepath);

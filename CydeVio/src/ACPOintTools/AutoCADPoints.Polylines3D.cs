@@ -421,7 +421,7 @@ namespace ACPOintTools
                     double prevSta = sta1 - curSta;
                     double newElev = z1 - (slope * prevSta);
 
-                    if (curSta >= sta1 && curSta <= sta2)
+                    if (curSta >= sta2 && curSta <= sta1)
                     {
                       addRecord(curSta, newElev, curX, curY, tempFileName);
                     }
@@ -458,7 +458,7 @@ namespace ACPOintTools
                     double prevSta = sta1 - curSta;
                     double newElev = z1 - (slope * prevSta);
 
-                    if (curSta >= sta1 && curSta <= sta2)
+                    if (curSta >= sta2 && curSta <= sta1)
                     {
                       addRecord(curSta, newElev, curX, curY, tempFileName);
                     }
