@@ -161,6 +161,15 @@ namespace Tests
             });
             rows = System.Xml.Linq.XDocument.Parse(library).Root.Elements().Select(e => string.Join("|", e.Elements().Skip(1).Take(2).Select(v => v.Value))).ToArray();
             Assert.Equal(new[] { "Gravel|", "Base|" }, rows);
+
+            // Save As over a file that exists (the overwrite confirmed) replaces it and goes on there.
+            var copy = InFolder("copy.xml");
+            File.WriteAllText(copy, "old");
+            library = MatList("btnSaveAs_Click", copy, "OK");
+            QuaviRen.Properties.Settings.Default.qMaterialList = "";
+            QuaviRen.Properties.Settings.Default.Save();
+            Assert.Contains("<Name>Topsoil</Name>", library);
+            Assert.False(File.Exists(copy));
         }
 
         [Fact]

@@ -631,7 +631,7 @@ namespace QuaviRen.forms
                 return;
 
             // если надо сохранть все
-            System.IO.File.Copy(fileMatLib, newMatLibLocat);
+            System.IO.File.Copy(fileMatLib, newMatLibLocat, true);
             fullReFill(newMatLibLocat);
 
         }
