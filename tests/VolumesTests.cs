@@ -158,9 +158,12 @@ namespace Tests
                 grid.CurrentCell = grid.Rows[1].Cells[2];
                 Handle(form, "btnRemoveLayer_Click");
                 Handle(form, "btnSave_Click");
+                // A second rename carries on the first one's record: original, previous and current name.
+                Handle(form, "btnRename_Click", "txtBoxInput=Sub", "click btnOK");
+                Assert.Equal(new[] { "Default|Base|Sub" }, form.matRename.Select(r => string.Join("|", r)));
             });
             rows = System.Xml.Linq.XDocument.Parse(library).Root.Elements().Select(e => string.Join("|", e.Elements().Skip(1).Take(2).Select(v => v.Value))).ToArray();
-            Assert.Equal(new[] { "Gravel|", "Base|" }, rows);
+            Assert.Equal(new[] { "Gravel|", "Sub|" }, rows);
 
             // Save As over a file that exists (the overwrite confirmed) replaces it and goes on there.
             var copy = InFolder("copy.xml");

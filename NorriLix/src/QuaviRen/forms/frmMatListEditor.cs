@@ -947,12 +947,11 @@ namespace QuaviRen.forms
                 this.lstB_MLName.SelectedIndex = this.lstB_MLName.Items.IndexOf(newMLName);
 
                 bool boolFound = true;
-                // matRename records old name to current name. Repeated renames are compared on
-                // element 1, which is set to the old name again, so only a rename from the same
-                // old name updates the entry.
+                // matRename records original, previous and current name. A repeated rename is
+                // matched on the current name, element 2, so the entry follows the list.
                 for (int i = 0; matRename.Count > i; i++)
                 {
-                    if (matRename[i][1] == oldMLName)
+                    if (matRename[i][2] == oldMLName)
                     {
                         matRename[i][1] = oldMLName;
                         matRename[i][2] = newMLName;
