@@ -173,6 +173,15 @@ namespace Tests
             QuaviRen.Properties.Settings.Default.Save();
             Assert.Contains("<Name>Topsoil</Name>", library);
             Assert.False(File.Exists(copy));
+
+            // In an imperial drawing a new layer takes an imperial unit.
+            MatList(form =>
+            {
+                Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("MEASUREMENT", 0);
+                form.Show();
+                Handle(form, "btnAddLayer_Click");
+                Assert.Equal("sq.y", Ctl<DataGridView>(form, "dgMatList").Rows[1].Cells[3].Value);
+            });
         }
 
         [Fact]

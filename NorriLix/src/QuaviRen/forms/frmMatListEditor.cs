@@ -447,9 +447,9 @@ namespace QuaviRen.forms
         private void btnAddLayer_Click(object sender, EventArgs e)
         {
             string selMlNm = this.lstB_MLName.SelectedItem.ToString();
-            // The new layer always starts as "sq.m", even in an imperial drawing. SelectedItem is
+            // The new layer starts as "sq.m", or "sq.y" in an imperial drawing. SelectedItem is
             // null when no list exists, so this throws when the list box is empty.
-            dt.Rows.Add(9999, selMlNm, "", "sq.m", 0);
+            dt.Rows.Add(9999, selMlNm, "", Convert.ToInt16(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("Measurement")) == 1 ? "sq.m" : "sq.y", 0);
             this.indexUdpdate();
             this.FilterDg();
             this.UpdateCalcPreGrade();
