@@ -468,7 +468,10 @@ namespace QuaviRen.forms
                 DataGridViewComboBoxCell combo = new DataGridViewComboBoxCell();
                 combo.DropDownWidth = 30;
 
-                combo.Items.AddRange(new string[] { "sq.m", "cu.m" });
+                if (Convert.ToInt16(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("Measurement")) == 1)
+                    combo.Items.AddRange(new string[] { "sq.m", "cu.m" });
+                else
+                    combo.Items.AddRange(new string[] { "sq.y", "cu.y" });
 
                 this.dgMatList.CurrentRow.Cells[3] = combo;
                 this.dgMatList.CurrentRow.Cells[3].Value = combo.Items[0];
