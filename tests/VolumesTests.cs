@@ -58,6 +58,9 @@ namespace Tests
             var depth = (TinSurface)ModelSpace().OfType<TinSurface>().Single(s => s.Name == "DEPTH");
             Assert.Equal(0.7, depth.FindElevationAtXY(5, 5), 9);
 
+            Ctl<TextBox>(form, "txtRFInc").Text = "";
+            Handle(form, "tbAnalyzeData_Click");
+            Assert.Contains("Increment needs to be more than 0!", Host.Output);
             Ctl<TextBox>(form, "txtRFInc").Text = "0.5";
             Handle(form, "tbAnalyzeData_Click");
             var bands = Ctl<DataGridView>(form, "dgVolumeAnalysis");

@@ -584,7 +584,7 @@ namespace QuaviRen.forms
             }
 
             tabS1.SelectedTab = tabVolumeAnalysis;// Change the active tab for generating volume analysis
-            if (Convert.ToDouble(txtRFInc.Text) <= 0)//If the RF increment value is zero or below we have to show
+            if (txtRFInc.Text == "" || Convert.ToDouble(txtRFInc.Text) <= 0)//If the RF increment value is empty, zero or below we have to show
                                                      //a messageBox with the following message "Increment needs to be more than 0"
                                                      //We also change the active tab for adding analysis incerement value
             {
