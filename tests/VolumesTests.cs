@@ -73,11 +73,14 @@ namespace Tests
             Assert.Contains("<Data ss:Type=\"Number\">157.5</Data>", File.ReadAllText(xml));
             Assert.Contains("Export Regional Flood Volume Table to Excel File is completed", Host.Output);
 
-            // Esc at the first prompt brings the form back.
+            // Esc at the first prompt, or at a corner, brings the form back; the samples stay.
             Handle(form, "tbInsertTable_Click", "*Cancel*");
             Assert.True(form.Visible);
             Handle(form, "tbSampleSurfaces_Click", "*Cancel*");
             Assert.True(form.Visible);
+            Handle(form, "tbSampleSurfaces_Click", "Standard", "5,5", "*Cancel*");
+            Assert.True(form.Visible);
+            Assert.Equal(9, samples.Rows.Count);
             Handle(form, "tbInsertTable_Click", "20,0", "30,0");
             var table = ModelSpace().OfType<Table>().Single();
             Assert.Equal("VOLUMES", table.Cells[0, 0].TextString);

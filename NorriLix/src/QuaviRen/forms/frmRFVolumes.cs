@@ -249,8 +249,8 @@ namespace QuaviRen.forms
             qContour vContour = new qContour();
             long nOut = 0;
 
-            // The form is hidden so the user can pick in the drawing, and shown again when the
-            // keyword prompt is cancelled.
+            // The form is hidden so the user can pick in the drawing, and shown again when a
+            // prompt is cancelled.
             this.Hide();
 
             List<List<double>> vData = new List<List<double>>();
@@ -267,8 +267,7 @@ namespace QuaviRen.forms
 
                 PromptResult pkr = doc.Editor.GetKeywords(pko);
 
-                // Only the keyword prompt's status is checked; the point results that follow are
-                // used without a status check.
+                // A cancelled prompt, here or at a point pick below, shows the form again and stops.
                 if (pkr.Status != PromptStatus.OK)
                 {
                     this.Show();
@@ -287,6 +286,11 @@ namespace QuaviRen.forms
                     ppo.AllowArbitraryInput = true;
                     ppo.AllowNone = false;
                     PromptPointResult ppr = ed.GetPoint(ppo);
+                    if (ppr.Status != PromptStatus.OK)
+                    {
+                        this.Show();
+                        return;
+                    }
                     Point3d P1 = ppr.Value;
                     PromptPointOptions ppo1 = new PromptPointOptions("\n Select Upper Right Bounds of River Area");
                     ppo1.AllowArbitraryInput = true;
@@ -295,6 +299,11 @@ namespace QuaviRen.forms
                     ppo1.UseBasePoint = true;
                     ppo1.UseDashedLine = true;
                     PromptPointResult ppr1 = ed.GetPoint(ppo1);
+                    if (ppr1.Status != PromptStatus.OK)
+                    {
+                        this.Show();
+                        return;
+                    }
                     Point3d P2 = ppr1.Value;
                     Polyline pline = new Polyline();
                     // Vertex order is lower-left, upper-left, upper-right, lower-right, so the A-B
@@ -313,6 +322,11 @@ namespace QuaviRen.forms
                     ppo.AllowArbitraryInput = true;
                     ppo.AllowNone = false;
                     PromptPointResult ppr = ed.GetPoint(ppo);
+                    if (ppr.Status != PromptStatus.OK)
+                    {
+                        this.Show();
+                        return;
+                    }
                     Point2d P1 = new Point2d(ppr.Value.X, ppr.Value.Y);
                     PromptPointOptions ppo1 = new PromptPointOptions("\n Select Angle of bounds: ");
                     ppo1.AllowArbitraryInput = true;
@@ -321,6 +335,11 @@ namespace QuaviRen.forms
                     ppo1.UseBasePoint = true;
                     ppo1.UseDashedLine = true;
                     PromptPointResult ppr1 = ed.GetPoint(ppo1);
+                    if (ppr1.Status != PromptStatus.OK)
+                    {
+                        this.Show();
+                        return;
+                    }
                     Point2d P2 = new Point2d(ppr1.Value.X, ppr1.Value.Y);
 
                     // num runs along the first edge (P1 to P2), num1 is 90 degrees
@@ -338,6 +357,11 @@ namespace QuaviRen.forms
                     ppo1.UseBasePoint = true;
                     ppo1.UseDashedLine = true;
                     PromptPointResult ppr2 = ed.GetPoint(ppo1);
+                    if (ppr2.Status != PromptStatus.OK)
+                    {
+                        this.Show();
+                        return;
+                    }
                     Point2d P3 = new Point2d(ppr2.Value.X, ppr2.Value.Y);
                     // Only the distance from P2 to P3 is used, so P3 sets the width but not the
                     // side. The rectangle always extends to the left of P1 to P2, whichever side
