@@ -93,6 +93,10 @@ namespace Tests
             Handle(form, "tbLoadData_Click", pnt);
             Assert.Equal(9, samples.Rows.Count);
             Assert.Equal("100.900", samples.Rows[4].Cells["FGElev"].Value);
+
+            // A tilted area whose first edge runs along X steps its rows along that edge.
+            Handle(form, "tbSampleSurfaces_Click", "Tilted", "0,0", "10,0", "10,5");
+            Assert.Equal(new[] { "10.000", "5.000" }, Row(samples, 5).Take(2));
             form.Dispose();
         }
 

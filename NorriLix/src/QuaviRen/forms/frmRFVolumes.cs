@@ -275,7 +275,7 @@ namespace QuaviRen.forms
                 }
 
                 // num is the row direction angle in radians. It stays 0 for Standard, and the
-                // sampling loop uses num != 0 to pick the rotated path.
+                // sampling loop takes the rotated path for Tilted, whatever the angle.
                 double num = 0;
                 double num1 = 0;
                 double num2 = 0;
@@ -435,7 +435,7 @@ namespace QuaviRen.forms
                     // The rotated path walks rows along num from A, then columns along num1 from
                     // each row start. The axis path adds i and j grid steps straight to A.X and
                     // A.Y.
-                    if (num != 0)
+                    if (pkr.StringResult == "Tilted")
                     {
                         double dist = i * gridSize;
                         tmp2 = PolarPoint2d(A, num, dist);
@@ -446,7 +446,7 @@ namespace QuaviRen.forms
                         pgrBarSampleSurfaces.PerformStep();
                         dgSampleSurface.Update();
                         Point2d tmp1 = new Point2d();
-                        if (num != 0)
+                        if (pkr.StringResult == "Tilted")
                         {
                             double dist1 = j * gridSize;
                             tmp1 = PolarPoint2d(tmp2, num1, dist1);
