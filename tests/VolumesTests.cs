@@ -110,6 +110,14 @@ namespace Tests
             Assert.Contains("Selected surfaces should not be same", Host.Output);
             Assert.Equal(0, Ctl<DataGridView>(form, "dgSampleSurface").Rows.Count);
             form.Dispose();
+
+            // With too few surfaces no style is listed: the style is asked for, with no crash.
+            Open(Flat("OG", 100.2) + "," + Flat("PG", 100.9));
+            form = new frmRFVolumes();
+            form.Show();
+            Handle(form, "tbSampleSurfaces_Click");
+            Assert.Contains("but style is not selected", Host.Output);
+            form.Dispose();
         }
 
         /// <summary>

@@ -217,7 +217,7 @@ namespace QuaviRen.forms
                 MessageBox.Show("Checkbox at Options tab 'Create Surface is checked, but name is empty.\nPlease fix and try again");
                 return;
             }
-            if (chkOptionsAddCFSurf.Checked && cmbOptionsStyle.SelectedItem.ToString().Trim() == "")
+            if (chkOptionsAddCFSurf.Checked && Convert.ToString(cmbOptionsStyle.SelectedItem).Trim() == "")
             {
                 MessageBox.Show("Checkbox at Options tab 'Create Surface is checked, but but style is not selected.\nPlease fix and try again");
                 return;
