@@ -123,6 +123,9 @@ namespace Tests
             Assert.Equal((new Point3d(20, 0, 0), "C-AREA-TABL", "Stage Storage Pond Volumes Table", "11.500", "66.67"),
                 (table.Position, table.Layer, table.Cells[0, 0].TextString.Split('\n')[0], table.Cells[4, 0].TextString, table.Cells[4, 3].TextString));
             Assert.Single(All<Autodesk.Civil.DatabaseServices.Surface>());
+            // a volume surface is no TIN: the calculation stops at a message
+            TinVolumeSurface.Create("VOL", All<TinSurface>().Single().ObjectId, All<TinSurface>().Single().ObjectId);
+            Assert.Contains("No valid surface selected", Show(new StageStorage(), "SurfaceCB=VOL", "click CalculateVolumesBtn", "OK"));
         }
     }
 }

@@ -324,8 +324,8 @@ namespace VELNODEX.MySoftware.Forms
                     return;
                 }
 
-                // A failed cast to TinSurface is swallowed here, which leaves ts null.
-                try { ts = (TinSurface)surf; if (ts == null) { MessageBox.Show("No valid surface selected"); return; } }
+                // A surface that is not a TIN leaves ts null, and the message ends the calculation.
+                try { ts = surf as TinSurface; if (ts == null) { MessageBox.Show("No valid surface selected"); return; } }
                 catch { }
 
                 // This is the elevation range in drawing units, not a row count.
