@@ -108,8 +108,13 @@ namespace Tests
         public void StageStorageTabulatesPondVolumesAndDrawsTheTable()
         {
             // the pond is an inverted pyramid 10 x 10, 2 deep: 25 d^3 / 3 of water at depth d
+            // with a comma as the decimal mark: the boxes still read with a period, as they are shown
             var form = new StageStorage();
-            var output = Show(form, "SurfaceCB=POND", "IncrementTB=0.5", "click CalculateVolumesBtn", "click CreateAutoCADTableBtn", "*Cancel*", "OK", "click CreateAutoCADTableBtn", "20,0", "click SaveToASCIIBtn", InFolder("pond.asc"));
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            string output;
+            try { output = Show(form, "SurfaceCB=POND", "IncrementTB=0.5", "click CalculateVolumesBtn", "click CreateAutoCADTableBtn", "*Cancel*", "OK", "click CreateAutoCADTableBtn", "20,0", "click SaveToASCIIBtn", InFolder("pond.asc")); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
             var grid = (System.Windows.Forms.DataGridView)form.Controls.Find("ResultsGrid", true).Single();
             var rows = grid.Rows.Cast<System.Windows.Forms.DataGridViewRow>().Select(r => string.Join(" ", r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Select(c => c.Value)));
             Assert.Equal("10.000 10.500 1.04 1.04|10.500 11.000 7.29 8.33|11.000 11.500 19.79 28.13|11.500 12.000 38.54 66.67", string.Join("|", rows));

@@ -149,9 +149,10 @@ namespace VELNODEX.MySoftware.Forms
                 ResultsGrid.Columns[3].Width = (int)(width * 0.25);  
             }
 
-            // Text that cannot be parsed leaves the elevation at 0.
-            double.TryParse(MaxElevTB.Text, out double maxelev);
-            double.TryParse(MinElevTB.Text, out double minelev);
+            // The elevations are read with invariant formatting, as they are shown. Text that
+            // cannot be parsed leaves the elevation at 0.
+            double.TryParse(MaxElevTB.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double maxelev);
+            double.TryParse(MinElevTB.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double minelev);
 
             CalculateSSVol(SurfaceCB.Text, maxelev, minelev);  
         }
@@ -332,7 +333,7 @@ namespace VELNODEX.MySoftware.Forms
                 var rows = maxelev - minelev;
                 // If the increment text cannot be parsed, incr is 0, which falls into the
                 // single-band case below.
-                double.TryParse(IncrementTB.Text, out double incr);
+                double.TryParse(IncrementTB.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double incr);
                 // This is the number of elevation bands, and the fraction is truncated. For min
                 // 100.000, max 103.000 and increment 0.30, 3.0 / 0.30 gives 10 bands. A zero
                 // increment or a zero range still gives one band.
