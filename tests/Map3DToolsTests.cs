@@ -115,6 +115,11 @@ namespace Tests
                 "click PickBtn", "A1", "AssetNameTB=Lots", "click AddAssetBtn", "AssetLayerListCBL=Lots", "click SetExportPathBtn", Folder, "click ProcessBTN", "OK");
             Assert.Equal(new[] { "Lots" }, System.Xml.Linq.XDocument.Load(file).Root.Elements().Select(a => a.Element("Name").Value));
             Assert.True(File.Exists(Path.Combine(Folder, "ShapeFiles", "Lots_Polygon.shp")));
+            // A point and a 3D polyline are picked as the Point and 3D Polyline the lists offer.
+            var point = Add(new DBPoint(new Point3d(5, 5, 0)));
+            var pline = Add(new Polyline3d(Poly3dType.SimplePoly, new Point3dCollection(new[] { Point3d.Origin, new Point3d(10, 0, 1) }), false));
+            output = Run("LP_AssetManager", "AssetTypeCB=Point", "click PickBtn", point, "AssetTypeCB=Polyline", "click PickBtn", pline);
+            Assert.DoesNotContain("is not supported", output);
         }
 
         /// <summary>An asset file as the asset manager saves it.</summary>

@@ -855,8 +855,11 @@ namespace CydeVio.Map3DTools
 
                         // The runtime class name is compared with the object-type list. A closed
                         // Polyline is renamed "Polygon", so it matches only the Polygon asset
-                        // type.
+                        // type, and DBPoint and Polyline3d take the list's names "Point" and
+                        // "3D Polyline".
                         string type = selectedObj.GetType().Name;
+                        if (type == "DBPoint") type = "Point";
+                        if (type == "Polyline3d") type = "3D Polyline";
 
                         if (type == "Polyline")
                         {
