@@ -230,10 +230,11 @@ namespace VELNODEX.MySoftware
                                             }
 
                                         }
-                                        // A 3D block takes its elevation from its insertion Z. In
-                                        // the 2D attribute mode, the elevation comes only from the
-                                        // attribute.
-                                        if (acadObjType == "3D Block") { elevOut = blkRef.Position.Z; description = descrTB.Text; }
+                                        // A 3D block takes its elevation from its insertion Z, and
+                                        // only references named as in the combo box's Text are
+                                        // converted. In the 2D attribute mode, the elevation comes
+                                        // only from the attribute.
+                                        if (acadObjType == "3D Block") { if (blkRef.Name != BlockNameCB.Text) continue; elevOut = blkRef.Position.Z; description = descrTB.Text; }
 
                                         layer = (chkUseLayer.Checked) ? blkRef.Layer : layerTB.Text;
                                         Common.Functions.SetAECCPt(ref db, coordOut[0], coordOut[1], elevOut, description, layer);
