@@ -197,10 +197,8 @@ namespace VELNODEX.MySoftware
                                         if (acadObjType == "2D Block w Elev Attribute")
                                         {
                                             // Only references whose name equals the combo box's
-                                            // Text get attribute values. Others still
-                                            // produce a point at their position, using whatever
-                                            // elevation and description the variables already
-                                            // hold.
+                                            // Text get attribute values. Others are skipped, so they
+                                            // produce no point and are not erased.
                                             if (blkRef.Name == BlockNameCB.Text)
                                             {
                                                 elevAttribute = elevAttributesCB.Text;
@@ -228,6 +226,7 @@ namespace VELNODEX.MySoftware
                                                         description = descrTB.Text;
                                                 }
                                             }
+                                            else continue;
 
                                         }
                                         // A 3D block takes its elevation from its insertion Z, and
