@@ -31,6 +31,9 @@ namespace Tests
             var raised = RaisedPair();
             Run("SetCLPt", raised[0], raised[1], "19,67", "G", "2", "EP", "", "", "", "*Cancel*");
             Assert.Equal(new[] { (19.0, 67.0, "52.6"), (15.0, 70.0, "52.5") }, NewPoints().Skip(4).Select(p => (p.x, p.y, p.elev)));
+            // An offset pick snapped at Z 4 is graded over its plan offset.
+            Run("SetCLPt", a, b, "5,3,4", "G", "2", "EP", "", "", "", "*Cancel*");
+            Assert.Equal("10.56", NewPoints()[6].elev);
         }
 
         [Fact]

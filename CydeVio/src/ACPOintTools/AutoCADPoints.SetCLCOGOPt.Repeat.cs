@@ -152,11 +152,9 @@ namespace ACPOintTools
                                             strGrade = strGrdText.StringResult;
 
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            // This is the 3D distance from the point on the line
-                                            // to the raw pick. The pick's Z is usually 0 in the
-                                            // current plane, so this can differ from the plan
-                                            // distance when the line point is elevated.
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            // This is the plan distance from the point on the line
+                                            // to the raw pick, whatever their Z values.
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             // The grade is entered in percent. For example, 100.80
                                             // + 10 * 2 * 0.01 gives 101.00, rounded to two decimals.
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
@@ -183,7 +181,7 @@ namespace ACPOintTools
                                             // it again gives the same value as on the previous
                                             // pick.
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -216,7 +214,7 @@ namespace ACPOintTools
                                             // In delta mode the entered value is added directly to
                                             // the line elevation.
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             // Unlike the grade result, this sum is not rounded.
                                             // For example, 100.80 + 0.50 gives 100.80 + 0.5 =
                                             // 101.30 up to floating-point error.
@@ -241,7 +239,7 @@ namespace ACPOintTools
                                             // as "0.00". That places the offset point at the line
                                             // elevation.
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -279,7 +277,7 @@ namespace ACPOintTools
                                             strGrade = strGrdText.StringResult;
 
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -299,7 +297,7 @@ namespace ACPOintTools
                                         else if (strGrdText.StringResult == string.Empty)
                                         {
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -330,7 +328,7 @@ namespace ACPOintTools
                                             strZrise = strZrText.StringResult;
 
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -350,7 +348,7 @@ namespace ACPOintTools
                                         else if (strZrText.StringResult == string.Empty)
                                         {
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -399,7 +397,7 @@ namespace ACPOintTools
                                             strGrade = strGrdText.StringResult;
 
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -419,7 +417,7 @@ namespace ACPOintTools
                                         else if (strGrdText.StringResult == string.Empty)
                                         {
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -450,7 +448,7 @@ namespace ACPOintTools
                                             strZrise = strZrText.StringResult;
 
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -470,7 +468,7 @@ namespace ACPOintTools
                                         else if (strZrText.StringResult == string.Empty)
                                         {
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -509,7 +507,7 @@ namespace ACPOintTools
                                             strGrade = strGrdText.StringResult;
 
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -529,7 +527,7 @@ namespace ACPOintTools
                                         else if (strGrdText.StringResult == string.Empty)
                                         {
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -560,7 +558,7 @@ namespace ACPOintTools
                                             strZrise = strZrText.StringResult;
 
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -580,7 +578,7 @@ namespace ACPOintTools
                                         else if (strZrText.StringResult == string.Empty)
                                         {
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = ictPoff.DistanceTo(pPtRes.Value);
+                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;

@@ -4,7 +4,7 @@
  * 2D segment between the two selected points. The projected point gets an elevation interpolated
  * linearly from the two points' elevations, based on its horizontal distance from the first point.
  * A second point is then placed at the picked X and Y. Its elevation is the projected point's
- * elevation plus either a fixed Z delta or a grade times the 3D distance between the two
+ * elevation plus either a fixed Z delta or a grade times the plan distance between the two
  * locations. Style, descriptions, grade, delta and method are held in locals for the whole run, so
  * each prompt offers the last answer as its default and an empty entry reuses it, and all work
  * runs inside one transaction that is committed once the pick loop ends.
@@ -230,10 +230,9 @@ namespace ACPOintTools
                                             {
                                                 Grade = UserGrid.StringResult;
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                // DistanceTo is three-dimensional, so any Z
-                                                // difference between the projected point and the raw
-                                                // pick adds to this distance.
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                // The plan distance, so the Z of the projected point
+                                                // and of the raw pick play no part.
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // The grade is entered in percent. Example: a base
                                                 // of 100.50, a distance of 5 and an entry of 2 give
                                                 // 100.50 + 0.10 = 100.60. The sum is rounded to
@@ -276,7 +275,7 @@ namespace ACPOintTools
                                                 // user types a value. That stored text must itself
                                                 // parse as a number.
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 var calcPickZ3 = Math.Round(NewCOGOPt3dElev + (dblPickPt * convertGrade), 2);
 
                                                 // Prompt and input the point description
@@ -316,7 +315,7 @@ namespace ACPOintTools
                                                 // line point, and a delta of zero puts it level with
                                                 // it.
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // Unlike the grade path, this sum is not rounded.
                                                 // Example: 100.50 + (-0.15) gives 100.35 only up to
                                                 // double precision, so the value passed on can carry
@@ -347,7 +346,7 @@ namespace ACPOintTools
                                                 // Pressing Enter reuses the stored Zdelta, which is
                                                 // "0.00" until the user types a value.
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 var calcPickZ0 = (NewCOGOPt3dElev + convertZdelta);
 
                                                 // Prompt and input the point description
@@ -393,7 +392,7 @@ namespace ACPOintTools
                                                 // grade prompt, whichever path reaches it.
                                                 Grade = UserGrid.StringResult;
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // Example: a base of 98.25, a distance of 12 and a
                                                 // grade of 0.015 give 98.25 + 0.18 = 98.43 after
                                                 // rounding.
@@ -421,7 +420,7 @@ namespace ACPOintTools
                                             else if (UserGrid.StringResult == String.Empty)
                                             {
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // If Grade has not been typed since the command
                                                 // started, this parses pointSettings[2] again on
                                                 // every pick that reaches here.
@@ -461,7 +460,7 @@ namespace ACPOintTools
                                                 // picks if the user presses Enter afterwards.
                                                 Zdelta= UserZdelta.StringResult;
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // Example: a base of 101.20 and a delta of 0.5 give
                                                 // 101.70, however far the pick lies from the line.
                                                 var calcPickZ1 = (NewCOGOPt3dElev + convertZdelta);
@@ -488,7 +487,7 @@ namespace ACPOintTools
                                             else if (UserZdelta.StringResult == String.Empty)
                                             {
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // The delta used here is the value typed most
                                                 // recently in any branch, or "0.00" if none has been
                                                 // typed.
@@ -554,7 +553,7 @@ namespace ACPOintTools
                                                 // pointSettings[2].
                                                 Grade = UserGrid.StringResult;
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // Example: with a pick 3 units from its projection
                                                 // and a grade of 0.04, 0.12 is added to the line
                                                 // point's elevation before rounding.
@@ -582,7 +581,7 @@ namespace ACPOintTools
                                             else if (UserGrid.StringResult == String.Empty)
                                             {
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // On this path no value has been typed at any prompt
                                                 // for this pick, so the stored style, descriptions
                                                 // and grade fully decide the result.
@@ -619,7 +618,7 @@ namespace ACPOintTools
                                             {
                                                 Zdelta= UserZdelta.StringResult;
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // The delta is added to the rounded line elevation,
                                                 // so any rounding of the interpolated point carries
                                                 // through to the raised point unchanged.
@@ -647,7 +646,7 @@ namespace ACPOintTools
                                             else if (UserZdelta.StringResult == String.Empty)
                                             {
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 var calcPickZ = (NewCOGOPt3dElev + convertZdelta);
 
                                                 // Prompt and input the point description
@@ -690,7 +689,7 @@ namespace ACPOintTools
                                             {
                                                 Grade = UserGrid.StringResult;
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // The projected point and the pick both come from
                                                 // this pass of the loop, so every raised point is
                                                 // measured against its own line point and never
@@ -719,7 +718,7 @@ namespace ACPOintTools
                                             else if (UserGrid.StringResult == String.Empty)
                                             {
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // With both prompts accepted, the stored Grade is
                                                 // applied to this pick's own distance. Consecutive
                                                 // picks at different offsets from the line therefore
@@ -757,7 +756,7 @@ namespace ACPOintTools
                                             {
                                                 Zdelta= UserZdelta.StringResult;
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // The raised point's X and Y come from the pick, but
                                                 // its elevation comes only from the line point and
                                                 // the delta. Two picks that project to the same line
@@ -786,7 +785,7 @@ namespace ACPOintTools
                                             else if (UserZdelta.StringResult == String.Empty)
                                             {
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = NewCOGOPt3d.DistanceTo(PickPointResult.Value);
+                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
                                                 // The raised point sits exactly Zdelta above or
                                                 // below the line point. For example, a base of
                                                 // 100.30 and a Zdelta of -0.50 give 99.80.

@@ -206,13 +206,12 @@ namespace ACPOintTools
                                                         // the default for later picks.
                                                         Grade1 = promptResult2.StringResult;
                                                         double gradeforz = Convert.ToDouble(Grade1) * 0.01;
-                                                        // DistanceTo is a full 3D distance, so any Z
-                                                        // difference between the picked point and the snap
-                                                        // point adds to the run. It is never negative, so
+                                                        // The run is the plan distance between the picked
+                                                        // point and the snap point. It is never negative, so
                                                         // the sign of the grade alone decides whether the
                                                         // pick point ends up above or below the centreline
                                                         // elevation.
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         // The grade is entered in percent. Example:
                                                         // centreline elevation 53.00, distance 5.00 and
                                                         // grade 2 give 53.00 + 5.00 * 0.02 = 53.10, rounded
@@ -244,7 +243,7 @@ namespace ACPOintTools
                                                         // Same calculation as the typed-grade case, using
                                                         // the kept Grade1.
                                                         double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -283,7 +282,7 @@ namespace ACPOintTools
                                                         // after the centreline point has already been passed
                                                         // to AddCOGOPt.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         // Delta mode adds the entered offset to the
                                                         // centreline elevation whatever the distance from
                                                         // the centreline, and the sum is not rounded.
@@ -318,7 +317,7 @@ namespace ACPOintTools
                                                         // Same offset calculation as the typed-offset case,
                                                         // using the kept deltaZ.
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointztdelta = PointDistanceFromAlignment + deltazz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -365,7 +364,7 @@ namespace ACPOintTools
                                                         // the mode itself was left at its default.
                                                         Grade1 = promptResult8.StringResult;
                                                         double gradeforzzzf = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzssgz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzf, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -394,7 +393,7 @@ namespace ACPOintTools
                                                         // from the values kept from earlier picks or the
                                                         // settings.
                                                         double gradeforzzzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzswgzz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -427,7 +426,7 @@ namespace ACPOintTools
                                                         // mode stays at its default.
                                                         deltaZ = promptResult11.StringResult;
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointdzdz = PointDistanceFromAlignment + deltaz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -453,7 +452,7 @@ namespace ACPOintTools
                                                         // uses the kept deltaZ, which is "0.00" until the
                                                         // user enters another value.
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointdssdz = PointDistanceFromAlignment + deltazz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -510,7 +509,7 @@ namespace ACPOintTools
                                                         // throws FormatException after the centreline point
                                                         // for this pick has been passed to AddCOGOPt.
                                                         double gradeforz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzwgrade = Math.Round(PointDistanceFromAlignment + Zdistance * gradeforz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -541,7 +540,7 @@ namespace ACPOintTools
                                                         // Falls back to the kept Grade1 from earlier picks
                                                         // or from the settings entry.
                                                         double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -574,7 +573,7 @@ namespace ACPOintTools
                                                         // Parsed with the current culture. Non-numeric text
                                                         // throws FormatException.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -601,7 +600,7 @@ namespace ACPOintTools
                                                     {
                                                         // Falls back to the kept deltaZ.
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointdtdta = PointDistanceFromAlignment + deltazz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -646,10 +645,10 @@ namespace ACPOintTools
                                                     {
                                                         Grade1 = promptResult21.StringResult;
                                                         // Same grade formula as every other copy: centreline
-                                                        // elevation plus 3D distance times grade, rounded to
+                                                        // elevation plus plan distance times grade, rounded to
                                                         // two decimals.
                                                         double gradeforzzzzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzwgzsxrgz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzz, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -678,7 +677,7 @@ namespace ACPOintTools
                                                         // Both the mode and the grade come from earlier
                                                         // replies or the settings entry.
                                                         double gradeforzzzzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzwgzxgzxgzx = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -711,7 +710,7 @@ namespace ACPOintTools
                                                         // Same offset formula as every other copy:
                                                         // centreline elevation plus offset, not rounded.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -736,7 +735,7 @@ namespace ACPOintTools
                                                         // Both the mode and the offset come from earlier
                                                         // replies or the starting "0.00".
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointdeltazfdf = PointDistanceFromAlignment + deltazz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -848,7 +847,7 @@ namespace ACPOintTools
                                                         // throws FormatException after the centreline point
                                                         // has been passed to AddCOGOPt.
                                                         double gradeforz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         // Same grade formula as the other direction.
                                                         // Example: 53.00 + 5.00 * 0.02 = 53.10, rounded to
                                                         // two decimals.
@@ -884,7 +883,7 @@ namespace ACPOintTools
                                                     {
                                                         // Falls back to the kept Grade1.
                                                         double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -921,7 +920,7 @@ namespace ACPOintTools
                                                         // Parsed with the current culture. Non-numeric text
                                                         // throws FormatException.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         // Centreline elevation plus offset, not rounded.
                                                         // Example: 53.00 + (-0.15) = 52.85.
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
@@ -950,7 +949,7 @@ namespace ACPOintTools
                                                     {
                                                         // Falls back to the kept deltaZ.
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointztdelta = PointDistanceFromAlignment + deltazz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -997,7 +996,7 @@ namespace ACPOintTools
                                                         // A typed grade replaces the kept one while the mode
                                                         // stays at its default.
                                                         double gradeforzzzzzff = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzwgzgf = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzzff, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -1028,7 +1027,7 @@ namespace ACPOintTools
                                                         // Both the mode and the grade come from earlier
                                                         // replies or the settings entry.
                                                         double gradeforzzzzzf = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointwgzgfz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzzf, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1063,7 +1062,7 @@ namespace ACPOintTools
                                                         // A typed offset replaces the kept one while the
                                                         // mode stays at its default.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -1088,7 +1087,7 @@ namespace ACPOintTools
                                                         // Both the mode and the offset come from earlier
                                                         // replies or the starting "0.00".
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointtzwgzrgzr = PointDistanceFromAlignment + deltazz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -1141,7 +1140,7 @@ namespace ACPOintTools
                                                         // Parsed with the current culture. Non-numeric text
                                                         // throws FormatException.
                                                         double gradeforz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzwgrade = Math.Round(PointDistanceFromAlignment + Zdistance * gradeforz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1164,7 +1163,7 @@ namespace ACPOintTools
                                                     {
                                                         // Falls back to the kept Grade1.
                                                         double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1195,7 +1194,7 @@ namespace ACPOintTools
                                                         // Parsed with the current culture. Non-numeric text
                                                         // throws FormatException.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1218,7 +1217,7 @@ namespace ACPOintTools
                                                     {
                                                         // Falls back to the kept deltaZ.
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointztdelta = PointDistanceFromAlignment + deltazz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1258,7 +1257,7 @@ namespace ACPOintTools
                                                         // A typed grade replaces the kept one while the mode
                                                         // stays at its default.
                                                         double gradeforzg = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzgrade = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzg, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -1281,7 +1280,7 @@ namespace ACPOintTools
                                                         // Both the mode and the grade come from earlier
                                                         // replies or the settings entry.
                                                         double gradeforzgg = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointzgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzgg, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1312,7 +1311,7 @@ namespace ACPOintTools
                                                         // A typed offset replaces the kept one while the
                                                         // mode stays at its default.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -1335,7 +1334,7 @@ namespace ACPOintTools
                                                         // Both the mode and the offset come from earlier
                                                         // replies or the starting "0.00".
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = alignmentSnapPoint.DistanceTo(promptPoints.Value);
+                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
                                                         double pointdeltazz = PointDistanceFromAlignment + deltazz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
