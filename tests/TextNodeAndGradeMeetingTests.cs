@@ -73,6 +73,7 @@ namespace Tests
             Assert.Equal("PNTS", b.Layer);
             Assert.Contains("No intersection found using these two points", output);
             Assert.Equal(3, Blocks().Length);
+            Assert.Contains("Grade in must be a number.", Run("AddPtHLLine", pts[0], pts[1], "x"));
             // 50 + 12% x = 55 + 2% (50 - x) gives x = 42.857 along the plan line.
             var raised = RaisedPair();
             Run("AddPtHLLine", raised[0], raised[1], "12", "2", "", "");

@@ -347,7 +347,12 @@ namespace ACPOintTools
 							if (pr3.StringResult != string.Empty)
 							{
 								latDef = pr3.StringResult;
-								double gradeIn = Convert.ToDouble(latDef);
+								double gradeIn;
+								if (!double.TryParse(latDef, out gradeIn))
+								{
+									ed.WriteMessage("\nGrade in must be a number.");
+									return;
+								}
 
 								//Determine grade out
 								PromptStringOptions pso4 = new PromptStringOptions("\nGrade out<" + lonDef + "%>:");
@@ -357,7 +362,12 @@ namespace ACPOintTools
 									if (pr4.StringResult != string.Empty)
 									{
 										lonDef = pr4.StringResult;
-										double gradeOut = Convert.ToDouble(lonDef);
+										double gradeOut;
+										if (!double.TryParse(lonDef, out gradeOut))
+										{
+											ed.WriteMessage("\nGrade out must be a number.");
+											return;
+										}
 										// The intersection is solved in profile space, with x as
 										// the distance from P1 and y as the elevation. The
 										// grade-in line runs forward from (0, elev1), and the
@@ -453,7 +463,12 @@ namespace ACPOintTools
 									if (pr4.StringResult != string.Empty)
 									{
 										lonDef = pr4.StringResult;
-										double gradeOut = Convert.ToDouble(lonDef);
+										double gradeOut;
+										if (!double.TryParse(lonDef, out gradeOut))
+										{
+											ed.WriteMessage("\nGrade out must be a number.");
+											return;
+										}
 										double intIn = FindLineIntersection(0, elev1, 0 + nrad, elev1 + nrad * (valIn / 100), Dist, elev2, Dist - nrad, elev2 + nrad * (gradeOut / 100));
 										if (intIn != -1)
 										{
@@ -591,7 +606,12 @@ namespace ACPOintTools
 								if (pr3.StringResult != string.Empty)
 								{
 									latDef = pr3.StringResult;
-									double gradeIn = Convert.ToDouble(latDef);
+									double gradeIn;
+									if (!double.TryParse(latDef, out gradeIn))
+									{
+										ed.WriteMessage("\nGrade in must be a number.");
+										return;
+									}
 
 									//Determine grade out
 									PromptStringOptions pso4 = new PromptStringOptions("\nGrade out<" + lonDef + "%>:");
@@ -601,7 +621,12 @@ namespace ACPOintTools
 										if (pr4.StringResult != string.Empty)
 										{
 											lonDef = pr4.StringResult;
-											double gradeOut = Convert.ToDouble(lonDef);
+											double gradeOut;
+											if (!double.TryParse(lonDef, out gradeOut))
+											{
+												ed.WriteMessage("\nGrade out must be a number.");
+												return;
+											}
 											// This uses the same profile-space solve as
 											// AddPtHLLine, with x measured as distance along the
 											// polyline from the first point's station.
@@ -681,7 +706,12 @@ namespace ACPOintTools
 										if (pr4.StringResult != string.Empty)
 										{
 											lonDef = pr4.StringResult;
-											double gradeOut = Convert.ToDouble(lonDef);
+											double gradeOut;
+											if (!double.TryParse(lonDef, out gradeOut))
+											{
+												ed.WriteMessage("\nGrade out must be a number.");
+												return;
+											}
 											double intIn = FindLineIntersection(0, elev1, 0 + nrad, elev1 + nrad * (valIn / 100), Dist, elev2, Dist - nrad, elev2 + nrad * (gradeOut / 100));
 											ed.WriteMessage(intIn.ToString());
 											if (intIn != -1)

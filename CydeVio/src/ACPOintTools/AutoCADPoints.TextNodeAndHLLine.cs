@@ -420,11 +420,16 @@ namespace ACPOintTools
                         if (gradeinResult1.Status == PromptStatus.OK)
                         {
                             // A typed grade replaces the default and is parsed here; a non-numeric
-                            // entry throws FormatException.
+                            // entry ends the command with a message.
                             if (gradeinResult1.StringResult != string.Empty)
                             {
                                 gradein = gradeinResult1.StringResult;
-                                double gradeinLine1 = System.Convert.ToDouble(gradein);
+                                double gradeinLine1;
+                                if (!double.TryParse(gradein, out gradeinLine1))
+                                {
+                                    ed.WriteMessage("\nGrade in must be a number.");
+                                    return;
+                                }
 
                                 PromptStringOptions gradeoutOption1 = new PromptStringOptions("\nGrade out<" + gradeout + "%>:");
                                 PromptResult gradeoutResult1 = ed.GetString(gradeoutOption1);
@@ -441,7 +446,12 @@ namespace ACPOintTools
                                         // point. Example: both elevations 100, distance 20, both
                                         // grades 2%; 100 + 0.02x = 100 + 0.02(20 - x) gives x =
                                         // 10.
-                                        double gradeoutLine1 = System.Convert.ToDouble(gradeout);
+                                        double gradeoutLine1;
+                                        if (!double.TryParse(gradeout, out gradeoutLine1))
+                                        {
+                                            ed.WriteMessage("\nGrade out must be a number.");
+                                            return;
+                                        }
 
                                         //Find the intersection point using 2 line equation
                                         double intersect = FindLineIntersection(originalx1, originaly1, (originalx1 + supposedEX), (originaly1 + (supposedEX * (gradeinLine1 / 100))), distbp, desiredy, (distbp - supposedEX), (desiredy + (supposedEX * (gradeoutLine1 / 100))));
@@ -540,7 +550,12 @@ namespace ACPOintTools
                                     if (gradeoutResult1.StringResult != string.Empty)
                                     {
                                         gradeout = gradeoutResult1.StringResult;
-                                        double gradeoutLine1 = System.Convert.ToDouble(gradeout);
+                                        double gradeoutLine1;
+                                        if (!double.TryParse(gradeout, out gradeoutLine1))
+                                        {
+                                            ed.WriteMessage("\nGrade out must be a number.");
+                                            return;
+                                        }
 
                                         //Find the intersection point using 2 line equation
                                         double intersect = FindLineIntersection(originalx1, originaly1, (originalx1 + supposedEX), (originaly1 + (supposedEX * (gradeinLine1version2 / 100))), distbp, desiredy, (distbp - supposedEX), (desiredy + (supposedEX * (gradeoutLine1 / 100))));
@@ -708,7 +723,12 @@ namespace ACPOintTools
                                 if (gradeinResult1.StringResult != string.Empty)
                                 {
                                     gradein = gradeinResult1.StringResult;
-                                    double grade = System.Convert.ToDouble(gradein);
+                                    double grade;
+                                    if (!double.TryParse(gradein, out grade))
+                                    {
+                                        ed.WriteMessage("\nGrade in must be a number.");
+                                        return;
+                                    }
 
                                     PromptStringOptions gradeoutOption1 = new PromptStringOptions("\nGrade out<" + gradeout + "%>:");
                                     PromptResult gradeoutResult1 = ed.GetString(gradeoutOption1);
@@ -722,7 +742,12 @@ namespace ACPOintTools
                                             // numeric. The intersection that follows uses the same
                                             // profile construction as AddPtHLLine, with the first
                                             // block at x = 0 and the second at x = distbp.
-                                            double gradeOUT = System.Convert.ToDouble(gradeout);
+                                            double gradeOUT;
+                                            if (!double.TryParse(gradeout, out gradeOUT))
+                                            {
+                                                ed.WriteMessage("\nGrade out must be a number.");
+                                                return;
+                                            }
 
                                             //Find the intersection point using 2 line equation
                                             double interx = FindLineIntersection(originaly1, originalx1, (originaly1 + supposedEX), (originalx1 + (supposedEX * (grade/100))), distbp, desiredx, (distbp - supposedEX), (desiredx + (supposedEX * (gradeOUT/100))));
@@ -825,7 +850,12 @@ namespace ACPOintTools
                                         if (gradeoutResult1.StringResult != string.Empty)
                                         {
                                             gradeout = gradeoutResult1.StringResult;
-                                            double gradeOUT = System.Convert.ToDouble(gradeout);
+                                            double gradeOUT;
+                                            if (!double.TryParse(gradeout, out gradeOUT))
+                                            {
+                                                ed.WriteMessage("\nGrade out must be a number.");
+                                                return;
+                                            }
 
                                             //Find the intersection point using 2 line equation
                                             double interx = FindLineIntersection(originaly1, originalx1, (originaly1 + supposedEX), (originalx1 + (supposedEX * (gradeINversion2 / 100))), distbp, desiredx, (distbp - supposedEX), (desiredx + (supposedEX * (gradeOUT / 100))));
