@@ -243,8 +243,8 @@ namespace ACPOintTools
 						do //Allows user to use multiple elevations while COGO points are selected
 						{
 
-							// Each pass commits its own transaction, so points already placed are
-							// kept even if a later pass throws.
+							// Each pass commits its own transaction inside the command's, so points
+							// already placed are kept once the command's transaction commits.
 							using (Transaction ca = acCurDB.TransactionManager.StartTransaction())
 							{
 								// Display a dialog asking for the elevation
