@@ -154,7 +154,7 @@ namespace ACPOintTools
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
                                             // This is the plan distance from the point on the line
                                             // to the raw pick, whatever their Z values.
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             // The grade is entered in percent. For example, 100.80
                                             // + 10 * 2 * 0.01 gives 101.00, rounded to two decimals.
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
@@ -181,7 +181,7 @@ namespace ACPOintTools
                                             // it again gives the same value as on the previous
                                             // pick.
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -214,7 +214,7 @@ namespace ACPOintTools
                                             // In delta mode the entered value is added directly to
                                             // the line elevation.
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             // Unlike the grade result, this sum is not rounded.
                                             // For example, 100.80 + 0.50 gives 100.80 + 0.5 =
                                             // 101.30 up to floating-point error.
@@ -239,7 +239,7 @@ namespace ACPOintTools
                                             // as "0.00". That places the offset point at the line
                                             // elevation.
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -277,7 +277,7 @@ namespace ACPOintTools
                                             strGrade = strGrdText.StringResult;
 
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -297,7 +297,7 @@ namespace ACPOintTools
                                         else if (strGrdText.StringResult == string.Empty)
                                         {
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -328,7 +328,7 @@ namespace ACPOintTools
                                             strZrise = strZrText.StringResult;
 
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -348,7 +348,7 @@ namespace ACPOintTools
                                         else if (strZrText.StringResult == string.Empty)
                                         {
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -397,7 +397,7 @@ namespace ACPOintTools
                                             strGrade = strGrdText.StringResult;
 
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -417,7 +417,7 @@ namespace ACPOintTools
                                         else if (strGrdText.StringResult == string.Empty)
                                         {
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -448,7 +448,7 @@ namespace ACPOintTools
                                             strZrise = strZrText.StringResult;
 
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -468,7 +468,7 @@ namespace ACPOintTools
                                         else if (strZrText.StringResult == string.Empty)
                                         {
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -507,7 +507,7 @@ namespace ACPOintTools
                                             strGrade = strGrdText.StringResult;
 
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -527,7 +527,7 @@ namespace ACPOintTools
                                         else if (strGrdText.StringResult == string.Empty)
                                         {
                                             double allGrade = System.Convert.ToDouble(strGrade) * 0.01;
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = Math.Round(alli2CZ + i2Cdist * allGrade, 2);
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -558,7 +558,7 @@ namespace ACPOintTools
                                             strZrise = strZrText.StringResult;
 
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;
@@ -578,7 +578,7 @@ namespace ACPOintTools
                                         else if (strZrText.StringResult == string.Empty)
                                         {
                                             double zRise = System.Convert.ToDouble(strZrise);
-                                            double i2Cdist = new Point2d(ictPoff.X, ictPoff.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double i2Cdist = Common.Functions.RtnDistance(ictPoff, pPtRes.Value);
                                             double iCUZ = alli2CZ + zRise;
                                             PromptStringOptions pPtDscOpt = new PromptStringOptions("\n Enter DESC<" + strCDesc + ">: ");
                                             pPtDscOpt.AllowSpaces = true;

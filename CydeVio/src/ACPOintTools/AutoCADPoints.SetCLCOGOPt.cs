@@ -232,7 +232,7 @@ namespace ACPOintTools
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
                                                 // The plan distance, so the Z of the projected point
                                                 // and of the raw pick play no part.
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // The grade is entered in percent. Example: a base
                                                 // of 100.50, a distance of 5 and an entry of 2 give
                                                 // 100.50 + 0.10 = 100.60. The sum is rounded to
@@ -275,7 +275,7 @@ namespace ACPOintTools
                                                 // user types a value. That stored text must itself
                                                 // parse as a number.
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 var calcPickZ3 = Math.Round(NewCOGOPt3dElev + (dblPickPt * convertGrade), 2);
 
                                                 // Prompt and input the point description
@@ -315,7 +315,7 @@ namespace ACPOintTools
                                                 // line point, and a delta of zero puts it level with
                                                 // it.
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // Unlike the grade path, this sum is not rounded.
                                                 // Example: 100.50 + (-0.15) gives 100.35 only up to
                                                 // double precision, so the value passed on can carry
@@ -346,7 +346,7 @@ namespace ACPOintTools
                                                 // Pressing Enter reuses the stored Zdelta, which is
                                                 // "0.00" until the user types a value.
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 var calcPickZ0 = (NewCOGOPt3dElev + convertZdelta);
 
                                                 // Prompt and input the point description
@@ -392,7 +392,7 @@ namespace ACPOintTools
                                                 // grade prompt, whichever path reaches it.
                                                 Grade = UserGrid.StringResult;
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // Example: a base of 98.25, a distance of 12 and a
                                                 // grade of 0.015 give 98.25 + 0.18 = 98.43 after
                                                 // rounding.
@@ -420,7 +420,7 @@ namespace ACPOintTools
                                             else if (UserGrid.StringResult == String.Empty)
                                             {
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // If Grade has not been typed since the command
                                                 // started, this parses pointSettings[2] again on
                                                 // every pick that reaches here.
@@ -460,7 +460,7 @@ namespace ACPOintTools
                                                 // picks if the user presses Enter afterwards.
                                                 Zdelta= UserZdelta.StringResult;
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // Example: a base of 101.20 and a delta of 0.5 give
                                                 // 101.70, however far the pick lies from the line.
                                                 var calcPickZ1 = (NewCOGOPt3dElev + convertZdelta);
@@ -487,7 +487,7 @@ namespace ACPOintTools
                                             else if (UserZdelta.StringResult == String.Empty)
                                             {
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // The delta used here is the value typed most
                                                 // recently in any branch, or "0.00" if none has been
                                                 // typed.
@@ -553,7 +553,7 @@ namespace ACPOintTools
                                                 // pointSettings[2].
                                                 Grade = UserGrid.StringResult;
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // Example: with a pick 3 units from its projection
                                                 // and a grade of 0.04, 0.12 is added to the line
                                                 // point's elevation before rounding.
@@ -581,7 +581,7 @@ namespace ACPOintTools
                                             else if (UserGrid.StringResult == String.Empty)
                                             {
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // On this path no value has been typed at any prompt
                                                 // for this pick, so the stored style, descriptions
                                                 // and grade fully decide the result.
@@ -618,7 +618,7 @@ namespace ACPOintTools
                                             {
                                                 Zdelta= UserZdelta.StringResult;
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // The delta is added to the rounded line elevation,
                                                 // so any rounding of the interpolated point carries
                                                 // through to the raised point unchanged.
@@ -646,7 +646,7 @@ namespace ACPOintTools
                                             else if (UserZdelta.StringResult == String.Empty)
                                             {
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 var calcPickZ = (NewCOGOPt3dElev + convertZdelta);
 
                                                 // Prompt and input the point description
@@ -689,7 +689,7 @@ namespace ACPOintTools
                                             {
                                                 Grade = UserGrid.StringResult;
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // The projected point and the pick both come from
                                                 // this pass of the loop, so every raised point is
                                                 // measured against its own line point and never
@@ -718,7 +718,7 @@ namespace ACPOintTools
                                             else if (UserGrid.StringResult == String.Empty)
                                             {
                                                 var convertGrade = Convert.ToDouble(Grade) * 0.01;
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // With both prompts accepted, the stored Grade is
                                                 // applied to this pick's own distance. Consecutive
                                                 // picks at different offsets from the line therefore
@@ -756,7 +756,7 @@ namespace ACPOintTools
                                             {
                                                 Zdelta= UserZdelta.StringResult;
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // The raised point's X and Y come from the pick, but
                                                 // its elevation comes only from the line point and
                                                 // the delta. Two picks that project to the same line
@@ -785,7 +785,7 @@ namespace ACPOintTools
                                             else if (UserZdelta.StringResult == String.Empty)
                                             {
                                                 var convertZdelta = Convert.ToDouble(Zdelta);
-                                                var dblPickPt = new Point2d(NewCOGOPt3d.X, NewCOGOPt3d.Y).GetDistanceTo(new Point2d(PickPointResult.Value.X, PickPointResult.Value.Y));
+                                                var dblPickPt = Common.Functions.RtnDistance(NewCOGOPt3d, PickPointResult.Value);
                                                 // The raised point sits exactly Zdelta above or
                                                 // below the line point. For example, a base of
                                                 // 100.30 and a Zdelta of -0.50 give 99.80.

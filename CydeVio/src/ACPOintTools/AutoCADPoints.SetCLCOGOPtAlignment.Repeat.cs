@@ -211,7 +211,7 @@ namespace ACPOintTools
                                                         // the sign of the grade alone decides whether the
                                                         // pick point ends up above or below the centreline
                                                         // elevation.
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         // The grade is entered in percent. Example:
                                                         // centreline elevation 53.00, distance 5.00 and
                                                         // grade 2 give 53.00 + 5.00 * 0.02 = 53.10, rounded
@@ -243,7 +243,7 @@ namespace ACPOintTools
                                                         // Same calculation as the typed-grade case, using
                                                         // the kept Grade1.
                                                         double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -282,7 +282,7 @@ namespace ACPOintTools
                                                         // after the centreline point has already been passed
                                                         // to AddCOGOPt.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         // Delta mode adds the entered offset to the
                                                         // centreline elevation whatever the distance from
                                                         // the centreline, and the sum is not rounded.
@@ -317,7 +317,7 @@ namespace ACPOintTools
                                                         // Same offset calculation as the typed-offset case,
                                                         // using the kept deltaZ.
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointztdelta = PointDistanceFromAlignment + deltazz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -364,7 +364,7 @@ namespace ACPOintTools
                                                         // the mode itself was left at its default.
                                                         Grade1 = promptResult8.StringResult;
                                                         double gradeforzzzf = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzssgz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzf, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -393,7 +393,7 @@ namespace ACPOintTools
                                                         // from the values kept from earlier picks or the
                                                         // settings.
                                                         double gradeforzzzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzswgzz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -426,7 +426,7 @@ namespace ACPOintTools
                                                         // mode stays at its default.
                                                         deltaZ = promptResult11.StringResult;
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointdzdz = PointDistanceFromAlignment + deltaz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -452,7 +452,7 @@ namespace ACPOintTools
                                                         // uses the kept deltaZ, which is "0.00" until the
                                                         // user enters another value.
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointdssdz = PointDistanceFromAlignment + deltazz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -509,7 +509,7 @@ namespace ACPOintTools
                                                         // throws FormatException after the centreline point
                                                         // for this pick has been passed to AddCOGOPt.
                                                         double gradeforz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzwgrade = Math.Round(PointDistanceFromAlignment + Zdistance * gradeforz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -540,7 +540,7 @@ namespace ACPOintTools
                                                         // Falls back to the kept Grade1 from earlier picks
                                                         // or from the settings entry.
                                                         double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -573,7 +573,7 @@ namespace ACPOintTools
                                                         // Parsed with the current culture. Non-numeric text
                                                         // throws FormatException.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -600,7 +600,7 @@ namespace ACPOintTools
                                                     {
                                                         // Falls back to the kept deltaZ.
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointdtdta = PointDistanceFromAlignment + deltazz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -648,7 +648,7 @@ namespace ACPOintTools
                                                         // elevation plus plan distance times grade, rounded to
                                                         // two decimals.
                                                         double gradeforzzzzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzwgzsxrgz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzz, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -677,7 +677,7 @@ namespace ACPOintTools
                                                         // Both the mode and the grade come from earlier
                                                         // replies or the settings entry.
                                                         double gradeforzzzzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzwgzxgzxgzx = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -710,7 +710,7 @@ namespace ACPOintTools
                                                         // Same offset formula as every other copy:
                                                         // centreline elevation plus offset, not rounded.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -735,7 +735,7 @@ namespace ACPOintTools
                                                         // Both the mode and the offset come from earlier
                                                         // replies or the starting "0.00".
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointdeltazfdf = PointDistanceFromAlignment + deltazz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -847,7 +847,7 @@ namespace ACPOintTools
                                                         // throws FormatException after the centreline point
                                                         // has been passed to AddCOGOPt.
                                                         double gradeforz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         // Same grade formula as the other direction.
                                                         // Example: 53.00 + 5.00 * 0.02 = 53.10, rounded to
                                                         // two decimals.
@@ -883,7 +883,7 @@ namespace ACPOintTools
                                                     {
                                                         // Falls back to the kept Grade1.
                                                         double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -920,7 +920,7 @@ namespace ACPOintTools
                                                         // Parsed with the current culture. Non-numeric text
                                                         // throws FormatException.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         // Centreline elevation plus offset, not rounded.
                                                         // Example: 53.00 + (-0.15) = 52.85.
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
@@ -949,7 +949,7 @@ namespace ACPOintTools
                                                     {
                                                         // Falls back to the kept deltaZ.
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointztdelta = PointDistanceFromAlignment + deltazz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -996,7 +996,7 @@ namespace ACPOintTools
                                                         // A typed grade replaces the kept one while the mode
                                                         // stays at its default.
                                                         double gradeforzzzzzff = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzwgzgf = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzzff, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -1027,7 +1027,7 @@ namespace ACPOintTools
                                                         // Both the mode and the grade come from earlier
                                                         // replies or the settings entry.
                                                         double gradeforzzzzzf = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointwgzgfz = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzzzzzf, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1062,7 +1062,7 @@ namespace ACPOintTools
                                                         // A typed offset replaces the kept one while the
                                                         // mode stays at its default.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -1087,7 +1087,7 @@ namespace ACPOintTools
                                                         // Both the mode and the offset come from earlier
                                                         // replies or the starting "0.00".
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointtzwgzrgzr = PointDistanceFromAlignment + deltazz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -1140,7 +1140,7 @@ namespace ACPOintTools
                                                         // Parsed with the current culture. Non-numeric text
                                                         // throws FormatException.
                                                         double gradeforz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzwgrade = Math.Round(PointDistanceFromAlignment + Zdistance * gradeforz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1163,7 +1163,7 @@ namespace ACPOintTools
                                                     {
                                                         // Falls back to the kept Grade1.
                                                         double gradeforzz = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzwgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzz, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1194,7 +1194,7 @@ namespace ACPOintTools
                                                         // Parsed with the current culture. Non-numeric text
                                                         // throws FormatException.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1217,7 +1217,7 @@ namespace ACPOintTools
                                                     {
                                                         // Falls back to the kept deltaZ.
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointztdelta = PointDistanceFromAlignment + deltazz;
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1257,7 +1257,7 @@ namespace ACPOintTools
                                                         // A typed grade replaces the kept one while the mode
                                                         // stays at its default.
                                                         double gradeforzg = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzgrade = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzg, 2);
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -1280,7 +1280,7 @@ namespace ACPOintTools
                                                         // Both the mode and the grade come from earlier
                                                         // replies or the settings entry.
                                                         double gradeforzgg = Convert.ToDouble(Grade1) * 0.01;
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointzgradee = Math.Round(PointDistanceFromAlignment + Zdistancee * gradeforzgg, 2);
                                                         // Set point description
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
@@ -1311,7 +1311,7 @@ namespace ACPOintTools
                                                         // A typed offset replaces the kept one while the
                                                         // mode stays at its default.
                                                         double deltaz = Convert.ToDouble(deltaZ);
-                                                        double Zdistance = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistance = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointdeltaz = PointDistanceFromAlignment + deltaz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;
@@ -1334,7 +1334,7 @@ namespace ACPOintTools
                                                         // Both the mode and the offset come from earlier
                                                         // replies or the starting "0.00".
                                                         double deltazz = Convert.ToDouble(deltaZ);
-                                                        double Zdistancee = new Point2d(alignmentSnapPoint.X, alignmentSnapPoint.Y).GetDistanceTo(new Point2d(promptPoints.Value.X, promptPoints.Value.Y));
+                                                        double Zdistancee = Common.Functions.RtnDistance(alignmentSnapPoint, promptPoints.Value);
                                                         double pointdeltazz = PointDistanceFromAlignment + deltazz;
                                                         PromptStringOptions descOptions1 = new PromptStringOptions("\n Enter DESC<" + strDescription2 + ">: ");
                                                         descOptions1.AllowSpaces = true;

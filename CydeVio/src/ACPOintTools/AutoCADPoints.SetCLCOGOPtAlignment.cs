@@ -250,7 +250,7 @@ namespace ACPOintTools
                                                         // only the grade's sign does. A click exactly on the
                                                         // alignment gives 0, and the offset point then gets
                                                         // the same elevation.
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // The offset elevation is the alignment elevation
                                                         // plus distance times grade, rounded to two places.
                                                         // For example, elevation_pick 51.00, a click 8.5
@@ -306,7 +306,7 @@ namespace ACPOintTools
                                                         // The offset is measured the same way as when a
                                                         // grade is typed: it is never negative and does not
                                                         // depend on which side was clicked.
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 49.80, a remembered
                                                         // grade of 0.015 and an offset of 12 give 49.80 +
                                                         // 0.18 = 49.98.
@@ -357,7 +357,7 @@ namespace ACPOintTools
                                                     {
                                                         zdelta2 = pResult4.StringResult;
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // The delta is added directly, and unlike the grade
                                                         // path the sum is not rounded. For example,
                                                         // elevation_pick 51.00 and a delta of -0.35 give
@@ -407,7 +407,7 @@ namespace ACPOintTools
                                                         // 0.00 until a delta is typed, which places the
                                                         // offset point at exactly the alignment elevation.
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 52.40 with a
                                                         // remembered delta of 0.25 gives 52.65.
                                                         double pick_elev = elevation_pick + delta_get;
@@ -468,7 +468,7 @@ namespace ACPOintTools
                                                         // whichever mode reply led there.
                                                         gradez = pResult6.StringResult;
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 50.50, grade 0.03 and
                                                         // an offset of 5 give 50.50 + 0.15 = 50.65.
                                                         double pick_elev = Math.Round(
@@ -506,7 +506,7 @@ namespace ACPOintTools
                                                         // replies or the settings here. Only the click
                                                         // position and the description are new.
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 51.20, grade -0.01 and
                                                         // an offset of 20 give 51.20 − 0.20 = 51.00.
                                                         double pick_elev = Math.Round(
@@ -551,7 +551,7 @@ namespace ACPOintTools
                                                         zdelta2 = pResult6.StringResult;
 
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // This sum is not rounded. For example, 49.75 with a
                                                         // delta of -0.5 gives 49.25.
                                                         double pick_elev = elevation_pick + delta_get;
@@ -590,7 +590,7 @@ namespace ACPOintTools
                                                         // a first click with no typed values this gives an
                                                         // offset point at elevation_pick + 0.00.
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // Without rounding, extra decimals pass through. For
                                                         // example, 51.25 with a delta of 0.125 gives 51.375.
                                                         double pick_elev = (elevation_pick + delta_get);
@@ -665,7 +665,7 @@ namespace ACPOintTools
                                                         // later grade prompts in this session.
                                                         gradez = pResult4.StringResult;
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 50.40, grade 0.025 and
                                                         // an offset of 4 give 50.40 + 0.10 = 50.50.
                                                         double pick_elev = Math.Round(
@@ -698,7 +698,7 @@ namespace ACPOintTools
                                                         // Enter at the grade prompt reuses gradez, which
                                                         // starts as the settings grade.
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // Rounding happens after the addition. For example,
                                                         // 51.60 with grade 0.02 and an offset of 7.3 gives a
                                                         // raw 51.746, which is stored as 51.75.
@@ -742,7 +742,7 @@ namespace ACPOintTools
                                                         // An unreadable delta throws here, and the command
                                                         // ends; the points already placed are committed.
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 50.00 with a delta of
                                                         // 1.5 gives 51.50, left unrounded.
                                                         double pick_elev = elevation_pick + delta_get;
@@ -778,7 +778,7 @@ namespace ACPOintTools
                                                         // Enter reuses the remembered delta text, initially
                                                         // 0.00.
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, 52.10 with a remembered delta of
                                                         // -0.05 gives 52.05.
                                                         double pick_elev = elevation_pick + delta_get;
@@ -828,7 +828,7 @@ namespace ACPOintTools
                                                     {
                                                         gradez = pResult6.StringResult;
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 50.20, grade 0.05 and
                                                         // an offset of 3 give 50.20 + 0.15 = 50.35.
                                                         double pick_elev = Math.Round(
@@ -863,7 +863,7 @@ namespace ACPOintTools
                                                         // and possibly the description come from earlier
                                                         // replies.
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // When the click lies on the alignment the offset is
                                                         // 0. For example, 51.30 with grade 0.01 stays 51.30,
                                                         // giving a second point at the same elevation and
@@ -908,7 +908,7 @@ namespace ACPOintTools
                                                         zdelta2 = pResult6.StringResult;
 
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 50.60 with a typed
                                                         // delta of 0.2 gives 50.80.
                                                         double pick_elev = elevation_pick + delta_get;
@@ -943,7 +943,7 @@ namespace ACPOintTools
                                                         // Every reply on this path is a default, so the same
                                                         // click repeated gives the same two elevations.
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // Without rounding, a remembered delta of 0.0625
                                                         // added to 51.00 stores 51.0625.
                                                         double pick_elev = (elevation_pick + delta_get);
@@ -1091,7 +1091,7 @@ namespace ACPOintTools
                                                         // The offset is the plan distance from the click to
                                                         // its clamped point on the alignment. It is never
                                                         // negative, so only the grade sets the direction.
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 47.50, grade 0.02 and
                                                         // an offset of 6 give 47.50 + 0.12 = 47.62.
                                                         double pick_elev = Math.Round(
@@ -1133,7 +1133,7 @@ namespace ACPOintTools
                                                         // Enter reuses gradez, which is the settings grade
                                                         // until a grade is typed.
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 47.80, grade -0.03 and
                                                         // an offset of 4 give 47.80 − 0.12 = 47.68.
                                                         double pick_elev = Math.Round(
@@ -1178,7 +1178,7 @@ namespace ACPOintTools
                                                         // An unreadable delta throws here, and the command
                                                         // ends.
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 47.20 with a delta of
                                                         // 0.3 gives 47.50, unrounded.
                                                         double pick_elev = elevation_pick + delta_get;
@@ -1214,7 +1214,7 @@ namespace ACPOintTools
                                                         // Enter reuses the remembered delta, which is 0.00
                                                         // until one is typed.
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, 46.90 with a remembered delta of -0.1
                                                         // gives 46.80.
                                                         double pick_elev = elevation_pick + delta_get;
@@ -1265,7 +1265,7 @@ namespace ACPOintTools
                                                         // parsed.
                                                         gradez = pResult6.StringResult;
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 47.40, grade 0.04 and
                                                         // an offset of 2.5 give 47.40 + 0.10 = 47.50.
                                                         double pick_elev = Math.Round(
@@ -1301,7 +1301,7 @@ namespace ACPOintTools
                                                         // Both the mode and the grade are defaults on this
                                                         // path.
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 47.00, grade -0.02 and
                                                         // an offset of 15 give 47.00 − 0.30 = 46.70.
                                                         double pick_elev = Math.Round(
@@ -1346,7 +1346,7 @@ namespace ACPOintTools
                                                         zdelta2 = pResult6.StringResult;
 
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 48.10 with a delta of
                                                         // 0.5 gives 48.60.
                                                         double pick_elev = elevation_pick + delta_get;
@@ -1381,7 +1381,7 @@ namespace ACPOintTools
                                                         // Every reply on this path except the click is a
                                                         // default.
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // Without rounding, 47.35 with a delta of 0.015
                                                         // gives 47.365.
                                                         double pick_elev = (elevation_pick + delta_get);
@@ -1449,7 +1449,7 @@ namespace ACPOintTools
                                                         // The typed grade is remembered for later clicks.
                                                         gradez = pResult4.StringResult;
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 47.75, grade 0.01 and
                                                         // an offset of 9 give 47.75 + 0.09 = 47.84.
                                                         double pick_elev = Math.Round(
@@ -1483,7 +1483,7 @@ namespace ACPOintTools
                                                     {
                                                         // Enter reuses the remembered gradez.
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 46.95, grade 0.02 and
                                                         // an offset of 2.5 give 46.95 + 0.05 = 47.00.
                                                         double pick_elev = Math.Round(
@@ -1526,7 +1526,7 @@ namespace ACPOintTools
                                                         // prompts.
                                                         zdelta2 = pResult4.StringResult;
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 47.60 with a delta of
                                                         // -0.25 gives 47.35.
                                                         double pick_elev = elevation_pick + delta_get;
@@ -1561,7 +1561,7 @@ namespace ACPOintTools
                                                     {
                                                         // Enter reuses zdelta2, which starts as 0.00.
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // With the starting delta, 48.00 stays 48.00, so the
                                                         // offset point differs from the alignment point only
                                                         // in plan position.
@@ -1611,7 +1611,7 @@ namespace ACPOintTools
                                                         // The typed grade replaces gradez, and an unparsable
                                                         // value throws during conversion.
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 47.10, grade 0.03 and
                                                         // an offset of 10 give 47.10 + 0.30 = 47.40.
                                                         double pick_elev = Math.Round(
@@ -1647,7 +1647,7 @@ namespace ACPOintTools
                                                         // The remembered grade is reused, starting from the
                                                         // settings value.
                                                         double grade_get = Convert.ToDouble(gradez) * 0.01;
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 47.90, grade 0.005 and
                                                         // an offset of 20 give 47.90 + 0.10 = 48.00.
                                                         double pick_elev = Math.Round(
@@ -1692,7 +1692,7 @@ namespace ACPOintTools
                                                         // The typed delta replaces zdelta2 and is parsed
                                                         // immediately.
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // For example, elevation_pick 46.50 with a delta of
                                                         // 1.25 gives 47.75.
                                                         double pick_elev = elevation_pick + delta_get;
@@ -1727,7 +1727,7 @@ namespace ACPOintTools
                                                         // All defaults are taken on this path, mirroring the
                                                         // equivalent path in the other branch.
                                                         double delta_get = Convert.ToDouble(zdelta2);
-                                                        double distance2cogopt1 = new Point2d(pick_pt.X, pick_pt.Y).GetDistanceTo(new Point2d(pprPnt.Value.X, pprPnt.Value.Y));
+                                                        double distance2cogopt1 = Common.Functions.RtnDistance(pick_pt, pprPnt.Value);
                                                         // Without rounding, 47.05 with a delta of 0.125
                                                         // gives 47.175.
                                                         double pick_elev = (elevation_pick + delta_get);

@@ -194,7 +194,7 @@ namespace ACPOintTools
                                             double gradeToPtDouble = Convert.ToDouble(gradeToCenterline);
                                             // Distance from the pick to its projected point on
                                             // the segment.
-                                            double distBetPtandCL = new Point2d(pt3dOnCurve.X, pt3dOnCurve.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double distBetPtandCL = Common.Functions.RtnDistance(pt3dOnCurve, pPtRes.Value);
                                             // Grade is a percentage, hence the 0.01 factor.
                                             // Continuing the example, a pick 10 units off the
                                             // segment at a 2 percent grade gives 100.20 + 10 *
@@ -293,7 +293,7 @@ namespace ACPOintTools
                                             // text is settings entry 2, so it too must be a bare
                                             // number.
                                             double gradetoPtDouble = Convert.ToDouble(gradeToCenterline);
-                                            double distBetPtandCL = new Point2d(pt3dOnCurve.X, pt3dOnCurve.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double distBetPtandCL = Common.Functions.RtnDistance(pt3dOnCurve, pPtRes.Value);
                                             // Same rounded grade calculation as for a typed grade.
                                             double calcdElev = Math.Round(elevFromClOffset + (distBetPtandCL * (gradetoPtDouble * 0.01)), 2);
 
@@ -542,7 +542,7 @@ namespace ACPOintTools
                                             if (!double.TryParse(gradeRes.StringResult, out _)) continue;
                                             gradeToCenterline = gradeRes.StringResult;
                                             double gradeToPtDouble = Convert.ToDouble(gradeToCenterline);
-                                            double distBetPtandCL = new Point2d(pt3dOnCurve.X, pt3dOnCurve.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double distBetPtandCL = Common.Functions.RtnDistance(pt3dOnCurve, pPtRes.Value);
                                             // Same formula: segment elevation plus offset distance
                                             // times grade percent times 0.01, rounded to two
                                             // places.
@@ -617,7 +617,7 @@ namespace ACPOintTools
                                             // Enter at the grade prompt parses the held grade text
                                             // again.
                                             double gradetoPtDouble = Convert.ToDouble(gradeToCenterline);
-                                            double distBetPtandCL = new Point2d(pt3dOnCurve.X, pt3dOnCurve.Y).GetDistanceTo(new Point2d(pPtRes.Value.X, pPtRes.Value.Y));
+                                            double distBetPtandCL = Common.Functions.RtnDistance(pt3dOnCurve, pPtRes.Value);
                                             // Identical rounded result to the typed-grade case for
                                             // the same grade text.
                                             double calcdElev = Math.Round(elevFromClOffset + (distBetPtandCL * (gradetoPtDouble * 0.01)), 2);

@@ -169,7 +169,7 @@ namespace ACPOintTools
                                                     // A reply that is not numeric ends this pick just
                                                     // above and does not become the default.
                                                     double convertGrade = Convert.ToDouble(grade);
-                                                    double dist2cl = new Point2d(clPoint.X, clPoint.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                    double dist2cl = Common.Functions.RtnDistance(clPoint, ppr.Value);
                                                     // The offset elevation is the CL elevation plus the
                                                     // plan offset distance times the grade, rounded to 2
                                                     // decimals. Example: CL 100.25, offset 6.00, grade
@@ -246,7 +246,7 @@ namespace ACPOintTools
                                                 {
 
                                                     double convertGrade = Convert.ToDouble(grade);
-                                                    double dist2cl = new Point2d(clPoint.X, clPoint.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                    double dist2cl = Common.Functions.RtnDistance(clPoint, ppr.Value);
                                                     double pickElev = Math.Round(clElev + (dist2cl * (convertGrade * .01)), 2);
 
                                                     //Database commands
@@ -324,7 +324,7 @@ namespace ACPOintTools
                                                     double convertDelta = Convert.ToDouble(cDelta);
                                                     // This distance is computed but not used in delta
                                                     // mode.
-                                                    double dist2cl1 = new Point2d(clPoint.X, clPoint.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                    double dist2cl1 = Common.Functions.RtnDistance(clPoint, ppr.Value);
                                                     // Unlike grade mode, this result is not rounded. It
                                                     // carries whatever precision the typed delta has.
                                                     double pickElev1 = clElev + convertDelta;
@@ -390,7 +390,7 @@ namespace ACPOintTools
                                                 {
 
                                                     double convertDelta = Convert.ToDouble(cDelta);
-                                                    double dist2cl1 = new Point2d(clPoint.X, clPoint.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                    double dist2cl1 = Common.Functions.RtnDistance(clPoint, ppr.Value);
                                                     double pickElev1 = clElev + convertDelta;
 
                                                     //Database commands
@@ -479,7 +479,7 @@ namespace ACPOintTools
                                                     if (!double.TryParse(prsGrade.StringResult, out _)) continue;
                                                     grade = prsGrade.StringResult;
                                                     double convertGrade = Convert.ToDouble(grade);
-                                                    double dist2cl = new Point2d(clPoint.X, clPoint.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                    double dist2cl = Common.Functions.RtnDistance(clPoint, ppr.Value);
                                                     double pickElev = Math.Round(clElev + (dist2cl * (convertGrade * .01)), 2);
 
                                                     //Database commands
@@ -543,7 +543,7 @@ namespace ACPOintTools
                                                 {
 
                                                     double convertGrade = Convert.ToDouble(grade);
-                                                    double dist2cl = new Point2d(clPoint.X, clPoint.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                    double dist2cl = Common.Functions.RtnDistance(clPoint, ppr.Value);
                                                     double pickElev = Math.Round(clElev + (dist2cl * (convertGrade * .01)), 2);
 
                                                     //Database commands
@@ -619,7 +619,7 @@ namespace ACPOintTools
                                                     if (!double.TryParse(prs11.StringResult, out _)) continue;
                                                     cDelta = prs11.StringResult;
                                                     double convertDelta = Convert.ToDouble(cDelta);
-                                                    double dist2cl1 = new Point2d(clPoint.X, clPoint.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                    double dist2cl1 = Common.Functions.RtnDistance(clPoint, ppr.Value);
                                                     double pickElev1 = clElev + convertDelta;
 
                                                     //Database commands
@@ -683,7 +683,7 @@ namespace ACPOintTools
                                                 {
 
                                                     double convertDelta = Convert.ToDouble(cDelta);
-                                                    double dist2cl1 = new Point2d(clPoint.X, clPoint.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                    double dist2cl1 = Common.Functions.RtnDistance(clPoint, ppr.Value);
                                                     double pickElev1 = clElev + convertDelta;
 
                                                     //Database commands

@@ -218,7 +218,7 @@ namespace ACPOintTools
                                                     // It is never negative, so the side of the polyline
                                                     // the pick is on does not change the sign of the
                                                     // result; only the slope's sign does.
-                                                    double ptdst = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double ptdst = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     // The slope percent times 0.01 gives the rise per
                                                     // unit length, which is applied over that distance
                                                     // and rounded to two decimals. For example, ElevPt
@@ -331,7 +331,7 @@ namespace ACPOintTools
                                                     // settings value therefore has to be numeric text
                                                     // for the first pick that relies on it.
                                                     double slppct = Convert.ToDouble(CrossSlope);
-                                                    double ptdst = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double ptdst = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     // Same formula as for a typed slope. With ElevPt
                                                     // 99.80, a distance of 5 and a stored slope of 2 the
                                                     // result is 99.80 + 5 × 0.02 = 99.90.
@@ -428,7 +428,7 @@ namespace ACPOintTools
                                                     if (!double.TryParse(psr.StringResult, out _)) continue;
                                                     OffsetHT = psr.StringResult;
                                                     double offsetd = Convert.ToDouble(OffsetHT);
-                                                    double pointdstd = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double pointdstd = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     // Unlike grade mode, this sum is not rounded. ElevPt
                                                     // 100.50 with a delta of 0.125 gives 100.625, and a
                                                     // delta of −0.15 gives 100.35. The pick's distance
@@ -516,7 +516,7 @@ namespace ACPOintTools
                                                     // so the offset point matches the centreline
                                                     // elevation until a delta is typed.
                                                     double offsetd = Convert.ToDouble(OffsetHT);
-                                                    double pointdstd = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double pointdstd = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     // With the starting 0.00 delta and ElevPt 100.50,
                                                     // the offset block also gets 100.50.
                                                     double elevpddelta = ElevPt + offsetd;
@@ -616,7 +616,7 @@ namespace ACPOintTools
                                                     // picks.
                                                     CrossSlope = psr.StringResult;
                                                     double slppct = Convert.ToDouble(CrossSlope);
-                                                    double ptdst = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double ptdst = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     // Grade applied over the projection distance and
                                                     // rounded to two decimals, as on the typed-mode
                                                     // path.
@@ -698,7 +698,7 @@ namespace ACPOintTools
                                                     // from defaults on this path; only the pick itself
                                                     // is new.
                                                     double slppct = Convert.ToDouble(CrossSlope);
-                                                    double ptdst = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double ptdst = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     // Same rounding to two decimals as every other
                                                     // graded elevation.
                                                     double elevptdelta = Math.Round((ElevPt + (ptdst * (slppct * 0.01))), 2);
@@ -787,7 +787,7 @@ namespace ACPOintTools
                                                     // parsed.
                                                     OffsetHT = psr.StringResult;
                                                     double offsetd = Convert.ToDouble(OffsetHT);
-                                                    double pointdstd = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double pointdstd = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     // The unrounded sum of the centreline elevation and
                                                     // the delta, as on the typed-mode delta path.
                                                     double elevpddelta = ElevPt + offsetd;
@@ -864,7 +864,7 @@ namespace ACPOintTools
                                                     // is ElevPt plus the last delta, or exactly ElevPt
                                                     // while the delta is still 0.00.
                                                     double offsetd = Convert.ToDouble(OffsetHT);
-                                                    double pointdstd = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double pointdstd = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     double elevpddelta = ElevPt + offsetd;
 
                                                     // Offset number for this pick.
@@ -1006,7 +1006,7 @@ namespace ACPOintTools
                                                     // A typed slope is stored as the new default.
                                                     CrossSlope = psr.StringResult;
                                                     double slppct = Convert.ToDouble(CrossSlope);
-                                                    double ptdst = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double ptdst = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     // Percent slope times 0.01 over the projection
                                                     // distance, rounded to two decimals. For example,
                                                     // 100.50 with a distance of 8 and a slope of −2.5
@@ -1084,7 +1084,7 @@ namespace ACPOintTools
                                                     // Enter at the slope prompt reuses the stored slope
                                                     // text, parsed here.
                                                     double slppct = Convert.ToDouble(CrossSlope);
-                                                    double ptdst = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double ptdst = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     double elevptdelta = Math.Round(ElevPt + (ptdst * (slppct * 0.01)), 2);
 
                                                     // Offset number first.
@@ -1168,7 +1168,7 @@ namespace ACPOintTools
                                                     // non-numeric text ends this pick just above.
                                                     OffsetHT = psr.StringResult;
                                                     double offsetd = Convert.ToDouble(OffsetHT);
-                                                    double pointdstd = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double pointdstd = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     // Unrounded sum, as in the other branch's delta
                                                     // paths.
                                                     double elevpddelta = ElevPt + offsetd;
@@ -1242,7 +1242,7 @@ namespace ACPOintTools
                                                 {
                                                     // Stored delta reused; 0.00 until a delta is typed.
                                                     double offsetd = Convert.ToDouble(OffsetHT);
-                                                    double pointdstd = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double pointdstd = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     double elevpddelta = ElevPt + offsetd;
 
                                                     // Offset number for this pick.
@@ -1330,7 +1330,7 @@ namespace ACPOintTools
                                                     // A typed slope becomes the stored default.
                                                     CrossSlope = psr.StringResult;
                                                     double slppct = Convert.ToDouble(CrossSlope);
-                                                    double ptdst = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double ptdst = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     // Grade over the projection distance, rounded to two
                                                     // decimals.
                                                     double elevptdelta = Math.Round((ElevPt + (ptdst * (slppct * 0.01))), 2);
@@ -1405,7 +1405,7 @@ namespace ACPOintTools
                                                     // Stored mode and stored slope, both reused after
                                                     // Enter.
                                                     double slppct = Convert.ToDouble(CrossSlope);
-                                                    double ptdst = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double ptdst = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     double elevptdelta = Math.Round((ElevPt + (ptdst * (slppct * 0.01))), 2);
 
                                                     // Offset number first.
@@ -1491,7 +1491,7 @@ namespace ACPOintTools
                                                     // A typed delta is stored, then parsed.
                                                     OffsetHT = psr.StringResult;
                                                     double offsetd = Convert.ToDouble(OffsetHT);
-                                                    double pointdstd = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double pointdstd = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     // Centreline elevation plus the delta, not rounded.
                                                     double elevpddelta = ElevPt + offsetd;
 
@@ -1566,7 +1566,7 @@ namespace ACPOintTools
                                                     // Stored mode and stored delta; with the starting
                                                     // 0.00 the two blocks share an elevation.
                                                     double offsetd = Convert.ToDouble(OffsetHT);
-                                                    double pointdstd = new Point2d(ClosestPoint.X, ClosestPoint.Y).GetDistanceTo(new Point2d(pointResult.Value.X, pointResult.Value.Y));
+                                                    double pointdstd = Common.Functions.RtnDistance(ClosestPoint, pointResult.Value);
                                                     double elevpddelta = ElevPt + offsetd;
 
                                                     // Offset number for this pick.

@@ -208,7 +208,7 @@ namespace ACPOintTools
                                                         double pt_grade = Convert.ToDouble(grade);
 
 
-                                                        double ptdelta_orig = new Point2d(cl_pt.X, cl_pt.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                        double ptdelta_orig = Common.Functions.RtnDistance(cl_pt, ppr.Value);
                                                         // The grade is entered in percent, hence the 0.01
                                                         // factor. The distance is the 3D length from the CL
                                                         // point to the picked point, and it is applied to
@@ -308,7 +308,7 @@ namespace ACPOintTools
                                                         double pt_grade = Convert.ToDouble(grade);
 
 
-                                                        double ptdelta_orig = new Point2d(cl_pt.X, cl_pt.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                        double ptdelta_orig = Common.Functions.RtnDistance(cl_pt, ppr.Value);
                                                         double pt_elev = Math.Round(cl_elev + (ptdelta_orig * (pt_grade * 0.01)), 2);
 
                                                         ptnum++;
@@ -623,7 +623,7 @@ namespace ACPOintTools
                                                         double pt_grade = Convert.ToDouble(grade);
 
 
-                                                        double ptdelta_orig = new Point2d(cl_pt.X, cl_pt.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                        double ptdelta_orig = Common.Functions.RtnDistance(cl_pt, ppr.Value);
                                                         double pt_elev = Math.Round(cl_elev + (ptdelta_orig * (pt_grade * 0.01)), 2);
 
                                                         ptnum++;
@@ -696,7 +696,7 @@ namespace ACPOintTools
                                                         double pt_grade = Convert.ToDouble(grade);
 
 
-                                                        double ptdelta_orig = new Point2d(cl_pt.X, cl_pt.Y).GetDistanceTo(new Point2d(ppr.Value.X, ppr.Value.Y));
+                                                        double ptdelta_orig = Common.Functions.RtnDistance(cl_pt, ppr.Value);
                                                         double pt_elev = Math.Round(cl_elev + (ptdelta_orig * (pt_grade * 0.01)), 2);
 
                                                         ptnum++;
