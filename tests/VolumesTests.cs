@@ -90,9 +90,13 @@ namespace Tests
             var pnt = InFolder("samples.pnt");
             Handle(form, "tbSaveData_Click", pnt);
             samples.Rows.Clear();
+            Ctl<TextBox>(form, "txtMaxRFelev").Text = "0";
             Handle(form, "tbLoadData_Click", pnt);
             Assert.Equal(9, samples.Rows.Count);
             Assert.Equal("100.900", samples.Rows[4].Cells["FGElev"].Value);
+            // Loaded data sets the max RF box, so the bands come out as from sampling.
+            Handle(form, "tbAnalyzeData_Click");
+            Assert.Equal(new[] { "100.0", "100.5", "0.0", "67.50", "67.50" }, Row(bands, 0));
 
             // A tilted area whose first edge runs along X steps its rows along that edge.
             Handle(form, "tbSampleSurfaces_Click", "Tilted", "0,0", "10,0", "10,5");
@@ -199,6 +203,10 @@ namespace Tests
                 form.Show();
                 Handle(form, "btnAddLayer_Click");
                 Assert.Equal("sq.y", Ctl<DataGridView>(form, "dgMatList").Rows[1].Cells[3].Value);
+                // With every list deleted the grid is empty, and Add Layer adds nothing.
+                Handle(form, "bthDelete_Click");
+                Handle(form, "btnAddLayer_Click");
+                Assert.Equal(0, Ctl<DataGridView>(form, "dgMatList").Rows.Count);
             });
         }
 

@@ -190,7 +190,7 @@ namespace QuaviRen.forms
         public void FilterDg()
         {
             // filter dt with MLname
-            string listMl = this.lstB_MLName.SelectedItem.ToString();
+            string listMl = Convert.ToString(this.lstB_MLName.SelectedItem);
             this.bs.RemoveFilter();
             this.bs.Filter = "listName = '" + listMl.Replace("'", "''") + "'";
 
@@ -446,9 +446,11 @@ namespace QuaviRen.forms
         }
         private void btnAddLayer_Click(object sender, EventArgs e)
         {
+            // With no list there is nothing to add the layer to.
+            if (this.lstB_MLName.SelectedIndex == -1)
+                return;
             string selMlNm = this.lstB_MLName.SelectedItem.ToString();
-            // The new layer starts as "sq.m", or "sq.y" in an imperial drawing. SelectedItem is
-            // null when no list exists, so this throws when the list box is empty.
+            // The new layer starts as "sq.m", or "sq.y" in an imperial drawing.
             dt.Rows.Add(9999, selMlNm, "", Convert.ToInt16(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("Measurement")) == 1 ? "sq.m" : "sq.y", 0);
             this.indexUdpdate();
             this.FilterDg();

@@ -918,6 +918,10 @@ namespace QuaviRen.forms
                     dgSampleSurface.Rows.Add(l.Split(glDelimiter));
 
                 }
+                // Loaded data sets the max RF elevation box, as sampling does.
+                if (dgSampleSurface.Rows.Count > 0)
+                    txtMaxRFelev.Text = dgSampleSurface.Rows.Cast<DataGridViewRow>()
+                           .Max(r => Convert.ToDouble(r.Cells["RFElev"].Value)).ToString("N3");
             }
         }
 
